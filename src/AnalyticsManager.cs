@@ -1,0 +1,9 @@
+using PlayFab.ClientModels;
+using UnityEngine;
+
+/// <summary>
+/// Singleton with no members of its own.
+/// </summary>
+public class AnalyticsManager : Singleton<AnalyticsManager>
+{
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using MimeRia.Enums;
+using MimeRia.Unity;
+using UnityEngine;
+
+public class LocalisationManager_RD : MonoBehaviour
+{
+    Dictionary<string, string> Localization;
+
+    void LoadDictionnary()
+    {
+    }
+
+    public string Translate(string key)
+    {
+        // Missing keys return null.
+        return Localization.GetValueOrDefault(key);
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Singleton with no members yet.
+/// </summary>
+public class PlayerPrefManager : Singleton<PlayerPrefManager>
+{
+    #region Initialization
+
+    #endregion
+}

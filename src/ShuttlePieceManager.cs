@@ -1,0 +1,6 @@
+using MimeRia.Engine;
+using UnityEngine;
+
+public class ShuttlePieceManager : InstanceManager<ControllerShuttlePiece,ShuttlePieceManager>
+{
+}

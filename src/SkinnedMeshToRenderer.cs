@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.Animations;
+using UnityEngine.Animations.Rigging;
+
+/// <summary>
+/// Has no members; attaching it to an object adds no behaviour.
+/// </summary>
+public class SkinnedMeshToRenderer : MonoBehaviour
+{
+}

@@ -1,0 +1,5 @@
+using MimeRia.Engine;
+
+public class UpgradeEngineController : ControllerEngine
+{
+}
