@@ -1,4 +1,3 @@
-using PlayFab.ClientModels;
 using UnityEngine;
 
 /// <summary>

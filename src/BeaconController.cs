@@ -61,7 +61,7 @@ public class BeaconController : ControllerInteractable
                 {
                     // Picking up adds the item and removes this beacon from the manager, three
                     // seconds into the trigger action.
-                    character.Inventory.AddItem(ITEM.RADIO_BEACON);
+                    character.Inventory.AddItem(ITEM.RADIO_BEACON, 1);
                     BeaconManager.Access.RemoveBeacon(this);
                 },icon)
                 };

@@ -37,7 +37,7 @@ public class BorderIcone : MonoBehaviour, IPointerClickHandler, IPointerEnterHan
         _autoDestroy = autoDestroy;
         _onClick = onClick;
         // Added after onClick, so the camera centres after the caller's own action has run.
-        if (centerOnClick) { _onClick += () => { Singleton<CameraController>.Access.CenterCamera(target(), groundOnly: true); }; }
+        if (centerOnClick) { _onClick += () => { Singleton<CameraController>.Access.CenterCamera(target()); }; }
         // Excludes the icon's own transform, so hiding the children never disables this component
         // and Update keeps running.
         childs = GetComponentsInChildren<Transform>().Where((t) => t != transform).ToList();

@@ -1,5 +1,3 @@
-using DataPersistence;
-using Save;
 using MimeRia.Camera;
 using System.Collections.Generic;
 using MimeRia.Room;

@@ -1,5 +1,4 @@
 using MimeRia.Character;
-using MimeRia.GUI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Localization;

@@ -20,4 +20,8 @@ public enum COLOR
     ANTHRACITE,
     BLUE_SAFE,
     SULFURE,
+    RED,
+    BLUE,
+    NICEACTION,
+    LESSACTION
 }

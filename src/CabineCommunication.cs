@@ -77,7 +77,7 @@ public class CabineCommunication : ControllerBooster
                 () => BoostAvailable(character) && actionAvailable,
                 actionAvailable ? (System.Func<string>)null : GetCoolDown(character),
                 SetStateByIndex(character, 0, overrideFacilitator: true, returnToDefault: true),
-                iconeName: IconeManager.Icone(ICON.ICON_ACTION_SOCIAL)));
+                symbol: IconeManager.Icone(ICON.ICON_ACTION_SOCIAL)));
 
         return response;
     }

@@ -100,7 +100,7 @@ public class CapsuleO2Controller : ControllerInteractable
         switch (index)
         {
             case 0:
-                return new CharAction(character, this, null, null, null, null, null, null, "", interuptable: true, icone: IconeManager.Icone(ICON.ICON_ACTION_USE)).Do(a =>
+                return new CharAction(character, this, null, null, null, null, null, null, "", interuptable: true, symbol: IconeManager.Icone(ICON.ICON_ACTION_USE)).Do(a =>
                     {
                         a.EnterTrigger += () =>
                         {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using QFSW.QC.Actions;
 using MimeRia;
 using UnityEngine;
 using UnityEngine.UI;

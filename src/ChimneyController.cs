@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using EasyButtons;
-using MimeRia.Kami;
-using MimeRia.Plugins.SerializedDictonary;
 using UnityEngine;
 using UnityEngine.VFX;
 

@@ -1,14 +1,9 @@
 using FMODUnity;
 using MimeRia;
 using MimeRia.Character;
-using MimeRia.Managers;
 using UnityEngine;
 
-using MELRONIA.Engine;
 using System.Collections.Generic;
-using UnityEngine.InputSystem.XInput;
-using MimeRia.CharData;
-using MimeRia.Mecanic;
 using static InputManager;
 
 /// <summary>

@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using MimeRia.Character;
-using UI.Core;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.AI.Navigation;
 
 /// <summary>
 /// Controller for actual climbing once the player starts
@@ -88,7 +86,7 @@ public class ClimbCharController : MonoBehaviour
         Bubble.ClearInfobulle();
         Bubble.referenceObject = transform;
         Bubble.AddNewLine(Color.white);
-        Bubble.AddCstShortText(() => LocalizationManager.SmartTranslate("Action", state == CLIMB_STATES.PLACING_START_POINT ? "CLIMB_PLACE_FIRST" : "CLIMB_PLACE_LAST", this), color: () => VFXColor);
+        Bubble.AddCstShortText(() => LocalizationManager.SmartTranslate("Action", state == CLIMB_STATES.PLACING_START_POINT ? "CLIMB_PLACE_FIRST" : "CLIMB_PLACE_LAST", this), InfoBulleV2.FontType.GilroyBold, () => VFXColor);
         Bubble.ToggleBubble(true);
     }
 

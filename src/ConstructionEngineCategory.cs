@@ -44,7 +44,7 @@ using UnityEngine.UI;
     		Title.color = active ? Color.black : EquilibrageManager.GetColor(COLOR.GRIS_SOURIS);
             Arrow.GetComponent<Image>().color = active ? Color.black : EquilibrageManager.GetColor(COLOR.GRIS_SOURIS);
     	}
-    	public void Initialize(List<ControllerEngine> engines, UnityAction<ConstructionEngineCategory> onClick, ConstructionEngineManager constructionEnginePanel, bool canBuild)
+    	public void Initialize(List<ControllerEngine> engines, UnityAction<ConstructionEngineCategory> onClick, ConstructionEngineManager constructionEnginePanel, bool canBuild = true)
         {
             CanBuild = canBuild;
     		Controller = constructionEnginePanel;

@@ -1,11 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using MimeRia.Character;
-using MimeRia.Others;
 using MimeRia.Engine;
 using DG.Tweening;
 using UnityEngine.UI;
-using Michsky.MUIP;
 using MimeRia.Camera;
 using EasyButtons;
 

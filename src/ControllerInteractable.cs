@@ -10,8 +10,6 @@ using UnityEngine.AI;
 using UnityEngine.Events;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
-using UnityEngine.Rendering.UI;
-using UnityEngine.UIElements;
 using System;
 using MimeRia.Clock;
 
@@ -165,11 +163,15 @@ public abstract class ControllerInteractable : MonoBehaviorGenerated
     /// still refuse on a roll of exactly 0, and 100 or more always refuses. The roll uses the
     /// passed character, but the order goes to the selected character when selectedChar is true.
     /// </summary>
-    public UnityAction SetStateByIndex(ControllerChar character, int index , bool selectedChar = true, bool loading = false, int position = -1, bool forceProgrammation = false, bool canBeCancelled = true)
+    /// loadingMode (an order restored from a save) and overrideFacilitator skip the refusal roll;
+    /// isDelayable queues the order after the current ones; installationBuff adds the probability
+    /// buffs of installing this target; returnToDefault sends the character back to idle after it.
+    public UnityAction SetStateByIndex(ControllerChar character, int index = 0, bool selectedChar = true, bool loadingMode = false, int position = -1, bool forceProgrammation = false, bool canBeCancelled = true,
+        bool isDelayable = false, bool installationBuff = false, bool overrideFacilitator = false, bool returnToDefault = false)
     {
         return new UnityAction(() =>
         {
-            if (canBeCancelled && UnityEngine.Random.Range(0f, 100f) <= character.GetJauge(JAUGE.MENTAL_HEALTH).BuffPalier(0).Value)
+            if (canBeCancelled && !loadingMode && !overrideFacilitator && UnityEngine.Random.Range(0f, 100f) <= character.GetJauge(JAUGE.MENTAL_HEALTH).BuffPalier(0).Value)
             {
                 character.ForceExitAllActions();
                 character.AnimController.CrossFadeOnAnimation("anim_refuse_ordre", .15f);
@@ -186,8 +188,10 @@ public abstract class ControllerInteractable : MonoBehaviorGenerated
                 // from.
                 a.TargetPersistentID = PersistanceID;
                 a.ActionTargetIndex = index;
+                if (installationBuff) a.ProbaBuff.AddRange(CharacterBuff.BuffProba.Compute(character2, a.Skill, Kind.ToString(), ACTION.INSTALLATION.ToString()));
             });
-            character2.AddState(charActions, index, position, forceProgrammation);
+            character2.AddState(charActions, index, position, forceProgrammation || isDelayable);
+            if (returnToDefault) character2.SetIdle(character2);
         });
     }
 
@@ -334,7 +338,7 @@ public abstract class ControllerInteractable : MonoBehaviorGenerated
         });
     }
 
-    public CharAction ActionAnimationEnterExit(ControllerChar character, string animationEnter, string animationExit, string animationIdle, Func<bool> autoExitCondition, Action OnStartExit = null , float crossFadeLength = 0.1f, ACTION actionID = ACTION.NONE, bool disableNavMesh = true)
+    public CharAction ActionAnimationEnterExit(ControllerChar character, string animationEnter, string animationExit, string animationIdle, Func<bool> autoExitCondition, Action OnStartExit = null , float crossFadeLength = 0.1f, ACTION actionID = ACTION.NONE, bool disableNavMesh = true, bool alignRotation = false)
     {
         return new CharAction(character,this, () =>
                 {
@@ -343,6 +347,8 @@ public abstract class ControllerInteractable : MonoBehaviorGenerated
                     {
                         character.CharAgent.enabled = false;
                     }
+                    // alignRotation turns the character the way the entrance faces.
+                    if (alignRotation) character.transform.rotation = Entrance.rotation;
                     character.AnimController.CrossFadeOnAnimation(animationEnter, crossFadeLength);
                 }, () =>
                 {

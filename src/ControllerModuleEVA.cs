@@ -96,7 +96,7 @@ public  class ControllerModuleEVA : ControllerEngine
 
       buttons.Add(new ActionButton(LocalizationManager.Translate("Action", "EQUIP_EVA", this), character, actionTarget,
          () => character.HasEvaSuite.Value != HasEva.Value && !IsReserved.Value, null, SetStateByIndex(character, 0),
-         icone: IconeManager.Icone(ICON.ICON_ACTION_USE)).Do(button =>
+         symbol: IconeManager.Icone(ICON.ICON_ACTION_USE)).Do(button =>
       {
          button.SpecificInfobullConstructor = () =>
          {

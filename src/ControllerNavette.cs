@@ -1,4 +1,3 @@
-using MyBox;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -133,7 +133,7 @@ public class ControllerProductor : ControllerEngine
             Actions.Add(AlignToThisInteractable(character));
             // The harvest step stops when the building is empty or the shared storage is full; the
             // bar shows how much has been harvested so far.
-            Actions.Add(new CharAction(character, this, null, null, () => { Recolt(character); }, () => RessourceAmount.Value == 0 || Singleton<RessourceManager>.Access.StockageFull(Ressource), icon: Singleton<RessourceManager>.Access.RessourceSymbol(Ressource), specificProgressBar: () => (1 - StockRemainingPerOne) * 100, usingSpecificProgressBar: true, skill: RecoltSkill, action: ACTION.RECOLT));
+            Actions.Add(new CharAction(character, this, null, null, () => { Recolt(character); }, () => RessourceAmount.Value == 0 || Singleton<RessourceManager>.Access.StockageFull(Ressource), symbol: Singleton<RessourceManager>.Access.RessourceSymbol(Ressource), JaugeParameter: () => (1 - StockRemainingPerOne) * 100, skill: RecoltSkill, action: ACTION.RECOLT));
             return Actions;
         }
         return new List<CharAction>();

@@ -242,17 +242,17 @@ public class ControllerTransformator : ControllerEngine
     {
         return new CharAction(
             character: character,
-            target: this,
-            collider: null, animationTrigger: null,
-            getRunningCoroutine: null,
-            disableCondition: () => !EnoughInput(index),
-            forbidenCondition: null,
-            condition: null, customName: "",
-            hasBoosterSkill: true,
-            icon: TransformActionSymbol(index),
-            specificAnimator: null, moveActionAnimator: true,
-            overrideSkill: Skill(index),
-            actionBaseState: ACTION.TRANSFORMATION).Do
+            actionTarget: this,
+            EnterTrigger: null, ExitTheTrigger: null,
+            TriggerAction: null,
+            autoExitAction: () => !EnoughInput(index),
+            ActionCanExit: null,
+            CanEnterAction: null, animationName: "",
+            AutoReservation: true,
+            symbol: TransformActionSymbol(index),
+            JaugeParameter: null, canBeInjuried: true,
+            skill: Skill(index),
+            actionID: ACTION.TRANSFORMATION).Do
         (
             a => 
             { 

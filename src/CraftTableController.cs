@@ -6,8 +6,6 @@ using MimeRia.Character;
 using MimeRia.Engine;
 using MimeRia.Room;
 using MimeRia.Slot;
-using MimeRia.StatsManager;
-using MimeRia.UI;
 using UnityEngine.Events;
 
 /// <summary>

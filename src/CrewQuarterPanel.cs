@@ -5,7 +5,6 @@ using UnityEngine.Localization;
 using UnityEngine.UI;
 
 using MimeRia.Character;
-using MimeRia.Managers;
 /// <summary>
 /// Crew quarters panel with one tab button per ContentInfos entry; the Panel enum values index into
 /// Buttons, so their order must match.

@@ -117,7 +117,7 @@ public class CustomVariable<T> : CustomVariableBase
 [Serializable]
 public class CustomBool : CustomVariable<bool>
 {
-    public CustomBool(bool value) : base(value)
+    public CustomBool(bool value = false) : base(value)
     {
     }
     public void Revert()
@@ -139,7 +139,7 @@ public class CustomFloat : CustomVariable<float>
     {
         Set(_value + value);
     }
-    public void AddWithBorn(float value, float min, float max)
+    public void AddWithBorn(float value, float min = 0, float max = 100)
     {
         var tempValue = _value;
         this._value += value; 

@@ -326,10 +326,8 @@ public class DataManager : Singleton<DataManager>
 
                     Destroy(popup);
                 },
-                forceValidate: false,
-                forceRefuse: false,
-                textYes: LocalizationManager.Access.GetLocalizedText("MainUI", "LOAD_PANEL_CONFIRM"),
-                textNo: LocalizationManager.Access.GetLocalizedText("Setting menu", "CONTROLS_CANCEL"));
+                firstButtonName: LocalizationManager.Access.GetLocalizedText("MainUI", "LOAD_PANEL_CONFIRM"),
+                secondButtonName: LocalizationManager.Access.GetLocalizedText("Setting menu", "CONTROLS_CANCEL"));
             }
             else // no file with that name already
             {

@@ -1,6 +1,5 @@
 using System.Collections;
 using DG.Tweening;
-using MiroVio;
 using UnityEngine;
 
 public class EasterEggAnim : DataMonoBehavior

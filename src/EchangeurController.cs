@@ -12,7 +12,7 @@ public class EchangeurController : ControllerEngine
         // No availability predicate is passed, so the exchange button has no availability
         // condition here. Index 0 opens the exchange panel after moving to and aligning with the
         // station.
-        button.Add(new ActionButton(LocalizationManager.Translate("Action", "EXHANGE_ITEM"), character, this, null, null,new UnityAction(() =>  SetStateByIndex(character, 0).Invoke()), icone: IconeManager.Icone(ICON.ACTION_EXCHANGE)));
+        button.Add(new ActionButton(LocalizationManager.Translate("Action", "EXHANGE_ITEM"), character, this, null, null,new UnityAction(() =>  SetStateByIndex(character, 0).Invoke()), symbol: IconeManager.Icone(ICON.ACTION_EXCHANGE)));
 
         return button;
     }

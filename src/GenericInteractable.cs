@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using EasyButtons;
-using MimeRia.Building;
 using MimeRia.Character;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -2,14 +2,11 @@ using System. Collections;
 using System. Collections. Generic;
 using UnityEngine;
 using MELRONIA;
-using MEC;
 using MimeRia;
 using MimeRia.Character;
 using UnityEngine. Events;
-using NaughtyAttributes;
 using UnityEngine. SceneManagement;
 using MimeRia. TerrainEvent;
-using Plugins. MimeRia. Extensions;
 using UnityEngine. Localization;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using QC;
 
 /// <summary>
 /// Assigns each child cave a distinct random variant number on a new game; loaded games keep their

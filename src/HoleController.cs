@@ -2,10 +2,7 @@ using DG.Tweening;
 using EasyButtons;
 using System.Collections.Generic;
 using System.Linq;
-using MimeRia.Plugins.Architecture;
 using UnityEngine;
-using UnityEngine.Playables;
-using Buff = MimeRia.Character.Buffs.Buff;
 
 using Color = UnityEngine.Color;
 using Random = UnityEngine.Random;

@@ -24,4 +24,5 @@ public enum ITEM
     BOOK,
     IDDLE_GAME,
     OXYGEN_BOTTLE,
+    NOTHING = NONE
 }

@@ -6,5 +6,6 @@ public enum ITEM_TYPE
     NONE,
     TOOL,
     CONSO,
-    MEDIC
+    MEDIC,
+    NOTHING = NONE
 }

@@ -66,7 +66,7 @@ public class InfoBulleV2 : Singleton<InfoBulleV2>
     private CanvasScaler _canvasScaler;
 
     [Button]
-    public InfoBulleV2 AddNewLine(Color BackgroundColor, bool background = false, bool insideCurrentChild = false,
+    public InfoBulleV2 AddNewLine(Color BackgroundColor = default, bool background = false, bool insideCurrentChild = false,
         bool horizontalLine = true, bool contentSizeFitter = true, bool reverse = false)
     {
         // Horizontal lines pick the size-fitter prefab or the parent-sized one; nested lines go
@@ -258,7 +258,7 @@ public class InfoBulleV2 : Singleton<InfoBulleV2>
 
     [Button]
     public InfoBulleV2 AddLongText(Func<string> text, Color color, bool refreshText = false, float textwidth = 410,
-        bool italic = false, bool underline = false, bool upercase = false, float fontSize = 21.5f)
+        bool italic = false, bool underline = false, bool upercase = false, float fontSize = 21.5f, bool bold = false)
     {
         string returnText()
         {
@@ -266,6 +266,11 @@ public class InfoBulleV2 : Singleton<InfoBulleV2>
             if (upercase)
             {
                 temp = temp.ToUpper();
+            }
+
+            if (bold)
+            {
+                temp = $"<b>{temp}</b>";
             }
 
             if (italic)
@@ -380,7 +385,7 @@ public class InfoBulleV2 : Singleton<InfoBulleV2>
     }
     #region Enable disable
 
-    public void ToggleBubble(bool value)
+    public void ToggleBubble(bool value = true)
     {
         if (!value)
         {

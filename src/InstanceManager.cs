@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using UnityEngine.AI;
-using UnityEngine.Assertions;
 using Object = System.Object;
 
 

@@ -1,7 +1,6 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.InputSystem.UI;
 using UnityEngine.InputSystem;
 using UnityEngine.Events;
 

@@ -4,7 +4,6 @@ using MimeRia.Engine;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.VFX;
-using Utility.Easing;
 
 public class LadderTrapController : MonoBehaviour
 {

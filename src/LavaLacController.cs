@@ -1,7 +1,6 @@
 using DG.Tweening;
 using EasyButtons;
 using MimeRia.Character;
-using MimeRia.Plugins.Language;
 using UnityEngine;
 using Color = UnityEngine.Color;
 

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using MimeRia.Enums;
-using MimeRia.Unity;
 using UnityEngine;
 
 public class LocalisationManager_RD : MonoBehaviour

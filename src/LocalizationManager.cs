@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using MimeRia.Ressources;
 using UnityEngine;
 using DG.Tweening;
 
 
 using UnityEngine.Localization;
-using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.Localization.Settings;
-using UnityEngine.Localization.Tables;
 
 using UnityEngine.Localization.SmartFormat;
 

@@ -4,8 +4,6 @@ using System.Xml.Linq;
 using EasyButtons;
 using FMODUnity;
 using MELRONIA;
-using QFSW.QC.Actions;
-using Steamworks;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
@@ -13,7 +11,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.VFX;
 using MimeRia.Character;
-using UnityEngine.Audio;
 using TMPro;
 
 /// <summary>

@@ -2,11 +2,11 @@ using UnityEngine;
 using MimeRia.Character;
 using UnityEngine.EventSystems;
 using System;
-using MimeRia.Character.CharacterBuff;
+using static MimeRia.Character.CharacterBuff;
 using System.Collections.Generic;
 using EasyButtons;
 using MimeRia.Engine;
-using MimeRia.Character.CharacterJauge;
+using static MimeRia.Character.CharacterJauge;
 using UnityEngine.Localization;
 
 public class MedicalBed : ControllerEngine

@@ -57,14 +57,14 @@ public class PannelManager : Singleton<PannelManager>
         public ControllerChar character;
         public SKILL skill;
         public bool disable;
-        public UnityActionString(UnityAction _action, LocalizedString _text = null, LocalizedString _tooltip = null, bool _disable = false, SKILL _skill = SKILL.NONE, ControllerChar _character = null)
+        public UnityActionString(UnityAction _action, LocalizedString _text = null, LocalizedString _tooltip = null, bool locked = false, SKILL skill = SKILL.NONE, ControllerChar character = null)
         {
             action = _action;
             text = _text;
             tooltip = _tooltip;
-            disable = _disable;
-            skill = _skill;
-            character = _character;
+            disable = locked;
+            this.skill = skill;
+            this.character = character;
         }
     }
 

@@ -1,5 +1,4 @@
 using EasyButtons;
-using MELRONIA.Engine;
 using MimeRia;
 using MimeRia.Engine;
 using UnityEngine;

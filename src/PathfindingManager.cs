@@ -1,20 +1,12 @@
 using EasyButtons;
-using MELRONIA.Engine;
-using MELRONIA.MonoSingleton;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using MimeRia.Camera;
 using MimeRia.Character;
 using MimeRia.Engine;
-using MimeRia.ItemSlot;
-using MimeRia.Managers;
-using MimeRia.SO;
-using MimeRia.UI.Element;
-using MimeRia.UI.Menu.Station;
 using UnityEngine.AI;
 using UnityEngine;
-using static MimeRia.Station.ConstructionData;
 
 public class PathfindingManager : Singleton<PathfindingManager>
 {

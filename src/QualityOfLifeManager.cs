@@ -1,4 +1,3 @@
-using MyBox;
 using System.Collections.Generic;
 using System.Linq;
 using MimeRia.Character;

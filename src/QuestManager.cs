@@ -54,7 +54,7 @@ public class QuestManager : Singleton<QuestManager>
     {
         public enum STYLE
         {
-            Percent,
+            Percentage,
             Fraction,
             Oneshot
         }
@@ -176,19 +176,19 @@ public class QuestManager : Singleton<QuestManager>
             {
                 new Goal(GOAL.STOCK_REPARATION_MAT, STYLE.Fraction),
                 new Goal(GOAL.LOOT_FLIGHT_COMPUTER, STYLE.Oneshot, completed: () => Singleton<RessourceManager>.Access.RessourceValue(RESSOURCES.FLIGHT_COMPUTER) > 0),
-                new Goal(GOAL.REPAIR_COCKPIT, STYLE.Percent, () => Singleton<GlobalRef>.Access.Navette.FrontProgress.Value, IsCompleted(new List<GOAL> { GOAL.STOCK_REPARATION_MAT, GOAL.LOOT_FLIGHT_COMPUTER }))
+                new Goal(GOAL.REPAIR_COCKPIT, STYLE.Percentage, () => Singleton<GlobalRef>.Access.Navette.FrontProgress.Value, IsCompleted(new List<GOAL> { GOAL.STOCK_REPARATION_MAT, GOAL.LOOT_FLIGHT_COMPUTER }))
             }),
             new Mission(MISSION.ENGINE, new List<Goal>()
             {
                 new Goal(GOAL.STOCK_ELECTRONIC_PART, STYLE.Fraction),
                 new Goal(GOAL.LOOT_THERMIC_SYSTEM, STYLE.Oneshot, completed: () => Singleton<RessourceManager>.Access.RessourceValue(RESSOURCES.THERMIC_SYSTEM) > 0),
-                new Goal(GOAL.REPAIR_ENGINE, STYLE.Percent, () => Singleton<GlobalRef>.Access.Navette.MiddleProgress.Value, IsCompleted(new List<GOAL> { GOAL.STOCK_ELECTRONIC_PART, GOAL.LOOT_THERMIC_SYSTEM }))
+                new Goal(GOAL.REPAIR_ENGINE, STYLE.Percentage, () => Singleton<GlobalRef>.Access.Navette.MiddleProgress.Value, IsCompleted(new List<GOAL> { GOAL.STOCK_ELECTRONIC_PART, GOAL.LOOT_THERMIC_SYSTEM }))
             }),
             new Mission(MISSION.SHIPS_HOLD, new List<Goal>()
             {
                 new Goal(GOAL.STOCK_BUILDING_MATERIAL, STYLE.Fraction),
                 new Goal(GOAL.LOOT_HYPERDRIVE_ENGINE, STYLE.Oneshot, completed: () => Singleton<RessourceManager>.Access.RessourceValue(RESSOURCES.HYPERDRIVE_ENGINE) > 0),
-                new Goal(GOAL.REPAIR_SHIPS_HOLD, STYLE.Percent, () => Singleton<GlobalRef>.Access.Navette.BackProgress.Value, IsCompleted(new List<GOAL> { GOAL.STOCK_BUILDING_MATERIAL, GOAL.LOOT_HYPERDRIVE_ENGINE }))
+                new Goal(GOAL.REPAIR_SHIPS_HOLD, STYLE.Percentage, () => Singleton<GlobalRef>.Access.Navette.BackProgress.Value, IsCompleted(new List<GOAL> { GOAL.STOCK_BUILDING_MATERIAL, GOAL.LOOT_HYPERDRIVE_ENGINE }))
             }),
             new Mission(MISSION.EMBARK_PLAYERS, new List<Goal>()
             {

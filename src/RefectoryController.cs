@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Animancer;
 using EasyButtons;
 using FMODUnity;
-using HighlightPlus;
 using MELRONIA;
 using QFSW.QC;
 using TMPro;
@@ -12,11 +10,9 @@ using MimeRia.Camera;
 using MimeRia.Character;
 using MimeRia.Engine;
 using UnityEngine;
-using MimeRia.Plugins.QuantumConsole;
 using UnityEngine.Events;
 using UnityEngine.Localization.SmartFormat;
 using UnityEngine.UI;
-using Blackboard = FlowCanvas.Blackboard;
 using Random = UnityEngine.Random;
 
 /// <summary>

@@ -4,12 +4,9 @@ using UnityEngine;
 using UnityEngine.AI;
 using MimeRia;
 using MimeRia.Character;
-using MimeRia.Data;
 using MimeRia.Engine;
-using MimeRia.Enums;
 using UnityEngine.Events;
 using TMPro;
-using MimeRia.Enviroment;
 
 public class RoverMove : ControllerEngine
 {

@@ -239,21 +239,21 @@ public class RoverMovement : ControllerEngine
         {
             // Seats[0] is the driver's seat throughout.
             if (!UsedSeats.ContainsValue(Seats[0]))
-                buttons.Add(new("Piloter ", character, actionTarget, () => true, action: SetStateByIndex(character, 0, isDelayable: true)));
+                buttons.Add(new("Piloter ", character, actionTarget, () => true, SetActionState: SetStateByIndex(character, 0, isDelayable: true)));
             else
-                buttons.Add(new(" Devenir pilote", character, actionTarget, () => true, action: SetStateByIndex(character, 1, isDelayable: true)));
+                buttons.Add(new(" Devenir pilote", character, actionTarget, () => true, SetActionState: SetStateByIndex(character, 1, isDelayable: true)));
 
-            buttons.Add(new("Devenir passager", character, actionTarget, () => true, action: SetStateByIndex(character, 2, isDelayable: true)));
+            buttons.Add(new("Devenir passager", character, actionTarget, () => true, SetActionState: SetStateByIndex(character, 2, isDelayable: true)));
         }
         else
         {
-            buttons.Add(new("Sortir ", character, actionTarget, () => true, action: () => LeaveRover(character)));
+            buttons.Add(new("Sortir ", character, actionTarget, () => true, SetActionState: () => LeaveRover(character)));
             if (UsedSeats[character] != Seats[0])
             {
                 if (UsedSeats.ContainsValue(Seats[0]))
-                    buttons.Add(new(" Remplacer le pilote", character, actionTarget, () => true, action: () => { SwapWithPilot(character); }));
+                    buttons.Add(new(" Remplacer le pilote", character, actionTarget, () => true, SetActionState: () => { SwapWithPilot(character); }));
                 else
-                    buttons.Add(new(" Passer pilote", character, actionTarget, () => true, action: () => EnterRover(character, 0)));
+                    buttons.Add(new(" Passer pilote", character, actionTarget, () => true, SetActionState: () => EnterRover(character, 0)));
             }
         }
         return buttons;
@@ -266,7 +266,7 @@ public class RoverMovement : ControllerEngine
     {
         // The condition and preview lambdas index UsedSeats directly, so they assume the character
         // is already seated when they are run.
-        var baseAction = new CharAction(character, this, condition: () => UsedSeats[character] != Seats[0], preview: () => UsedSeats.ContainsKey(character), secondCondition: null, symbol: null, triggerOnce: true, factor: SKILL.NONE, action: ACTION.NONE)
+        var baseAction = new CharAction(character, this, autoExitAction: () => UsedSeats[character] != Seats[0], ActionCanExit: () => UsedSeats.ContainsKey(character), CanEnterAction: null, symbol: null, canBeInjuried: true, skill: SKILL.NONE, action: ACTION.NONE)
             .Do(a => a.EnterTrigger += () => a.Symbol = ((bool)a.BlackBox["driving"]) ? Driving : Seated)
             .Do(a=>a.TriggerEachFrame+=()=>{
                 character.AddJaugeValue(JAUGE.OXYGEN,character.GetDecreaseJaugePerSec(JAUGE.OXYGEN) ); 

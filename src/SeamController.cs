@@ -7,8 +7,6 @@ using System.Text;
 using TMPro;
 using MimeRia.Character;
 using MimeRia.Engine;
-using MimeRia.Gameplay;
-using MimeRia.GameSetting;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;

@@ -1,4 +1,3 @@
-using MimeRia.Gameplay;
 using UnityEngine;
 
 /// <summary>

@@ -270,7 +270,7 @@ public class SettingsData
         Screen.SetResolution(resolution.resolution.x, resolution.resolution.y, Screen.fullScreenMode, resolution.refreshRate);
     }
 
-    public static void SetDisplayMode(FullScreenMode fullScreenMode)
+    public static void SetDisplayMode(UnityEngine.FullScreenMode fullScreenMode)
     {
         Screen.fullScreenMode = fullScreenMode;
     }
@@ -290,19 +290,19 @@ public class SettingsData
         return string.Empty;
     }
 
-    public static FullScreenMode GetFullScreenMode(FullScrMode mode)
+    public static UnityEngine.FullScreenMode GetFullScreenMode(FullScrMode mode)
     {
         switch (mode)
         {
             case FullScrMode.FULL:
-                return FullScreenMode.ExclusiveFullScreen;
+                return UnityEngine.FullScreenMode.ExclusiveFullScreen;
             case FullScrMode.BORDELESS:
-                return FullScreenMode.MaximizedWindow;
+                return UnityEngine.FullScreenMode.MaximizedWindow;
             case FullScrMode.WINDOWED:
-                return FullScreenMode.Windowed;
+                return UnityEngine.FullScreenMode.Windowed;
         }
 
         // Fallback for values outside the enum is borderless maximized window.
-        return FullScreenMode.MaximizedWindow;
+        return UnityEngine.FullScreenMode.MaximizedWindow;
     }
 }

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using MimeRia.Character;
-using MimeRia.Character.CharacterJauge;
+using static MimeRia.Character.CharacterJauge;
 using MimeRia.Engine;
 using UnityEngine;
 using UnityEngine.Events;
-using Utility.Easing;
 
 public class SportEngineController : ControllerEngine
 {
@@ -69,9 +68,9 @@ public class SportEngineController : ControllerEngine
                   character.transform.position = Vector3.MoveTowards(character.transform.position,Entrance.position,centerTranslatePower * Time.deltaTime);
                }
                , () => character.IsJaugeFull(JAUGE.MENTAL_HEALTH),
-               animation: IconeManager.Icone(ICON.ICON_ACTION_ATHLETICS),
+               symbol: IconeManager.Icone(ICON.ICON_ACTION_ATHLETICS),
                skill: SkillDoingSport,
-               currentAct: ACTION.SPORT)
+               action: ACTION.SPORT)
                .Do(a => a.EnterTrigger += () => a.SetBB("TotalMentalHealth", 0f))
                .Do(a => a.TriggerEachFrame += () => a.IncreamentBBFloat("TotalMentalHealth",Time.deltaTime * SportBonus / 60))
                .Do(a=> a.ExitTrigger += () =>
@@ -107,7 +106,7 @@ public class SportEngineController : ControllerEngine
 
             return action;
          case 1:
-            CharAction actionMuscu = ActionAnimationEnterExit(character,"","","",()=> false, null,0.1f,currentAct:ACTION.SPORT_MUSCU, alignRotation:true).Do(a =>
+            CharAction actionMuscu = ActionAnimationEnterExit(character,"","","",()=> false, null,0.1f,actionID:ACTION.SPORT_MUSCU, alignRotation:true).Do(a =>
             {
                a.Skill = SkillDoingSport;
                a.ExitTrigger += () =>

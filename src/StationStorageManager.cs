@@ -4,7 +4,6 @@ using UnityEngine.Events;
 
 using MimeRia.Character;
 using MimeRia.Room;
-using MimeRia.Managers;
 /// <summary>
 /// Singleton panel for the station's shared storage; its item grid is filled either by an explicit
 /// Initialize call or, failing that, in Start.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MimeRia.Character;
 using MimeRia.Engine;
-using MimeRia.GameSetting;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using MimeRia.GameSetting;
 using UnityEngine.VFX;
 using UnityEngine;
 

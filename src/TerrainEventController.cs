@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Localization;
-using QC;
 using System.Linq;
 using MimeRia.Character;
 using MimeRia;

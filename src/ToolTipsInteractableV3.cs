@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using MimeRia.UI;
 
 /// <summary>
 /// Interactable tooltip: level 1 after 0.1 s does nothing here, and level 2 builds the bubble after

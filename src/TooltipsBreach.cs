@@ -57,14 +57,14 @@ public class TooltipsBreach : ToolTipsInteractableV3
         bubble.AddHorizontalSpace(7);
         // Text is passed as delegates, so translation runs whenever the bubble reads it and
         // follows language changes.
-        bubble.AddCstShortText(getTitle, InfoBulleV2.FontType.GilroyBold, () => Color.white, isBold: false, forceCapitalize: false, isItalics: false, restrictScreen: false, isAutoSize: false, fontSize: 22);
+        bubble.AddCstShortText(getTitle, InfoBulleV2.FontType.GilroyBold, () => Color.white, upercase: false, italic: false, fontSize: 22);
 
         // Cost is read through a lambda, so the line reflects the wall's current cost rather than
         // a copy taken when the tooltip opens.
         bubble.AddLineCost(() => refBreach.Cost);
 
         bubble.AddYellowSeparator();
-        bubble.AddLongText(getDescription, Color.yellow, isItalics: false, forcedMaxWidth: 410, isBold: true, forceCapitalize: false, restrictToScreen: false, size: 20);
+        bubble.AddLongText(getDescription, Color.yellow, italic: false, textwidth: 410, bold: true, upercase: false, fontSize: 20);
         
         bubble.ToggleBubble(true);
 

@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using MimeRia.EngineReferences;
 using UnityEngine.Localization;
 using UnityEngine.UI;
 using MimeRia.Engine;
@@ -30,7 +29,7 @@ public class TooltipsEVA : ToolTipsEngine
         infobulle.AddNewLine();
         // The state line is green when the module holds a suit and red when it is empty,
         // re-evaluated each time the tooltip draws.
-        infobulle.AddCstShortText(() => LocalizationManager.Translate("Engine state", "STATE_EVA_MODULE_1", _refEva), isBold:true, fontType: InfoBulleV2.FontType.TitiliumBold, color: () => _refEva.HasEva.Value ? Color.green : Color.red);
+        infobulle.AddCstShortText(() => LocalizationManager.Translate("Engine state", "STATE_EVA_MODULE_1", _refEva), font: InfoBulleV2.FontType.TitiliumBold, color: () => _refEva.HasEva.Value ? Color.green : Color.red);
 
 
         AddEngineDescription(infobulle);
@@ -44,12 +43,12 @@ public class TooltipsEVA : ToolTipsEngine
         infobulle.ClearInfobulle();
         AddEngineName(infobulle);
 
-        infobulle.AddNewLine(isVertical:false);
+        infobulle.AddNewLine(horizontalLine: true);
             
         // The horizontal line still needs a VerticalLayoutGroup on the current child; its spacing
         // is reset to 0 so the larger title sits tight.
         infobulle.CurrentChild.GetComponent<VerticalLayoutGroup>().spacing = 0;
-        infobulle.AddCstShortText(() => LocalizationManager.Translate("Engine state", "STATE_EVA_MODULE_1", _refEva), isBold:true, fontType: InfoBulleV2.FontType.TitiliumBold, color: () => _refEva.HasEva.Value ? Color.green : Color.red, fontSize: 20);
+        infobulle.AddCstShortText(() => LocalizationManager.Translate("Engine state", "STATE_EVA_MODULE_1", _refEva), font: InfoBulleV2.FontType.TitiliumBold, color: () => _refEva.HasEva.Value ? Color.green : Color.red, fontSize: 20);
 
         AddEngineUpgrade(infobulle);
         AddEngineDescription(infobulle);

@@ -1,7 +1,5 @@
 using EasyButtons;
-using Localization;
 using MimeRia.Engine;
-using MimeRia.Others;
 using UnityEngine.Events;
 using UnityEngine.Localization;
 

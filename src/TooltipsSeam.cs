@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using MimeRia.Character;
 using MimeRia.Engine;
-using MimeRia.GameSetting;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;

@@ -8,12 +8,7 @@ using UnityEngine.Events;
 using System.Collections.Generic;
 using EasyButtons;
 using MimeRia.Clock;
-using Steamworks;
-using MimeRia.Commands;
-using MimeRia.Menu.UI;
-using UnityEngine.AddressableAssets;
 using MELRONIA;
-using MELRONIA.SECTION;
 
 /// <summary>
 /// Keeps the stream mode flag and shows the intro panel once the Game scene loads.

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using DG.Tweening;
-using MimeRia.InputSystem;
 
 public class TwitchSetSubController : UI_HelpBubble
 {

@@ -60,7 +60,7 @@ public class TyrolienneController : ControllerInteractable
         bubble.ClearInfobulle();
         bubble.referenceObject = this.transform;
         bubble.AddNewLine(Color.white, false, false, true, true, false);
-        bubble.AddCstShortText(() => GetText(), InfoBulleV2.FontType.TitiliumRegular, () => Color.green, isBold: true, forceCapitalize: false, isItalics: false, restrictScreen: false, isAutoSize: true, fontSize: 22);
+        bubble.AddCstShortText(() => GetText(), InfoBulleV2.FontType.TitiliumRegular, () => Color.green, upercase: false, italic: false, fontSize: 22);
 
         bubble.ToggleBubble(true);
 
@@ -185,7 +185,7 @@ public class TyrolienneController : ControllerInteractable
                 );
                
                 a.Add(
-                    character.RotateTowardSomething(character, otherPost.transform.position, _onRichPathEndTimerMultiplier: 0.5f)
+                    character.RotateTowardSomething(character, otherPost.transform.position, length: 0.5f)
                 );
                 a.Add(
                     CoroutineAction(character, () => _escaladeON, ACTION.NONE)

@@ -23,7 +23,7 @@ public class UIWorldManager : Singleton<UIWorldManager>
         // Danger icons use vertical fill. An explicit destroyCondition always replaces the
         // gauge-based default.
         script.Initialize(target, symbol, offset, null, Jauge, destroyCondition ?? (Jauge == null ? (Func<bool>)(() => false) : (() => Jauge() > 1)),
-            null, onClick, UnityEngine.UI.Image.FillMethod.Vertical, false);
+            onDestroy, onClick, UnityEngine.UI.Image.FillMethod.Vertical, false);
         return script;
     }
     public UI_IconeWorld NewIconEventTerrain(Transform target, Sprite symbol, Vector3 offset, System.Func<float> Jauge = null,

@@ -1,4 +1,3 @@
-using MELRONIA.Engine;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -8,7 +7,6 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.Localization;
 using UnityEngine.Localization.SmartFormat;
-using UnityEngine.Localization.SmartFormat.PersistentVariables;
 using UnityEngine.UI;
 
 public class UI_ActionDirButton : UI_HelpBubble, IPointerDownHandler
@@ -274,17 +272,17 @@ public class ActionButton
     public Action SpecificInfobullConstructor;
 
     public Sprite Icon;
-    public ActionButton(string name, MimeRia.Character.ControllerChar character, ControllerInteractable target, Func<bool> available = null,Func<string> tooltip = null, UnityAction onClick = null, SKILL skill = SKILL.NONE, Sprite icon = null)
+    public ActionButton(string name, MimeRia.Character.ControllerChar character, ControllerInteractable target, Func<bool> available = null,Func<string> tooltip = null, UnityAction SetActionState = null, SKILL skill = SKILL.NONE, Sprite symbol = null)
     {
         this.Name = name;
         this.Character = character;
         this.TargetInteraction = target;
-        this.OnClick = onClick;
+        this.OnClick = SetActionState;
         // A missing availability check means the action is always available.
         Available = available ?? (()=>true);
         Tooltip = tooltip;
         Skill = skill;
-        Icon = icon;
+        Icon = symbol;
     }
     /// <summary>
     /// Translates the name from the Action table, using acionTabName as the key.

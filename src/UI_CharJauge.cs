@@ -8,7 +8,6 @@ using UnityEngine.Localization.SmartFormat;
 using MELRONIA;
 using TMPro;
 using MimeRia.Character;
-using MimeRia.Skill;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Localization;

@@ -2,10 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using UnityEngine.Events;
-using MimeRia.Plugins;
 using DG.Tweening;
 using EasyButtons;
-using MimeRia.SaveSystem;
 
 /// <summary>
 /// Pause menu that wires each option button to its action and switches between the option, save and

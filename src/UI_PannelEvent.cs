@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MimeRia.GUI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

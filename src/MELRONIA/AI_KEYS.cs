@@ -136,7 +136,8 @@ namespace MELRONIA
 
         TWITCH_CHAT_REVENGE_DISCLAIMER,
         TWITCH_5MIN_LEFT,
-        TWITCH_1MIN_LEFT
+        TWITCH_1MIN_LEFT,
+        NONE
 
     }
 
@@ -155,7 +156,8 @@ namespace MELRONIA
         PLASTIC,
         LIQUID,
         CONTINUE,
-        IS_NULL
+        IS_NULL,
+        BASE_INSIDE_STATION
     }
 
 }

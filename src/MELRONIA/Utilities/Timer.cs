@@ -11,6 +11,7 @@ namespace MELRONIA.Utilities
             STARTED,
             CONTINUE_TO_NEXT,
             DONE,
+            INIT = READY
         }
 
         public Timer(int value) { this.value = value; }

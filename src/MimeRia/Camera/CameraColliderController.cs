@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using MimeRia.Character;
-using MimeRia.Powermap;
 
 namespace MimeRia.Camera
 {

@@ -40,22 +40,26 @@ namespace MimeRia.Character
 		public float Timer;
 
 		public CharAction(ControllerChar character, ControllerInteractable actionTarget,
-		                  UnityAction enterTrigger       = null, UnityAction exitTrigger = null,
-		                  UnityAction triggerEachFrame   = null, Func<bool> autoExitAction = null,
-		                  Func<bool> actionCanExit = null, Func<bool> canEnterAction = null, string animationToCrossFade = "", bool autoReservation = true, Sprite symbol = null, Func<float> jaugeParameter = null, bool canBeInjuried = true, SKILL skill = SKILL.NONE, ACTION actionID = ACTION.NONE)
+		                  UnityAction EnterTrigger       = null, UnityAction ExitTheTrigger = null,
+		                  UnityAction TriggerAction      = null, Func<bool> autoExitAction = null,
+		                  Func<bool> ActionCanExit = null, Func<bool> CanEnterAction = null, string animationName = "", bool AutoReservation = true, Sprite symbol = null, Func<float> JaugeParameter = null, bool canBeInjuried = true, SKILL skill = SKILL.NONE, ACTION actionID = ACTION.NONE,
+		                  UnityAction EnterAction = null, ACTION action = ACTION.NONE, ACTION actionType = ACTION.NONE, bool interuptable = true, bool IsStoppable = true,
+		                  bool displaySkillbar = false, bool effectSkill = true, bool animWhenEntering = true)
 		{
+			// action and actionType are other callers' names for actionID.
+			if (actionID == ACTION.NONE) actionID = action != ACTION.NONE ? action : actionType;
 			Character = character;
 			ActionTarget = actionTarget;
-			AutoReservation = autoReservation;
+			this.AutoReservation = AutoReservation;
 			Skill = skill;
 			Symbol = symbol;
 			// Reservation is checked when the action starts, not when it is built, so
 			// WithoutResevation called later in the chain still turns it off.
-			EnterTrigger += () =>
+			this.EnterTrigger += () =>
 			{
-				if (animationToCrossFade != "")
-					Character.AnimController.CrossFadeOnAnimation(animationToCrossFade, 0.15f);
-				if (AutoReservation)
+				if (animWhenEntering && animationName != "")
+					Character.AnimController.CrossFadeOnAnimation(animationName, 0.15f);
+				if (this.AutoReservation)
 				{
 					// If the target was taken after the action was queued, the character goes idle
 					// instead of sharing it; the caller's enter callback still runs afterwards.
@@ -70,7 +74,8 @@ namespace MimeRia.Character
 					}
 				}
 
-				enterTrigger?.Invoke();
+				EnterTrigger?.Invoke();
+				EnterAction?.Invoke();
 			};
 			ExitTrigger += () =>
 			{
@@ -78,32 +83,33 @@ namespace MimeRia.Character
 					Character.AnimController.TriggerActionEnd();
 				// Both reservations are cleared on exit even when enter found the target busy and
 				// reserved nothing, so another holder's reservation can be released.
-				if (AutoReservation)
+				if (this.AutoReservation)
 				{
 					Character.IsReserved.Value = false;
 					ActionTarget.IsReserved.Value = false;
 				}
 
-				exitTrigger?.Invoke();
+				ExitTheTrigger?.Invoke();
 			};
 			TriggerEachFrame += () =>
 			{
 				// Timer accumulates the character's own delta time, while skill experience below
 				// uses the global Time.deltaTime.
 				Timer += Character.GetDeltaTime();
-				triggerEachFrame?.Invoke();
+				TriggerAction?.Invoke();
 				// Find returns null when the character has no entry for this skill, so every skill
 				// passed in must exist in Competence.
-				if (Skill != SKILL.NONE)
+				if (effectSkill && Skill != SKILL.NONE)
 					Character.CharacterStats.Competence
 						.Find(c => c.Competence == Skill).AddExperience(Time.deltaTime);
 			};
 			AutoExitAction = autoExitAction ?? (() => false);
-			ActionCanExit = actionCanExit ?? (() => true);
+			// Unless told otherwise the action can be interrupted (exited on a new order).
+			this.ActionCanExit = ActionCanExit ?? (() => interuptable && IsStoppable);
 			// By default an action can only start on a free target.
-			CanEnterAction = canEnterAction ?? (() => ActionTarget.IsReserved.Value == false);
-			// -1 means the action has no gauge value to show.
-			JaugeParameter = jaugeParameter ?? (() => -1f);
+			this.CanEnterAction = CanEnterAction ?? (() => ActionTarget.IsReserved.Value == false);
+			// -1 means the action has no gauge value to show; displaySkillbar shows an empty one.
+			this.JaugeParameter = JaugeParameter ?? (() => displaySkillbar ? 0f : -1f);
 
 			
 			//CHECK DES BUFFS DE PROBA

@@ -1,5 +1,4 @@
 using EasyButtons;
-using P3D;
 using System.Collections.Generic;
 using System;
 using System.Linq;

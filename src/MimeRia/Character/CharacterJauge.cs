@@ -10,7 +10,6 @@ using UnityEngine.VFX;
 using UnityEngine.Localization;
 using DG.Tweening;
 using UnityEngine.UI;
-using static MimeRia.GlobalRef;
 
 namespace MimeRia.Character
 {
@@ -127,11 +126,27 @@ namespace MimeRia.Character
                 get
                 {
                     if (this._jaugePreview == null) return () => new SJaugePreview(0, 1);
-                    return () => new SJaugePreview(Mathf.Min(this._jaugePreview().GainJauge, this.CurrentJaugeCapage()), this._jaugePreview().NumberArrow);
+                    return () =>
+                    {
+                        // A relative gain is turned into the value the gauge goes up to.
+                        SJaugePreview preview = this._jaugePreview();
+                        float gain = preview.PreviewType == JaugePreviewType.Relative && preview.GainJauge > 0 ? this.Jauge.Value + preview.GainJauge : preview.GainJauge;
+                        return new SJaugePreview(Mathf.Min(gain, this.CurrentJaugeCapage()), preview.NumberArrow);
+                    };
                 }
                 set => _jaugePreview = value;
             }
             
+            /// <summary>
+            /// Transform: the gain is the value the gauge goes to. Relative: the gain is added to
+            /// the current value.
+            /// </summary>
+            public enum JaugePreviewType
+            {
+                Transform,
+                Relative
+            }
+
             public class SJaugePreview
             {
                 public float GainJauge;
@@ -141,6 +156,21 @@ namespace MimeRia.Character
                 {
                     GainJauge = gainJauge;
                     NumberArrow = numberArrow;
+                }
+
+                public JaugePreviewType PreviewType;
+
+                public SJaugePreview(float gainJauge, JaugePreviewType previewType) : this(gainJauge)
+                {
+                    PreviewType = previewType;
+                }
+
+                /// <summary>
+                /// The gauge goes up to percentage (more) or down to it from full (less, a
+                /// negative gain).
+                /// </summary>
+                public SJaugePreview(float percentage, DELTA_PREVIEW deltaPreview) : this(deltaPreview == DELTA_PREVIEW.less ? percentage - 100f : percentage)
+                {
                 }
             }
             

@@ -3,14 +3,10 @@ using UnityEngine;
 using EasyButtons;
 using QFSW.QC;
 using System.Linq;
-using CharacterJauge;
-using CharacterBuff;
 
-using MimeRia.Player;
 using System;
 using System.Collections.Generic;
 using MimeRia.Camera;
-using MimeRia.Save;
 
 namespace MimeRia.Character
 {

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using DungeonArchitect.Tranquiless;
 using EasyButtons;
-using EPOOutline;
 using MELRONIA;
 using MimeRia.Camera;
-using MimeRia.Plugins.Steam;
 using MimeRia.Room;
 using UnityEngine;
 using UnityEngine.AI;
@@ -95,6 +92,11 @@ namespace MimeRia.Character
 		{
 			get { return Inventory.NumberItem(ITEM.ZIPLINE).ToString("F0"); }
 		}
+
+		/// <summary>
+		/// Time this character lived through since the last frame.
+		/// </summary>
+		public float GetDeltaTime() => Time.deltaTime;
 
 		public float CurrentOxygen()
 		{
@@ -745,7 +747,7 @@ namespace MimeRia.Character
 							// per-second decrease, so the net rate stays 100/length. Nothing is
 							// added until the "Laying sleeping" state is reached.
 							AddJaugeValue(JAUGE.TIREDNESS, (Time.deltaTime * 100 / SleepOnFloorLength) + (Time.deltaTime * GetDecreaseJaugePerSec(JAUGE.TIREDNESS)));
-						}, CanExitAction: () => GetJaugeValue(JAUGE.TIREDNESS).Value > capageSleepFloot || IsJaugeFull(JAUGE.TIREDNESS),
+						}, autoExitAction: () => GetJaugeValue(JAUGE.TIREDNESS).Value > capageSleepFloot || IsJaugeFull(JAUGE.TIREDNESS),
 						animationName: "sleep in floor start",
 						symbol: IconeManager.Icone(ICON.ICON_ACTION_SLEEP), JaugeParameter: () => GetJaugeValue(JAUGE.TIREDNESS).Value,
 						actionType: ACTION.SLEEP_ON_GROUND)
@@ -787,8 +789,8 @@ namespace MimeRia.Character
 								JumpController.ParabolaPoints.Last().z);
 						})
 						.AddGostPoints(JumpController.ParabolaPoints));
-					listJump.Add(character.CoroutineAction(character, UntilAccomplished: () => JumpController._JumpON,
-							actionType: ACTION.NONE)
+					listJump.Add(character.CoroutineAction(character, coroutine: () => JumpController._JumpON,
+							actionID: ACTION.NONE)
 						.Do(a => a.CanEnterAction += () => GetJaugeValue(JAUGE.HUNGER).Get() > 20 && !CharHasBuff(BUFFNAME.FRACTURE))
 						.Do(a => a.EnterTrigger += () =>
 						{
@@ -1002,9 +1004,9 @@ namespace MimeRia.Character
 							{
 								Singleton<NotificationManager>.Access.NewNotification(-1, IconeManager.Icone(ICON.BURNING_SKULL),
 									null, () => { Singleton<CameraController>.Access.CenterCamera(character.transform.position); },
-									title: "", description: LocalizationManager.Translate("InteractableDescription",
-										"NOTIF_MADNESS", this), priority: 1,
-									deleteOnclick: true, closeIfStateChanged: () => !character.CharHasBuff(BUFFNAME.MADNESS));
+									compteur: "", text: LocalizationManager.Translate("InteractableDescription",
+										"NOTIF_MADNESS", this), colorStyle: 1,
+									conditionToDestroy: () => !character.CharHasBuff(BUFFNAME.MADNESS));
 								character.AnimController.CrossFadeOnAnimation("anim_dispressed_start", .2f);
 								Singleton<Dialogues>.Access.PlayCharacter(character, CHAR_KEYS.MORAL_PROSTRATE_POSE);
 							},

@@ -64,7 +64,7 @@ namespace MimeRia.Character
             // The gauge is read as a percentage, so 50 fills the icon halfway. The icon ends
             // itself when the character dies or the action stops reporting progress.
             UI_IconeWorld _headUI = Singleton<UIWorldManager>.Access.NewIconAction(HeadIconePosition, RefChar.CurrentAction.Symbol, Vector3.zero, () => RefChar.CurrentAction.JaugeParameter() / 100f, () => { return !RefChar.CharacterIsAlive.Value || RefChar.CurrentAction.JaugeParameter() == -1; },
-             onEndEventMethodName: RemoveHeadUI);
+             onDestroy: RemoveHeadUI);
 
             headUIs.Add(_headUI);
 
@@ -75,7 +75,7 @@ namespace MimeRia.Character
         {
             // A danger icon ends on its own once its gauge reaches 1 or more, so the jauge
             // delegate must return a 0 to 1 ratio.
-            UI_IconeWorld _headUI = Singleton<UIWorldManager>.Access.NewIconDanger(HeadIconePosition, symbol, Vector3.zero, jauge, () => { return jauge() >= 1; }, onEndEventMethodName: RemoveHeadUI);
+            UI_IconeWorld _headUI = Singleton<UIWorldManager>.Access.NewIconDanger(HeadIconePosition, symbol, Vector3.zero, jauge, () => { return jauge() >= 1; }, onDestroy: RemoveHeadUI);
 
             // The border icon follows the head icon's colour and removes itself once the head icon
             // has been destroyed.

@@ -1,11 +1,7 @@
 using DG.Tweening;
 using MimeRia;
-using MimeRia.CodeTutorial;
 using UnityEngine.Localization;
-using MimeRia.UI.KiwiCount;
-using MimeRia.Utility;
 using UnityEngine;
-using MimeRia.Cinematics;
 using EasyButtons;
 
 namespace MimeRia.Clock

@@ -1,13 +1,10 @@
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using EasyButtons;
 using FMODUnity;
 using QFSW.QC;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MimeRia.AI;
 using MimeRia.Character;
 using MimeRia.Room;
 using UnityEngine;

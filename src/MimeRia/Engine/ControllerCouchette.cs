@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using EasyButtons;
-using MimeRia.Audio;
 using MimeRia.Character;
-using MimeRia.Navigation;
 using UnityEngine;
 using UnityEngine.AI;
 

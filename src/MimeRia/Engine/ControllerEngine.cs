@@ -1,6 +1,5 @@
 using DG.Tweening;
 using MimeRia.Character;
-using MimeRia.CodeTutorial;
 using MimeRia.Room;
 using MimeRia.Slot;
 using EasyButtons;

@@ -2,14 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using EasyButtons;
-using QFSW.QC.Actions;
 using MimeRia.Character;
 using MimeRia.Room;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Localization;
-using UnityEngine.Networking.PlayerConnection;
-using Action = QFSW.QC.Actions.Action;
 
 namespace MimeRia.Engine
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using EasyButtons;
 using QFSW.QC;
-using MimeRia.Audio;
 using MimeRia.Character;
 using UnityEngine;
 using UnityEngine.Serialization;

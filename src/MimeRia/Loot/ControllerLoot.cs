@@ -5,8 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using MimeRia.Camera;
-using MimeRia.Cinematics;
-using MimeRia.CodeTutorial;
 using MimeRia.Character;
 using MimeRia.Engine;
 using UnityEngine;
@@ -151,9 +149,9 @@ namespace MimeRia.Loot
 								!Inventory.Slots.TrueForAll(i => i.IsEmpty)) ? "" :
 								" (" + LocalizationManager.Translate("MainUI", "LOOT_EMPTY") + ")"),
 						character, actionTarget, () => (true),
-						SetStateByIndex(character, Model == MODELOOT.RESSOURCE ? 0 : 1,
-							reachable: false, forceBool: false,
-							startAfter: -1, regardlessNbActions: true), icon: IconeManager.Icone(ICON.ICON_ACTION_SEARCH)));
+						SetActionState: SetStateByIndex(character, Model == MODELOOT.RESSOURCE ? 0 : 1,
+							selectedChar: false, loadingMode: false,
+							position: -1, forceProgrammation: true), symbol: IconeManager.Icone(ICON.ICON_ACTION_SEARCH)));
 				 
 			return actions;
 		}
@@ -165,7 +163,7 @@ namespace MimeRia.Loot
 			{
 				case 0: //Search
 					return new CharAction(character, this,
-					onComplete: delegate ()
+					EnterTrigger: delegate ()
 					{
 						// Unity's overloaded == is true once the object is destroyed, so a
 						// completion that fires after the crate is gone does nothing.
@@ -192,31 +190,31 @@ namespace MimeRia.Loot
 						LootManager.Access.RemoveElement(this);
 						Destroy(gameObject); 
 					},
-					debutHitReploy: null,
-					debutPreparation: null,
-					succeedCondition: () => (true),
-					precondition: null,
-					availableCondition: null,
-					animation: "",
-					showActionBubble: true,
-					sprite: IconeManager.Icone(ICON.ICON_ACTION_SEARCH)).AddMoveToAndAlignTo();
+					ExitTheTrigger: null,
+					TriggerAction: null,
+					autoExitAction: () => (true),
+					ActionCanExit: null,
+					CanEnterAction: null,
+					animationName: "",
+					AutoReservation: true,
+					symbol: IconeManager.Icone(ICON.ICON_ACTION_SEARCH)).AddMoveToAndAlignTo();
 
 				case 1: //Open
 					return new CharAction(character, this,
-					onComplete: delegate ()
+					EnterTrigger: delegate ()
 					{
 						PannelManager.Access.OpenLootPanel(Inventory, character, 12);
 						Singleton<IAController>.Access.Unlock(IAController.TUTO.INVENTORY);
 						HasOpened.Value = true; PlayAnimationOpen();
 					},
-					debutHitReploy: null,
-					debutPreparation: null,
-					succeedCondition: () => (!PannelManager.Access.IsUILootInventory()),
-					precondition: null,
-					availableCondition: null,
-					animation: "",
-					showActionBubble: true,
-					sprite: IconeManager.Icone(ICON.ICON_ACTION_SEARCH)).AddMoveToAndAlignTo();
+					ExitTheTrigger: null,
+					TriggerAction: null,
+					autoExitAction: () => (!PannelManager.Access.IsUILootInventory()),
+					ActionCanExit: null,
+					CanEnterAction: null,
+					animationName: "",
+					AutoReservation: true,
+					symbol: IconeManager.Icone(ICON.ICON_ACTION_SEARCH)).AddMoveToAndAlignTo();
 			}
 			return new List<CharAction>();
 		}
@@ -314,12 +312,7 @@ namespace MimeRia.Loot
 			// shown.
 			if (Model == MODELOOT.RESSOURCE || Inventory.Slots.Exists(i => !i.IsEmpty)) return;
 			InfoBulleV2.Access.ClearInfobulle();
-			InfoBulleV2.Access.AddNewLine(
-					txtColor: Color.white,
-					separator: false,
-					cst: false,
-					isShortText: true,
-					isLongText: false);
+			InfoBulleV2.Access.AddNewLine(Color.white);
 
 			InfoBulleV2.Access.AddCstShortText(() => " (" + LocalizationManager.Translate("MainUI", "LOOT_EMPTY") + ")",
 				InfoBulleV2.FontType.GilroyBold,

@@ -156,7 +156,7 @@ namespace MimeRia.Seism
                 _breachNumberCentering = 0;
             }
 
-            CameraController.Access.CenterCamera(AllBreach[_breachNumberCentering].transform.position, ignoreCameraAngle: true);
+            CameraController.Access.CenterCamera(AllBreach[_breachNumberCentering].transform.position);
         }
 
         public void ActiveProtectorAnim(bool value)

@@ -2,17 +2,14 @@ using System.Collections;
 using System.Collections.Generic;
 using MimeRia.Character;
 using MimeRia.Clock;
-using MimeRia.MapIsland;
 using MimeRia.Room;
 using MELRONIA;
 using TMPro;
 using UnityEngine.Events;
-using UI_Common;
 using UnityEngine;
 using UnityEngine.Localization;
 using DG.Tweening;
 using EasyButtons;
-using MimeRia.Weather;
 using UnityEngine.VFX;
 
 namespace MimeRia.StormEM {

@@ -52,7 +52,7 @@ namespace MimeRia.TerrainEvent
                             OnExcavation(character);
                         },
                         () => { return ExcavationProgression.Value == 100; }, null, null, "", true, SymbolExcavation,
-                        function: () => { return ExcavationProgression.Value; }, stopAtEnd: true, action : ACTION.CLEAR)
+                        JaugeParameter: () => { return ExcavationProgression.Value; }, action : ACTION.CLEAR)
                     };
             }
 

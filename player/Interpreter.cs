@@ -1,0 +1,230 @@
+// The player's typed commands: the part of Unity's input and event system that a scene would play.
+// Each command is followed by one frame.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Pointer = UnityEngine.UI.Pointer;
+
+namespace Player
+{
+    public class Interpreter
+    {
+        private readonly TextWriter output;
+
+        public Interpreter(TextWriter output)
+        {
+            this.output = output;
+        }
+
+        public void Run(TextReader input)
+        {
+            string line;
+            while (!Host.QuitRequested && (line = input.ReadLine()) != null)
+            {
+                if (!Execute(line))
+                {
+                    break;
+                }
+            }
+        }
+
+        /// <summary>Runs one command and the frame after it; false when the command ends the program.</summary>
+        public bool Execute(string line)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+            {
+                return true;
+            }
+            string rest = line.Trim().Substring(words[0].Length).Trim();
+            try
+            {
+                switch (words[0])
+                {
+                    case "quit":
+                        return false;
+                    case "frames":
+                        Host.RunFrames(int.Parse(words[1]) - 1);
+                        break;
+                    case "scene":
+                        output.WriteLine(SceneManager.GetActiveScene().name);
+                        break;
+                    case "show":
+                        Show(words.Length > 1 ? Resolve(words[1]).transform : null);
+                        break;
+                    case "click":
+                        Pointer.Click(Resolve(words[1]), words.Length > 2 && words[2] == "right");
+                        break;
+                    case "hover":
+                        Pointer.Enter(Resolve(words[1]));
+                        break;
+                    case "unhover":
+                        Pointer.Exit(Resolve(words[1]));
+                        break;
+                    case "drag":
+                        Pointer.Drag(Resolve(words[1]), Resolve(words[2]));
+                        break;
+                    case "set":
+                        Set(Resolve(words[1]), rest.Substring(words[1].Length).Trim());
+                        break;
+                    case "key":
+                        Host.Hold(words[1]);
+                        break;
+                    case "point":
+                        Vector3 world = new Vector3(Number(words[1]), Number(words[2]), Number(words[3]));
+                        Host.MousePosition = UnityEngine.Camera.main.WorldToScreenPoint(world);
+                        break;
+                    case "call":
+                        Call(words[1], words.Skip(2).ToArray());
+                        break;
+                    default:
+                        output.WriteLine("unknown command: " + words[0]);
+                        return true;
+                }
+            }
+            catch (Exception e)
+            {
+                output.WriteLine("! " + words[0] + ": " + e.Message);
+            }
+            Host.RunFrames(1);
+            return !Host.QuitRequested;
+        }
+
+        private static float Number(string text)
+        {
+            return float.Parse(text, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The active object at a hierarchy path such as /Canvas/Menu/NewGame.</summary>
+        public static GameObject Resolve(string path)
+        {
+            string[] parts = path.Trim('/').Split('/');
+            foreach (GameObject root in SceneRoots())
+            {
+                if (root.name != parts[0])
+                {
+                    continue;
+                }
+                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
+                if (t != null && t.gameObject.activeInHierarchy)
+                {
+                    return t.gameObject;
+                }
+            }
+            throw new ArgumentException("no active object at " + path);
+        }
+
+        private static GameObject[] SceneRoots()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject).ToArray();
+        }
+
+        private static void Set(GameObject go, string value)
+        {
+            if (go.GetComponent<Slider>() is Slider slider)
+            {
+                slider.value = Number(value);
+            }
+            else if (go.GetComponent<Toggle>() is Toggle toggle)
+            {
+                toggle.isOn = bool.Parse(value);
+            }
+            else if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown tmpDropdown)
+            {
+                tmpDropdown.value = int.Parse(value);
+            }
+            else if (go.GetComponent<Dropdown>() is Dropdown dropdown)
+            {
+                dropdown.value = int.Parse(value);
+            }
+            else if (go.GetComponent<TMP_InputField>() is TMP_InputField field)
+            {
+                field.text = value;
+            }
+            else
+            {
+                throw new ArgumentException(go.name + " has no control to set");
+            }
+        }
+
+        private void Call(string target, string[] args)
+        {
+            int dot = target.LastIndexOf('.');
+            string typeName = target.Substring(0, dot);
+            string methodName = target.Substring(dot + 1);
+            Type type = typeof(GameScene).Assembly.GetReferencedAssemblies()
+                .Select(Assembly.Load)
+                .SelectMany(a => a.GetTypes())
+                .First(t => t.Name == typeName || t.FullName == typeName);
+            UnityEngine.Object component = UnityEngine.Object.FindObjectOfType(type);
+            if (component == null)
+            {
+                throw new ArgumentException("no active " + typeName);
+            }
+            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+            ParameterInfo[] parameters = method.GetParameters();
+            object[] values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            object result = method.Invoke(method.IsStatic ? null : component, values);
+            if (result is System.Collections.IEnumerator routine && component is MonoBehaviour mb)
+            {
+                mb.StartCoroutine(routine);
+            }
+        }
+
+        private static object Convert(string text, Type type)
+        {
+            if (type == typeof(string))
+            {
+                return text;
+            }
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, text, true);
+            }
+            if (type == typeof(GameObject))
+            {
+                return Resolve(text);
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                return Resolve(text).GetComponent(type);
+            }
+            return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        }
+
+        private void Show(Transform from)
+        {
+            foreach (Transform root in from == null ? SceneRoots().Select(g => g.transform) : new[] { from })
+            {
+                Show(root, 0);
+            }
+        }
+
+        private void Show(Transform t, int depth)
+        {
+            if (!t.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            StringBuilder lineText = new StringBuilder(new string(' ', depth * 2) + t.name);
+            string text = t.GetComponent<TMP_Text>()?.text;
+            if (!string.IsNullOrEmpty(text))
+            {
+                lineText.Append(": " + text.Replace("\n", " "));
+            }
+            output.WriteLine(lineText);
+            foreach (Transform child in t)
+            {
+                Show(child, depth + 1);
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// The "Main menu" scene, built in code as the scene file would hold it.
+namespace Player
+{
+    public static class MainMenuScene
+    {
+        public static void Build()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The states of the station's construction terminal; each value is the action index passed to
+/// ControllerConstructor.PossibleActionByIndex.
+/// </summary>
+public enum ConstructionState
+{
+    Construct,
+    RelaunchReactor
+}

@@ -1,0 +1,48 @@
+// Stand-in for Unity's UnityEngine.ResourceManagement.AsyncOperations.AsyncOperationHandle<T>
+// (Addressables/Localization): an operation that is already complete when handed out, so a
+// coroutine that yields it goes on at once.
+using System.Collections;
+
+namespace UnityEngine.ResourceManagement.AsyncOperations
+{
+    public enum AsyncOperationStatus
+    {
+        None,
+        Succeeded,
+        Failed
+    }
+
+    public struct AsyncOperationHandle<TObject> : IEnumerator
+    {
+        public AsyncOperationHandle(TObject result)
+        {
+            Result = result;
+        }
+
+        public TObject Result { get; }
+
+        public bool IsDone
+        {
+            get { return true; }
+        }
+
+        public AsyncOperationStatus Status
+        {
+            get { return AsyncOperationStatus.Succeeded; }
+        }
+
+        object IEnumerator.Current
+        {
+            get { return null; }
+        }
+
+        bool IEnumerator.MoveNext()
+        {
+            return !IsDone;
+        }
+
+        void IEnumerator.Reset()
+        {
+        }
+    }
+}

@@ -1,0 +1,371 @@
+// Stand-in only (no Unity counterpart): the engine's host loop. It keeps the live objects, runs
+// frames (Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end of frame, destroys), loads
+// the scenes that the player registers, and holds the player's mouse and held keys.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        internal const string DontDestroyScene = "DontDestroyOnLoad";
+        private static readonly List<GameObject> objects = new List<GameObject>();
+        private static readonly List<(Object target, float at)> toDestroy = new List<(Object, float)>();
+        private static readonly Dictionary<string, (int index, Action build)> scenes = new Dictionary<string, (int, Action)>();
+        private static readonly HashSet<string> held = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private static readonly List<Component> deferred = new List<Component>();
+        private static int deferDepth;
+        private static (string name, AsyncOperation op, bool async)? pendingScene;
+
+        internal static string ActiveSceneName = "";
+        internal static bool Deferring
+        {
+            get { return deferDepth > 0; }
+        }
+
+        /// <summary>The folder behind Application.persistentDataPath.</summary>
+        public static string DataPath { get; set; } = Path.GetFullPath("userdata");
+
+        /// <summary>The mouse position in screen pixels (the player's `point` command).</summary>
+        public static Vector3 MousePosition { get; set; }
+
+        public static bool QuitRequested { get; internal set; }
+
+        public static bool IsHeld(string name)
+        {
+            return held.Contains(name);
+        }
+
+        public static bool AnyHeld
+        {
+            get { return held.Count > 0; }
+        }
+
+        /// <summary>Holds a key or input action down for the next frame.</summary>
+        public static void Hold(string name)
+        {
+            held.Add(name);
+        }
+
+        public static void RegisterScene(string name, int buildIndex, Action build)
+        {
+            scenes[name] = (buildIndex, build);
+        }
+
+        internal static string SceneName(int buildIndex)
+        {
+            return scenes.First(s => s.Value.index == buildIndex).Key;
+        }
+
+        internal static int BuildIndex(string name)
+        {
+            return scenes.TryGetValue(name, out var s) ? s.index : -1;
+        }
+
+        /// <summary>Builds objects as a scene file would: values are set before Awake and OnEnable run.</summary>
+        public static void Build(Action build)
+        {
+            deferDepth++;
+            int from = objects.Count;
+            try
+            {
+                build();
+            }
+            finally
+            {
+                deferDepth--;
+            }
+            if (deferDepth == 0)
+            {
+                foreach (GameObject go in objects.Skip(from).ToList())
+                {
+                    if (go.activeInHierarchy)
+                    {
+                        foreach (Component c in go.components.ToList())
+                        {
+                            Lifecycle.Wake(c);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>Keeps a prefab: inactive and outside every scene; its copies start active.</summary>
+        public static GameObject Prefab(GameObject go)
+        {
+            go.isPrefabAsset = true;
+            go.active = false;
+            go.sceneName = null;
+            return go;
+        }
+
+        internal static void Register(GameObject go)
+        {
+            objects.Add(go);
+        }
+
+        internal static IEnumerable<GameObject> Roots()
+        {
+            return objects.Where(g => !g.destroyed && g.transform.parent == null && !g.isPrefabAsset && g.sceneName != null).ToList();
+        }
+
+        private static bool InScene(GameObject g)
+        {
+            return !g.destroyed && !g.transform.root.gameObject.isPrefabAsset && g.transform.root.gameObject.sceneName != null;
+        }
+
+        internal static IEnumerable<GameObject> SceneGameObjects(bool includeInactive)
+        {
+            return objects.Where(g => InScene(g) && (includeInactive || g.activeInHierarchy)).ToList();
+        }
+
+        internal static IEnumerable<Object> SceneObjects(bool includeInactive)
+        {
+            foreach (GameObject g in SceneGameObjects(includeInactive))
+            {
+                yield return g;
+                foreach (Component c in g.components.ToList())
+                {
+                    if (c && (includeInactive || !(c is Behaviour b) || b.isEnabled))
+                    {
+                        yield return c;
+                    }
+                }
+            }
+        }
+
+        internal static void ScheduleDestroy(Object target, float delay)
+        {
+            toDestroy.Add((target, Time.time + delay));
+        }
+
+        internal static void DestroyNow(Object target)
+        {
+            if (target is GameObject go)
+            {
+                foreach (Transform t in go.transform.Subtree().Reverse().ToList())
+                {
+                    DestroyOne(t.gameObject);
+                }
+                go.transform.SetParent(null, false);
+            }
+            else if (target is Component c)
+            {
+                if (c is Transform)
+                {
+                    DestroyNow(c.gameObject);
+                    return;
+                }
+                DestroyComponent(c);
+                c.gameObject.components.Remove(c);
+            }
+            else
+            {
+                target.destroyed = true;
+            }
+        }
+
+        private static void DestroyOne(GameObject go)
+        {
+            if (go.destroyed)
+            {
+                return;
+            }
+            foreach (Component c in go.components.ToList())
+            {
+                DestroyComponent(c);
+            }
+            go.destroyed = true;
+            objects.Remove(go);
+        }
+
+        private static void DestroyComponent(Component c)
+        {
+            if (c.destroyed)
+            {
+                return;
+            }
+            if (c is MonoBehaviour mb)
+            {
+                mb.StopAllCoroutines();
+                mb.CancelInvoke();
+            }
+            if (c.awoken && c.gameObject.activeInHierarchy && c is Behaviour b && b.isEnabled)
+            {
+                Lifecycle.Call(c, "OnDisable");
+            }
+            if (c.awoken)
+            {
+                Lifecycle.Call(c, "OnDestroy");
+            }
+            c.destroyed = true;
+        }
+
+        private static List<MonoBehaviour> Running()
+        {
+            return objects.Where(g => g.activeInHierarchy && InScene(g))
+                .SelectMany(g => g.components.OfType<MonoBehaviour>())
+                .Where(b => b.isEnabled && !b.destroyed)
+                .ToList();
+        }
+
+        private static void Each(string message, List<MonoBehaviour> list)
+        {
+            foreach (MonoBehaviour b in list)
+            {
+                if (b.isActiveAndEnabled && !b.destroyed && Lifecycle.Has(b, message))
+                {
+                    Lifecycle.Call(b, message);
+                }
+            }
+        }
+
+        public static void RunFrames(int count)
+        {
+            for (int i = 0; i < count && !QuitRequested; i++)
+            {
+                Frame();
+            }
+        }
+
+        private static void Frame()
+        {
+            Time.Advance();
+            foreach (MonoBehaviour b in Running().Where(b => !b.started))
+            {
+                if (b.isActiveAndEnabled && !b.started)
+                {
+                    b.started = true;
+                    Lifecycle.Call(b, "Start");
+                }
+            }
+            List<MonoBehaviour> running = Running().Where(b => b.started).ToList();
+            Each("FixedUpdate", running);
+            Each("Update", running);
+            foreach (MonoBehaviour b in AllBehaviours())
+            {
+                foreach (Coroutine c in b.coroutines.ToList())
+                {
+                    c.Step();
+                }
+                RunInvokes(b);
+            }
+            Each("LateUpdate", running);
+            foreach (MonoBehaviour b in AllBehaviours())
+            {
+                foreach (Coroutine c in b.coroutines.Where(c => c.AtEndOfFrame).ToList())
+                {
+                    c.Step(true);
+                }
+            }
+            foreach (var d in toDestroy.Where(d => d.at <= Time.time).ToList())
+            {
+                toDestroy.Remove(d);
+                DestroyNow(d.target);
+            }
+            ProgressSceneLoad();
+            held.Clear();
+        }
+
+        private static List<MonoBehaviour> AllBehaviours()
+        {
+            return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => !b.destroyed).ToList();
+        }
+
+        private static void RunInvokes(MonoBehaviour b)
+        {
+            foreach (PendingInvoke inv in b.invokes.Where(i => i.At <= Time.time).ToList())
+            {
+                if (inv.Rate >= 0f)
+                {
+                    inv.At += Math.Max(inv.Rate, Time.deltaTime);
+                }
+                else
+                {
+                    b.invokes.Remove(inv);
+                }
+                Lifecycle.Call(b, inv.Method);
+            }
+        }
+
+        internal static AsyncOperation RequestScene(string name, bool async)
+        {
+            AsyncOperation op = new AsyncOperation();
+            pendingScene = (name, op, async);
+            return op;
+        }
+
+        private static void ProgressSceneLoad()
+        {
+            if (pendingScene == null)
+            {
+                return;
+            }
+            var (name, op, async) = pendingScene.Value;
+            op.progress = async ? Math.Min(0.9f, op.progress + 0.3f) : 0.9f;
+            if (op.progress < 0.9f || !op.allowSceneActivation)
+            {
+                return;
+            }
+            pendingScene = null;
+            LoadNow(name);
+            op.Complete();
+        }
+
+        private static void LoadNow(string name)
+        {
+            if (!scenes.TryGetValue(name, out var entry))
+            {
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+                return;
+            }
+            Scene old = SceneManager.GetActiveScene();
+            foreach (GameObject root in Roots().Where(r => r.sceneName != DontDestroyScene).ToList())
+            {
+                DestroyNow(root);
+            }
+            if (old.IsValid())
+            {
+                SceneManager.RaiseUnloaded(old);
+            }
+            ActiveSceneName = name;
+            Time.SceneLoaded();
+            Build(entry.build);
+            Scene now = SceneManager.GetActiveScene();
+            SceneManager.RaiseLoaded(old, now);
+        }
+
+        /// <summary>Destroys every object and forgets the loaded scene, the held keys and time (for a new run).</summary>
+        public static void Reset()
+        {
+            foreach (GameObject go in objects.ToList())
+            {
+                DestroyOne(go);
+            }
+            objects.Clear();
+            toDestroy.Clear();
+            held.Clear();
+            pendingScene = null;
+            ActiveSceneName = "";
+            QuitRequested = false;
+            Time.Reset();
+        }
+
+        internal sealed class PendingInvoke
+        {
+            public PendingInvoke(string method, float at, float rate)
+            {
+                Method = method;
+                At = at;
+                Rate = rate;
+            }
+
+            public string Method { get; }
+            public float At { get; set; }
+            public float Rate { get; }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for Unity's UnityEngine.Canvas, RenderMode and CanvasGroup (UI module): keep the values
+// set on them; the headless host draws nothing, so forcing a canvas update has nothing to do.
+namespace UnityEngine
+{
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay = 0,
+        ScreenSpaceCamera = 1,
+        WorldSpace = 2
+    }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
+
+        public static void ForceUpdateCanvases()
+        {
+        }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+}

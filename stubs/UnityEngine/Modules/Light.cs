@@ -1,0 +1,18 @@
+// Stand-in for Unity's UnityEngine.Light and LightShadows: keeps its settings; nothing is lit.
+namespace UnityEngine
+{
+    public enum LightShadows
+    {
+        None = 0,
+        Hard = 1,
+        Soft = 2
+    }
+
+    public class Light : Behaviour
+    {
+        public float intensity { get; set; } = 1f;
+        public float range { get; set; } = 10f;
+        public Color color { get; set; } = Color.white;
+        public LightShadows shadows { get; set; } = LightShadows.None;
+    }
+}
