@@ -84,6 +84,15 @@ namespace Player
                     case "call":
                         Call(words[1], words.Skip(2).ToArray());
                         break;
+                    case "chat":
+                        StreamChat.ChatService.Say(words[1], rest.Substring(words[1].Length).Trim());
+                        break;
+                    case "sub":
+                        StreamChat.ChatService.Subscribe(words[1], int.Parse(words[2]));
+                        break;
+                    case "bits":
+                        StreamChat.ChatService.Cheer(words[1], int.Parse(words[2]));
+                        break;
                     default:
                         output.WriteLine("unknown command: " + words[0]);
                         return true;
@@ -112,13 +121,29 @@ namespace Player
                 {
                     continue;
                 }
-                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
+                Transform t = root.transform;
+                foreach (string part in parts.Skip(1))
+                {
+                    t = t == null ? null : Child(t, part);
+                }
                 if (t != null && t.gameObject.activeInHierarchy)
                 {
                     return t.gameObject;
                 }
             }
             throw new ArgumentException("no active object at " + path);
+        }
+
+        /// <summary>A child by name; "Name#N" is the N-th child (from 1) of that name, for copies that share it.</summary>
+        private static Transform Child(Transform parent, string part)
+        {
+            int hash = part.LastIndexOf('#');
+            if (hash < 0)
+            {
+                return parent.Find(part);
+            }
+            string name = part.Substring(0, hash);
+            return parent.Cast<Transform>().Where(c => c.name == name).ElementAtOrDefault(int.Parse(part.Substring(hash + 1)) - 1);
         }
 
         private static GameObject[] SceneRoots()

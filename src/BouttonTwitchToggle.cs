@@ -49,7 +49,7 @@ public class BouttonTwitchToggle : UI_HelpBubble
 
     public void LogTwitchChannel()
     {
-        Singleton<TwitchManager>.Access.SendMessage("---- CONNECTED ----");
+        Singleton<TwitchManager>.Access.SendMessageToChannel("---- CONNECTED ----");
     }
 
 }

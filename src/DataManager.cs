@@ -110,9 +110,13 @@ public class DataManager : Singleton<DataManager>
     /// <returns>false : new save and Continue button desactivated</returns>
     public bool ReloadSave()
     {
-        fileInfo = directoryInfo.GetFiles().ToList();
+        // Sorted by name, so that fileMeta[i] and fileSave[i] are the same save on every system.
+        fileInfo = directoryInfo.GetFiles().OrderBy(f => f.Name, StringComparer.Ordinal).ToList();
+        fileMeta = fileInfo.Where(s => s.Extension == saveExtMetaName).ToList();
+        fileSave = fileInfo.Where(s => s.Extension == saveExtName).ToList();
 
-        if (fileInfo.Count is 0) // check if we have any saves
+        // The folder also holds the profile file, so only save files count.
+        if (fileSave.Count is 0) // check if we have any saves
         {
             // we set continue false since no saves exist
             if (continueButton != null)
@@ -123,9 +127,6 @@ public class DataManager : Singleton<DataManager>
             return false;
         }
 
-        fileMeta = fileInfo.Where(s => s.Extension == saveExtMetaName).ToList();
-        fileSave = fileInfo.Where(s => s.Extension == saveExtName).ToList();
-        
         return true;
     }
 

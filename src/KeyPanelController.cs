@@ -161,6 +161,8 @@ public class KeyPanelController : MonoBehaviour
         {
             m_Rebind.Cancel();
         }
+        // A key taken but not applied is given back, so the next apply does not save it.
+        _inputs.LoadBindingOverridesFromJson(Singleton<JsonManager>.Access.ReadFile(Singleton<JsonManager>.Access.settingsControlsFileName));
         Destroy(gameObject);
     }
 }

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using EasyButtons;
 using MimeRia.Clock;
 using MELRONIA;
+using StreamChat;
 
 /// <summary>
 /// Keeps the stream mode flag and shows the intro panel once the Game scene loads.
@@ -26,6 +27,7 @@ public class TwitchManager : Singleton<TwitchManager>
     public int SubGoals = 5;
 
     private bool _launched;
+    private ChatClient client;
 
     public void RefreshSubGoal(float subGoals)
     {
@@ -40,6 +42,7 @@ public class TwitchManager : Singleton<TwitchManager>
         // Unsubscribes from the scene events so a destroyed manager is no longer called on scene
         // loads.
         StopAllCoroutines();
+        client?.Disconnect();
         SceneManager.sceneLoaded -= OnSceneLoaded;
         SceneManager.activeSceneChanged -= ChangedActiveScene;
     }
@@ -98,23 +101,30 @@ public class TwitchManager : Singleton<TwitchManager>
     #region Server Actions
     public void RefreshClient(string clientId, string validationMesssage)
     {
-
+        // Joins the entered channel: viewers' "!tag" lines vote, subs and bits fill the gauge.
+        client?.Disconnect();
+        client = new ChatClient();
+        client.MessageReceived = (user, text) => { if (text.StartsWith("!") && JaugeHazardV2.Access != null) JaugeHazardV2.Access.NewVote(text.Substring(1), user); };
+        client.Subscribed = (user, plan) => { if (JaugeHazardV2.Access != null) JaugeHazardV2.Access.NewSub(GetSubPower(plan), user); };
+        client.BitsReceived = (user, bits) => { if (JaugeHazardV2.Access != null) JaugeHazardV2.Access.NewBits(user, bits); };
+        client.JoinChannel(clientId);
+        SendMessageToChannel(validationMesssage);
     }
 
     public IEnumerator SendMessageCoroutine(string message)
     {
         yield return new WaitForSeconds(2);
-        Debug.Log(message);
+        client?.SendMessage(message);
     }
     [Button]
     public void SendMessageToChannel(string message)
     {
-        Debug.Log(message);
+        client?.SendMessage(message);
     }
     [Button]
     public void SendMessageToChannelNoProtection(string message)
     {
-        Debug.Log(message);
+        client?.SendMessage(message);
     }
 
     #endregion

@@ -2,10 +2,12 @@
 // parameters, event descriptions and event instances. Audio is a device that is not here: an
 // instance keeps what is started, stopped and set on it, and its callbacks fire from the studio
 // update (run by FMODUnity.RuntimeManager each frame), as FMOD fires them. No banks are read,
-// so every event path resolves and an event plays until it is stopped.
+// so every event path resolves and an event plays until it is stopped; an event whose callback
+// asks for a programmer sound ends once the sound is given (nothing is decoded, so it has no length).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using FMOD;
 
 namespace FMOD.Studio
@@ -170,6 +172,7 @@ namespace FMOD.Studio
         private static readonly object gate = new object();
         private static readonly Dictionary<IntPtr, State> states = new Dictionary<IntPtr, State>();
         private static readonly List<KeyValuePair<IntPtr, EVENT_CALLBACK_TYPE>> pending = new List<KeyValuePair<IntPtr, EVENT_CALLBACK_TYPE>>();
+        private static readonly Dictionary<string, State> lastOfPath = new Dictionary<string, State>();
         private static int nextHandle;
 
         /// <summary>The path of every event started, in order.</summary>
@@ -188,6 +191,7 @@ namespace FMOD.Studio
             {
                 var instance = new EventInstance(new IntPtr(++nextHandle));
                 states[instance.handle] = new State { path = path };
+                lastOfPath[path] = states[instance.handle];
                 return instance;
             }
         }
@@ -198,6 +202,7 @@ namespace FMOD.Studio
             {
                 states.Clear();
                 pending.Clear();
+                lastOfPath.Clear();
                 Started.Clear();
             }
         }
@@ -207,6 +212,15 @@ namespace FMOD.Studio
             lock (gate)
             {
                 return states.Values.Where(s => s.playing).Select(s => s.path).ToList();
+            }
+        }
+
+        /// <summary>The parameters set on the last instance created for that path (empty if none).</summary>
+        internal static Dictionary<string, float> LastParameters(string path)
+        {
+            lock (gate)
+            {
+                return lastOfPath.TryGetValue(path, out State state) ? new Dictionary<string, float>(state.parameters) : new Dictionary<string, float>();
             }
         }
 
@@ -223,6 +237,8 @@ namespace FMOD.Studio
                 State state = Find();
                 if (state == null) return RESULT.ERR_INVALID_HANDLE;
                 pending.Add(new KeyValuePair<IntPtr, EVENT_CALLBACK_TYPE>(handle, state.playing ? EVENT_CALLBACK_TYPE.RESTARTED : EVENT_CALLBACK_TYPE.STARTED));
+                if ((state.callbackMask & EVENT_CALLBACK_TYPE.CREATE_PROGRAMMER_SOUND) != 0)
+                    pending.Add(new KeyValuePair<IntPtr, EVENT_CALLBACK_TYPE>(handle, EVENT_CALLBACK_TYPE.CREATE_PROGRAMMER_SOUND));
                 state.playing = true;
                 Started.Add(state.path);
                 return RESULT.OK;
@@ -351,6 +367,11 @@ namespace FMOD.Studio
                     states.TryGetValue(item.Key, out state);
                 }
                 if (state == null) continue;
+                if (item.Value == EVENT_CALLBACK_TYPE.CREATE_PROGRAMMER_SOUND)
+                {
+                    PlayProgrammerSound(state, item.Key);
+                    continue;
+                }
                 if (state.callback != null && (state.callbackMask & item.Value) != 0)
                     state.callback(item.Value, item.Key, IntPtr.Zero);
                 if (item.Value == EVENT_CALLBACK_TYPE.DESTROYED)
@@ -361,6 +382,28 @@ namespace FMOD.Studio
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// An event with a programmer instrument asks its callback for the sound, plays it and
+        /// ends. Nothing is decoded here, so a sound has no length: the event stops at once
+        /// (after DESTROY_PROGRAMMER_SOUND when a sound was given).
+        /// </summary>
+        private static void PlayProgrammerSound(State state, IntPtr handle)
+        {
+            IntPtr properties = Marshal.AllocHGlobal(Marshal.SizeOf<PROGRAMMER_SOUND_PROPERTIES>());
+            try
+            {
+                Marshal.StructureToPtr(new PROGRAMMER_SOUND_PROPERTIES(), properties, false);
+                state.callback(EVENT_CALLBACK_TYPE.CREATE_PROGRAMMER_SOUND, handle, properties);
+                if (Marshal.PtrToStructure<PROGRAMMER_SOUND_PROPERTIES>(properties).sound != IntPtr.Zero && (state.callbackMask & EVENT_CALLBACK_TYPE.DESTROY_PROGRAMMER_SOUND) != 0)
+                    state.callback(EVENT_CALLBACK_TYPE.DESTROY_PROGRAMMER_SOUND, handle, properties);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(properties);
+            }
+            new EventInstance(handle).stop(STOP_MODE.IMMEDIATE);
         }
     }
 }

@@ -3,7 +3,8 @@
 // use; each frame it moves attached instances with their transforms and runs the studio update
 // (which fires event callbacks); destroyed (a new run of the host), it releases the system and
 // all it kept. Banks are only names here: loading one makes it loaded at once.
-// Played and Playing are the stand-in's own read-outs of what the device was asked to play.
+// Played, Playing and Parameters are the stand-in's own read-outs of what the device was asked
+// to play.
 using System.Collections.Generic;
 using FMOD.Studio;
 using UnityEngine;
@@ -68,6 +69,12 @@ namespace FMODUnity
             {
                 return EventInstance.PlayingPaths();
             }
+        }
+
+        /// <summary>The parameters set on the last instance of that event (stand-in only).</summary>
+        public static Dictionary<string, float> Parameters(string path)
+        {
+            return EventInstance.LastParameters(path);
         }
 
         private FMOD.Studio.System studioSystem;

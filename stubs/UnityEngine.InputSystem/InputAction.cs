@@ -2,8 +2,8 @@
 // is held while the player holds (Host.IsHeld) the action's name or the control of one of its
 // bindings, e.g. "escape" for "<Keyboard>/escape" (names compare case-insensitively). A held,
 // enabled action is triggered and pressed in that frame; ReadValue gives 1 for a held axis or
-// button, the mouse position for a "<Mouse>/position" binding and the sum of the held parts of a
-// 2D vector composite ("up", "down", "left", "right").
+// button (one wheel notch, 120, for the scroll axis), the mouse position for a "<Mouse>/position"
+// binding and the sum of the held parts of a 2D vector composite ("up", "down", "left", "right").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,9 +89,20 @@ namespace UnityEngine.InputSystem
             }
             if (typeof(TValue) == typeof(float))
             {
-                return (TValue)(object)(IsPressed() ? 1f : 0f);
+                return (TValue)(object)ReadFloat();
             }
             return default;
+        }
+
+        // The mouse wheel ("<Mouse>/scroll/y") reads one notch, 120, forward while the action or
+        // "scroll/up" is held and -120 back while "scroll/down" is held.
+        private float ReadFloat()
+        {
+            if (bindingList.Any(b => string.Equals(b.effectivePath, "<Mouse>/scroll/y", StringComparison.OrdinalIgnoreCase)))
+            {
+                return Host.IsHeld("scroll/down") ? -120f : IsPressed() || Host.IsHeld("scroll/up") ? 120f : 0f;
+            }
+            return IsPressed() ? 1f : 0f;
         }
 
         private Vector2 ReadVector2()

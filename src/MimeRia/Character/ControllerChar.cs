@@ -930,7 +930,7 @@ namespace MimeRia.Character
 							{
 								character.AnimController.CrossFadeOnAnimation("oxygenFall_exit", .1f);
 							},
-							CanEnterAction: () => !character.CharHasBuff(BUFFNAME.SUFFOCATING),
+							CanEnterAction: () => character.CharHasBuff(BUFFNAME.SUFFOCATING),
 							ActionCanExit: () => !character.CharHasBuff(BUFFNAME.SUFFOCATING),
 							JaugeParameter: () => character.CharHasBuff(BUFFNAME.SUFFOCATING) ? character.GetBuff(BUFFNAME.SUFFOCATING).JaugeAmount() * 100 : 0,
 							AutoReservation: false,
@@ -1011,7 +1011,7 @@ namespace MimeRia.Character
 								Singleton<Dialogues>.Access.PlayCharacter(character, CHAR_KEYS.MORAL_PROSTRATE_POSE);
 							},
 							ExitTheTrigger: () => { character.AnimController.CrossFadeOnAnimation("anim_dispressed_end", .2f); },
-							CanEnterAction: () => !character.CharHasBuff(BUFFNAME.MADNESS),
+							CanEnterAction: () => character.CharHasBuff(BUFFNAME.MADNESS),
 							ActionCanExit: () => !character.CharHasBuff(BUFFNAME.MADNESS),
 							symbol: IconeManager.Icone(ICON.BURNING_SKULL))
 					};

@@ -208,19 +208,90 @@ namespace UnityEngine
             return value;
         }
 
+        /// <summary>
+        /// As the engine's serializer does for a new component: serialized fields left null get an
+        /// empty string, list, array, event or serializable object.
+        /// </summary>
+        internal static void InitSerialized(object target, int depth = 0)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(object) && !coreTypes.Contains(t); t = t.BaseType)
+            {
+                if (t.Assembly == typeof(Object).Assembly)
+                {
+                    continue;
+                }
+                foreach (FieldInfo f in t.GetFields(Flags))
+                {
+                    if (!Serialized(f, false) || f.IsInitOnly || f.GetValue(target) != null)
+                    {
+                        continue;
+                    }
+                    Type ft = f.FieldType;
+                    object value = null;
+                    if (ft == typeof(string))
+                    {
+                        value = "";
+                    }
+                    else if (ft.IsArray)
+                    {
+                        value = Array.CreateInstance(ft.GetElementType(), 0);
+                    }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        value = Activator.CreateInstance(ft);
+                    }
+                    else if (depth < 7 && ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                        && (ft.IsSerializable || ft.Assembly == typeof(Object).Assembly)
+                        && (ft.GetConstructor(Type.EmptyTypes) != null || ft.Assembly != typeof(Object).Assembly))
+                    {
+                        // A game class without a parameterless constructor is made bare, as the serializer does.
+                        value = ft.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(ft) : RuntimeHelpers.GetUninitializedObject(ft);
+                        InitSerialized(value, depth + 1);
+                    }
+                    if (value != null)
+                    {
+                        f.SetValue(target, value);
+                    }
+                }
+            }
+        }
+
         private static Delegate Rebind(Delegate d, Dictionary<object, object> map)
         {
             Delegate result = null;
             foreach (Delegate one in d.GetInvocationList())
             {
                 Delegate copy = one;
-                if (one.Target != null && map.TryGetValue(one.Target, out object target))
+                if (one.Target != null && (map.TryGetValue(one.Target, out object target) || (target = Captured(one.Target, map)) != null))
                 {
                     copy = Delegate.CreateDelegate(one.GetType(), target, one.Method);
                 }
                 result = Delegate.Combine(result, copy);
             }
             return result;
+        }
+
+        // A lambda's captured variables that name copied objects name the copies, as a listener's
+        // target and argument are remapped by the engine; null when it captures none of them.
+        private static object Captured(object closure, Dictionary<object, object> map)
+        {
+            if (!closure.GetType().IsDefined(typeof(CompilerGeneratedAttribute)))
+            {
+                return null;
+            }
+            FieldInfo[] fields = closure.GetType().GetFields(Flags);
+            if (!fields.Any(f => f.GetValue(closure) is object v && map.ContainsKey(v)))
+            {
+                return null;
+            }
+            object copy = RuntimeHelpers.GetUninitializedObject(closure.GetType());
+            map[closure] = copy;
+            foreach (FieldInfo f in fields)
+            {
+                object value = f.GetValue(closure);
+                f.SetValue(copy, value != null && map.TryGetValue(value, out object mapped) ? mapped : value);
+            }
+            return copy;
         }
 
         private static Object CloneAsset(Object original)

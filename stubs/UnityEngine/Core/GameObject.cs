@@ -106,6 +106,7 @@ namespace UnityEngine
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.gameObject = this;
+            Cloner.InitSerialized(c);
             components.Add(c);
             Lifecycle.Added(c);
             return c;

@@ -29,8 +29,11 @@ namespace UnityEngine
         /// <summary>The folder behind Application.persistentDataPath.</summary>
         public static string DataPath { get; set; } = Path.GetFullPath("userdata");
 
-        /// <summary>The mouse position in screen pixels (the player's `point` command).</summary>
-        public static Vector3 MousePosition { get; set; }
+        /// <summary>
+        /// The mouse position in screen pixels (the player's `point` command); it starts at the
+        /// middle of the screen.
+        /// </summary>
+        public static Vector3 MousePosition { get; set; } = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 
         public static bool QuitRequested { get; internal set; }
 
@@ -234,12 +237,17 @@ namespace UnityEngine
         private static void Frame()
         {
             Time.Advance();
-            foreach (MonoBehaviour b in Running().Where(b => !b.started))
+            // Behaviours that a Start creates or enables get their Start in the same frame too.
+            List<MonoBehaviour> starting;
+            while ((starting = Running().Where(b => !b.started).ToList()).Count > 0)
             {
-                if (b.isActiveAndEnabled && !b.started)
+                foreach (MonoBehaviour b in starting)
                 {
-                    b.started = true;
-                    Lifecycle.Call(b, "Start");
+                    if (b.isActiveAndEnabled && !b.started)
+                    {
+                        b.started = true;
+                        Lifecycle.Call(b, "Start");
+                    }
                 }
             }
             List<MonoBehaviour> running = Running().Where(b => b.started).ToList();
@@ -351,6 +359,7 @@ namespace UnityEngine
             pendingScene = null;
             ActiveSceneName = "";
             QuitRequested = false;
+            MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             Time.Reset();
         }
 

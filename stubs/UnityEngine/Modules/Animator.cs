@@ -1,8 +1,9 @@
 // Stand-in for Unity's Mecanim API (UnityEngine.Animator, AnimatorStateInfo,
 // AnimatorControllerParameter(Type), HumanBodyBones, StateMachineBehaviour). There is no animation
 // controller asset: parameters are the values set on the animator; Play and the cross-fades switch
-// the state of a layer at once (no transitions); a state lasts 1 s and its normalized time grows
-// with the game time times the animator's speed.
+// the state of a layer at once; a state lasts 1 s and its normalized time grows with the game time
+// times the animator's speed; at its end a state with an exit transition (AddTransition) goes on
+// to the next one.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,6 +65,7 @@ namespace UnityEngine
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
         private readonly Dictionary<int, LayerState> _layers = new Dictionary<int, LayerState>();
         private readonly List<(string state, StateMachineBehaviour behaviour)> _behaviours = new List<(string, StateMachineBehaviour)>();
+        private Dictionary<string, string> _exitTransitions = new Dictionary<string, string>();
         private float _speed = 1f;
 
         // No animation clip moves the root here: root motion is nil each frame.
@@ -176,6 +178,15 @@ namespace UnityEngine
         {
             LayerState layer = Layer(layerIndex);
             Sync(layer);
+            while ((layer.Normalized >= 1f || layer.State.Length == 0) && _exitTransitions.TryGetValue(layer.State, out string next))
+            {
+                ChangeState(layer, layerIndex, next, layer.State.Length == 0 ? 0f : layer.Normalized - 1f);
+            }
+            return Info(layer, layerIndex);
+        }
+
+        private static AnimatorStateInfo Info(LayerState layer, int layerIndex)
+        {
             return new AnimatorStateInfo
             {
                 stateName = layer.State,
@@ -230,6 +241,13 @@ namespace UnityEngine
             _behaviours.Add((stateName, behaviour));
         }
 
+        // Stand-in only: an exit-time transition of the controller asset. When fromState has played
+        // to its end, the layer goes on to toState; from "" (the entry) it goes on at once.
+        public void AddTransition(string fromState, string toState)
+        {
+            _exitTransitions[fromState] = toState;
+        }
+
         private void Set(string name, AnimatorControllerParameterType type, object value)
         {
             if (!_parameters.ContainsKey(name))
@@ -243,12 +261,18 @@ namespace UnityEngine
         {
             int index = layerIndex < 0 ? 0 : layerIndex;
             LayerState layer = Layer(index);
+            ChangeState(layer, index, stateName, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
+        }
+
+        private void ChangeState(LayerState layer, int index, string stateName, float normalizedTime)
+        {
             StringToHash(stateName);
             StringToHash(LayerName(index) + "." + stateName);
             string previous = layer.State;
-            AnimatorStateInfo before = GetCurrentAnimatorStateInfo(index);
+            Sync(layer);
+            AnimatorStateInfo before = Info(layer, index);
             layer.State = stateName ?? "";
-            layer.Normalized = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+            layer.Normalized = normalizedTime;
             layer.SyncedAt = Time.time;
             foreach ((string state, StateMachineBehaviour behaviour) in _behaviours.ToList())
             {
@@ -257,7 +281,7 @@ namespace UnityEngine
                     behaviour.OnStateExit(this, before, index);
                 }
             }
-            AnimatorStateInfo after = GetCurrentAnimatorStateInfo(index);
+            AnimatorStateInfo after = Info(layer, index);
             foreach ((string state, StateMachineBehaviour behaviour) in _behaviours.ToList())
             {
                 if (state == layer.State)

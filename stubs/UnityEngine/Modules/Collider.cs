@@ -145,6 +145,35 @@ namespace UnityEngine
             }
         }
 
+        // Part of the physics step (PhysicsRunner): a grounded wheel pushes its body along the way
+        // it points by its motor torque, its brake torque slows the body, and a steered wheel turns
+        // the body about its up axis as a car's front wheels do (shared between the steered wheels).
+        internal void Drive(float dt, int steeredWheels)
+        {
+            Rigidbody body = attachedRigidbody;
+            if (!enabled || body == null || body.isKinematic || !isGrounded)
+            {
+                return;
+            }
+            Vector3 heading = Quaternion.AngleAxis(steerAngle, transform.up) * transform.forward;
+            body.velocity += heading * (motorTorque / (WheelRadius * body.mass) * dt);
+            float speed = body.velocity.magnitude;
+            float slow = brakeTorque / (WheelRadius * body.mass) * dt;
+            body.velocity = speed <= slow ? Vector3.zero : body.velocity * (1f - slow / Mathf.Max(speed, 1e-6f));
+            float arm = Vector3.Dot(transform.position - body.position, body.transform.forward);
+            if (steerAngle != 0f && steeredWheels > 0 && Mathf.Abs(arm) > 0.01f)
+            {
+                float along = Vector3.Dot(body.velocity, body.transform.forward);
+                float yaw = along * Mathf.Tan(steerAngle * Mathf.Deg2Rad) / arm * dt * Mathf.Rad2Deg / steeredWheels;
+                Quaternion turn = Quaternion.AngleAxis(yaw, body.transform.up);
+                body.transform.rotation = turn * body.transform.rotation;
+                body.velocity = turn * body.velocity;
+            }
+        }
+
+        // Unity's default wheel radius.
+        private const float WheelRadius = 0.5f;
+
         // The wheel sits at its transform; there is no suspension simulation.
         public void GetWorldPose(out Vector3 pos, out Quaternion quat)
         {

@@ -1,7 +1,8 @@
 // Part of the Unity physics stand-in: a hidden object whose FixedUpdate does the engine's physics
-// step: it moves the rigidbodies (Rigidbody.cs) and sends OnTriggerEnter/Stay/Exit when a trigger
-// collider's box and another collider's box overlap and one of the two has a Rigidbody, as the
-// engine does. Created by the first collider or rigidbody that wakes.
+// step: it lets the wheels drive their bodies (WheelCollider.Drive), moves the rigidbodies
+// (Rigidbody.cs) and sends OnTriggerEnter/Stay/Exit when a trigger collider's box and another
+// collider's box overlap and one of the two has a Rigidbody, as the engine does. Created by the
+// first collider or rigidbody that wakes.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -26,6 +27,11 @@ namespace UnityEngine
         private void FixedUpdate()
         {
             float dt = Time.fixedDeltaTime;
+            WheelCollider[] wheels = FindObjectsOfType<WheelCollider>();
+            foreach (WheelCollider wheel in wheels)
+            {
+                wheel.Drive(dt, wheels.Count(w => w.enabled && w.steerAngle != 0f && w.attachedRigidbody == wheel.attachedRigidbody));
+            }
             foreach (Rigidbody body in FindObjectsOfType<Rigidbody>())
             {
                 body.Step(dt);

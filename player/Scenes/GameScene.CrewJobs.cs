@@ -1,0 +1,297 @@
+// The "Game" scene's crew jobs: the HUD portrait of each character (UI_CharManager's planchette with
+// its gauges, buffs and action icon), what the character prefab carries for its orders, needs and
+// actions (the animator's exit transitions, the gauges' thresholds), and the crew-quarters panel.
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using MimeRia.Character;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class GameScene
+    {
+        /// <summary>The crew's HUD and panels; runs after BuildCrew and BuildHud.</summary>
+        public static void BuildCrewJobs()
+        {
+            UI_CharManager charManager = Hud.GetComponentInChildren<UI_CharManager>(true);
+            charManager.PlanchettePrefab = Planchette().gameObject;
+            Pannels.SkillPannel = CrewQuarters().gameObject;
+            ControllerChar character = CharPrefab.GetComponent<ControllerChar>();
+            character.CharJauges = Jauges();
+            // A new crew member is alive from the start: its HUD portrait checks it as it is made.
+            character.CharacterIsAlive.InitialValue = true;
+            character.CharacterIsAlive.Value = true;
+            // The crew wake up outside, in their EVA suits with a full tank.
+            character.HasEvaSuite.InitialValue = true;
+            character.HasEvaSuite.Value = true;
+            character.EvaOxygen.InitialValue = EquilibrageManager.Value<float>("JAUGE_OXYGEN_INITIAL_VALUE");
+            character.EvaOxygen.Value = character.EvaOxygen.InitialValue;
+            character.SelectionCircle = SelectionRing(character);
+            Global.ColorManager.CharColor = new List<Color> { Color.cyan, Color.yellow, Color.magenta, Color.green, new Color(1f, 0.5f, 0f) };
+            foreach (DataManager.GameCharDataSave data in Singleton<DataManager>.Access.CharData)
+            {
+                foreach (GameObject model in new[] { data.CharSO.GraphicPrefab, data.CharSO.EvaPrefab })
+                {
+                    CharacterAnimations(model.GetComponent<Animator>());
+                }
+            }
+        }
+
+        /// <summary>The ring under the character, shown while it is the selected one.</summary>
+        private static SelectionCIrcleController SelectionRing(ControllerChar character)
+        {
+            SelectionCIrcleController ring = Make.Object<SelectionCIrcleController>("SelectionCircle", character.transform);
+            ring._refCharacter = character;
+            ring.SelectionCircle = Make.Object("Circle", ring.transform);
+            ring.SelectionCircle.AddComponent<MeshRenderer>();
+            return ring;
+        }
+
+        /// <summary>
+        /// The character's vital gauges as the prefab holds them: value, thresholds and buff rows,
+        /// sized from the balancing table (which also gives their values), created as the serializer does.
+        /// </summary>
+        private static List<CharacterJauge.CharJauge> Jauges()
+        {
+            List<CharacterJauge.CharJauge> jauges = new List<CharacterJauge.CharJauge>();
+            foreach (JAUGE type in Enum.GetValues(typeof(JAUGE)))
+            {
+                string key = "JAUGE_" + type;
+                CharacterJauge.CharJauge jauge = (CharacterJauge.CharJauge)RuntimeHelpers.GetUninitializedObject(typeof(CharacterJauge.CharJauge));
+                float initial = EquilibrageManager.Value<float>(key + "_INITIAL_VALUE");
+                jauge.Name = type;
+                jauge.Jauge = new CustomFloat(initial) { InitialValue = initial };
+                jauge.AutoDecrease = type == JAUGE.HUNGER || type == JAUGE.TIREDNESS || type == JAUGE.MENTAL_HEALTH;
+                jauge.AutoDecreaseBonus = new Dictionary<string, float>();
+                jauge._capage = new Dictionary<string, float>();
+                int paliers = EquilibrageManager.Values<float>(key + "_PALIER").Count;
+                jauge.PalierJauge = Paliers(type, paliers);
+                jauge.buffJauge = new List<CharacterJauge.CharJauge.BuffJauge>();
+                for (int i = 1; EquilibrageManager.KeyExist(key + "_BUFF" + i); i++)
+                {
+                    jauge.buffJauge.Add(new CharacterJauge.CharJauge.BuffJauge(Paliers(type, paliers)));
+                }
+                jauges.Add(jauge);
+            }
+            return jauges;
+        }
+
+        /// <summary>A gauge's thresholds, from full to empty, with their state text and colour.</summary>
+        private static List<CharacterJauge.CharJauge.JaugePalier> Paliers(JAUGE type, int count)
+        {
+            Color[] colors = { Color.green, Color.green, Color.yellow, new Color(1f, 0.5f, 0f), Color.red };
+            List<CharacterJauge.CharJauge.JaugePalier> paliers = new List<CharacterJauge.CharJauge.JaugePalier>();
+            for (int i = 0; i < count; i++)
+            {
+                paliers.Add(new CharacterJauge.CharJauge.JaugePalier(0, new UnityEngine.Localization.LocalizedString("MainUI", "JAUGE_PALIER_" + i), colors[Math.Min(i, colors.Length - 1)]));
+            }
+            return paliers;
+        }
+
+        /// <summary>
+        /// What the character's animator controller holds that the actions wait on: the entry state,
+        /// and the clips that go on to a loop or back to idle when they end.
+        /// </summary>
+        private static void CharacterAnimations(Animator animator)
+        {
+            animator.AddTransition("", "Idle");
+            animator.AddTransition("wake_up_capsule", "Idle");
+            animator.AddTransition("Eat start", "Eat idle");
+            animator.AddTransition("sleep in floor start", "Laying sleeping");
+            animator.AddTransition("anim_dispressed_start", "anim_dispressed_idle");
+            animator.AddTransition("anim_dispressed_end", "Idle");
+            animator.AddTransition("oxygenFall_exit", "Idle");
+            animator.AddTransition("anim_piqure_bras", "Idle");
+            animator.AddTransition("anim_vomite", "Idle");
+            animator.AddTransition("anim_refuse_ordre", "Idle");
+        }
+
+        /// <summary>A character's HUD portrait: name, selection, temperature, gauges, buffs and action icon.</summary>
+        private static UI_IconeCharSelection Planchette()
+        {
+            UI_IconeCharSelection icon = Make.Ui<UI_IconeCharSelection>("Planchette", null);
+            Make.Prefab(icon);
+            Transform root = icon.transform;
+            Image portrait = Make.Ui<Image>("Portrait", root);
+            Make.Set(icon, "Portrait", portrait);
+            icon.PortraitCharacter = Make.Ui<Image>("Character", portrait.transform);
+            icon.PortraitBorder = Make.Ui<Image>("Border", portrait.transform);
+            icon.PortraitCharacterColor = Color.red;
+            icon.PortraitBorderColor = Color.red;
+            icon.BorderSelection = Make.Ui<Image>("Selection", root);
+            icon.NameBackgroundSelection = Make.Ui<Image>("NameBackground", root);
+            icon.Name = Make.Text("Name", icon.NameBackgroundSelection.transform);
+            icon.JaugeDegree = Make.Ui<Image>("Temperature", root);
+            icon.DegreeText = Make.Text("Degree", icon.JaugeDegree.transform);
+            icon.CriticalState = Make.Text("CriticalState", root);
+            icon.CriticalState.color = new Color(1, 1, 1, 0);
+            icon.PrefabHeadUI = ActionIcon(root);
+            icon.LogBoxPrefab = LogBox();
+            icon.animCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+
+            Transform jauges = Make.Ui("Jauges", root).transform;
+            icon.UICharJauges = new List<UI_CharJauge>();
+            foreach (JAUGE type in new[] { JAUGE.HUNGER, JAUGE.TIREDNESS, JAUGE.OXYGEN, JAUGE.MENTAL_HEALTH })
+            {
+                icon.UICharJauges.Add(Jauge(icon, type, jauges));
+            }
+
+            icon.BuffContent = Make.Ui("Buffs", root);
+            UI_buff_manager buffs = icon.BuffContent.AddComponent<UI_buff_manager>();
+            Make.Set(buffs, "Master", icon);
+            Make.Set(buffs, "BuffPrefab", BuffIcon());
+            buffs.layout = icon.BuffContent.AddComponent<GridLayoutGroup>();
+            return icon;
+        }
+
+        /// <summary>One vital gauge of the portrait; its first child is the border that blinks in danger.</summary>
+        private static UI_CharJauge Jauge(UI_IconeCharSelection icon, JAUGE type, Transform parent)
+        {
+            UI_CharJauge jauge = Make.Ui<UI_CharJauge>(type.ToString(), parent);
+            Make.Ui<Image>("Border", jauge.transform);
+            jauge.RefIconeSelection = icon;
+            jauge.JaugeType = type;
+            jauge.Background = Make.Ui<Image>("Background", jauge.transform);
+            jauge.Jauge = Make.Ui<Image>("Fill", jauge.transform);
+            jauge.JaugeTo = Make.Ui<Image>("Preview", jauge.transform);
+            jauge.JaugeTo.fillAmount = 0;
+            jauge.text = (TextMeshProUGUI)Make.Text("Value", jauge.transform);
+            jauge.SymbolJauge = Make.Ui<Image>("Symbol", jauge.transform);
+            jauge.IconInflation = Make.Ui<Image>("Trend", jauge.transform);
+            jauge.InstanciatePointPalierPrefab = Make.Ui("Paliers", jauge.transform).transform;
+            jauge.PalierPrefab = Make.Prefab(Make.Ui<Image>("Palier", null)).gameObject;
+            jauge.Portrait = (Image)Make.Get(icon, "Portrait");
+            jauge.PortraitCharacter = icon.PortraitCharacter;
+            jauge.PortraitBorder = icon.PortraitBorder;
+            jauge.PortraitCharacterColor = Color.red;
+            Blanks(jauge);
+            return jauge;
+        }
+
+        /// <summary>The portrait's icon of the current action with its progress.</summary>
+        private static UI_IconeCharAction ActionIcon(Transform parent)
+        {
+            UI_IconeCharAction action = Make.Ui<UI_IconeCharAction>("Action", parent);
+            action.Content = Make.Ui("Content", action.transform).transform;
+            action.Jauge = Make.Ui<Image>("Progress", action.Content);
+            action.symbol = Make.Ui<Image>("Symbol", action.Content);
+            return action;
+        }
+
+        /// <summary>The note that rises from the portrait when a gauge changes: symbol first, text second.</summary>
+        private static GameObject LogBox()
+        {
+            Image box = Make.Ui<Image>("LogBox", null);
+            Make.Prefab(box);
+            Make.Ui<Image>("Symbol", box.transform);
+            Make.Text("Text", box.transform);
+            Make.Ui<Image>("outline", box.transform);
+            return box.gameObject;
+        }
+
+        /// <summary>The icon of one buff with its timer gauge.</summary>
+        private static UI_buff_controller BuffIcon()
+        {
+            UI_buff_controller buff = Make.Ui<UI_buff_controller>("Buff", null);
+            Make.Prefab(buff);
+            Make.Set(buff, "Jauge", Make.Ui<Image>("Timer", buff.transform));
+            Make.Set(buff, "Symbol", Make.Ui<Image>("Symbol", buff.transform));
+            Make.Set(buff, "Border", Make.Ui<Image>("Border", buff.transform));
+            Make.Set(buff, "BackgroundBuff", Color.green);
+            Make.Set(buff, "BackgroundDebuff", Color.red);
+            return buff;
+        }
+    
+        /// <summary>The crew-quarters panel (PannelManager.SkillPannel): tabs for stats, bio and equipment.</summary>
+        private static CrewQuarterPanel CrewQuarters()
+        {
+            CrewQuarterPanel panel = Make.Ui<CrewQuarterPanel>("CrewQuarters", null);
+            Make.Prefab(panel);
+            panel.CloseButton = Make.Button("Close", panel.transform);
+            panel.ButtonsParent = Make.Ui("Tabs", panel.transform).transform;
+            CrewQuarterScollViewContent tab = Make.Ui<CrewQuarterScollViewContent>("Tab", null);
+            Make.Prefab(tab);
+            tab.TitleText = (TextMeshProUGUI)Make.Text("Title", tab.transform);
+            panel.ScrollViewContentPrefab = tab.gameObject;
+            panel.Buttons = new List<CrewQuarterPanel.ContentInfos>
+            {
+                Tab("CREW_QUARTER_STATS", SkillsContent(panel.transform)),
+                Tab("CREW_QUARTER_BIO", BioContent(panel.transform)),
+                Tab("INVENTORY_CHARACTER_EQUIPMENT_TITLE", Make.Ui("Equipment", panel.transform))
+            };
+            return panel;
+        }
+
+        private static CrewQuarterPanel.ContentInfos Tab(string title, GameObject content)
+        {
+            content.SetActive(false);
+            return new CrewQuarterPanel.ContentInfos
+            {
+                Title = new UnityEngine.Localization.LocalizedString("MainUI", title),
+                Contents = new List<GameObject> { content }
+            };
+        }
+
+        /// <summary>The stats tab: the crew carousel, the name and rank, and one row of points per skill.</summary>
+        private static GameObject SkillsContent(Transform parent)
+        {
+            NavigationSkillPanelManager stats = Make.Ui<NavigationSkillPanelManager>("Stats", parent);
+            stats.leftButton = Make.Button("Left", stats.transform);
+            stats.rightButton = Make.Button("Right", stats.transform);
+            stats.fullNameText = (TextMeshProUGUI)Make.Text("FullName", stats.transform);
+            stats.titleText = (TextMeshProUGUI)Make.Text("Rank", stats.transform);
+            stats.content = Make.Ui("Portraits", stats.transform).transform;
+            stats.portraitPrefab = Make.Prefab(Make.Ui<Image>("Portrait", null)).gameObject;
+            stats.startPos = new List<Transform>();
+            for (int i = 0; i < 3; i++)
+            {
+                stats.startPos.Add(Make.Ui("Slot" + i, stats.transform).transform);
+                stats.startPos[i].localPosition = new Vector3(200 * (i - 1), 0, 0);
+            }
+            SkillsInfoManager skills = Make.Ui<SkillsInfoManager>("Skills", stats.transform);
+            stats.skillManager = skills;
+            skills.repairSkill = SkillRow(SKILL.REPARATION, skills.transform);
+            skills.drillingSkill = SkillRow(SKILL.DRILLING, skills.transform);
+            skills.electronicsSkill = SkillRow(SKILL.ELECTRONIC, skills.transform);
+            skills.computerScienceSkill = SkillRow(SKILL.INFORMATIC, skills.transform);
+            skills.agronomySkill = SkillRow(SKILL.AGRONOMY, skills.transform);
+            skills.athleticsSkill = SkillRow(SKILL.ATHLETICISM, skills.transform);
+            skills.medecineSkill = SkillRow(SKILL.MEDECINE, skills.transform);
+            skills.craftingSkill = SkillRow(SKILL.CRAFTING, skills.transform);
+            return stats.gameObject;
+        }
+
+        /// <summary>One skill: its name with the tooltip, five level points and five bonus/malus marks.</summary>
+        private static SkillInfoPrefab SkillRow(SKILL skill, Transform parent)
+        {
+            SkillInfoPrefab row = Make.Ui<SkillInfoPrefab>(skill.ToString(), parent);
+            row.tooltip = row.gameObject.AddComponent<TooltipUISkill>();
+            row.tooltip.textValues.textLocalized = new UnityEngine.Localization.LocalizedString("MainUI", "PANEL_SKILLS_" + skill);
+            row.tooltip.descriptionValues.textLocalized = new UnityEngine.Localization.LocalizedString("MainUI", "PANEL_SKILLS_" + skill);
+            row.skillsPoint = new List<Image>();
+            row.skillsMalus = new List<Image>();
+            for (int i = 0; i < CharDesignData.InitialCompetence.MaxLevel; i++)
+            {
+                row.skillsPoint.Add(Make.Ui<Image>("Point" + i, row.transform));
+                row.skillsMalus.Add(Make.Ui<Image>("Mark" + i, row.transform));
+            }
+            return row;
+        }
+
+        /// <summary>The bio tab: identity, role and story of the selected crew member.</summary>
+        private static GameObject BioContent(Transform parent)
+        {
+            CrewQuarterBio bio = Make.Ui<CrewQuarterBio>("Bio", parent);
+            bio.Portrait = Make.Ui<Image>("Portrait", bio.transform);
+            bio.Flag = Make.Ui<Image>("Flag", bio.transform);
+            foreach (string field in new[] { "FirstName", "LastName", "AgeText", "RankText", "CountryText", "HeightText", "WeightText", "ClassText", "RoleText", "SpecialityText", "BackgroundText", "FlightTimeText", "CrewIDText", "BioStoryTitle", "BioStoryText" })
+            {
+                Make.Set(bio, field, (TextMeshProUGUI)Make.Text(field, bio.transform));
+            }
+            return bio.gameObject;
+        }
+    }
+}

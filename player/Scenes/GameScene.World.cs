@@ -1,0 +1,179 @@
+// The "Game" scene's world events and hazards: the heat map and the systemic elements (volcano,
+// chimney) that earthquakes wake, the seismograph on the HUD, the electromagnetic storm's area and
+// bolts, and the loot crates' spots.
+using System.Collections.Generic;
+using MimeRia.Camera;
+using MimeRia.Loot;
+using MimeRia.StormEM;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.VFX;
+
+namespace Player
+{
+    public static partial class GameScene
+    {
+        public static VolcanoController Volcano;
+
+        /// <summary>The world's hazards and events, after the managers and the HUD exist.</summary>
+        public static void BuildWorld()
+        {
+            BuildSky();
+            BuildHeat();
+            BuildSeismograph();
+            BuildStorm();
+            BuildLoot();
+            BuildTerrainEvents();
+        }
+
+        /// <summary>A terrain event of that kind and variant (-1: none), with one entrance beside it.</summary>
+        public static T TerrainEvent<T>(string name, Transform parent, Vector3 position, EVENT kind, int index) where T : TerrainEventController
+        {
+            T e = Interactable<T>(name, parent, position);
+            e.EventKind = kind;
+            e.EventIndex = new CustomInt(index) { InitialValue = index };
+            Transform entrance = Make.Object("Entrance", e.transform).transform;
+            entrance.position = position + new Vector3(0, 0, -3);
+            e.EventEntrances.Add(entrance);
+            return e;
+        }
+
+        /// <summary>The cave (GrottesController picks its variant; ScoreManager counts it) and the three satellite wrecks with a flight computer each.</summary>
+        public static void BuildTerrainEvents()
+        {
+            Transform events = Make.Object("TerrainEvents", World).transform;
+            GrottesController caves = Make.Object<GrottesController>("Caves", events);
+            Grotte cave = TerrainEvent<Grotte>("Cave", caves.transform, new Vector3(-60, 0, 50), EVENT.ROCK_CAVITY, -1);
+            Managers.GetComponentInChildren<ScoreManager>().RefGrotte = cave;
+
+            for (int i = 0; i < 3; i++)
+            {
+                SatelliteController satellite = TerrainEvent<SatelliteController>("Satellite" + i, events, new Vector3(20 + 40 * i, 0, -20), EVENT.SATELIT_BIG, -1);
+                satellite.Initial = EventBox("SATELIT_BIG_INITIAL", "TAKE", "TEAR_OUT", "LEAVE");
+                satellite.Success = EventBox("SATELIT_BIG_SUCCESS", "RETURN");
+                satellite.Fail = EventBox("SATELIT_BIG_FAIL", "RETURN");
+            }
+        }
+
+        /// <summary>An event box's title, description and buttons, from the Guidelines table (KEY_TITLE, KEY_DESC, KEY_button).</summary>
+        private static EventData EventBox(string key, params string[] buttons)
+        {
+            List<ButtonEvent> list = new List<ButtonEvent>();
+            foreach (string b in buttons)
+            {
+                list.Add(new ButtonEvent(new UnityEngine.Localization.LocalizedString("Guidelines", key + "_" + b), null));
+            }
+            return new EventData(new UnityEngine.Localization.LocalizedString("Guidelines", key + "_TITLE"), new UnityEngine.Localization.LocalizedString("Guidelines", key + "_DESC"), list, (Sprite)Blank(typeof(Sprite), null, key));
+        }
+
+        /// <summary>SkyboxManager's sky (a physically based sky in its volume), sun and planet.</summary>
+        public static void BuildSky()
+        {
+            SkyboxManager sky = Managers.GetComponentInChildren<SkyboxManager>();
+            sky.postProcessVolume.profile.components.Add(ScriptableObject.CreateInstance<UnityEngine.Rendering.HighDefinition.PhysicallyBasedSky>());
+            sky.DirectionnalTheta1 = 30;
+            sky.DirectionnalTheta2 = 150;
+        }
+
+        /// <summary>HeatManager's compute shader and decal, the volcano and a chimney (SistemicManager's elements).</summary>
+        public static void BuildHeat()
+        {
+            HeatManager heat = Managers.GetComponentInChildren<HeatManager>();
+            heat.DrawCircleShader = new ComputeShader();
+            heat.HeatDecalGobj = Make.Object("HeatDecal", World);
+            SistemicManager sistemic = Managers.GetComponentInChildren<SistemicManager>();
+            sistemic.DecalTransform = heat.HeatDecalGobj.transform;
+
+            Transform hazards = Make.Object("Hazards", World).transform;
+            Volcano = Interactable<VolcanoController>("Volcano", hazards, new Vector3(-200, 0, 150));
+            Volcano.Name = SISTEMIC.VOLCANO;
+            Volcano.River = Make.Object<MeshRenderer>("River", Volcano.transform);
+            Volcano.River.sharedMaterial = new Material(Shader.Find("HDRP/Lit"));
+            Volcano.Lac.transform.localPosition = new Vector3(0, -5, 0);
+            sistemic.RefVolcan = Volcano;
+
+            ChimneyController chimney = Interactable<ChimneyController>("Chimney", hazards, new Vector3(60, 0, -40));
+            chimney.Name = SISTEMIC.CHIMNEY;
+            GameObject model = Make.Object("Model0", chimney.transform);
+            Make.Object<VisualEffect>("Smoke", model.transform);
+            Make.Object<Light>("Light", model.transform).intensity = 2;
+            chimney.ModelChimney.Add(model);
+
+            CameraController camera = Global.CamController;
+            if (camera.QuakeDust == null)
+            {
+                camera.QuakeDust = Make.Object<VisualEffect>("QuakeDust", camera.transform);
+            }
+        }
+
+        /// <summary>SismographManager and the HUD's seismograph (SeismUIManager) with its columns of points.</summary>
+        public static void BuildSeismograph()
+        {
+            SismographManager sismograph = Make.Object<SismographManager>("SismographManager", Managers);
+            sismograph.randomEveryPixel = 2;
+            GameObject panel = Make.Ui("Seismograph", Hud.transform);
+            SeismUIManager ui = panel.AddComponent<SeismUIManager>();
+            ui.Background = panel.AddComponent<Image>();
+            ui.ValueText = Make.Text("Value", panel.transform);
+            ui.TranslatedText1 = Make.Text("Text1", panel.transform);
+            ui.TranslatedText2 = Make.Text("Text2", panel.transform);
+            ui.Red = Color.red;
+            ui.Orange = new Color(1, 0.5f, 0);
+            ui.Yellow = Color.yellow;
+            for (int i = 0; i < 10; i++)
+            {
+                GeneralPoints column = Make.Ui<GeneralPoints>("Column" + i, panel.transform);
+                column.Red = Color.red;
+                for (int j = 0; j < 8; j++)
+                {
+                    column.Points.Add(Make.Ui<Image>("Point" + j, column.transform));
+                }
+                ui.Points.Add(column);
+            }
+        }
+
+        /// <summary>The storm's area, its bolt prefab and auroras on StormEmManger.</summary>
+        public static void BuildStorm()
+        {
+            StormEmManger storm = Managers.GetComponentInChildren<StormEmManger>();
+            Make.Set(storm, "PeriodStormHours", 24);
+            Make.Set(storm, "numberStrike", 10);
+            Make.Set(storm, "StormDuration", 10f);
+            Make.Set(storm, "AlertIALength", 5f);
+            storm.MaxAlphaAurora = 1;
+            storm.MaxAlphaAurora2 = 1;
+            storm.LayerShelted = LayerMask.GetMask("Default");
+            BoxCollider area = Make.Object<BoxCollider>("StormArea", storm.transform);
+            area.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+            area.size = new Vector3(400, 50, 400);
+            Make.Set(storm, "Area", area);
+
+            LightningController bolt = Make.Object<LightningController>("Lightning", storm.transform);
+            bolt.gameObject.AddComponent<VisualEffect>();
+            Blanks(bolt, true);
+            for (int i = 0; i < 4; i++)
+            {
+                bolt.LightingPoints.Add(Make.Object("Point" + i, bolt.transform));
+            }
+            bolt.Height = 40;
+            bolt.deltaV = 2;
+            Make.Set(storm, "LightningPrefabs", new List<GameObject> { Make.Prefab(bolt).gameObject });
+        }
+
+        /// <summary>LootManager's crate prefab and the spots where a new game spawns the crates.</summary>
+        public static void BuildLoot()
+        {
+            LootManager loot = Managers.GetComponentInChildren<LootManager>();
+            ControllerLoot crate = Make.Prefab(Interactable<ControllerLoot>("Loot", null, Vector3.zero));
+            Transform spots = Make.Object("LootSpots", World).transform;
+            List<Transform> positions = new List<Transform>();
+            for (int i = 0; i < 14; i++)
+            {
+                float angle = i * Mathf.PI * 2 / 14;
+                positions.Add(Make.Object("Spot" + i, spots).transform);
+                positions[i].position = new Vector3(Mathf.Cos(angle) * 80, 0, Mathf.Sin(angle) * 80);
+            }
+            loot.Instances.Add(new LootManager.Element { Prefab = crate.gameObject, ParentPosition = spots.gameObject, PossiblePositions = positions });
+        }
+    }
+}

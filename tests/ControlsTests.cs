@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using MimeRia.Camera;
+using Player;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ControlsTests
+    {
+        private static string Text(string path)
+        {
+            return Interpreter.Resolve(path).GetComponent<TMP_Text>().text;
+        }
+
+        [Fact]
+        public void TheSpeedKeysAndPauseSetTheTimeScale()
+        {
+            using Session s = GameStart.NewGame(2);
+            string output = s.RunLogged("key numpad2");
+            Assert.Equal(2f, Time.timeScale);
+            output += s.RunLogged("key PauseAndResume");
+            Assert.Equal(0f, Time.timeScale);
+            output += s.RunLogged("key space");
+            Assert.Equal(2f, Time.timeScale);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheHudSpeedButtonSetsTheSpeed()
+        {
+            using Session s = GameStart.NewGame(2);
+            s.Run("click /Canvas/HUD/Clock/Speed3");
+            Assert.Equal(3f, Time.timeScale);
+        }
+
+        [Fact]
+        public void TheClockShowsTheHourAndBannersTheDay()
+        {
+            using Session s = GameStart.NewGame(2);
+            string output = s.RunLogged("call ClockController.SetHour 18.5\ncall ClockController.SetDay 3");
+            Assert.Equal("18:30", Text("/Canvas/HUD/Clock/Hour"));
+            Assert.Equal("Day 3", Text("/Canvas/HUD/Clock/Day"));
+            Assert.Contains("DayBanner\n  Title\n    Letter(Clone): D\n    Letter(Clone): a\n    Letter(Clone): y", s.Run("show /Canvas/DayBanner").Replace("\r", ""));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheCameraPansRotatesAndZoomsFromTheKeys()
+        {
+            using Session s = GameStart.NewGame(2);
+            CameraData data = CameraData.Access;
+            s.Run("key d\nkey e\nkey ZoomInOut\nframes 10");
+            Assert.True(data.SphCam.Value.x > 0.5f);
+            Assert.True(data.Phi.Value > -90f);
+            Assert.Equal(2, data.ZoomLevel.Value);
+            Vector3 near = Camera.main.transform.position;
+            s.Run("key scroll/down\nkey scroll/down\nframes 20");
+            Assert.Equal(4, data.ZoomLevel.Value);
+            Assert.True(Vector3.Distance(Camera.main.transform.position, data.SphCam.Value) > Vector3.Distance(near, data.SphCam.Value));
+        }
+
+        [Fact]
+        public void TheCursorAtTheScreenEdgeScrollsTheCamera()
+        {
+            using Session s = GameStart.NewGame(2);
+            Ray edge = Camera.main.ScreenPointToRay(new Vector3(Screen.width - 5, Screen.height / 2f, 0));
+            Vector3 ground = edge.origin + edge.direction * (-edge.origin.y / edge.direction.y);
+            s.Run(FormattableString.Invariant($"point {ground.x} {ground.y} {ground.z}\nframes 10"));
+            Assert.True(CameraData.Access.SphCam.Value.x > 1f);
+        }
+
+        [Fact]
+        public void TheLockKeyAndButtonToggleTheCameraLock()
+        {
+            using Session s = GameStart.NewGame(2);
+            s.Run("key l");
+            Assert.True(CameraData.Access.CameraLocked.Value);
+            s.Run("click /Canvas/HUD/CameraButtons/CameraLock");
+            Assert.False(CameraData.Access.CameraLocked.Value);
+        }
+
+        [Fact]
+        public void AQuakeShakesTheCamera()
+        {
+            using Session s = GameStart.NewGame(2);
+            s.Run("call CameraController.ShakeCamera 2 8\nframes 15");
+            Assert.NotEqual(Vector3.zero, (Vector3)Make.Get(CameraController.Access, "CameraShake"));
+        }
+
+        [Fact]
+        public void TheInOutViewShowsTheInsideAndLiftsTheRoof()
+        {
+            using Session s = GameStart.NewGame(2);
+            s.Run("key tab");
+            Assert.True(CameraData.Access.DisplayInsideBtn.Value);
+            Assert.Contains("InOutView\n    In\n", s.Run("show /Canvas/HUD/CameraButtons").Replace("\r", ""));
+            Assert.Null(GameObject.Find("HubRoof"));
+            s.Run("click /Canvas/HUD/CameraButtons/InOutView");
+            Assert.False(CameraData.Access.DisplayInsideBtn.Value);
+            Assert.NotNull(GameObject.Find("HubRoof"));
+        }
+
+        [Fact]
+        public void ThePanelHotkeysOpenTheCrewAndObjectivesPanelsAndEscapeClosesThem()
+        {
+            using Session s = GameStart.NewGame(2);
+            Assert.Contains("CrewQuarters(Clone)", s.Run("key c\nframes 5\nshow /Canvas/Pannels"));
+            Assert.DoesNotContain("CrewQuarters(Clone)", s.Run("key Escape\nframes 5\nshow /Canvas/Pannels"));
+            Assert.Contains("VictoryConditions(Clone)", s.Run("key v\nframes 5\nshow /Canvas/Pannels"));
+        }
+
+        [Fact]
+        public void TheScreenshotKeyWritesAFileOnTheDesktop()
+        {
+            using Session s = GameStart.NewGame(2);
+            string home = Environment.GetEnvironmentVariable("HOME");
+            Environment.SetEnvironmentVariable("HOME", s.DataFolder);
+            try
+            {
+                string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+                string output = s.RunLogged("key f12");
+                Assert.True(Directory.Exists(desktop), desktop + output);
+                Assert.Single(Directory.GetFiles(desktop, "Pionners_*.jpg"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("HOME", home);
+            }
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RoverAndToolsTests
+    {
+        [Fact]
+        public void TheHudButtonsSwitchTheRoverBrakesAndTransmission()
+        {
+            using Session s = GameStart.NewGame(2);
+            RoverMovement rover = GameScene.Rover;
+            bool brakes = rover.ActivateBreaks;
+            bool transmission = rover.Transmission6x6;
+            s.Run("click /Canvas/HUD/RoverButtons/Brakes\nclick /Canvas/HUD/RoverButtons/Transmission6x6");
+            Assert.NotEqual(brakes, rover.ActivateBreaks);
+            Assert.NotEqual(transmission, rover.Transmission6x6);
+        }
+
+        [Fact]
+        public void ThePilotPlacesATargetAndTheRoverDrivesThereWithItsCrew()
+        {
+            using Session s = GameStart.NewGame(2);
+            RoverMovement rover = GameScene.Rover;
+            Vector3 start = rover.transform.position;
+            // Boarding as the action menu's "Piloter" button ends (EnterRover on the driver's seat).
+            string output = s.RunLogged("call RoverMovement.EnterRover /Managers/CharacterManager/Character(Clone) 0\n" +
+                "point 30 0 45\nkey Leftclick\nframes 300");
+            Assert.True(rover.Arrived);
+            Assert.True(rover.transform.position.z > start.z + 8);
+            Assert.True(Vector3.Distance(rover.Seats[0].position, rover.UsedSeats.Keys.Single().transform.position) < 0.01f);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheHeatMapExportButtonWritesAPng()
+        {
+            using Session s = GameStart.NewGame(2);
+            string file = System.IO.Path.Combine(Application.dataPath, "Script/2_Core Feature/Sistemic system/HeatMapH17.png");
+            System.IO.File.Delete(file);
+            s.Run("call HeatManager.SaveToPng H17");
+            byte[] png = System.IO.File.ReadAllBytes(file);
+            System.IO.File.Delete(file);
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4).ToArray());
+        }
+    }
+}
