@@ -188,19 +188,25 @@ namespace Player
                 .Select(Assembly.Load)
                 .SelectMany(a => a.GetTypes())
                 .First(t => t.Name == typeName || t.FullName == typeName);
+            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+            // A static method of a class that is no component (e.g. a debug utility) needs no object.
             UnityEngine.Object component = UnityEngine.Object.FindObjectOfType(type);
-            if (component == null)
+            if (component == null && !(method.IsStatic && !typeof(Component).IsAssignableFrom(type)))
             {
                 throw new ArgumentException("no active " + typeName);
             }
-            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-                .First(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
             ParameterInfo[] parameters = method.GetParameters();
             object[] values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
             object result = method.Invoke(method.IsStatic ? null : component, values);
             if (result is System.Collections.IEnumerator routine && component is MonoBehaviour mb)
             {
                 mb.StartCoroutine(routine);
+            }
+            else if (result is string || (result != null && result.GetType().IsPrimitive))
+            {
+                // What the inspector shows of a button that returns a count or a text.
+                output.WriteLine(target + " = " + System.Convert.ToString(result, CultureInfo.InvariantCulture));
             }
         }
 
@@ -221,6 +227,17 @@ namespace Player
             if (typeof(Component).IsAssignableFrom(type))
             {
                 return Resolve(text).GetComponent(type);
+            }
+            if (type == typeof(Vector3) || type == typeof(Color) || type == typeof(Color32))
+            {
+                // Comma-separated numbers: x,y,z for a point; r,g,b[,a] from 0 to 1 for a colour.
+                float[] v = text.Split(',').Select(Number).ToArray();
+                if (type == typeof(Vector3))
+                {
+                    return new Vector3(v[0], v[1], v[2]);
+                }
+                Color color = new Color(v[0], v[1], v[2], v.Length > 3 ? v[3] : 1f);
+                return type == typeof(Color) ? (object)color : (Color32)color;
             }
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }

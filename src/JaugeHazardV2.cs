@@ -49,6 +49,9 @@ public class JaugeHazardV2 : Singleton<JaugeHazardV2>
         // that mode.
         if ((TwitchManager.Access == null) || (TwitchManager.Access != null && !TwitchManager.Access.TwitchModeOn))
         {
+            // Destroy waits for the end of the frame; disabled, the Update of this frame does not
+            // fire a revenge with the countdown still at 0.
+            enabled = false;
             Destroy(gameObject);
             return;
         }

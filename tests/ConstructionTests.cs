@@ -1,5 +1,7 @@
 using System.Linq;
+using MimeRia.Engine;
 using MimeRia.Room;
+using MimeRia.Slot;
 using UnityEngine;
 using Xunit;
 
@@ -7,17 +9,52 @@ namespace Game.Tests
 {
     public class ConstructionTests
     {
+        private const string ModulePanel = "/Canvas/Pannels/ModuleConstruction(Clone)";
+        private const string EnginePanel = "/Canvas/Pannels/EngineConstruction(Clone)";
+
         [Fact]
-        public void Scratch()
+        public void ARoomChosenAndValidatedIsPaidAndTheRobotStartsBuildingIt()
+        {
+            using Session s = MachineTests.Playing(out string output);
+            RessourceManager ressources = RessourceManager.Access;
+            // The terminal's OPEN_BUILDING_UI button runs OpenUIConstruction.
+            output += s.RunLogged("key Selectchar1\ncall RessourceManager.AddHundrerRessources\ncall ControllerConstructor.OpenUIConstruction\nframes 10\nclick " + ModulePanel + "/Modules\nclick " + ModulePanel + "/TwoSizes/Small\nframes 5");
+            Assert.Equal(2, Object.FindObjectsOfType<RoomController>().Count(r => r.name == "LittleRoom(Clone)"));
+            float carbon = ressources.RessourceValue(RESSOURCES.CARBON), fiber = ressources.RessourceValue(RESSOURCES.CARBON_FIBER);
+
+            output += s.RunLogged("hover /World/Station/LittleRoom(Clone)\nclick /World/Station/LittleRoom(Clone)\nframes 5");
+
+            Assert.Equal(carbon - 15, ressources.RessourceValue(RESSOURCES.CARBON));
+            Assert.Equal(fiber - 3, ressources.RessourceValue(RESSOURCES.CARBON_FIBER));
+            Assert.Equal(0, GlobalRef.Access.Constructor.InstallProgression.Value);
+            Assert.DoesNotContain(Object.FindObjectsOfType<RoomController>(), r => r.name == "LittleRoom(Clone)");
+
+            // The selected character walks to the terminal; the robot goes out and builds.
+            output += s.RunLogged("frames 500");
+            ConstructionRobot robot = GlobalRef.Access.Calranex;
+            Assert.Equal(ConstructionRobot.CalranexInstruction.CalranexInstruc.construction, robot.CalranexInstructions.Last().Instruction);
+            Assert.InRange(GlobalRef.Access.Constructor.InstallProgression.Value, 0.5f, 99f);
+            Assert.Single(Object.FindObjectsOfType<RoomController>(), r => r.name == "LittleRoom(Clone)");
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void ChoosingAMachineAndASlotPaysAndStartsItsInstallation()
         {
             using Session s = GameStart.NewGame();
-            var rm = RessourceManager.Access;
-            string output = GameStart.StartLog + s.RunLogged("frames 5\ncall RessourceManager.AddHundrerRessources\ncall PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10\nshow /Canvas/Pannels\nshow /Canvas/Pannels/EngineConstruction(Clone)/Buildable");
-            var pm = Object.FindObjectOfType<ConstructionEngineManager>();
-            output += "CARBON " + rm.RessourceValue(RESSOURCES.CARBON) + " RARE " + rm.RessourceValue(RESSOURCES.RARE_EARTH) + " all " + string.Join(",", pm.BuildableEngines.Select(e => e.Kind)) + " b " + pm.BuildablePrefabs.Count + " u " + pm.UnbuildablePrefabs.Count + " p " + pm.PrerequisitePrefabs.Count + "\n";
-            output += s.RunLogged("click /Canvas/Pannels/EngineConstruction(Clone)/Buildable/Content/Machine(Clone)\nframes 3\nshow /Canvas/Pannels/EngineConstruction(Clone)/Install\nclick /Canvas/Pannels/EngineConstruction(Clone)/Install/InstallButton\nframes 10\nhover /World/Station/HUB/SlotFree\npoint 0 0 8\nkey Leftclick\nframes 3");
-            output += "CARBON " + rm.RessourceValue(RESSOURCES.CARBON) + " slot " + GameObject.Find("/World/Station/HUB/SlotFree").GetComponent<MimeRia.Slot.RoomSlot>().Progress.Value + "\n";
-            System.IO.File.WriteAllText("/tmp/h14/c.txt", output);
+            RessourceManager ressources = RessourceManager.Access;
+            // The room terminal's button runs PannelManager.OpenCreationEngineUI on it.
+            string output = s.RunLogged("call RessourceManager.AddHundrerRessources\ncall PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10\nclick " + EnginePanel + "/Buildable/Content/Machine(Clone)\nclick " + EnginePanel + "/Install/InstallButton\nframes 10");
+            RoomSlot slot = GameObject.Find("/World/Station/HUB/SlotFree").GetComponent<RoomSlot>();
+            Assert.Equal(1, slot.transform.childCount);
+            float carbon = ressources.RessourceValue(RESSOURCES.CARBON);
+
+            output += s.RunLogged("hover /World/Station/HUB/SlotFree\npoint 0 0 8\nkey Leftclick\nframes 3");
+
+            Assert.Equal(carbon - 8, ressources.RessourceValue(RESSOURCES.CARBON));
+            Assert.Equal(0, slot.Progress.Value);
+            Assert.Same(slot, GlobalRef.Access.HubRef.PendingEngineRoom);
+            Assert.DoesNotContain("[error]", output);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using MimeRia.Camera;
 using Player;
 using TMPro;
@@ -10,6 +11,14 @@ namespace Game.Tests
 {
     public class ControlsTests
     {
+        /// <summary>A new game once its start fade is over: the clock runs and the HUD is shown (about 11 s).</summary>
+        private static Session Started()
+        {
+            Session s = GameStart.NewGame(2);
+            s.Run("frames 340");
+            return s;
+        }
+
         private static string Text(string path)
         {
             return Interpreter.Resolve(path).GetComponent<TMP_Text>().text;
@@ -18,7 +27,7 @@ namespace Game.Tests
         [Fact]
         public void TheSpeedKeysAndPauseSetTheTimeScale()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             string output = s.RunLogged("key numpad2");
             Assert.Equal(2f, Time.timeScale);
             output += s.RunLogged("key PauseAndResume");
@@ -31,7 +40,7 @@ namespace Game.Tests
         [Fact]
         public void TheHudSpeedButtonSetsTheSpeed()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             s.Run("click /Canvas/HUD/Clock/Speed3");
             Assert.Equal(3f, Time.timeScale);
         }
@@ -39,7 +48,7 @@ namespace Game.Tests
         [Fact]
         public void TheClockShowsTheHourAndBannersTheDay()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             string output = s.RunLogged("call ClockController.SetHour 18.5\ncall ClockController.SetDay 3");
             Assert.Equal("18:30", Text("/Canvas/HUD/Clock/Hour"));
             Assert.Equal("Day 3", Text("/Canvas/HUD/Clock/Day"));
@@ -50,7 +59,7 @@ namespace Game.Tests
         [Fact]
         public void TheCameraPansRotatesAndZoomsFromTheKeys()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             CameraData data = CameraData.Access;
             s.Run("key d\nkey e\nkey ZoomInOut\nframes 10");
             Assert.True(data.SphCam.Value.x > 0.5f);
@@ -65,7 +74,7 @@ namespace Game.Tests
         [Fact]
         public void TheCursorAtTheScreenEdgeScrollsTheCamera()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             Ray edge = Camera.main.ScreenPointToRay(new Vector3(Screen.width - 5, Screen.height / 2f, 0));
             Vector3 ground = edge.origin + edge.direction * (-edge.origin.y / edge.direction.y);
             s.Run(FormattableString.Invariant($"point {ground.x} {ground.y} {ground.z}\nframes 10"));
@@ -75,7 +84,7 @@ namespace Game.Tests
         [Fact]
         public void TheLockKeyAndButtonToggleTheCameraLock()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             s.Run("key l");
             Assert.True(CameraData.Access.CameraLocked.Value);
             s.Run("click /Canvas/HUD/CameraButtons/CameraLock");
@@ -85,7 +94,7 @@ namespace Game.Tests
         [Fact]
         public void AQuakeShakesTheCamera()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             s.Run("call CameraController.ShakeCamera 2 8\nframes 15");
             Assert.NotEqual(Vector3.zero, (Vector3)Make.Get(CameraController.Access, "CameraShake"));
         }
@@ -93,7 +102,7 @@ namespace Game.Tests
         [Fact]
         public void TheInOutViewShowsTheInsideAndLiftsTheRoof()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             s.Run("key tab");
             Assert.True(CameraData.Access.DisplayInsideBtn.Value);
             Assert.Contains("InOutView\n    In\n", s.Run("show /Canvas/HUD/CameraButtons").Replace("\r", ""));
@@ -106,7 +115,7 @@ namespace Game.Tests
         [Fact]
         public void ThePanelHotkeysOpenTheCrewAndObjectivesPanelsAndEscapeClosesThem()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             Assert.Contains("CrewQuarters(Clone)", s.Run("key c\nframes 5\nshow /Canvas/Pannels"));
             Assert.DoesNotContain("CrewQuarters(Clone)", s.Run("key Escape\nframes 5\nshow /Canvas/Pannels"));
             Assert.Contains("VictoryConditions(Clone)", s.Run("key v\nframes 5\nshow /Canvas/Pannels"));
@@ -115,15 +124,18 @@ namespace Game.Tests
         [Fact]
         public void TheScreenshotKeyWritesAFileOnTheDesktop()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             string home = Environment.GetEnvironmentVariable("HOME");
             Environment.SetEnvironmentVariable("HOME", s.DataFolder);
             try
             {
+                Directory.CreateDirectory(Path.Combine(s.DataFolder, "Desktop"));
                 string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                string output = s.RunLogged("key f12");
-                Assert.True(Directory.Exists(desktop), desktop + output);
-                Assert.Single(Directory.GetFiles(desktop, "Pionners_*.jpg"));
+                DateTime before = DateTime.UtcNow.AddSeconds(-1);
+                s.Run("key f12");
+                string[] made = Directory.GetFiles(desktop, "Pionners_*.jpg").Where(f => File.GetLastWriteTimeUtc(f) >= before).ToArray();
+                Assert.Single(made);
+                File.Delete(made[0]);
             }
             finally
             {

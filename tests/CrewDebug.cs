@@ -10,11 +10,13 @@ namespace Game.Tests
         [Fact]
         public void Dump()
         {
-            using Session s = GameStart.NewGame();
-            string output = s.RunLogged("frames 90\nshow /Canvas");
+            using Session s = GameStart.NewGame(skipTutorial: true);
+            string output = s.RunLogged("frames 360\nclick /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 10\nkey CloseCurrentPannel\nframes 10\nclick /Canvas/HUD/Clock/Speed1\nframes 2");
+            output += "TS before " + Time.timeScale + "\n";
+            output += s.RunLogged("call CharacterManager.SetOxygen Jack 3\nframes 2");
+            output += "TS after2 " + Time.timeScale + "\n" + s.RunLogged("show /Canvas/Pannels\nframes 100");
             var ch = CharacterManager.Access.GetAllChar()[0];
-            var ring = ch.SelectionCircle;
-            string d = "ring " + (ring == null ? "null" : ring.name + " parent " + ring.transform.parent.name + " ref " + (ring._refCharacter == ch) + " circle " + ring.SelectionCircle.activeSelf + " circleParent " + ring.SelectionCircle.transform.parent.GetInstanceID() + " ringId " + ring.transform.GetInstanceID() + " disable " + Player.Make.Get(ring, "_isDisable")) + " index " + CharacterManager.Access.IndexCharSelected.Value + " states " + ch.States.Count + " target " + ch.CurrentAction.ActionTargetIndex + " " + ch.CurrentAction.ActionTarget + " anim " + ch.AnimatorRef.GetCurrentAnimatorStateInfo(0).normalizedTime + " idle " + ch.AnimController.IsIdle + " timer " + ch.CurrentAction.Timer + "\n";
+            string d = "ts " + Time.timeScale + " buffs " + string.Join(",", ch.CharBuff.Select(b => b.Name + ":" + b.Timer)) + " eva " + ch.EvaOxygen.Value + "\n";
             System.IO.File.WriteAllText("/tmp/h15/debug.txt", d + output);
         }
     }

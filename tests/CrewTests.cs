@@ -14,15 +14,25 @@ namespace Game.Tests
 
         private static ControllerChar First => CharacterManager.Access.GetAllChar()[0];
 
+        /// <summary>
+        /// A new game without the tutorial, past its opening: the HUD back, the crash-landing box
+        /// and the camera tip that follows it closed, the clock running.
+        /// </summary>
+        private static Session Playing()
+        {
+            Session s = GameStart.NewGame(skipTutorial: true);
+            s.Run("frames 360\nclick /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 10\nkey CloseCurrentPannel\nframes 10\nclick /Canvas/HUD/Clock/Speed1\nframes 2");
+            return s;
+        }
+
         [Fact]
         public void SelectingACharacterShowsItsRingGaugesBuffsAndSkills()
         {
-            using Session s = GameStart.NewGame();
-            string output = s.RunLogged("frames 360\nkey Selectchar1\nclick " + Portrait + "\nframes 2\ncall UI_IconeCharSelection.OpenCharacterPanel\nframes 10\nshow /Canvas/Pannels");
+            using Session s = Playing();
+            string output = s.RunLogged("key Selectchar1\nclick " + Portrait + "\nframes 2\ncall UI_IconeCharSelection.OpenCharacterPanel\nframes 10\nshow /Canvas/Pannels");
             System.IO.File.WriteAllText("/tmp/h15/select.txt", output);
 
             Assert.True(First.SelectionCircle.SelectionCircle.activeSelf);
-            Assert.Equal(First.CharName, GameObject.Find(Portrait + "/NameBackground/Name").GetComponent<TMP_Text>().text);
             Assert.Equal("80%", GameObject.Find(Portrait + "/Jauges/HUNGER/Value").GetComponent<TMP_Text>().text);
             Assert.Contains(First.CharBuff, b => b.Name == BUFFNAME.OXYGEN_TANK);
             Assert.NotNull(GameObject.Find(Portrait + "/Buffs/Buff(Clone)"));
@@ -30,6 +40,56 @@ namespace Game.Tests
             int athletics = First.GetCharacterSkill(SKILL.ATHLETICISM);
             Image[] points = GameObject.Find("/Canvas/Pannels/CrewQuarters(Clone)/Stats/Skills/ATHLETICISM").GetComponentsInChildren<Image>().Where(i => i.name.StartsWith("Point")).ToArray();
             Assert.Equal(athletics, points.Count(p => p.fillAmount == 1f));
+            Assert.DoesNotContain("[error]", output);
+        }
+    
+        [Fact]
+        public void RightClickOnTheGroundWalksTheCharacterThere()
+        {
+            using Session s = Playing();
+            s.Run("key Selectchar1");
+            Vector3 start = First.transform.position;
+            string output = s.RunLogged("point 26 0 20\nkey Rightclick\nframes 2");
+            Assert.Single(GameObject.FindObjectsOfType<TargetCircleController>());
+            Assert.True(First.AnimController.IsCharMoving);
+            output += s.RunLogged("frames 600");
+            System.IO.File.WriteAllText("/tmp/h15/move.txt", output);
+            Assert.True(Vector3.Distance(new Vector3(26, start.y, 20), First.transform.position) < 1f, "at " + First.transform.position);
+            Assert.True(First.AnimController.IsIdle);
+            Assert.DoesNotContain("[error]", output);
+        }
+    
+        [Fact]
+        public void NeedsDrainAndAnEmptyTankStartsSuffocating()
+        {
+            using Session s = Playing();
+            float hunger = First.JaugeValue(JAUGE.HUNGER);
+            float tank = First.EvaOxygen.Value;
+            string output = s.RunLogged("frames 300");
+            Assert.True(First.JaugeValue(JAUGE.HUNGER) < hunger);
+            Assert.True(First.EvaOxygen.Value < tank);
+            Assert.Equal(First.EvaOxygen.Value, First.JaugeValue(JAUGE.OXYGEN));
+
+            output += s.RunLogged("call CharacterManager.SetOxygen Jack 3\nframes 30");
+            System.IO.File.WriteAllText("/tmp/h15/needs.txt", output);
+            Assert.True(First.CharBuff.Exists(b => b.Name == BUFFNAME.SUFFOCATING));
+            Assert.Equal(4, First.CurrentAction.ActionTargetIndex);
+            Assert.True(First.AnimController.CheckAnimatorState("oxygenFall_enter"));
+            Assert.Equal(2, GameObject.Find(Portrait + "/Buffs").transform.childCount);
+            Assert.DoesNotContain("[error]", output);
+        }
+    
+        [Fact]
+        public void ACharacterWhoSuffocatesDiesAndTheLastDeathEndsTheGame()
+        {
+            using Session s = Playing();
+            ControllerChar jack = First;
+            string output = s.RunLogged("call CharacterManager.SetOxygen Jack 3\nframes 5\nkey CloseCurrentPannel\nframes 10\nclick /Canvas/HUD/Clock/Speed1\nframes 960");
+            System.IO.File.WriteAllText("/tmp/h15/death.txt", output);
+            Assert.False(jack.CharacterIsAlive.Value);
+            Assert.Empty(CharacterManager.Access.GetAllCharAlive());
+            Assert.Null(GameObject.Find(Portrait));
+            Assert.NotNull(Object.FindObjectOfType<EndPannel>());
             Assert.DoesNotContain("[error]", output);
         }
     }

@@ -18,13 +18,15 @@ namespace Game.Tests
         public static string StartLog { get; private set; }
 
         /// <summary>A session in a new game at that difficulty: "Game" loaded and its first frames run.</summary>
-        public static Session NewGame(int difficulty = 1)
+        public static Session NewGame(int difficulty = 1, bool skipTutorial = false)
         {
             Session session = new Session();
             StartLog = session.RunLogged("frames 1");
+            PlayerPrefs.SetInt("AcceptedPrivacyPolicy", 1);
             DataManager data = Singleton<DataManager>.Access;
             data.IsNewGame = true;
             data.CurrentDifficultyLvl = difficulty;
+            data.TutorielSkipped = skipTutorial;
             data.SaveToLoad = "";
             SceneManager.LoadScene("Game");
             StartLog += session.RunLogged("frames 2");

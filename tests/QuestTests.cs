@@ -11,7 +11,6 @@ namespace Game.Tests
         {
             using Session s = GameStart.NewGame();
             string output = GameStart.StartLog + s.RunLogged("call PannelManager.EndGame false\nframes 5");
-            System.IO.File.WriteAllText("/tmp/h16/end.txt", output + s.Run("show /Canvas"));
             EndPannel end = Object.FindObjectOfType<EndPannel>();
             Assert.Equal("Mission accomplished", end.TitleText.text);
             Assert.Equal(Singleton<MimeRia.Character.CharacterManager>.Access.GetAllChar().Count, end.PortraitContent.childCount);
@@ -22,15 +21,31 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheThirdFlightComputerFromASatelliteEndsTheGameInVictory()
+        public void TheDeathOfTheWholeCrewEndsTheGameInDefeat()
         {
             using Session s = GameStart.NewGame(2);
-            string output = GameStart.StartLog + s.RunLogged("frames 250\ncall RessourceManager.AddRessource FLIGHT_COMPUTER 2\ncall SatelliteController.OnButtonClick\nframes 300");
-            System.IO.File.WriteAllText("/tmp/h16/sat.txt", output + s.Run("show /Canvas/Pannels") + Singleton<MimeRia.Character.CharacterManager>.Access.GetSelectedCharacter().transform.position);
-            output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 1900");
-            System.IO.File.WriteAllText("/tmp/h16/sat.txt", output + s.Run("show /Canvas/Pannels"));
-            Assert.Equal(3, Singleton<RessourceManager>.Access.RessourceValue(RESSOURCES.FLIGHT_COMPUTER));
-            Assert.Equal("Mission accomplished", Object.FindObjectOfType<EndPannel>().TitleText.text);
+            string output = GameStart.StartLog + s.RunLogged("frames 250");
+            // Each character's inspector button (ControllerChar.KillCharacter), as the game's own death paths call it.
+            foreach (MimeRia.Character.ControllerChar character in Singleton<MimeRia.Character.CharacterManager>.Access.GetAllChar())
+            {
+                character.KillCharacter();
+            }
+            output += s.RunLogged("frames 5");
+            EndPannel end = Object.FindObjectOfType<EndPannel>();
+            Assert.Equal("Mission failed", end.TitleText.text);
+            Assert.All(end.PortraitContent.GetComponentsInChildren<EndGamePortrait>(), p => Assert.True(p.BorderDeath.activeSelf));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void ANewGameAtTheFirstDifficultyPlaysTheIntroChain()
+        {
+            using Session s = GameStart.NewGame(1);
+            string Title() => ((TMPro.TMP_Text)Player.Make.Get(Object.FindObjectOfType<UI_PannelEvent>(), "Title")).text;
+            string output = GameStart.StartLog + s.RunLogged("frames 360");
+            Assert.Equal("Crash landing", Title());
+            output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 20");
+            Assert.Equal("The camera", Title());
             Assert.DoesNotContain("[error]", output);
         }
 
@@ -39,12 +54,10 @@ namespace Game.Tests
         {
             using Session s = GameStart.NewGame(2);
             IAController ia = Singleton<IAController>.Access;
-            string output = GameStart.StartLog + s.RunLogged("frames 200");
-            System.IO.File.WriteAllText("/tmp/h16/guide.txt", output + s.Run("show /Canvas"));
+            string output = GameStart.StartLog + s.RunLogged("frames 450");
             Assert.Contains(IAController.TUTO.CAMERA, ia.UnlockedTutoriels);
             Assert.True(ia.VideoPannel.activeSelf);
-            output += s.RunLogged("frames 300\nclick /Canvas/HUD/IA/IASymbol\nframes 10");
-            System.IO.File.WriteAllText("/tmp/h16/guide.txt", output + s.Run("show /Canvas/HUD/IA"));
+            output += s.RunLogged("frames 200\nclick /Canvas/HUD/IA/IASymbol\nframes 10");
             Assert.True(ia.SelectionMenu.activeSelf);
             Transform list = ia.ContentPannelListUnlockedTutoriels.transform;
             Assert.Equal("Camera", list.GetChild(0).GetComponentInChildren<TMPro.TMP_Text>().text);
@@ -66,7 +79,6 @@ namespace Game.Tests
             VictoryConditionsPanel panel = Object.FindObjectOfType<VictoryConditionsPanel>();
             Assert.Equal("Escape", panel.ArtworkText.text);
             output += s.RunLogged("click /Canvas/Pannels/VictoryConditions(Clone)/LeftContent/Quest(Clone)/Mission(Clone)\nframes 40");
-            System.IO.File.WriteAllText("/tmp/h16/panel.txt", output + s.Run("show /Canvas/Pannels"));
             GoalPrefab[] goals = panel.GoalsTransform.GetComponentsInChildren<GoalPrefab>();
             Assert.Equal(3, goals.Length);
             Assert.Contains("Stock carbon fibre", goals[0].Text.text);

@@ -7,10 +7,18 @@ namespace Game.Tests
 {
     public class RoverAndToolsTests
     {
+        /// <summary>A new game once its start fade is over: the clock runs and the HUD is shown (about 11 s).</summary>
+        private static Session Started()
+        {
+            Session s = GameStart.NewGame(2);
+            s.Run("frames 340");
+            return s;
+        }
+
         [Fact]
         public void TheHudButtonsSwitchTheRoverBrakesAndTransmission()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             RoverMovement rover = GameScene.Rover;
             bool brakes = rover.ActivateBreaks;
             bool transmission = rover.Transmission6x6;
@@ -22,7 +30,7 @@ namespace Game.Tests
         [Fact]
         public void ThePilotPlacesATargetAndTheRoverDrivesThereWithItsCrew()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             RoverMovement rover = GameScene.Rover;
             Vector3 start = rover.transform.position;
             // Boarding as the action menu's "Piloter" button ends (EnterRover on the driver's seat).
@@ -37,7 +45,7 @@ namespace Game.Tests
         [Fact]
         public void TheHeatMapExportButtonWritesAPng()
         {
-            using Session s = GameStart.NewGame(2);
+            using Session s = Started();
             string file = System.IO.Path.Combine(Application.dataPath, "Script/2_Core Feature/Sistemic system/HeatMapH17.png");
             System.IO.File.Delete(file);
             s.Run("call HeatManager.SaveToPng H17");

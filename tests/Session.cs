@@ -16,6 +16,7 @@ namespace Game.Tests
         public Session()
         {
             DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            UnityEngine.Localization.Settings.LocalizationSettings.SelectedLocale = null;
             Program.Start(DataFolder);
             interpreter = new Interpreter(output);
         }

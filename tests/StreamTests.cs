@@ -1,8 +1,6 @@
 // Stream mode: the main menu's Twitch toggle and channel join the chat service's stand-in; in the
 // "Game" scene the viewers' votes, subs and bits (the player's chat, sub and bits commands) fill
 // the hazard gauge (JaugeHazardV2) and its revenge fires the most-voted hazards.
-using System;
-using System.IO;
 using System.Linq;
 using MimeRia.Character;
 using Player;
@@ -19,22 +17,6 @@ namespace Game.Tests
             "click /Canvas/Menu/Buttons/TwitchToggle\n" +
             "set /Canvas/Menu/Buttons/TwitchToggle/On/Channel mychannel";
 
-        /// <summary>Runs the commands and returns what was printed, the lines posted to the chat included.</summary>
-        private static string RunCapturingChat(Session s, string commands)
-        {
-            TextWriter console = Console.Out;
-            StringWriter printed = new StringWriter();
-            Console.SetOut(printed);
-            try
-            {
-                return s.Run(commands) + printed;
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-        }
-
         /// <summary>Starts a stream-mode game: new game, past the loading screen, the intro skipped.</summary>
         private static void StartStreamGame(Session s)
         {
@@ -50,7 +32,7 @@ namespace Game.Tests
         public void EnteringTheChannelJoinsItsChat()
         {
             using Session s = new Session();
-            string output = RunCapturingChat(s, StreamOn);
+            string output = s.RunLogged(StreamOn);
             Assert.True(Singleton<TwitchManager>.Access.TwitchModeOn);
             Assert.Contains("[chat] #mychannel: --- CONNECTED ---", output);
         }
@@ -60,7 +42,7 @@ namespace Game.Tests
         {
             using Session s = new Session();
             StartStreamGame(s);
-            string output = s.Run("frames 60\nshow /Canvas/Pannels");
+            string output = s.Run("frames 300\nshow /Canvas/Pannels");
             Assert.Contains("Title: Stream mode", output);
             Assert.Contains("event:/Vocals/AI", FMODUnity.RuntimeManager.Played);
         }
@@ -70,8 +52,8 @@ namespace Game.Tests
         {
             using Session s = new Session();
             StartStreamGame(s);
-            string output = RunCapturingChat(s, "frames 60\nchat alice !blind\nchat bob !BLIND\nchat carol !exhaust\nchat dan hello\nsub erin 4\nbits fred 300\nshow /Canvas/Stream");
-            Assert.Contains("Vote0/Text: !blind (2)".Split('/')[1], output);
+            string output = s.RunLogged("frames 300\nclick /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 120\nchat alice !blind\nchat bob !BLIND\nchat carol !exhaust\nchat dan hello\nsub erin 4\nbits fred 300\nshow /Canvas/Stream");
+            Assert.Contains("Text: !blind (2)", output);
             Assert.Contains("Text: !exhaust (1)", output);
             Assert.Contains("RevengePercent: 220%", output);
             Assert.Contains("[chat] #mychannel: erin made the revenge gauge progress by 100%", output);
@@ -81,12 +63,22 @@ namespace Game.Tests
 
             // The countdown's end (10 minutes of play) fires the revenge: two whole points of gauge
             // fire the two most-voted hazards.
+            Assert.True(GameScene.Hud.activeSelf);
             s.Run("call JaugeHazardV2.TriggerRevenge");
             Assert.False(GameScene.Hud.activeSelf);
             Assert.Equal(hunger / 2, hero.GetJauge(JAUGE.HUNGER).Jauge.Value, 2);
             Assert.Empty(JaugeHazardV2.Access.Votes);
             Assert.Equal(1.2f, JaugeHazardV2.Access._revengeJauge, 3);
             Assert.Contains("event:/Twitch/UI/IncommingEvent", FMODUnity.RuntimeManager.Played);
+        }
+
+        [Fact]
+        public void WithoutStreamModeTheGaugeLeavesWithoutARevenge()
+        {
+            using Session s = GameStart.NewGame();
+            s.Run("frames 5");
+            Assert.True(JaugeHazardV2.Access == null);
+            Assert.DoesNotContain("event:/Twitch/UI/IncommingEvent", FMODUnity.RuntimeManager.Played);
         }
     }
 }

@@ -19,6 +19,8 @@ namespace Player
             UI_CharManager charManager = Hud.GetComponentInChildren<UI_CharManager>(true);
             charManager.PlanchettePrefab = Planchette().gameObject;
             Pannels.SkillPannel = CrewQuarters().gameObject;
+            Global.RaycastManager.PrefabValidPath = Marker("ValidPath");
+            Global.RaycastManager.PrefabInvalidPath = Marker("InvalidPath");
             ControllerChar character = CharPrefab.GetComponent<ControllerChar>();
             character.CharJauges = Jauges();
             // A new crew member is alive from the start: its HUD portrait checks it as it is made.
@@ -38,6 +40,14 @@ namespace Player
                     CharacterAnimations(model.GetComponent<Animator>());
                 }
             }
+        }
+
+        /// <summary>The marker left where the player ordered a move (its animator speeds up when a new one comes).</summary>
+        private static GameObject Marker(string name)
+        {
+            TargetCircleController marker = Make.Object<TargetCircleController>(name);
+            marker.gameObject.AddComponent<Animator>();
+            return Make.Prefab(marker).gameObject;
         }
 
         /// <summary>The ring under the character, shown while it is the selected one.</summary>

@@ -45,7 +45,9 @@ namespace Player
             borderIcons.prefabIconDanger = BorderIconPrefab("IconTriangle");
             Blanks(borderIcons);
             Make.Object<UI_CharManager>("UI_CharManager", Hud.transform);
-            Make.Object<UI_PreAlphaFPSDisclamer>("UI_PreAlphaFPSDisclamer", Hud.transform);
+            // The play-time overlay stays out of the HUD: the opening fade disables the HUD, and a
+            // disabled DataMonoBehavior leaves the save (DataManager.DataClass).
+            Make.Ui<UI_PreAlphaFPSDisclamer>("UI_PreAlphaFPSDisclamer", Canvas.transform);
             InfoBubble();
             Make.Ui<Image>("StartFade", Canvas.transform).gameObject.AddComponent<StartBackgroundFade>();
         }

@@ -68,7 +68,7 @@ namespace Player
         /// <summary>UI_PreAlphaFPSDisclamer's texts: play time, FPS and version.</summary>
         public static void BuildOverlay()
         {
-            UI_PreAlphaFPSDisclamer overlay = Hud.GetComponentInChildren<UI_PreAlphaFPSDisclamer>(true);
+            UI_PreAlphaFPSDisclamer overlay = Canvas.GetComponentInChildren<UI_PreAlphaFPSDisclamer>(true);
             overlay.Timer = Make.Text("Timer", overlay.transform);
             overlay.FPS = Make.Text("FPS", overlay.transform);
             overlay.TextNewVersion = Make.Text("Version", overlay.transform);

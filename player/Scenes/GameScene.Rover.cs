@@ -1,6 +1,6 @@
 // The "Game" scene's rover: its cabin (a room), RoverMovement with its six wheels, lidars, seats and
 // entry points, the suspension animation, the ground it drives on, and the HUD buttons for the
-// brakes and the 6x6 transmission (ButtonBehaviour); and the editor tools' output folder.
+// brakes and the 6x6 transmission (ButtonBehaviour).
 using MimeRia.Room;
 using System.Collections.Generic;
 using UnityEngine;
@@ -58,15 +58,6 @@ namespace Player
             behaviour.rover = Rover;
             Make.Button("Brakes", buttons.transform, behaviour.ActivateBreaks);
             Make.Button("Transmission6x6", buttons.transform, behaviour.Activate6x6Transmission);
-        }
-
-        /// <summary>
-        /// The editor tools' output folder: the project's Script folder under Application.dataPath,
-        /// where the heat map export (HeatManager.SaveToPng) and the heightmap bakes write.
-        /// </summary>
-        public static void BuildTools()
-        {
-            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.dataPath, "Script/2_Core Feature/Sistemic system/Heightmap creator"));
         }
 
         private static Transform Anchor(string name, Vector3 localPosition)

@@ -1,5 +1,5 @@
 // The "Game" scene's sound (the dialogue tables are set with Dialogues in GameScene.cs): the
-// range-culled 3D source runtime, the zone mix
+// crew's footsteps, the range-culled 3D source runtime, the zone mix
 // (Logic) and its station ambience, the floor-change clicks (MELRONIA.UI), the listener that follows
 // the camera focus, the danger level readout, and the play log (GameDesignRecorder).
 using MELRONIA;
@@ -12,6 +12,14 @@ namespace Player
     {
         public static void BuildSound()
         {
+            // The crew's models play their footsteps from their walk animations' events.
+            foreach (DataManager.GameCharDataSave data in Singleton<DataManager>.Access.CharData)
+            {
+                if (data.CharSO.GraphicPrefab.GetComponent<FootStepsSystem>() == null)
+                {
+                    data.CharSO.GraphicPrefab.AddComponent<FootStepsSystem>();
+                }
+            }
             Make.Object<AudioSourceRuntime>("AudioSourceRuntime", Managers);
             Make.Object<Logic>("Logic", Managers);
             Make.Object<MELRONIA.UI>("SoundUI", Managers);

@@ -38,7 +38,7 @@ namespace Player
         public static void BuildStation()
         {
             Station = Make.Object<StationManager>("Station", World);
-            Terrain = Interactable<RoomController>("TERRAIN", World, Vector3.zero);
+            Terrain = Interactable<RoomController>("Terrain", World, Vector3.zero);
             Global.TerrainRef = Terrain;
             Hub = Interactable<RoomController>("HUB", Station.transform, Vector3.zero);
             Global.HubRef = Hub;

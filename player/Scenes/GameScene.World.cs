@@ -1,6 +1,6 @@
-// The "Game" scene's world events and hazards: the heat map and the systemic elements (volcano,
-// chimney) that earthquakes wake, the seismograph on the HUD, the electromagnetic storm's area and
-// bolts, and the loot crates' spots.
+// The "Game" scene's world events and hazards: the sky of the day cycle, the heat map and the
+// systemic elements (volcano, chimney) that earthquakes wake, the seismograph on the HUD, the
+// electromagnetic storm's area and bolts, the loot crates' spots, the cave and the satellite wrecks.
 using System.Collections.Generic;
 using MimeRia.Camera;
 using MimeRia.Loot;

@@ -38,6 +38,7 @@ namespace Player
             BuildCamera();
             BuildStation();
             BuildHud();
+            BuildActionMenu();
             BuildControls();
             BuildRover();
             BuildTools();

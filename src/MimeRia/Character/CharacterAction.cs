@@ -341,8 +341,9 @@ namespace MimeRia.Character
             }
             else if (CurrentAction.AutoExitAction() && CurrentAction.ActionCanExit())
             {
-                // If the next action cannot be entered, the rest of the state is skipped.
-                if (ActionIndex.Get() + 1 < States[0].Actions.Count && States[0].Actions[ActionIndex.Value + 1].CanEnterAction())
+                // If the next action cannot be entered, the rest of the state is skipped. A target
+                // reserved by the current action itself is released on its exit, so it counts as free.
+                if (ActionIndex.Get() + 1 < States[0].Actions.Count && (States[0].Actions[ActionIndex.Value + 1].ActionTarget == CurrentAction.ActionTarget && CurrentAction.AutoReservation || States[0].Actions[ActionIndex.Value + 1].CanEnterAction()))
                 {
                     SwitchNextAction();
                 }

@@ -43,6 +43,7 @@ namespace UnityEngine
                         CopyFields(from, pair.Value, from.GetType(), map);
                     }
                 }
+                Host.Changed();
                 if (position.HasValue)
                 {
                     copy.transform.position = position.Value;
@@ -59,6 +60,7 @@ namespace UnityEngine
                     copy.transform.rotation = source.transform.rotation;
                 }
             });
+            Host.Changed();
             return original is GameObject ? copy : (Object)map[original];
         }
 

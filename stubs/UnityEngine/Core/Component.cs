@@ -76,6 +76,7 @@ namespace UnityEngine
                     return;
                 }
                 isEnabled = value;
+                Host.Changed();
                 if (owner != null && owner.activeInHierarchy && awoken)
                 {
                     Lifecycle.Call(this, value ? "OnEnable" : "OnDisable");

@@ -78,6 +78,7 @@ namespace UnityEngine
             List<GameObject> tree = transform.Subtree().Select(t => t.gameObject).ToList();
             List<bool> before = tree.Select(g => g.activeInHierarchy).ToList();
             active = value;
+            Host.Changed();
             for (int i = 0; i < tree.Count; i++)
             {
                 bool now = tree[i].activeInHierarchy;
@@ -106,6 +107,7 @@ namespace UnityEngine
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.gameObject = this;
+            Host.Changed();
             Cloner.InitSerialized(c);
             components.Add(c);
             Lifecycle.Added(c);

@@ -102,12 +102,41 @@ namespace UnityEngine
             go.isPrefabAsset = true;
             go.active = false;
             go.sceneName = null;
+            Changed();
             return go;
         }
 
         internal static void Register(GameObject go)
         {
             objects.Add(go);
+            Changed();
+        }
+
+        private static int version;
+        private static int cachedVersion = -1;
+        private static List<GameObject> activeObjects;
+        private static List<Object> activeObjectsAndComponents;
+
+        /// <summary>Called on every change of what is active, enabled, parented or alive.</summary>
+        internal static void Changed()
+        {
+            version++;
+        }
+
+        private static void Refresh()
+        {
+            if (cachedVersion == version)
+            {
+                return;
+            }
+            activeObjects = objects.Where(g => g.activeInHierarchy && InScene(g)).ToList();
+            activeObjectsAndComponents = new List<Object>();
+            foreach (GameObject g in activeObjects)
+            {
+                activeObjectsAndComponents.Add(g);
+                activeObjectsAndComponents.AddRange(g.components.Where(c => c && (!(c is Behaviour b) || b.isEnabled)));
+            }
+            cachedVersion = version;
         }
 
         internal static IEnumerable<GameObject> Roots()
@@ -122,17 +151,32 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> SceneGameObjects(bool includeInactive)
         {
-            return objects.Where(g => InScene(g) && (includeInactive || g.activeInHierarchy)).ToList();
+            if (!includeInactive)
+            {
+                Refresh();
+                return activeObjects;
+            }
+            return objects.Where(InScene).ToList();
         }
 
         internal static IEnumerable<Object> SceneObjects(bool includeInactive)
         {
-            foreach (GameObject g in SceneGameObjects(includeInactive))
+            if (!includeInactive)
+            {
+                Refresh();
+                return activeObjectsAndComponents;
+            }
+            return AllSceneObjects();
+        }
+
+        private static IEnumerable<Object> AllSceneObjects()
+        {
+            foreach (GameObject g in SceneGameObjects(true))
             {
                 yield return g;
                 foreach (Component c in g.components.ToList())
                 {
-                    if (c && (includeInactive || !(c is Behaviour b) || b.isEnabled))
+                    if (c)
                     {
                         yield return c;
                     }
@@ -147,6 +191,7 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object target)
         {
+            Changed();
             if (target is GameObject go)
             {
                 foreach (Transform t in go.transform.Subtree().Reverse().ToList())
@@ -164,6 +209,7 @@ namespace UnityEngine
                 }
                 DestroyComponent(c);
                 c.gameObject.components.Remove(c);
+                Changed();
             }
             else
             {
@@ -182,6 +228,7 @@ namespace UnityEngine
                 DestroyComponent(c);
             }
             go.destroyed = true;
+            Changed();
             objects.Remove(go);
         }
 
@@ -205,11 +252,13 @@ namespace UnityEngine
                 Lifecycle.Call(c, "OnDestroy");
             }
             c.destroyed = true;
+            Changed();
         }
 
         private static List<MonoBehaviour> Running()
         {
-            return objects.Where(g => g.activeInHierarchy && InScene(g))
+            Refresh();
+            return activeObjects
                 .SelectMany(g => g.components.OfType<MonoBehaviour>())
                 .Where(b => b.isEnabled && !b.destroyed)
                 .ToList();
@@ -280,7 +329,8 @@ namespace UnityEngine
 
         private static List<MonoBehaviour> AllBehaviours()
         {
-            return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => !b.destroyed).ToList();
+            Refresh();
+            return activeObjects.SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => !b.destroyed).ToList();
         }
 
         private static void RunInvokes(MonoBehaviour b)
@@ -340,6 +390,7 @@ namespace UnityEngine
                 SceneManager.RaiseUnloaded(old);
             }
             ActiveSceneName = name;
+            Changed();
             Time.SceneLoaded();
             Build(entry.build);
             Scene now = SceneManager.GetActiveScene();
@@ -349,6 +400,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets the loaded scene, the held keys and time (for a new run).</summary>
         public static void Reset()
         {
+            Changed();
             foreach (GameObject go in objects.ToList())
             {
                 DestroyOne(go);

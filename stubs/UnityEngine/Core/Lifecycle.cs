@@ -138,6 +138,7 @@ namespace UnityEngine
             }
             old.children.Clear();
             go.components[0] = t;
+            Host.Changed();
             old.destroyed = true;
             return t;
         }

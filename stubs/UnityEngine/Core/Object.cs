@@ -92,6 +92,7 @@ namespace UnityEngine
             if (go != null)
             {
                 go.transform.root.gameObject.sceneName = Host.DontDestroyScene;
+                Host.Changed();
             }
         }
 

@@ -72,6 +72,7 @@ namespace UnityEngine
                 parentTransform.children.Remove(this);
             }
             parentTransform = p;
+            Host.Changed();
             if (p != null)
             {
                 p.children.Add(this);

@@ -121,9 +121,10 @@ namespace UnityEngine
 
         internal static IEnumerable<Collider> LiveColliders(int layerMask, QueryTriggerInteraction query)
         {
-            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            Collider.All.RemoveAll(c => !c);
+            foreach (Collider c in Collider.All.ToList())
             {
-                if (!c.IsLive || (layerMask & (1 << c.gameObject.layer)) == 0)
+                if (c.gameObject == null || (layerMask & (1 << c.gameObject.layer)) == 0 || !c.IsLive || !InScene(c.transform.root.gameObject))
                 {
                     continue;
                 }
@@ -133,6 +134,12 @@ namespace UnityEngine
                 }
                 yield return c;
             }
+        }
+
+        // Prefabs, kept outside every scene, are not in the physics scene even when active.
+        private static bool InScene(GameObject root)
+        {
+            return !root.isPrefabAsset && root.sceneName != null;
         }
 
         // Sweeps a box of the given half extents and orientation (zero extents: a ray) along the

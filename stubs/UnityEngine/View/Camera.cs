@@ -11,20 +11,37 @@ namespace UnityEngine
 
         public float nearClipPlane { get; set; } = 0.3f;
 
-        // The first enabled camera tagged "MainCamera" in the scene.
+        private static readonly System.Collections.Generic.List<Camera> enabledCameras = new System.Collections.Generic.List<Camera>();
+
+        // The first enabled camera tagged "MainCamera" in the scene (kept as cameras are enabled, as the engine does).
         public static Camera main
         {
             get
             {
-                foreach (Camera camera in FindObjectsOfType<Camera>())
+                foreach (Camera camera in enabledCameras)
                 {
-                    if (camera.CompareTag("MainCamera"))
+                    if (camera != null && camera.CompareTag("MainCamera") && camera.gameObject.activeInHierarchy)
                     {
                         return camera;
                     }
                 }
                 return null;
             }
+        }
+
+        private void OnEnable()
+        {
+            enabledCameras.Add(this);
+        }
+
+        private void OnDisable()
+        {
+            enabledCameras.Remove(this);
+        }
+
+        private void OnDestroy()
+        {
+            enabledCameras.Remove(this);
         }
 
         public Rect pixelRect => new Rect(0f, 0f, Screen.width, Screen.height);
