@@ -24,7 +24,7 @@ namespace Player
             return 0;
         }
 
-        /// <summary>Registers the scenes, points the data folder and opens the main menu.</summary>
+        /// <summary>Registers the scenes, points the data folder and opens the main menu (loaded, then started).</summary>
         public static void Start(string dataFolder)
         {
             Host.Reset();
@@ -35,7 +35,7 @@ namespace Player
             Host.RegisterScene("Game", 3, GameScene.Build);
             Host.RegisterScene("Credits", 4, CreditsScene.Build);
             SceneManager.LoadScene("Main menu");
-            Host.RunFrames(1);
+            Host.RunFrames(2);
         }
     }
 }

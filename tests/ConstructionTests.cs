@@ -56,5 +56,18 @@ namespace Game.Tests
             Assert.Same(slot, GlobalRef.Access.HubRef.PendingEngineRoom);
             Assert.DoesNotContain("[error]", output);
         }
+
+        [Fact]
+        public void RelaunchReactorFromTheActionMenuRestoresPower()
+        {
+            using Session s = MachineTests.Playing(out string output);
+            ControllerGenerator reactor = StationManager.Access.RefReactor;
+            Assert.False(reactor.Power.Value);
+            // What a right click on the reactor does: its action menu, with RELAUNCH_REACTOR.
+            output += s.RunLogged("key Selectchar1\ncall UiManager.OpenActionMenu /World/Station/HUB/Reactor\nframes 10\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 2400");
+            System.IO.File.WriteAllText("/tmp/h14/r.txt", output + "\nSTATE " + GlobalRef.Access.SelectedChar.transform.position + " " + GlobalRef.Access.SelectedChar.CurrentAction.ActionTarget);
+            Assert.True(reactor.Power.Value);
+            Assert.DoesNotContain("[error]", output);
+        }
     }
 }

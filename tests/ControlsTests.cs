@@ -6,6 +6,7 @@ using Player;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -141,6 +142,65 @@ namespace Game.Tests
             {
                 Environment.SetEnvironmentVariable("HOME", home);
             }
+        }
+
+        [Fact]
+        public void TheLockedCameraFollowsTheSelectedCharacterAsItWalks()
+        {
+            using Session s = Started();
+            string output = s.RunLogged("key Selectchar1\nkey l\nframes 60\npoint 26 0 20\nkey Rightclick\nframes 300");
+            Vector3 character = MimeRia.Character.CharacterManager.Access.GetSelectedCharacter().transform.position;
+            Vector3 focus = CameraData.Access.SphCam.Value;
+            Assert.True(Vector2.Distance(new Vector2(character.x, character.z), new Vector2(focus.x, focus.z)) < 1f, $"focus {focus}, character {character}");
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void AQuakeAlertNotificationCountsDownAndItsClickOpensTheEventBox()
+        {
+            using Session s = Started();
+            string output = s.RunLogged("call SeismManager.NewSeism 8 10\nframes 120");
+            string notification = s.Run("show /Canvas/Notifications");
+            Assert.Contains("Compteur: 9", notification);
+            output += s.RunLogged("click /Canvas/Notifications/Notification(Clone)\nframes 5");
+            Assert.Contains("Choice(Clone)", s.Run("show /Canvas/Pannels/EventBox(Clone)"));
+            output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 5");
+            Assert.DoesNotContain("EventBox(Clone)", s.Run("show /Canvas/Pannels"));
+            output += s.RunLogged("frames 300");
+            Assert.DoesNotContain("Notification(Clone)", s.Run("show /Canvas/Notifications"));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheResourceBarCountsANewResourceUnfoldsAndFoldsWithItsArrow()
+        {
+            using Session s = Started();
+            UI_ChildAnimationRessource bar = Object.FindObjectOfType<UI_ChildAnimationRessource>();
+            string output = s.RunLogged("call RessourceManager.AddRessource WATER 7\nframes 30");
+            Assert.Contains("7", Text("/Canvas/HUD/Ressources/List/WATER/Amount"));
+            Assert.Contains("Note(Clone)", s.Run("show /Canvas/HUD/Ressources/List/WATER"));
+            Assert.True(bar.IsOpen.Value || bar.RessourcesParent.anchoredPosition.y != 0);
+            output += s.RunLogged("click /Canvas/HUD/Ressources/Arrow\nframes 30\nclick /Canvas/HUD/Ressources/Arrow\nframes 30");
+            System.IO.File.WriteAllText("/tmp/h21/res.txt", output + s.Run("show /Canvas/HUD/Ressources") + bar.IsOpen.Value + bar.RessourcesParent.anchoredPosition);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void HoveringAMachineHighlightsItAndTheOverlayKeyHighlightsThemAll()
+        {
+            using Session s = Started();
+            int selected = Singleton<GlobalRef>.Access.layerSelected;
+            GameObject reactor = GameObject.Find("/World/Station/HUB/Reactor/Model");
+            GameObject terminal = GameObject.Find("/World/Station/HUB/Terminal/Model");
+            string output = s.RunLogged("hover /World/Station/HUB/Reactor");
+            Assert.Equal(selected, reactor.layer);
+            Assert.NotEqual(selected, terminal.layer);
+            output += s.RunLogged("unhover /World/Station/HUB/Reactor\nkey OverlayInformation");
+            Assert.Equal(selected, reactor.layer);
+            Assert.Equal(selected, terminal.layer);
+            output += s.RunLogged("key OverlayInformation");
+            Assert.NotEqual(selected, terminal.layer);
+            Assert.DoesNotContain("[error]", output);
         }
     }
 }

@@ -102,11 +102,14 @@ namespace Game.Tests
             ressources.RessourceByType(RESSOURCES.CARBON).Amount.Value = 42;
             ControllerChar survivor = Singleton<CharacterManager>.Access.GetAllChar().Single();
             survivor.GetJauge(JAUGE.HUNGER).Jauge.Value = 33;
-            output += s.RunLogged("key Escape\nframes 2\nclick " + Pause + "Buttons/Save\nframes 2");
+            // The order that the second pod's "inspect" button gives (walk there, then inspect).
+            GameScene.Pods.SecondSurvivalPOD.SetStateByIndex(survivor, 1).Invoke();
+            output += s.RunLogged("frames 2\nkey Escape\nframes 2\nclick " + Pause + "Buttons/Save\nframes 2");
             float hour = Singleton<ClockController>.Access.Hour.Value;
             float played = Singleton<UI_PreAlphaFPSDisclamer>.Access.SecondEllapsed.Value;
             Vector3 position = survivor.transform.position;
             int buffs = survivor.CharBuff.Count;
+            int[] orders = survivor.States.Select(st => st.Actions[0].ActionTargetIndex).ToArray();
             int engines = Object.FindObjectsOfType<MimeRia.Engine.ControllerEngine>().Length;
 
             output += s.RunLogged("click " + Pause + "Buttons/EndMission\nframes 3\nclick /Canvas/Menu/Buttons/Load\n" +
@@ -123,6 +126,9 @@ namespace Game.Tests
             Assert.Equal(position, loaded.transform.position);
             Assert.InRange(loaded.GetJauge(JAUGE.HUNGER).Jauge.Value, 32.5f, 33f);
             Assert.Equal(buffs, loaded.CharBuff.Count);
+            output += s.RunLogged("frames 40");
+            Assert.Equal(orders, loaded.States.Select(st => st.Actions[0].ActionTargetIndex).ToArray());
+            Assert.DoesNotContain("[error]", output);
             Assert.Equal(engines, Object.FindObjectsOfType<MimeRia.Engine.ControllerEngine>().Length);
         }
     }

@@ -12,7 +12,11 @@ namespace Game.Tests
         public void Scratch()
         {
             using Session s = GameStart.NewGame();
-            o.WriteLine(GameStart.StartLog); o.WriteLine(s.RunLogged(System.IO.File.ReadAllText("/tmp/h19-cmds.txt"))); var pm = UnityEngine.Object.FindObjectOfType<PathfindingManager>(); o.WriteLine("invoking " + pm.IsInvoking("BufferRes") + " " + pm.BufferRefreshTerrain.Count + " surf " + (Player.Make.Get(pm, "SurfaceTerrain") != null));
+            var sw = System.Diagnostics.Stopwatch.StartNew(); int m = UnityEngine.LayerMask.GetMask("Terrain");
+            for (int i = 0; i < 100000; i++) UnityEngine.Physics.Raycast(new UnityEngine.Vector3(i % 300, 500, 0), UnityEngine.Vector3.down, out UnityEngine.RaycastHit h, 1000f, 0);
+            o.WriteLine("mask0 " + sw.ElapsedMilliseconds); sw.Restart();
+            for (int i = 0; i < 100000; i++) UnityEngine.Physics.Raycast(new UnityEngine.Vector3(i % 300, 500, 0), UnityEngine.Vector3.down, out UnityEngine.RaycastHit h, 1000f, m);
+            o.WriteLine("terrain " + sw.ElapsedMilliseconds + " all " + ((System.Collections.IList)typeof(UnityEngine.Collider).GetField("All", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Count); sw.Restart();
         }
     }
 }

@@ -15,12 +15,12 @@ namespace Game.Tests
         public void Scratch()
         {
             using Session s = WorldTests.Playing();
-            string output = "";
-            foreach (var c in Singleton<MimeRia.Character.CharacterManager>.Access.GetAllChar())
-            {
-                var j = c.GetJauge(JAUGE.MENTAL_HEALTH);
-                output += c.CharacterStats.Name + " mh " + j.Jauge.Value + " palier " + j.CurrentPalierNb + " refuse " + j.BuffPalier(0).Value + "\n";
-            }
+            string output = GameStart.StartLog;
+            var c = Singleton<MimeRia.Character.CharacterManager>.Access.GetSelectedCharacter();
+            output += "\nSLOTS " + string.Join(",", c.Inventory.Slots.Select(sl => sl.Type + ":" + sl.CurrentItem.EnumName)) + "\n";
+            var qol = Object.FindObjectOfType<QualityOfLifeController>();
+            output += s.RunLogged(WorldTests.Order(qol.transform.position).Replace("\nclick", "\nshow /Canvas/ActionMenu(Clone)\nclick") + "frames 600\nshow /Canvas/Pannels");
+            output += "\nCHAR " + c.transform.position + " states " + c.States.Count + "\n";
             System.IO.File.WriteAllText("/tmp/h20/out.txt", output);
         }
     }

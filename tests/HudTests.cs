@@ -1,3 +1,6 @@
+using System.Linq;
+using MimeRia.Character;
+using Player;
 using MimeRia.Room;
 using UnityEngine;
 using Xunit;
@@ -13,12 +16,27 @@ namespace Game.Tests
             using Session s = GameStart.NewGame(2);
             string output = s.RunLogged("frames 340\nkey Selectchar1\nkey tab\nframes 90\npoint -4 0.3 0\nkey Rightclick\nframes 10");
             string menu = s.Run("show /Canvas/ActionMenu(Clone)");
-            System.IO.File.WriteAllText("/tmp/h21/menu.txt", output + menu);
             Assert.Contains("Label: Restart the reactor", menu);
-            output += s.RunLogged("click /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 900");
-            System.IO.File.WriteAllText("/tmp/h21/menu.txt", output + menu);
+            output += s.RunLogged("click /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 400");
             Assert.Null(GameObject.Find("ActionMenu(Clone)"));
-            Assert.True(StationManager.Access.RefReactor.Power.Value);
+            ControllerChar character = CharacterManager.Access.GetSelectedCharacter();
+            Assert.Equal(StationManager.Access.RefConstructor, character.CurrentAction.ActionTarget);
+            Assert.Equal(StationManager.Access.RefConstructor.transform.position, character.transform.position);
+            Assert.True(character.CurrentAction.Timer > 0);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void WithTheReactorDownTheRoverActionsAreGreyedAndTheirBubbleSaysWhy()
+        {
+            using Session s = GameStart.NewGame(2);
+            string output = s.RunLogged("frames 340\nkey Selectchar1\nframes 90\npoint 30 1 25\nkey Rightclick\nframes 10");
+            output += s.RunLogged("hover /Canvas/ActionMenu(Clone)/ActionButton(Clone)#1\nframes 2");
+            string bubble = string.Join(" ", Singleton<InfoBulleV2>.Access.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+            Assert.Contains("The reactor is shut down", bubble);
+            output += s.RunLogged("click /Canvas/ActionMenu(Clone)/ActionButton(Clone)#1\nframes 10");
+            Assert.NotNull(GameObject.Find("ActionMenu(Clone)"));
+            Assert.Empty(GameScene.Rover.UsedSeats);
             Assert.DoesNotContain("[error]", output);
         }
     }

@@ -33,9 +33,11 @@ namespace Game.Tests
         public void AStorageMachineAddsItsCapacity()
         {
             using Session s = GameStart.NewGame();
+            string output = s.RunLogged("frames 5");
             // RESSOURCE_CARBON_INITIAL_STOCK 60 and INT_CARBON_DUMBSTER_STORAGE 40.
             Assert.Equal(100, RessourceManager.Access.RessourceByType(RESSOURCES.CARBON).Stockage.Value);
             Assert.Contains(StationManager.Access.AllInstalledEngine, e => e.Kind == INTERACTABLE.CARBON_DUMBSTER);
+            Assert.DoesNotContain("[error]", output);
         }
     }
 }

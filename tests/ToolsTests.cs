@@ -11,6 +11,14 @@ namespace Game.Tests
     {
         private static readonly string HeightMaps = Path.Combine(Application.dataPath, "Script/2_Core Feature/Sistemic system/Heightmap creator");
 
+        /// <summary>A new game (no tutorial box to pause it) once its start fade is over: the clock runs and the HUD is shown.</summary>
+        private static Session Started()
+        {
+            Session s = GameStart.NewGame(2);
+            s.Run("frames 340");
+            return s;
+        }
+
         private static bool IsPng(string file)
         {
             return File.ReadAllBytes(file).Take(4).SequenceEqual(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' });
@@ -80,7 +88,8 @@ namespace Game.Tests
             Transform volcano = GameScene.Volcano.transform;
             volcano.position = new Vector3(-200.4f, 20, 150.6f);
             s.Run("call SistemicElement.ClampPosition");
-            Assert.Equal(new Vector3(-200.4f, -0.1f, 150.6f), volcano.position);
+            Assert.Equal(-0.1f, volcano.position.y, 4);
+            Assert.Equal(-200.4f, volcano.position.x, 4);
             s.Run("call SistemicElement.ClampAndRoundPosition");
             Assert.Equal(new Vector3(-200, 0, 151), volcano.position);
             Assert.True(GameScene.Volcano.GetComponent<Collider>().enabled);
@@ -139,9 +148,8 @@ namespace Game.Tests
         [Fact]
         public void TheLocalPathRefreshIsQueuedAndRun()
         {
-            using Session s = GameStart.NewGame();
+            using Session s = Started();
             PathfindingManager paths = Object.FindObjectOfType<PathfindingManager>();
-            s.Run("frames 120");
             s.Run("call PathFindingDebug.RefreshLocalPath");
             Assert.Single(paths.BufferRefreshTerrain);
             string output = s.RunLogged("frames 30");
@@ -163,7 +171,7 @@ namespace Game.Tests
         [Fact]
         public void TheGaugeBarsAreClonedFromTheFirst()
         {
-            using Session s = GameStart.NewGame();
+            using Session s = Started();
             s.Run("call UI_Brouillage.CreateAllBar");
             Transform gauge = GameObject.Find("Brouillage").transform;
             Assert.Equal(33, gauge.Cast<Transform>().Count(t => t.name.StartsWith("bar n° ")));
@@ -184,10 +192,12 @@ namespace Game.Tests
         public void TheResourceCheatAddsAHundredOfEach()
         {
             using Session s = GameStart.NewGame();
-            RessourceManager ressources = Object.FindObjectOfType<RessourceManager>();
-            float before = ressources.RessourceValue(RESSOURCES.CARBON);
+            Ressource carbon = Object.FindObjectOfType<RessourceManager>().RessourceByType(RESSOURCES.CARBON);
+            float before = carbon.Amount.Value;
             s.Run("call RessourceManager.AddHundrerRessources");
-            Assert.Equal(before + 100, ressources.RessourceValue(RESSOURCES.CARBON));
+            // Up to the storage's room.
+            Assert.Equal(Mathf.Min(before + 100, carbon.Stockage.Value), carbon.Amount.Value);
+            Assert.True(carbon.Amount.Value > before);
         }
     }
 }

@@ -11,13 +11,15 @@ namespace Game.Tests
     public class WorldTests
     {
         /// <summary>
-        /// A new game without the tutorial, past its opening (the crash-landing box and the camera
-        /// tip closed, the clock running), the first survivor selected.
+        /// A new game at the second difficulty (no tutorial boxes), past the survivors' wake-up,
+        /// the clock running and the first survivor selected.
         /// </summary>
         public static Session Playing()
         {
-            Session s = GameStart.NewGame(skipTutorial: true);
-            s.Run("frames 360\nclick /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 10\nkey CloseCurrentPannel\nframes 10\nclick /Canvas/HUD/Clock/Speed1\nframes 2\nkey Selectchar1");
+            Session s = GameStart.NewGame(2);
+            // The same rolls in every run, whichever tests ran before (orders can be refused, skills are rolled).
+            UnityEngine.Random.InitState(1);
+            s.Run("frames 360\nclick /Canvas/HUD/Clock/Speed1\nframes 2\nkey Selectchar1");
             return s;
         }
 

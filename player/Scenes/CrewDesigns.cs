@@ -26,10 +26,11 @@ namespace Player
             }
         }
 
-        /// <summary>The roster as DataManager.CharData holds it: every design, none picked yet.</summary>
+        /// <summary>The roster as DataManager.CharData holds it: every design, the first three picked
+        /// (the crew a new game takes until the player picks another in the survivor panel).</summary>
         public static List<DataManager.GameCharDataSave> CharData()
         {
-            return All.Select(d => new DataManager.GameCharDataSave { CharSO = d, SelectedForGame = false }).ToList();
+            return All.Select((d, i) => new DataManager.GameCharDataSave { CharSO = d, SelectedForGame = i < 3 }).ToList();
         }
 
         private static CharDesignData Read(TextAsset file)

@@ -15,6 +15,8 @@ namespace Player
         {
             BuildClockHud();
             BuildCameraHud();
+            BuildRessourceBar();
+            BuildHighlights();
         }
 
         /// <summary>The speed buttons (pause, x1, x2, x4), the hour gauge and texts, the "Day N" banner.</summary>
@@ -90,6 +92,65 @@ namespace Player
 
             GameObject parallax = Make.Object("ParallaxCamera", World);
             Make.Set(parallax.AddComponent<ParallaxCamera>(), "_parallaxFactor", 0.5f);
+        }
+
+        /// <summary>The bubble's list of unmet prerequisites (PrerquisiteController): one text line per prerequisite.</summary>
+        public static GameObject PrerequisitePrefab()
+        {
+            PrerquisiteController list = Make.Ui<PrerquisiteController>("Prerequisites", null);
+            list.gameObject.AddComponent<VerticalLayoutGroup>();
+            list.ParentText = list.transform;
+            list.prefabText = Make.Prefab(Make.Text("Prerequisite", null)).gameObject;
+            return Make.Prefab(list).gameObject;
+        }
+
+        /// <summary>
+        /// The resource bar: one counter (UI_ressourceDisplay) per resource with its storage gauge and
+        /// change notes, in a list that folds and unfolds with its arrow (UI_ChildAnimationRessource).
+        /// </summary>
+        public static void BuildRessourceBar()
+        {
+            UI_ChildAnimationRessource bar = Make.Ui<UI_ChildAnimationRessource>("Ressources", Hud.transform);
+            bar.RessourcesParent = (RectTransform)Make.Ui("List", bar.transform).transform;
+            bar.RessourcesParent.localPosition = new Vector3(0, -40, 0);
+            Button arrow = Make.Button("Arrow", bar.transform, bar.OnClickButton);
+            bar.Arrow = (RectTransform)arrow.transform;
+
+            GameObject note = Make.Ui("Note", null);
+            note.AddComponent<Image>();
+            Make.Ui<Image>("Symbol", note.transform);
+            Make.Text("Value", note.transform);
+            Make.Ui<Image>("outline", note.transform);
+            GameObject notePrefab = Make.Prefab(note.transform).gameObject;
+
+            foreach (RESSOURCES type in System.Enum.GetValues(typeof(RESSOURCES)))
+            {
+                UI_ressourceDisplay display = Make.Ui<UI_ressourceDisplay>(type.ToString(), bar.RessourcesParent);
+                display.Type = type;
+                display.Background = display.gameObject.AddComponent<Image>();
+                Make.Set(display, "_text", Make.Text("Amount", display.transform));
+                Make.Set(display, "Jauge", Make.Ui<Image>("Jauge", display.transform));
+                Make.Set(display, "Icon", Make.Ui<Image>("Icon", display.transform));
+                Make.Set(display, "ToolTip", new LocalizedString("Ressource", "TOOLTIP_RESSOURCE"));
+                display.LogBoxPrefab = notePrefab;
+                display.animCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+                bar.Ressources.Add(display.gameObject.AddComponent<CanvasGroup>());
+                Ui.Ressources.Add(display);
+            }
+        }
+
+        /// <summary>
+        /// The hover highlight of the station's machines (HighLightInteractable): each machine's model
+        /// moves to the selection layer while hovered or while the information overlay is on.
+        /// </summary>
+        public static void BuildHighlights()
+        {
+            foreach (string machine in new[] { "Constructor", "Reactor", "Terminal" })
+            {
+                Transform t = Hub.transform.Find(machine);
+                Make.Object<MeshRenderer>("Model", t);
+                t.gameObject.AddComponent<MimeRia.Engine.HighLightInteractable>();
+            }
         }
     }
 }

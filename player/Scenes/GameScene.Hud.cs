@@ -137,6 +137,7 @@ namespace Player
             bubble.ShortTextTitiliumRegular = Text("TitiliumRegular");
             bubble.ShortTextTitiliumBold = Text("TitiliumBold");
             bubble.ShortTextTitiliumSemiBold = Text("TitiliumSemiBold");
+            bubble.PrerequisitePrefab = PrerequisitePrefab();
         }
     }
 }

@@ -67,7 +67,7 @@ namespace Player
             engine._entrance.localPosition = new Vector3(0, 0, -1.5f);
             foreach (UPGRADE type in upgrades)
             {
-                engine.Upgrades.Add(new Upgrade { Type = type, Progression = new CustomFloat(-1), UpgradeIndexRequirement = new List<int>() });
+                engine.Upgrades.Add(new Upgrade { Type = type, Progression = new CustomFloat(-1), UpgradeIndexRequirement = new List<int>(), RefController = engine });
             }
             Blanks(engine, true);
             Make.Prefab(engine);

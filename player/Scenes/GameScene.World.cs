@@ -24,6 +24,9 @@ namespace Player
             BuildStorm();
             BuildLoot();
             BuildTerrainEvents();
+            BuildCrossing();
+            BuildRockfall();
+            BuildQualityOfLife();
         }
 
         /// <summary>A terrain event of that kind and variant (-1: none), with one entrance beside it.</summary>
@@ -53,6 +56,61 @@ namespace Player
                 satellite.Success = EventBox("SATELIT_BIG_SUCCESS", "RETURN");
                 satellite.Fail = EventBox("SATELIT_BIG_FAIL", "RETURN");
             }
+        }
+
+        /// <summary>
+        /// A rocky wall to climb (EventTerrainFranchissement): an entrance on each side, the
+        /// bottom where a failed climb drops the character, and the zipline that installing one shows.
+        /// </summary>
+        public static void BuildCrossing()
+        {
+            Transform events = World.Find("TerrainEvents");
+            EventTerrainFranchissement wall = TerrainEvent<EventTerrainFranchissement>("RockyWall", events, new Vector3(-20, 0, -30), EVENT.ROCKY_WALL, -1);
+            Transform far = Make.Object("EntranceFar", wall.transform).transform;
+            far.position = new Vector3(-20, 0, -40);
+            wall.EventEntrances.Add(far);
+            wall.RockWallBotEntrance.position = new Vector3(-26, 0, -33);
+            ((GameObject)Make.Get(wall, "zipline")).SetActive(false);
+            Make.Set(wall, "PenalityTime", 5f);
+            wall.Initial = EventBox("ROCKY_WALL_INITIAL", "JUMP", "ZIPLINE", "LEAVE");
+            wall.Initial.Buttons[1].Tooltips = new UnityEngine.Localization.LocalizedString("Guidelines", "ROCKY_WALL_INITIAL_ZIPLINE_TOOLTIP");
+            wall.ZiplineEvent = EventBox("ROCKY_WALL_ZIPLINE", "RETURN");
+            wall.SuccessClimb = EventBox("ROCKY_WALL_SUCCESS", "RETURN");
+            wall.FailClimb = EventBox("ROCKY_WALL_FAIL", "RETURN");
+        }
+
+        /// <summary>A rockfall (EbouliController) blocking a passage, with an entrance on each side.</summary>
+        public static void BuildRockfall()
+        {
+            MimeRia.TerrainEvent.EbouliController rockfall = Interactable<MimeRia.TerrainEvent.EbouliController>("Rockfall", World.Find("TerrainEvents"), new Vector3(-40, 0, 0));
+            rockfall.Kind = INTERACTABLE.NONE;
+            for (int i = 0; i < 2; i++)
+            {
+                Transform entrance = Make.Object("Entrance" + i, rockfall.transform).transform;
+                entrance.position = rockfall.transform.position + new Vector3(i == 0 ? 4 : -4, 0, 0);
+                rockfall.EbouliEntrances.Add(entrance);
+            }
+            rockfall.Explosion.enabled = false;
+        }
+
+        /// <summary>QualityOfLifeManager's find (one spot) and its event, which comforts the first survivor.</summary>
+        public static void BuildQualityOfLife()
+        {
+            QualityOfLifeManager manager = Managers.GetComponentInChildren<QualityOfLifeManager>();
+            QualityOfLifeController find = Make.Prefab(Interactable<QualityOfLifeController>("QualityOfLifeFind", null, Vector3.zero));
+            Transform spot = Make.Object("QualityOfLifeSpot", World).transform;
+            spot.position = new Vector3(30, 0, 30);
+            manager.Instances.Add(new QualityOfLifeManager.Element { Prefab = find.gameObject, PossiblePositions = new List<Transform> { spot }, NumberOfInstances = 1 });
+            EventData box = EventBox("QUALITY_OF_LIFE_PHOTO", "TAKE");
+            manager.Events.Add(new QualityOfLifeManager.EventDataWithChar
+            {
+                Title = box.Title,
+                Description = box.Description,
+                Buttons = box.Buttons,
+                Artwork = box.Artwork,
+                associedCharacter = Singleton<DataManager>.Access.CharData[0].CharSO,
+                Available = new CustomBool(true) { InitialValue = true },
+            });
         }
 
         /// <summary>An event box's title, description and buttons, from the Guidelines table (KEY_TITLE, KEY_DESC, KEY_button).</summary>

@@ -121,9 +121,15 @@ namespace UnityEngine
 
         internal static IEnumerable<Collider> LiveColliders(int layerMask, QueryTriggerInteraction query)
         {
-            Collider.All.RemoveAll(c => !c);
-            foreach (Collider c in Collider.All.ToList())
+            List<Collider> all = Collider.All;
+            for (int i = 0; i < all.Count; i++)
             {
+                Collider c = all[i];
+                if (!c)
+                {
+                    all.RemoveAt(i--);
+                    continue;
+                }
                 if (c.gameObject == null || (layerMask & (1 << c.gameObject.layer)) == 0 || !c.IsLive || !InScene(c.transform.root.gameObject))
                 {
                     continue;
