@@ -337,6 +337,8 @@ public class PannelManager : Singleton<PannelManager>
     public void EndGame(bool loose)
     {
         OnEndGame?.Invoke();
+        // The end panel replaces a front panel still open (the third flight computer's success box).
+        CloseCurrentFrontPannel(false, false);
         NewFrontPannel(EndPannel, pauseGame: true, blur: true, showHUD: false);
         // SetAsLastSibling draws the panel above its siblings under the same parent.
         _instanciedFrontPannel.GetComponent<RectTransform>().SetAsLastSibling();

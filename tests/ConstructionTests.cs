@@ -64,8 +64,8 @@ namespace Game.Tests
             ControllerGenerator reactor = StationManager.Access.RefReactor;
             Assert.False(reactor.Power.Value);
             // What a right click on the reactor does: its action menu, with RELAUNCH_REACTOR.
-            output += s.RunLogged("key Selectchar1\ncall UiManager.OpenActionMenu /World/Station/HUB/Reactor\nframes 10\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 2400");
-            System.IO.File.WriteAllText("/tmp/h14/r.txt", output + "\nSTATE " + GlobalRef.Access.SelectedChar.transform.position + " " + GlobalRef.Access.SelectedChar.CurrentAction.ActionTarget);
+            output += s.RunLogged("key Selectchar1\ncall UiManager.OpenActionMenu /World/Station/HUB/Reactor\nframes 10\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nkey numpad3\nframes 3100");
+            // ACTION_BLOCK_TERMINAL_RESTART_REACTOR_LENGTH 60 s, made 300 s by the character's skill and speed; at x3.
             Assert.True(reactor.Power.Value);
             Assert.DoesNotContain("[error]", output);
         }

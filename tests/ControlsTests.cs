@@ -179,9 +179,11 @@ namespace Game.Tests
             string output = s.RunLogged("call RessourceManager.AddRessource WATER 7\nframes 30");
             Assert.Contains("7", Text("/Canvas/HUD/Ressources/List/WATER/Amount"));
             Assert.Contains("Note(Clone)", s.Run("show /Canvas/HUD/Ressources/List/WATER"));
-            Assert.True(bar.IsOpen.Value || bar.RessourcesParent.anchoredPosition.y != 0);
-            output += s.RunLogged("click /Canvas/HUD/Ressources/Arrow\nframes 30\nclick /Canvas/HUD/Ressources/Arrow\nframes 30");
-            System.IO.File.WriteAllText("/tmp/h21/res.txt", output + s.Run("show /Canvas/HUD/Ressources") + bar.IsOpen.Value + bar.RessourcesParent.anchoredPosition);
+            Assert.Equal(-40f, bar.RessourcesParent.anchoredPosition.y);
+            output += s.RunLogged("click /Canvas/HUD/Ressources/Arrow\nframes 30\nclick /Canvas/HUD/Ressources/Arrow\nframes 100");
+            Assert.False(bar.IsOpen.Value);
+            Assert.Equal(0f, bar.RessourcesParent.anchoredPosition.y);
+            Assert.Equal(0f, bar.Ressources[0].alpha);
             Assert.DoesNotContain("[error]", output);
         }
 
@@ -200,6 +202,17 @@ namespace Game.Tests
             Assert.Equal(selected, terminal.layer);
             output += s.RunLogged("key OverlayInformation");
             Assert.NotEqual(selected, terminal.layer);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheGameKeysAreIgnoredWhileTheConsoleIsOpen()
+        {
+            using Session s = Started();
+            string output = s.RunLogged("click /Canvas/HUD/Clock/Speed1\ncall QuantumConsole.Activate\nkey numpad3");
+            Assert.Equal(1f, Time.timeScale);
+            output += s.RunLogged("call QuantumConsole.Deactivate\nkey numpad3");
+            Assert.Equal(3f, Time.timeScale);
             Assert.DoesNotContain("[error]", output);
         }
     }

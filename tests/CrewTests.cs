@@ -87,5 +87,78 @@ namespace Game.Tests
             Assert.NotNull(Object.FindObjectOfType<EndPannel>());
             Assert.DoesNotContain("[error]", output);
         }
+
+        [Fact]
+        public void RestartingTheReactorShowsItsProgressOverTheHeadAndTrainsElectronicsUpToALevel()
+        {
+            using Session s = Playing();
+            CharDesignData.InitialCompetence electronics = First.CharacterStats.Competence.Find(c => c.Competence == SKILL.ELECTRONIC);
+            Assert.Equal(0, electronics.InitialLevel);
+            string output = s.RunLogged("key Selectchar1\nkey tab\nframes 90\npoint -4 0.3 0\nkey Rightclick\nframes 10\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 300");
+            Assert.True(electronics.Experience > 0);
+            UI_IconeWorld headIcon = Object.FindObjectOfType<UIWorldManager>().GetComponentInChildren<UI_IconeWorld>();
+            Assert.True(headIcon.ActionIcon);
+            Assert.InRange(headIcon.Background.fillAmount, 0.001f, 0.99f);
+            output += s.RunLogged("click /Canvas/HUD/Clock/Speed3\nframes 1500");
+            Assert.Equal(1, electronics.InitialLevel);
+            string notices = string.Join(" ", GameObject.Find("/Canvas/Notifications").GetComponentsInChildren<TMP_Text>(true).Select(t => t.text));
+            Assert.Contains(First.CharacterFullName + " has improved a skill: ", notices);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void AnElectricShockLowersTheSkillsUntilItsTimerRunsOut()
+        {
+            using Session s = Playing();
+            int athletics = First.GetCharacterSkill(SKILL.ATHLETICISM);
+            string output = s.RunLogged("call CharacterManager.AddBuff Jack ELECTRIC_SHOCK\nframes 60\nclick /Canvas/HUD/Clock/Speed1\nframes 60");
+            Assert.Equal(athletics - 1, First.GetCharacterSkill(SKILL.ATHLETICISM));
+            float left = First.GetBuff(BUFFNAME.ELECTRIC_SHOCK).JaugeAmount();
+            Assert.InRange(left, 0.9f, 0.999f);
+            Image[] timers = GameObject.Find(Portrait + "/Buffs").GetComponentsInChildren<Image>().Where(i => i.name == "Timer").ToArray();
+            Assert.Contains(timers, t => System.Math.Abs(t.fillAmount - left) < 0.001f);
+            output += s.RunLogged("click /Canvas/HUD/Clock/Speed3\nframes 2400");
+            Assert.DoesNotContain(First.CharBuff, b => b.Name == BUFFNAME.ELECTRIC_SHOCK);
+            Assert.Equal(athletics, First.GetCharacterSkill(SKILL.ATHLETICISM));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheEquipmentTabShowsTheCharactersItemsAndADragMovesOne()
+        {
+            using Session s = Playing();
+            const string Slots = "/Canvas/Pannels/CrewQuarters(Clone)/Equipment/Slots";
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack HEADLAMP 1\ncall CharacterManager.AddEquipment Jack MEDIKIT 2\nkey Selectchar1\ncall UI_IconeCharSelection.OpenCharacterPanel\nframes 10\nclick /Canvas/Pannels/CrewQuarters(Clone)/Tabs/Tab(Clone)#3\nframes 5");
+            Assert.Equal("Headlamp", GameObject.Find(Slots + "/EVA/Module1/Name").GetComponent<TMP_Text>().text);
+            Assert.NotNull(First.GetComponentInChildren<CharEquipmentManager>().Head.Find("HEADLAMP(Clone)"));
+            Assert.Equal("Medical kit", GameObject.Find(Slots + "/IVA/Consumable1/Name").GetComponent<TMP_Text>().text);
+
+            output += s.RunLogged("drag " + Slots + "/IVA/Consumable1/Item " + Slots + "/IVA/Consumable3/Item\nframes 5");
+            Assert.True(First.Inventory.Slots[3].IsEmpty);
+            Assert.Equal(ITEM.MEDIKIT, First.Inventory.Slots[5].CurrentItem.EnumName);
+            Assert.Equal("2/3", GameObject.Find(Slots + "/IVA/Consumable3/Item/Count/Text").GetComponent<TMP_Text>().text);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheBiographyTabTellsWhoTheCharacterIs()
+        {
+            using Session s = Playing();
+            string output = s.RunLogged("key Selectchar1\ncall UI_IconeCharSelection.OpenCharacterPanel\nframes 10\nclick /Canvas/Pannels/CrewQuarters(Clone)/Tabs/Tab(Clone)#2\nframes 5");
+            string bio = s.Run("show /Canvas/Pannels/CrewQuarters(Clone)/Bio");
+            Assert.Contains("CountryText: United States", bio);
+            Assert.Contains("BioStoryTitle: The commander", bio);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void AnOrderIsAnsweredAloudInTheSpeechBubble()
+        {
+            using Session s = Playing();
+            string output = s.RunLogged("key Selectchar1\npoint 26 0 20\nkey Rightclick\nframes 20");
+            Assert.Equal("On my way.", GameObject.Find(Portrait + "/Talk/Text").GetComponent<TMP_Text>().text);
+            Assert.True(GameObject.Find(Portrait + "/Talk").GetComponent<CanvasGroup>().alpha > 0.3f);
+            Assert.DoesNotContain("[error]", output);
+        }
     }
 }

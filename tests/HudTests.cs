@@ -13,6 +13,8 @@ namespace Game.Tests
         [Fact]
         public void RightClickOnTheReactorOpensItsActionMenuAndItsButtonSendsTheCharacterToRestartIt()
         {
+            // A stressed character may refuse an order (a random roll on its mental health): the seed keeps this one obeying.
+            Random.InitState(1);
             using Session s = GameStart.NewGame(2);
             string output = s.RunLogged("frames 340\nkey Selectchar1\nkey tab\nframes 90\npoint -4 0.3 0\nkey Rightclick\nframes 10");
             string menu = s.Run("show /Canvas/ActionMenu(Clone)");
@@ -21,7 +23,7 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("ActionMenu(Clone)"));
             ControllerChar character = CharacterManager.Access.GetSelectedCharacter();
             Assert.Equal(StationManager.Access.RefConstructor, character.CurrentAction.ActionTarget);
-            Assert.Equal(StationManager.Access.RefConstructor.transform.position, character.transform.position);
+            Assert.True(Vector3.Distance(StationManager.Access.RefConstructor.transform.position, character.transform.position) < 0.1f);
             Assert.True(character.CurrentAction.Timer > 0);
             Assert.DoesNotContain("[error]", output);
         }

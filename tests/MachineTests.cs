@@ -1,4 +1,5 @@
 using System.Linq;
+using MimeRia.Character;
 using MimeRia.Room;
 using UnityEngine;
 using Xunit;
@@ -12,6 +13,14 @@ namespace Game.Tests
         {
             Session s = GameStart.NewGame(2);
             output = GameStart.StartLog + s.RunLogged("frames 450");
+            return s;
+        }
+
+        /// <summary>A playing game whose reactor has been restarted (the reactor's inspector button SetPower): machines work only with power.</summary>
+        public static Session Powered(out string output)
+        {
+            Session s = Playing(out output);
+            output += s.RunLogged("call ControllerGenerator.SetPower true");
             return s;
         }
 
@@ -37,6 +46,58 @@ namespace Game.Tests
             // RESSOURCE_CARBON_INITIAL_STOCK 60 and INT_CARBON_DUMBSTER_STORAGE 40.
             Assert.Equal(100, RessourceManager.Access.RessourceByType(RESSOURCES.CARBON).Stockage.Value);
             Assert.Contains(StationManager.Access.AllInstalledEngine, e => e.Kind == INTERACTABLE.CARBON_DUMBSTER);
+            Assert.DoesNotContain("[error]", output);
+        }
+    
+
+        private const string Menu = "/Canvas/ActionMenu(Clone)/ActionButton(Clone)";
+
+        [Fact]
+        public void HarvestMovesTheProducersStockIntoTheStation()
+        {
+            using Session s = Powered(out string output);
+            ControllerProductor drill = Object.FindObjectOfType<ControllerProductor>();
+            float stock = drill.RessourceAmount.Value;
+            Assert.True(stock > 0.2f);
+            Assert.Equal(0, RessourceManager.Access.RessourceValue(RESSOURCES.CARBON));
+
+            output += s.RunLogged("key Selectchar1\ncall UiManager.OpenActionMenu /World/Station/HUB/SlotDrill/CarbonDrill(Clone)\nframes 10\nclick " + Menu + "\nkey numpad3\nframes 200");
+
+            // What the drill held (and produced meanwhile) is now in the station's carbon.
+            Assert.True(RessourceManager.Access.RessourceValue(RESSOURCES.CARBON) >= stock);
+            Assert.True(drill.RessourceAmount.Value < 0.05f);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void ARecipePaysItsInputsAndYieldsItsOutputsEachCycle()
+        {
+            using Session s = Powered(out string output);
+            RessourceManager ressources = RessourceManager.Access;
+            output += s.RunLogged("call RessourceManager.AddHundrerRessources\nkey Selectchar2\ncall UiManager.OpenActionMenu /World/Station/HUB/SlotFurnace/ReflowFurnace(Clone)\nframes 10");
+            float rare = ressources.RessourceValue(RESSOURCES.RARE_EARTH), parts = ressources.RessourceValue(RESSOURCES.ELECTRONIC_PART);
+
+            // "Make electronic parts": TRANSFO_REFLOW_FURNACE_2, 30 s made 75 s by Ryan's ELECTRONIC 2; at x3.
+            output += s.RunLogged("click " + Menu + "\nkey numpad3\nframes 900");
+
+            Assert.Equal(rare - 3, ressources.RessourceValue(RESSOURCES.RARE_EARTH));
+            Assert.Equal(parts + 1, ressources.RessourceValue(RESSOURCES.ELECTRONIC_PART));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheFamilyCallRaisesMentalHealthThenWaitsForItsCooldown()
+        {
+            using Session s = Powered(out string output);
+            output += s.RunLogged("key Selectchar1\nframes 2");
+            ControllerChar character = CharacterManager.Access.GetSelectedCharacter();
+            float before = character.GetJaugeValue(JAUGE.MENTAL_HEALTH).Value;
+
+            output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/SlotCabin/CabinCommunication(Clone)\nframes 10\nclick " + Menu + "\nkey numpad3\nframes 700");
+
+            Assert.True(character.GetJaugeValue(JAUGE.MENTAL_HEALTH).Value > before + 5);
+            output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/SlotCabin/CabinCommunication(Clone)\nframes 10\nclick " + Menu + "\nframes 10");
+            Assert.NotNull(GameObject.Find("ActionMenu(Clone)"));
             Assert.DoesNotContain("[error]", output);
         }
     }

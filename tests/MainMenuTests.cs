@@ -34,17 +34,6 @@ namespace Game.Tests
         }
 
         /// <summary>A session past the privacy consent, back on a fresh menu.</summary>
-        private static Session Consented()
-        {
-            Session session = new Session();
-            session.Run("frames 1");
-            PlayerPrefs.SetInt("AcceptedPrivacyPolicy", 1);
-            ProfileManager.SetFirstGame();
-            SceneManager.LoadScene("Main menu");
-            session.Run("frames 2");
-            return session;
-        }
-
         /// <summary>Two saves made through DataManager, a second apart; then the menu again.</summary>
         private static void TwoSaves(Session session)
         {
@@ -64,7 +53,7 @@ namespace Game.Tests
         [Fact]
         public void TheMenuOpensWithTheSavedSettingsAndNoSaveButtons()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             string output = Logged(s, "frames 1");
             Assert.DoesNotContain("[error]", output);
             Assert.True(File.Exists(Path.Combine(s.DataFolder, "config.json")));
@@ -92,7 +81,7 @@ namespace Game.Tests
         [Fact]
         public void ANewGameAtTheChosenDifficultyGoesThroughTheLoadingScreenAndTheIntro()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             string output = Logged(s, "click " + Menu + "NewGame");
             Assert.Equal(3, Interpreter.Resolve("/Canvas/Menu/DifficultyPanel/Choices").transform.childCount);
             Assert.Equal("Normal (finish a game to unlock)", Text("/Canvas/Menu/DifficultyPanel/Choices/Difficulty(Clone)#2/Label"));
@@ -110,7 +99,7 @@ namespace Game.Tests
         [Fact]
         public void TwitchModeStartsANewGameAtDifficultyZeroWithoutThePanel()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             s.Run("click " + Menu + "TwitchToggle\nclick " + Menu + "NewGame");
             Assert.Equal(0, Singleton<DataManager>.Access.CurrentDifficultyLvl);
             Assert.Equal("LoadingScreen", s.Run("scene").Trim());
@@ -119,7 +108,7 @@ namespace Game.Tests
         [Fact]
         public void TheThreeChosenSurvivorsAreTheOnesSelectedForTheGame()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             string output = Logged(s, "click " + Menu + "Survivors\nframes 1");
             const string choices = "/Canvas/Menu/Survivors/Choices/Survivor(Clone)#";
             output += Logged(s, "click " + choices + "1\nclick " + choices + "3\nclick " + choices + "5");
@@ -134,7 +123,7 @@ namespace Game.Tests
         [Fact]
         public void TheSkipTutorialToggleSetsDataManager()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             s.Run("set " + Menu + "SkipTutorial true");
             Assert.True(Singleton<DataManager>.Access.TutorielSkipped);
         }
@@ -142,7 +131,7 @@ namespace Game.Tests
         [Fact]
         public void OnlyTheFirstGameLaunchesStraightAway()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             s.Run("call MainMenuManager.LaunchGameIfNewGame");
             Assert.Equal("Main menu", s.Run("scene").Trim());
             Singleton<ProfileManager>.Access.PlayerProfile["FirstGame"] = true;
@@ -153,7 +142,7 @@ namespace Game.Tests
         [Fact]
         public void TheLoadPanelListsTheSavesNewestFirstAndLoadsOneAfterTwoConfirms()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             TwoSaves(s);
             Singleton<DataManager>.Access.version = "1.1";
             string output = Logged(s, "click " + Menu + "Load");
@@ -173,7 +162,7 @@ namespace Game.Tests
         [Fact]
         public void ContinueLoadsTheLastPlayedSave()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             TwoSaves(s);
             s.Run("click " + Menu + "Continue\nclick /Canvas/Menu/ConfirmPanel(Clone)/Apply");
             Assert.Equal("LoadingScreen", s.Run("scene").Trim());
@@ -183,7 +172,7 @@ namespace Game.Tests
         [Fact]
         public void DeletingASaveRemovesBothFilesOnlyOnceConfirmed()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             TwoSaves(s);
             string saves = DataManager.GetSavePath();
             const string row = "/Canvas/Menu/LoadPanel/Scroll/Viewport/Content/Save(Clone)#2/";
@@ -197,7 +186,7 @@ namespace Game.Tests
         [Fact]
         public void TheCreditsScrollThenReturnToTheMenu()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             s.Run("click " + Menu + "Credits\nframes 100");
             Assert.Equal("Credits", s.Run("scene").Trim());
             s.Run("frames 250");
@@ -209,7 +198,7 @@ namespace Game.Tests
         [Fact]
         public void ExitQuits()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             s.Run("click " + Menu + "Exit");
             Assert.True(Host.QuitRequested);
         }
@@ -217,7 +206,7 @@ namespace Game.Tests
         [Fact]
         public void EachLinkOpensItsAddress()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             string output = Logged(s, string.Join("\n", new[] { "Discord", "Steam", "WebSite", "ReportBug", "TwitchDoc", "BugBoard", "News" }.Select(b => "click " + Menu + b)));
             Assert.Equal(new[]
             {
@@ -234,7 +223,7 @@ namespace Game.Tests
         [Fact]
         public void TheTwitchToggleAndSubGoalSliderSetTwitchManager()
         {
-            using Session s = Consented();
+            using Session s = Session.Consented();
             s.Run("click " + Menu + "TwitchToggle\nclick " + Menu + "TwitchSubGoal\nset " + Menu + "TwitchSubGoal/Slider 12");
             Assert.True(Singleton<TwitchManager>.Access.TwitchModeOn);
             Assert.Equal(12, Singleton<TwitchManager>.Access.SubGoals);

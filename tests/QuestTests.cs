@@ -38,6 +38,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheThirdFlightComputerFromTheSatellitesEndsTheGameInVictory()
+        {
+            using Session s = WorldTests.Playing();
+            string output = "";
+            foreach (SatelliteController satellite in Object.FindObjectsOfType<SatelliteController>().OrderBy(w => w.transform.position.x))
+            {
+                output += s.RunLogged(WorldTests.Order(satellite.transform.position) + "frames 700");
+                Assert.Equal("Satellite wreck", WorldTests.BoxTitle());
+                // Take it out carefully: a sure minute of work.
+                output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 1800");
+                for (int wait = 0; wait < 10 && satellite.IsActive.Value; wait++)
+                {
+                    output += s.RunLogged("frames 300");
+                }
+                Assert.False(satellite.IsActive.Value);
+                if (Object.FindObjectOfType<EndPannel>() == null)
+                {
+                    Assert.Equal("Flight computer recovered", WorldTests.BoxTitle());
+                    output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 5");
+                }
+            }
+            Assert.Equal(3, Singleton<RessourceManager>.Access.RessourceValue(RESSOURCES.FLIGHT_COMPUTER));
+            Assert.Equal("Mission accomplished", Object.FindObjectOfType<EndPannel>().TitleText.text);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
         public void ANewGameAtTheFirstDifficultyPlaysTheIntroChain()
         {
             using Session s = GameStart.NewGame(1);

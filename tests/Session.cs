@@ -17,11 +17,25 @@ namespace Game.Tests
         {
             DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             UnityEngine.Localization.Settings.LocalizationSettings.SelectedLocale = null;
+            UnityEngine.Random.InitState(0);
             Program.Start(DataFolder);
             interpreter = new Interpreter(output);
         }
 
         public string DataFolder { get; }
+
+        /// <summary>A player who accepted the privacy policy and played the first game: the menu as a
+        /// returning player sees it.</summary>
+        public static Session Consented()
+        {
+            Session session = new Session();
+            session.Run("frames 1");
+            UnityEngine.PlayerPrefs.SetInt("AcceptedPrivacyPolicy", 1);
+            ProfileManager.SetFirstGame();
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Main menu");
+            session.Run("frames 2");
+            return session;
+        }
 
         /// <summary>Runs the commands, one a line, and returns what they printed.</summary>
         public string Run(string commands)

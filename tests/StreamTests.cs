@@ -13,7 +13,6 @@ namespace Game.Tests
     public class StreamTests
     {
         private const string StreamOn =
-            "click /Canvas/Menu/Consent/Accept\n" +
             "click /Canvas/Menu/Buttons/TwitchToggle\n" +
             "set /Canvas/Menu/Buttons/TwitchToggle/On/Channel mychannel";
 
@@ -31,7 +30,7 @@ namespace Game.Tests
         [Fact]
         public void EnteringTheChannelJoinsItsChat()
         {
-            using Session s = new Session();
+            using Session s = Session.Consented();
             string output = s.RunLogged(StreamOn);
             Assert.True(Singleton<TwitchManager>.Access.TwitchModeOn);
             Assert.Contains("[chat] #mychannel: --- CONNECTED ---", output);
@@ -40,7 +39,7 @@ namespace Game.Tests
         [Fact]
         public void TheGameOpensWithTheStreamIntroAndItsVoiceLine()
         {
-            using Session s = new Session();
+            using Session s = Session.Consented();
             StartStreamGame(s);
             string output = s.Run("frames 300\nshow /Canvas/Pannels");
             Assert.Contains("Title: Stream mode", output);
@@ -50,7 +49,7 @@ namespace Game.Tests
         [Fact]
         public void ViewersVotesSubsAndBitsFillTheGaugeAndTheRevengeFiresTheMostVoted()
         {
-            using Session s = new Session();
+            using Session s = Session.Consented();
             StartStreamGame(s);
             string output = s.RunLogged("frames 300\nclick /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 120\nchat alice !blind\nchat bob !BLIND\nchat carol !exhaust\nchat dan hello\nsub erin 4\nbits fred 300\nshow /Canvas/Stream");
             Assert.Contains("Text: !blind (2)", output);

@@ -30,7 +30,7 @@ namespace Game.Tests
             return FormattableString.Invariant($"point {at.x} {at.y} {at.z}\nkey Rightclick\nframes 5\nclick {path}\n");
         }
 
-        private static string BoxTitle() => ((TMPro.TMP_Text)Player.Make.Get(Object.FindObjectOfType<UI_PannelEvent>(), "Title")).text;
+        public static string BoxTitle() => ((TMPro.TMP_Text)Player.Make.Get(Object.FindObjectOfType<UI_PannelEvent>(), "Title")).text;
 
         [Fact]
         public void ExploringACaveRollsItsSkillAndAppliesTheOutcomeLater()
@@ -49,18 +49,45 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TakingASatellitesFlightComputerCarefullyGivesIt()
+        public void ClimbingARockyWallCrossesIt()
         {
             using Session s = Playing();
-            SatelliteController satellite = Object.FindObjectOfType<SatelliteController>();
-            string output = s.RunLogged(Order(satellite.transform.position) + "frames 900");
-            Assert.Equal("Satellite wreck", BoxTitle());
-            output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 2400");
-            Assert.Equal("Flight computer recovered", BoxTitle());
-            Assert.Equal(1, Singleton<RessourceManager>.Access.RessourceValue(RESSOURCES.FLIGHT_COMPUTER));
-            Assert.False(satellite.IsActive.Value);
+            EventTerrainFranchissement wall = Object.FindObjectOfType<EventTerrainFranchissement>();
+            MimeRia.Character.ControllerChar character = MimeRia.Character.CharacterManager.Access.GetSelectedCharacter();
+            string output = s.RunLogged(Order(wall.transform.position) + "frames 1200");
+            Assert.Equal("A rocky wall", BoxTitle());
+            Assert.True(Vector3.Distance(character.transform.position, wall.EventEntrances[0].position) < 1);
+            output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 20");
+            Assert.Equal("Made it", BoxTitle());
+            Assert.True(Vector3.Distance(character.transform.position, wall.EventEntrances[1].position) < 1);
             Assert.DoesNotContain("[error]", output);
         }
+
+        [Fact]
+        public void SearchingAResourceCrateAddsItsResources()
+        {
+            using Session s = Playing();
+            MimeRia.Loot.ControllerLoot crate = Object.FindObjectsOfType<MimeRia.Loot.ControllerLoot>().Where(l => l.Model == MimeRia.Loot.ControllerLoot.MODELOOT.RESSOURCE).OrderBy(l => l.transform.position.x).Last();
+            System.Collections.Generic.Dictionary<RESSOURCES, float> content = crate.Ressources;
+            string output = s.RunLogged(Order(crate.transform.position) + "frames 1200");
+            Assert.True(crate == null);
+            Assert.All(content, r => Assert.Equal(r.Value, Singleton<RessourceManager>.Access.RessourceValue(r.Key)));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void AQualityOfLifeFindComfortsItsSurvivor()
+        {
+            using Session s = Playing();
+            QualityOfLifeController find = Object.FindObjectOfType<QualityOfLifeController>();
+            string output = s.RunLogged(Order(find.transform.position) + "frames 600");
+            Assert.Equal("A family photo", BoxTitle());
+            output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 5");
+            Assert.True(find == null);
+            Assert.Contains(MimeRia.Character.CharacterManager.Access.GetAllChar(), c => c.CharBuff.Exists(b => b.Name == BUFFNAME.QUALITY_OF_LIFE));
+            Assert.DoesNotContain("[error]", output);
+        }
+
         [Fact]
         public void AnEarthquakeAlertsShakesAndWakesTheVolcano()
         {
@@ -96,7 +123,10 @@ namespace Game.Tests
             string output = GameStart.StartLog + s.RunLogged("frames 250\ncall StormEmManger.NewStorm\nframes 30");
             Assert.NotNull(Player.Make.Get(storm, "_refNotification") as NotificationController);
             output += s.RunLogged("frames 600");
-            Assert.Equal(10, storm.GetComponentsInChildren<LightningController>().Length);
+            // Ten bolts over the area, one more on each survivor outside (the pods stand on the terrain).
+            int outside = MimeRia.Character.CharacterManager.Access.GetAllCharAlive().Count;
+            Assert.Equal(10 + outside, storm.GetComponentsInChildren<LightningController>().Length);
+            Assert.All(MimeRia.Character.CharacterManager.Access.GetAllCharAlive(), c => Assert.Contains(c.CharBuff, b => b.Name == BUFFNAME.LIGHTNING_STRIKE));
             Assert.True(storm.StormLoading.Value < 0.1f);
             Assert.DoesNotContain("[error]", output);
         }

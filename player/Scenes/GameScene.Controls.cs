@@ -17,6 +17,8 @@ namespace Player
             BuildCameraHud();
             BuildRessourceBar();
             BuildHighlights();
+            // The developer console: while it is open, InputManager ignores the game's keys.
+            Make.Ui<QFSW.QC.QuantumConsole>("QuantumConsole", Canvas.transform);
         }
 
         /// <summary>The speed buttons (pause, x1, x2, x4), the hour gauge and texts, the "Day N" banner.</summary>

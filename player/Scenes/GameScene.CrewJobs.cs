@@ -32,12 +32,19 @@ namespace Player
             character.EvaOxygen.InitialValue = EquilibrageManager.Value<float>("JAUGE_OXYGEN_INITIAL_VALUE");
             character.EvaOxygen.Value = character.EvaOxygen.InitialValue;
             character.SelectionCircle = SelectionRing(character);
+            character.Inventory = CharacterInventory();
+            character.HeadUI = HeadIcons(character);
+            UIWorldManager worldIcons = Canvas.GetComponentInChildren<UIWorldManager>(true);
+            worldIcons.PrefabAction = WorldIcon("ActionIcon");
+            worldIcons.PrefabDangerScene = WorldIcon("DangerIcon");
+            worldIcons.PrefabEventTerrain = WorldIcon("EventIcon");
             Global.ColorManager.CharColor = new List<Color> { Color.cyan, Color.yellow, Color.magenta, Color.green, new Color(1f, 0.5f, 0f) };
             foreach (DataManager.GameCharDataSave data in Singleton<DataManager>.Access.CharData)
             {
                 foreach (GameObject model in new[] { data.CharSO.GraphicPrefab, data.CharSO.EvaPrefab })
                 {
                     CharacterAnimations(model.GetComponent<Animator>());
+                    ModelEquipment(model);
                 }
             }
         }
@@ -139,6 +146,7 @@ namespace Player
             icon.CriticalState = Make.Text("CriticalState", root);
             icon.CriticalState.color = new Color(1, 1, 1, 0);
             icon.PrefabHeadUI = ActionIcon(root);
+            SpeechBubble(root);
             icon.LogBoxPrefab = LogBox();
             icon.animCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
 
@@ -230,7 +238,7 @@ namespace Player
             {
                 Tab("CREW_QUARTER_STATS", SkillsContent(panel.transform)),
                 Tab("CREW_QUARTER_BIO", BioContent(panel.transform)),
-                Tab("INVENTORY_CHARACTER_EQUIPMENT_TITLE", Make.Ui("Equipment", panel.transform))
+                Tab("INVENTORY_CHARACTER_EQUIPMENT_TITLE", EquipmentContent(panel.transform))
             };
             return panel;
         }
@@ -302,6 +310,149 @@ namespace Player
                 Make.Set(bio, field, (TextMeshProUGUI)Make.Text(field, bio.transform));
             }
             return bio.gameObject;
+        }
+
+        /// <summary>A character's equipment: six indoor (IVA) slots then six spacesuit (EVA) slots, in CharacterEquipment's order.</summary>
+        private static Inventory CharacterInventory()
+        {
+            Inventory inventory = new Inventory { Slots = new List<InventorySlot>() };
+            foreach (string suit in new[] { "IVA", "EVA" })
+            {
+                foreach (string kind in new[] { "MODULE", "MODULE", "MAIN", "CONSO", "CONSO", "CONSO" })
+                {
+                    inventory.Slots.Add(new InventorySlot(inventory.Slots.Count, Enum.Parse<ITEM_SLOT>(suit + "_" + kind)));
+                }
+            }
+            return inventory;
+        }
+
+        /// <summary>The bones a model's worn items hang on, and the blank models of those items (CharEquipmentManager).</summary>
+        private static void ModelEquipment(GameObject model)
+        {
+            if (model.GetComponent<CharEquipmentManager>() != null)
+            {
+                return;
+            }
+            CharEquipmentManager equipment = model.AddComponent<CharEquipmentManager>();
+            foreach (string bone in new[] { "mixamorig:Head", "mixamorig:HeadTop_End", "mixamorig:LeftFoot", "mixamorig:RightFoot", "mixamorig:LeftForeArm", "mixamorig:RightForeArm", "packDorsalJauge" })
+            {
+                Make.Object(bone, model.transform);
+            }
+            foreach (string item in new[] { "HEADLAMP", "WELDING_HELMET", "MAGNETIC_SHOE_LEFT", "MAGNETIC_SHOE_RIGHT", "EXOSQUELETTE_LEFT", "EXOSQUELETTE_RIGHT", "COOLING_EVA" })
+            {
+                GameObject asset = Make.Object(item);
+                Host.Prefab(asset);
+                equipment.Prefabs.Add(asset);
+            }
+        }
+
+        /// <summary>The equipment tab: the crew carousel and the selected member's IVA and EVA slots.</summary>
+        private static GameObject EquipmentContent(Transform parent)
+        {
+            NavigationEquipmentPanel navigation = Make.Ui<NavigationEquipmentPanel>("Equipment", parent);
+            navigation.LeftButton = Make.Button("Left", navigation.transform);
+            navigation.RightButton = Make.Button("Right", navigation.transform);
+            navigation.CurrentPortrait = Make.Ui<Image>("Portrait", navigation.transform);
+            navigation.FullName = (TextMeshProUGUI)Make.Text("FullName", navigation.transform);
+            navigation.Title = (TextMeshProUGUI)Make.Text("Rank", navigation.transform);
+
+            CharacterEquipmentManager equipment = Make.Ui<CharacterEquipmentManager>("Slots", navigation.transform);
+            navigation.EquipmentManager = equipment;
+            equipment.IsSelectedController = false;
+            equipment.DisableButtons = true;
+            equipment.Title = (TextMeshProUGUI)Make.Text("Title", equipment.transform);
+            equipment.ClosePannel = Make.Button("Close", equipment.transform);
+            equipment.ButtonOpenCharacterEquipementPanel = Make.Button("Open", equipment.transform).gameObject;
+            equipment.IVAToggle = SuitToggle("IVAToggle", equipment.transform);
+            equipment.EVAToggle = SuitToggle("EVAToggle", equipment.transform);
+            equipment.IVATranform = Make.Ui("IVA", equipment.transform).transform;
+            equipment.EVATranform = Make.Ui("EVA", equipment.transform).transform;
+            equipment.IVA = SuitSlots("IVA", equipment.IVATranform);
+            equipment.EVA = SuitSlots("EVA", equipment.EVATranform);
+            return navigation.gameObject;
+        }
+
+        private static ToggleButtonsEquipment SuitToggle(string name, Transform parent)
+        {
+            ToggleButtonsEquipment toggle = Make.Ui<ToggleButtonsEquipment>(name, parent);
+            toggle.Background = toggle.gameObject.AddComponent<Image>();
+            toggle.Text = (TextMeshProUGUI)Make.Text("Label", toggle.transform);
+            return toggle;
+        }
+
+        private static CharacterEquipmentManager.CharacterEquipment SuitSlots(string suit, Transform parent)
+        {
+            return new CharacterEquipmentManager.CharacterEquipment
+            {
+                Module1 = EquipmentSlot("Module1", parent, suit + "_MODULE"),
+                Module2 = EquipmentSlot("Module2", parent, suit + "_MODULE"),
+                MainTool = EquipmentSlot("MainTool", parent, suit + "_MAIN"),
+                Consumable1 = EquipmentSlot("Consumable1", parent, suit + "_CONSO"),
+                Consumable2 = EquipmentSlot("Consumable2", parent, suit + "_CONSO"),
+                Consumable3 = EquipmentSlot("Consumable3", parent, suit + "_CONSO")
+            };
+        }
+
+        /// <summary>One equipment slot: the item cell, its name and description, the placeholders shown while empty.</summary>
+        private static CharacterEquipmentSlot EquipmentSlot(string name, Transform parent, string type)
+        {
+            CharacterEquipmentSlot slot = Make.Ui<CharacterEquipmentSlot>(name, parent);
+            slot.Name = (TextMeshProUGUI)Make.Text("Name", slot.transform);
+            slot.Desc = (TextMeshProUGUI)Make.Text("Desc", slot.transform);
+            slot.TypeEmpty = Make.Ui("TypeEmpty", slot.transform);
+            slot.DescEmpty = Make.Ui("DescEmpty", slot.transform);
+            slot.InventoryItem = ItemCell(slot.transform, Enum.Parse<ITEM_SLOT>(type));
+            return slot;
+        }
+
+        /// <summary>An inventory cell (InventoryItem): icon, count badge, border, drop highlight and the ghost it lifts when dragged.</summary>
+        private static InventoryItem ItemCell(Transform parent, ITEM_SLOT type)
+        {
+            InventoryItem cell = Make.Ui<InventoryItem>("Item", parent);
+            cell.IsStorage = type == ITEM_SLOT.ANY;
+            cell.Type = type;
+            cell.Border = cell.gameObject.AddComponent<Image>();
+            cell.Icon = Make.Ui<Image>("Icon", cell.transform);
+            cell.DefaultIcon = Make.Ui("DefaultIcon", cell.transform);
+            cell.CountBackground = Make.Ui<Image>("Count", cell.transform);
+            cell.CountText = (TextMeshProUGUI)Make.Text("Text", cell.CountBackground.transform);
+            cell.OnDropColor = Make.Ui<ItemDragColor>("DropColor", cell.transform);
+            cell.OnDropColor.Background = cell.OnDropColor.gameObject.AddComponent<Image>();
+            cell.OnDropColor.Border = Make.Ui<Image>("Border", cell.OnDropColor.transform);
+            cell.OnDropColor.Red = Color.red;
+            cell.OnDropColor.Yellow = Color.yellow;
+            cell.ItemDrag = Make.Prefab(Make.Ui<Image>("ItemDrag", null)).gameObject;
+            return cell;
+        }
+
+        /// <summary>The portrait's speech bubble (CharTalking): what the character says, fading in and out.</summary>
+        private static void SpeechBubble(Transform parent)
+        {
+            CharTalking talk = Make.Ui<CharTalking>("Talk", parent);
+            talk.gameObject.AddComponent<CanvasGroup>();
+            talk.MainText = Make.Text("Text", talk.transform);
+            talk.Tooltip = Make.Text("Tooltip", talk.transform);
+        }
+
+        /// <summary>The icons above the character's head (its action's progress, dangers), on a point over the model.</summary>
+        private static ListenerCharHeadUI HeadIcons(ControllerChar character)
+        {
+            ListenerCharHeadUI head = Make.Object<ListenerCharHeadUI>("HeadUI", character.transform);
+            head.RefChar = character;
+            head.HeadIconePosition = Make.Object("HeadIconePosition", head.transform).transform;
+            head.HeadIconePosition.localPosition = new Vector3(0, 2.2f, 0);
+            return head;
+        }
+
+        /// <summary>A world icon (UI_IconeWorld) that follows its target: its content holds the filling background, symbol and outline.</summary>
+        private static GameObject WorldIcon(string name)
+        {
+            UI_IconeWorld icon = Make.Ui<UI_IconeWorld>(name, null);
+            Transform content = Make.Ui("Content", icon.transform).transform;
+            icon.Background = Make.Ui<Image>("Background", content);
+            icon.Symbol = Make.Ui<Image>("Symbol", content);
+            icon.Outline = Make.Ui<Image>("Outline", content);
+            return Make.Prefab(icon).gameObject;
         }
     }
 }

@@ -99,7 +99,7 @@ namespace Player
             QualityOfLifeManager manager = Managers.GetComponentInChildren<QualityOfLifeManager>();
             QualityOfLifeController find = Make.Prefab(Interactable<QualityOfLifeController>("QualityOfLifeFind", null, Vector3.zero));
             Transform spot = Make.Object("QualityOfLifeSpot", World).transform;
-            spot.position = new Vector3(30, 0, 30);
+            spot.position = new Vector3(-8, 0, 24);
             manager.Instances.Add(new QualityOfLifeManager.Element { Prefab = find.gameObject, PossiblePositions = new List<Transform> { spot }, NumberOfInstances = 1 });
             EventData box = EventBox("QUALITY_OF_LIFE_PHOTO", "TAKE");
             manager.Events.Add(new QualityOfLifeManager.EventDataWithChar

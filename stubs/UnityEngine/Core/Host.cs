@@ -117,6 +117,12 @@ namespace UnityEngine
         private static List<GameObject> activeObjects;
         private static List<Object> activeObjectsAndComponents;
 
+        /// <summary>Counts the changes of what is active, enabled, parented or alive (caches compare it).</summary>
+        internal static int Version
+        {
+            get { return version; }
+        }
+
         /// <summary>Called on every change of what is active, enabled, parented or alive.</summary>
         internal static void Changed()
         {

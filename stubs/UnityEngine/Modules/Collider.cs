@@ -2,23 +2,12 @@
 // WheelCollider, PhysicMaterial, WheelFrictionCurve). Each collider is a box in its transform: a
 // BoxCollider's center and size, a MeshCollider's mesh bounds, any other collider a unit box scaled
 // by its transform. Physics queries and trigger messages test against that box.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Collider : Component
     {
         private bool _enabled = true;
         private bool _isTrigger;
-
-        // Every collider made, as the engine's physics scene keeps them: queries test these
-        // instead of walking every object of the scene.
-        internal static readonly List<Collider> All = new List<Collider>();
-
-        public Collider()
-        {
-            All.Add(this);
-        }
 
         public bool enabled
         {

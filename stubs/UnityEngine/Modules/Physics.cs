@@ -119,18 +119,21 @@ namespace UnityEngine
             return Cast(center, direction, halfExtents, orientation, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
         }
 
+        // The scene's colliders, looked up again only when what is active or alive has changed
+        // (many rays in one frame, e.g. a heightmap bake, then walk only these).
+        private static Collider[] _colliders;
+        private static int _collidersVersion = -1;
+
         internal static IEnumerable<Collider> LiveColliders(int layerMask, QueryTriggerInteraction query)
         {
-            List<Collider> all = Collider.All;
-            for (int i = 0; i < all.Count; i++)
+            if (_colliders == null || _collidersVersion != Host.Version)
             {
-                Collider c = all[i];
-                if (!c)
-                {
-                    all.RemoveAt(i--);
-                    continue;
-                }
-                if (c.gameObject == null || (layerMask & (1 << c.gameObject.layer)) == 0 || !c.IsLive || !InScene(c.transform.root.gameObject))
+                _colliders = Object.FindObjectsOfType<Collider>();
+                _collidersVersion = Host.Version;
+            }
+            foreach (Collider c in _colliders)
+            {
+                if (!c.IsLive || (layerMask & (1 << c.gameObject.layer)) == 0)
                 {
                     continue;
                 }
@@ -140,12 +143,6 @@ namespace UnityEngine
                 }
                 yield return c;
             }
-        }
-
-        // Prefabs, kept outside every scene, are not in the physics scene even when active.
-        private static bool InScene(GameObject root)
-        {
-            return !root.isPrefabAsset && root.sceneName != null;
         }
 
         // Sweeps a box of the given half extents and orientation (zero extents: a ray) along the
