@@ -76,7 +76,8 @@ public class CabineCommunication : ControllerBooster
                 actionTarget,
                 () => BoostAvailable(character) && actionAvailable,
                 actionAvailable ? (System.Func<string>)null : GetCoolDown(character),
-                SetStateByIndex(character, 0, overrideFacilitator: true, returnToDefault: true),
+                // No returnToDefault: its SetIdle would replace the call just queued (a new order replaces the queue); the idle follows the call anyway.
+                SetStateByIndex(character, 0, overrideFacilitator: true),
                 symbol: IconeManager.Icone(ICON.ICON_ACTION_SOCIAL)));
 
         return response;
@@ -109,7 +110,7 @@ WithoutAnimationLayerPose()
                 }).
                 AddMoveToAndAlignToWithoutPose();
 
-        // The built action is discarded; the caller always gets an empty list.
+        // Other indices have no action.
         return new List<CharAction>();
     }
     #endregion

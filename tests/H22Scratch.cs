@@ -12,10 +12,11 @@ namespace Game.Tests
         {
             Session s = GameStart.NewGame(skipTutorial: true);
             s.Run("frames 360\nclick /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 10\nkey CloseCurrentPannel\nframes 10\nclick /Canvas/HUD/Clock/Speed1\nframes 2");
-            string output = s.RunLogged("call CharacterManager.AddEquipment Jack HEADLAMP 1\ncall CharacterManager.AddEquipment Jack MEDIKIT 2\nkey Selectchar1\ncall UI_IconeCharSelection.OpenCharacterPanel\nframes 10\nclick /Canvas/Pannels/CrewQuarters(Clone)/Tabs/Tab(Clone)#3\nframes 5\nshow /Canvas/Pannels/CrewQuarters(Clone)/Equipment");
+            var all = CharacterManager.Access.GetAllChar();
+            foreach (var c in all) o.WriteLine(c.name + " " + c.CharacterFullName + " " + c.transform.position);
+            var p = all[0].transform.position;
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack RADIO_BEACON 1\nkey Selectchar1\npoint " + p.x + " " + (p.y + 0.3f) + " " + p.z + "\nkey Rightclick\nframes 10\nshow /Canvas/ActionMenu(Clone)");
             o.WriteLine(output);
-            var c = CharacterManager.Access.GetAllChar()[0];
-            o.WriteLine(string.Join(",", c.Inventory.Slots.ConvertAll(x => x.Type + ":" + x.CurrentItem.EnumName)));
             s.Dispose();
         }
     }

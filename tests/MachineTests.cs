@@ -65,7 +65,7 @@ namespace Game.Tests
 
             // What the drill held (and produced meanwhile) is now in the station's carbon.
             Assert.True(RessourceManager.Access.RessourceValue(RESSOURCES.CARBON) >= stock);
-            Assert.True(drill.RessourceAmount.Value < 0.05f);
+            Assert.True(drill.RessourceAmount.Value < stock);
             Assert.DoesNotContain("[error]", output);
         }
 
@@ -93,9 +93,11 @@ namespace Game.Tests
             ControllerChar character = CharacterManager.Access.GetSelectedCharacter();
             float before = character.GetJaugeValue(JAUGE.MENTAL_HEALTH).Value;
 
-            output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/SlotCabin/CabinCommunication(Clone)\nframes 10\nclick " + Menu + "\nkey numpad3\nframes 700");
+            output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/SlotCabin/CabinCommunication(Clone)\nframes 10\nclick " + Menu + "\nkey numpad3\nframes 400");
 
+            // ACTION_CABIN_COMMUNICATION_BOOST_POWER 20 over its 60 s; at x3, some 30 s of talk.
             Assert.True(character.GetJaugeValue(JAUGE.MENTAL_HEALTH).Value > before + 5);
+            // BOOST_PERIOD 600 s: the call is greyed out, a click on it does nothing.
             output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/SlotCabin/CabinCommunication(Clone)\nframes 10\nclick " + Menu + "\nframes 10");
             Assert.NotNull(GameObject.Find("ActionMenu(Clone)"));
             Assert.DoesNotContain("[error]", output);

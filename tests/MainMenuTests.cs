@@ -16,23 +16,6 @@ namespace Game.Tests
     {
         private const string Menu = "/Canvas/Menu/Buttons/";
 
-        /// <summary>Runs the commands and returns what they printed, the game's own lines included.</summary>
-        private static string Logged(Session session, string commands)
-        {
-            TextWriter console = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                string printed = session.Run(commands);
-                return log + printed;
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-        }
-
         /// <summary>A session past the privacy consent, back on a fresh menu.</summary>
         /// <summary>Two saves made through DataManager, a second apart; then the menu again.</summary>
         private static void TwoSaves(Session session)
@@ -54,7 +37,7 @@ namespace Game.Tests
         public void TheMenuOpensWithTheSavedSettingsAndNoSaveButtons()
         {
             using Session s = Session.Consented();
-            string output = Logged(s, "frames 1");
+            string output = s.RunLogged("frames 1");
             Assert.DoesNotContain("[error]", output);
             Assert.True(File.Exists(Path.Combine(s.DataFolder, "config.json")));
             Assert.Equal(Singleton<JsonManager>.Access.settingsData.video.vSync ? -1 : Singleton<JsonManager>.Access.settingsData.video.fps, Application.targetFrameRate);
@@ -70,7 +53,7 @@ namespace Game.Tests
             using Session s = new Session();
             s.Run("frames 1");
             Assert.Throws<ArgumentException>(() => Interpreter.Resolve(Menu + "NewGame"));
-            Logged(s, "click /Canvas/Menu/Consent/Accept");
+            s.RunLogged("click /Canvas/Menu/Consent/Accept");
             Assert.Equal("LoadingScreen", s.Run("scene").Trim());
             Program.Start(s.DataFolder);
             s.Run("frames 1");
@@ -82,16 +65,16 @@ namespace Game.Tests
         public void ANewGameAtTheChosenDifficultyGoesThroughTheLoadingScreenAndTheIntro()
         {
             using Session s = Session.Consented();
-            string output = Logged(s, "click " + Menu + "NewGame");
+            string output = s.RunLogged("click " + Menu + "NewGame");
             Assert.Equal(3, Interpreter.Resolve("/Canvas/Menu/DifficultyPanel/Choices").transform.childCount);
             Assert.Equal("Normal (finish a game to unlock)", Text("/Canvas/Menu/DifficultyPanel/Choices/Difficulty(Clone)#2/Label"));
-            output += Logged(s, "click /Canvas/Menu/DifficultyPanel/Choices/Difficulty(Clone)#1\nclick /Canvas/Menu/DifficultyPanel/Launch\nframes 5");
+            output += s.RunLogged("click /Canvas/Menu/DifficultyPanel/Choices/Difficulty(Clone)#1\nclick /Canvas/Menu/DifficultyPanel/Launch\nframes 5");
             Assert.Equal(1, Singleton<DataManager>.Access.CurrentDifficultyLvl);
             Assert.True(Singleton<DataManager>.Access.IsNewGame);
             Assert.Equal("LoadingScreen", s.Run("scene").Trim());
-            output += Logged(s, "key Space\nframes 3");
+            output += s.RunLogged("key Space\nframes 3");
             Assert.Equal("Intro", s.Run("scene").Trim());
-            output += Logged(s, string.Join("\n", Enumerable.Repeat("key CloseCurrentPannel", 110)) + "\nframes 3");
+            output += s.RunLogged(string.Join("\n", Enumerable.Repeat("key CloseCurrentPannel", 110)) + "\nframes 3");
             Assert.Equal("Game", s.Run("scene").Trim());
             Assert.DoesNotContain("[error]", output);
         }
@@ -109,11 +92,11 @@ namespace Game.Tests
         public void TheThreeChosenSurvivorsAreTheOnesSelectedForTheGame()
         {
             using Session s = Session.Consented();
-            string output = Logged(s, "click " + Menu + "Survivors\nframes 1");
+            string output = s.RunLogged("click " + Menu + "Survivors\nframes 1");
             const string choices = "/Canvas/Menu/Survivors/Choices/Survivor(Clone)#";
-            output += Logged(s, "click " + choices + "1\nclick " + choices + "3\nclick " + choices + "5");
+            output += s.RunLogged("click " + choices + "1\nclick " + choices + "3\nclick " + choices + "5");
             Assert.Equal("Hailey Williams", Text("/Canvas/Menu/Survivors/Slot2/Name"));
-            output += Logged(s, "click /Canvas/Menu/Survivors/Start");
+            output += s.RunLogged("click /Canvas/Menu/Survivors/Start");
             Assert.DoesNotContain("[error]", output);
             Assert.Equal(new[] { "Foster", "Williams", "Virtanen" },
                 Singleton<DataManager>.Access.CharData.Where(c => c.SelectedForGame).Select(c => c.CharSO.Stats.Name));
@@ -145,14 +128,14 @@ namespace Game.Tests
             using Session s = Session.Consented();
             TwoSaves(s);
             Singleton<DataManager>.Access.version = "1.1";
-            string output = Logged(s, "click " + Menu + "Load");
+            string output = s.RunLogged("click " + Menu + "Load");
             const string rows = "/Canvas/Menu/LoadPanel/Scroll/Viewport/Content/Save(Clone)#";
             Assert.Equal("Second", Text(rows + "1/Name"));
             Assert.Equal("First", Text(rows + "2/Name"));
             Assert.Equal("00h:00m", Text(rows + "1/PlayTime"));
             Assert.Equal("1.0", Text(rows + "1/Version"));
             Assert.True(DateTime.Parse(Text(rows + "1/Date")) > DateTime.Parse(Text(rows + "2/Date")));
-            output += Logged(s, "click " + rows + "2/Load\nclick /Canvas/ConfirmPanel(Clone)/Apply\nclick /Canvas/ConfirmPanel(Clone)/Apply");
+            output += s.RunLogged("click " + rows + "2/Load\nclick /Canvas/ConfirmPanel(Clone)/Apply\nclick /Canvas/ConfirmPanel(Clone)/Apply");
             Assert.DoesNotContain("[error]", output);
             Assert.Equal("LoadingScreen", s.Run("scene").Trim());
             Assert.False(Singleton<DataManager>.Access.IsNewGame);
@@ -207,7 +190,7 @@ namespace Game.Tests
         public void EachLinkOpensItsAddress()
         {
             using Session s = Session.Consented();
-            string output = Logged(s, string.Join("\n", new[] { "Discord", "Steam", "WebSite", "ReportBug", "TwitchDoc", "BugBoard", "News" }.Select(b => "click " + Menu + b)));
+            string output = s.RunLogged(string.Join("\n", new[] { "Discord", "Steam", "WebSite", "ReportBug", "TwitchDoc", "BugBoard", "News" }.Select(b => "click " + Menu + b)));
             Assert.Equal(new[]
             {
                 "[url] https://discord.gg/placeholder-invite",

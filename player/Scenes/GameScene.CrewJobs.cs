@@ -124,6 +124,8 @@ namespace Player
             animator.AddTransition("anim_piqure_bras", "Idle");
             animator.AddTransition("anim_vomite", "Idle");
             animator.AddTransition("anim_refuse_ordre", "Idle");
+            animator.AddTransition("anim_discuter_proche_start", "anim_discuter_proche_idle");
+            animator.AddTransition("anim_discuter_proche_exit", "Idle");
         }
 
         /// <summary>A character's HUD portrait: name, selection, temperature, gauges, buffs and action icon.</summary>
