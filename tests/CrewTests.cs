@@ -160,5 +160,37 @@ namespace Game.Tests
             Assert.True(GameObject.Find(Portrait + "/Talk").GetComponent<CanvasGroup>().alpha > 0.3f);
             Assert.DoesNotContain("[error]", output);
         }
+
+        [Fact]
+        public void RightClickOnTheCharacterItselfOffersItsOwnActionsAndDropsABeacon()
+        {
+            using Session s = Playing();
+            Vector3 at = First.transform.position;
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack RADIO_BEACON 1\nkey Selectchar1\npoint " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 10");
+            string menu = s.Run("show /Canvas/ActionMenu(Clone)");
+            Assert.Contains("Label: Sleep on the floor", menu);
+            Assert.Contains("Label: Eat a ration", menu);
+            output += s.RunLogged("click /Canvas/ActionMenu(Clone)/ActionButton(Clone)#3\nframes 150");
+            BeaconController beacon = Object.FindObjectOfType<BeaconController>();
+            Assert.True(Vector3.Distance(First.transform.position, beacon.transform.position) < 1.5f);
+            Assert.False(First.Inventory.HaveItem(ITEM.RADIO_BEACON));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void ADepressedCharacterSometimesRefusesAnOrder()
+        {
+            using Session s = Playing();
+            string output = s.RunLogged("call CharacterManager.SetJauge Jack MENTAL_HEALTH 20\nkey Selectchar1\nkey tab\nframes 90");
+            TMP_Text said = GameObject.Find(Portrait + "/Talk/Text").GetComponent<TMP_Text>();
+            for (int order = 0; order < 40 && said.text != "No. Not now."; order++)
+            {
+                output += s.RunLogged("point -4 0.3 0\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 2");
+            }
+            Assert.Equal("No. Not now.", said.text);
+            string notices = string.Join(" ", GameObject.Find("/Canvas/Notifications").GetComponentsInChildren<TMP_Text>(true).Select(t => t.text));
+            Assert.Contains(First.CharacterFullName + " refuses to work.", notices);
+            Assert.DoesNotContain("[error]", output);
+        }
     }
 }

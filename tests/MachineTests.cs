@@ -70,18 +70,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARecipePaysItsInputsAndYieldsItsOutputsEachCycle()
+        public void ARecipePaysItsInputsAndYieldsItsOutputsEachCycleAndALockedRecipeWaitsForItsUpgrade()
         {
             using Session s = Powered(out string output);
             RessourceManager ressources = RessourceManager.Access;
-            output += s.RunLogged("call RessourceManager.AddHundrerRessources\nkey Selectchar2\ncall UiManager.OpenActionMenu /World/Station/HUB/SlotFurnace/ReflowFurnace(Clone)\nframes 10");
-            float rare = ressources.RessourceValue(RESSOURCES.RARE_EARTH), parts = ressources.RessourceValue(RESSOURCES.ELECTRONIC_PART);
+            output += s.RunLogged("call RessourceManager.AddRessource CARBON 10\nkey Selectchar1\ncall UiManager.OpenActionMenu /World/Station/HUB/SlotFurnace/ReflowFurnace(Clone)\nframes 10");
+            // "Make electronic parts" (recipe 2) waits for the INJECTOR upgrade: its click does nothing.
+            output += s.RunLogged("click " + Menu + "#1\nframes 2\nhover " + Menu + "#2\nframes 2");
+            Assert.NotNull(GameObject.Find("ActionMenu(Clone)"));
+            // The recipe tooltip: 4 kg of carbon give 1 kg of carbon fiber in 30 s, made 150 s by Jack's CRAFTING 0.
+            string bubble = string.Join(" ", Singleton<InfoBulleV2>.Access.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+            Assert.Contains("4kg", bubble);
+            Assert.Contains("150 s", bubble);
+            float carbon = ressources.RessourceValue(RESSOURCES.CARBON), fiber = ressources.RessourceValue(RESSOURCES.CARBON_FIBER);
 
-            // "Make electronic parts": TRANSFO_REFLOW_FURNACE_2, 30 s made 75 s by Ryan's ELECTRONIC 2; at x3.
-            output += s.RunLogged("click " + Menu + "\nkey numpad3\nframes 900");
+            // The walk, then one cycle at x3.
+            output += s.RunLogged("click " + Menu + "#2\nkey numpad3\nframes 1650");
 
-            Assert.Equal(rare - 3, ressources.RessourceValue(RESSOURCES.RARE_EARTH));
-            Assert.Equal(parts + 1, ressources.RessourceValue(RESSOURCES.ELECTRONIC_PART));
+            Assert.Equal(carbon - 4, ressources.RessourceValue(RESSOURCES.CARBON));
+            Assert.Equal(fiber + 1, ressources.RessourceValue(RESSOURCES.CARBON_FIBER));
             Assert.DoesNotContain("[error]", output);
         }
 

@@ -1,6 +1,8 @@
 // The "Game" scene's crew jobs: the HUD portrait of each character (UI_CharManager's planchette with
-// its gauges, buffs and action icon), what the character prefab carries for its orders, needs and
-// actions (the animator's exit transitions, the gauges' thresholds), and the crew-quarters panel.
+// its gauges, buffs, action icon and speech bubble), what the character prefab carries for its orders,
+// needs and actions (the animator's exit transitions, the gauges' thresholds, its equipment slots and
+// head icons, the beacon it drops), the world icons (UIWorldManager), and the crew-quarters panel
+// (stats, bio, equipment).
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -34,6 +36,16 @@ namespace Player
             character.SelectionCircle = SelectionRing(character);
             character.Inventory = CharacterInventory();
             character.HeadUI = HeadIcons(character);
+            character.ConfigChar = new ControllerChar.ConfigCharacter
+            {
+                Action_SleepOnFloor = new UnityEngine.Localization.LocalizedString("Action", "CHAR_SLEEP_ON_FLOOR"),
+                Action_EatStanding = new UnityEngine.Localization.LocalizedString("Action", "CHAR_EAT_STANDING"),
+                Action_AwakeTeamMate = new UnityEngine.Localization.LocalizedString("Action", "CHAR_AWAKE_TEAMMATE")
+            };
+            // The radio beacon a character drops outside (its own action), which another can pick up.
+            BeaconController beacon = Make.Prefab(Interactable<BeaconController>("Beacon", null, Vector3.zero));
+            beacon.actionTooltip = new UnityEngine.Localization.LocalizedString("Action", "BEACON_TOOLTIP");
+            Managers.Find("BeaconManager").GetComponent<BeaconManager>().BeaconPrefab = beacon.gameObject;
             UIWorldManager worldIcons = Canvas.GetComponentInChildren<UIWorldManager>(true);
             worldIcons.PrefabAction = WorldIcon("ActionIcon");
             worldIcons.PrefabDangerScene = WorldIcon("DangerIcon");

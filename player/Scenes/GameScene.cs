@@ -50,6 +50,9 @@ namespace Player
             BuildQuest();
             BuildMachines();
             BuildConstruction();
+            BuildSystemic();
+            BuildShuttle();
+            BuildIcons();
         }
 
         /// <summary>The names of the icons the game looks up (IconeManager): one art placeholder each.</summary>
