@@ -75,7 +75,10 @@ namespace Player
                         Set(Resolve(words[1]), rest.Substring(words[1].Length).Trim());
                         break;
                     case "key":
-                        Host.Hold(words[1]);
+                        foreach (string name in words.Skip(1))
+                        {
+                            Host.Hold(name);
+                        }
                         break;
                     case "point":
                         Vector3 world = new Vector3(Number(words[1]), Number(words[2]), Number(words[3]));

@@ -11,6 +11,20 @@ namespace Game.Tests
     {
         private const string ModulePanel = "/Canvas/Pannels/ModuleConstruction(Clone)";
         private const string EnginePanel = "/Canvas/Pannels/EngineConstruction(Clone)";
+        // The pause menu's Save, End mission, then the main menu's Load of that save.
+        private const string SaveAndLoad = "key Escape\nframes 2\nclick " + Pause + "Buttons/Save\nframes 2\nclick " + Pause + "Buttons/EndMission\nframes 3\nclick /Canvas/Menu/Buttons/Load\n" +
+            "click /Canvas/Menu/LoadPanel/Scroll/Viewport/Content/Save(Clone)/Load\nclick /Canvas/ConfirmPanel(Clone)/Apply\nframes 5\nkey Space\nframes 70";
+        private const string InstalledMachine = EnginePanel + "/InstalledMachines/Content/InstalledMachine(Clone)";
+        private const string Pause = "/Canvas/OptionPannel(Clone)/";
+        private const string WithResources = "key Selectchar1\ncall RessourceManager.AddHundrerRessources";
+        // The terminal's OPEN_BUILDING_UI, the Modules tab, the small workshop, then a click on its ghost.
+        private const string BuildLittleRoom = WithResources + "\ncall ControllerConstructor.OpenUIConstruction\nframes 10\nclick " + ModulePanel + "/Modules\nclick " + ModulePanel + "/TwoSizes/Small\nframes 5\nhover /World/Station/LittleRoom(Clone)\nclick /World/Station/LittleRoom(Clone)";
+        // The room terminal's machine panel (its OPEN_ENGINE_UI button).
+        private const string OpenPanel = "call PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10";
+        // The first buildable machine (the carbon drill), its install button, then a click on the hub's free slot.
+        private const string InstallMachine = WithResources + "\n" + OpenPanel + "\nclick " + EnginePanel + "/Buildable/Content/Machine(Clone)\nclick " + EnginePanel + "/Install/InstallButton\nframes 10\nhover /World/Station/HUB/SlotFree\npoint 0 0 8\nkey Leftclick";
+        // In the open panel: the carbon dumpster's row, its first upgrade (EXTRA_QUANTITY) and the install button.
+        private const string BuyDumpsterUpgrade = OpenPanel + "\nclick " + InstalledMachine + "#2/Select\nframes 2\nclick " + EnginePanel + "/Upgrades/Content/Upgrade(Clone)/Select\nframes 2\nclick " + EnginePanel + "/Upgrades/InstallButton\nframes 5";
 
         [Fact]
         public void ARoomChosenAndValidatedIsPaidAndTheRobotStartsBuildingIt()
@@ -39,6 +53,57 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARoomBuiltToTheEndIsJoinedToTheStationAndASaveKeepsIt()
+        {
+            using Session s = MachineTests.Powered(out string output);
+            StationManager station = StationManager.Access;
+            // ACTION_BLOCK_TERMINAL_INSTALL_LITTLE_ROOM_LENGTH 60 s, made 300 s by Jack's REPARATION 1; at x3.
+            output += s.RunLogged(BuildLittleRoom + "\nkey numpad3\nframes 3250");
+
+            RoomController room = station.InstalledRooms.Last();
+            Assert.Equal("LittleRoom(Clone)", room.name);
+            Assert.Equal("Workshop", room.RoomData.name);
+            Assert.Equal(-1, GlobalRef.Access.Constructor.InstallProgression.Value);
+            // Only the room itself is left: the ghosts and the robot's preview are gone.
+            Assert.Single(Object.FindObjectsOfType<RoomController>(), r => r.name == "LittleRoom(Clone)");
+            Assert.Contains(GlobalRef.Access.HubRef.Jonctions, j => j.ConnectedRoom() == room);
+            Assert.Equal(2, room.Walls.Count);
+            Assert.All(room.Walls, w => Assert.True(w.IsIntact));
+
+            // A save and load keep it: rebuilt from the save, joined and installed again.
+            output += s.RunLogged(SaveAndLoad);
+            Assert.False(Singleton<DataManager>.Access.IsNewGame);
+            room = StationManager.Access.InstalledRooms.Last();
+            Assert.Equal("LittleRoom(Clone)", room.name);
+            Assert.Equal("Workshop", room.RoomData.name);
+            Assert.Contains(GlobalRef.Access.HubRef.Jonctions, j => j.ConnectedRoom() == room);
+            Assert.Equal(-1, GlobalRef.Access.Constructor.InstallProgression.Value);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void AnInterruptedRoomBuildResumesFromTheConstructor()
+        {
+            using Session s = MachineTests.Powered(out string output);
+            CustomFloat progress = GlobalRef.Access.Constructor.InstallProgression;
+            output += s.RunLogged(BuildLittleRoom + "\nkey numpad3\nframes 400");
+            Assert.True(progress.Value > 0);
+
+            // Another order (a move) interrupts the character: the build stands still.
+            output += s.RunLogged("point 26 0 20\nkey Rightclick\nframes 30");
+            float stopped = progress.Value;
+            output += s.RunLogged("frames 60");
+            Assert.Equal(stopped, progress.Value);
+
+            // The constructor's action menu while a build is pending: ACTION_CANCEL, then RESUME.
+            output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/Constructor\nframes 10\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)#2\nframes 400");
+
+            Assert.True(progress.Value > stopped);
+            Assert.Equal(ConstructionRobot.CalranexInstruction.CalranexInstruc.construction, GlobalRef.Access.Calranex.CalranexInstructions[0].Instruction);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
         public void ChoosingAMachineAndASlotPaysAndStartsItsInstallation()
         {
             using Session s = GameStart.NewGame();
@@ -54,6 +119,64 @@ namespace Game.Tests
             Assert.Equal(carbon - 8, ressources.RessourceValue(RESSOURCES.CARBON));
             Assert.Equal(0, slot.Progress.Value);
             Assert.Same(slot, GlobalRef.Access.HubRef.PendingEngineRoom);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void AMachineInstalledToTheEndWorksGoalManagerHearsOfItAndASaveKeepsIt()
+        {
+            using Session s = MachineTests.Playing(out string output);
+            int heard = 0;
+            GoalManager.Access.NewPuitCarbon += () => heard++;
+            // The first buildable machine is the carbon drill; ACTION_CARBON_DRILL_INSTALLATION_LENGTH 60 s, made 300 s by Jack's INFORMATIC 1; at x3.
+            output += s.RunLogged(InstallMachine + "\nkey numpad3\nframes 3200");
+
+            RoomSlot slot = GameObject.Find("/World/Station/HUB/SlotFree").GetComponent<RoomSlot>();
+            Assert.True(slot.InstallationDone);
+            ControllerProductor drill = Assert.IsType<ControllerProductor>(slot.InstalledEngine);
+            Assert.True(drill.gameObject.activeInHierarchy);
+            Assert.Contains(drill, StationManager.Access.AllInstalledEngine);
+            Assert.Equal(1, heard);
+            // The new drill works: its stock fills.
+            float stock = drill.RessourceAmount.Value;
+            output += s.RunLogged("frames 100");
+            Assert.True(drill.RessourceAmount.Value > stock);
+
+            // A save and load keep it.
+            output += s.RunLogged(SaveAndLoad);
+            Assert.False(Singleton<DataManager>.Access.IsNewGame);
+            slot = GameObject.Find("/World/Station/HUB/SlotFree").GetComponent<RoomSlot>();
+            Assert.True(slot.InstallationDone);
+            Assert.IsType<ControllerProductor>(slot.InstalledEngine);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheInstalledMachinesLocateAMachineAndBuyItsUpgradeWhichCancelRefunds()
+        {
+            using Session s = MachineTests.Powered(out string output);
+            ControllerStockage dumpster = Object.FindObjectOfType<ControllerStockage>();
+            // The installed machines in slot order: the carbon drill, then the carbon dumpster.
+            output += s.RunLogged(WithResources + "\n" + OpenPanel + "\nclick " + InstalledMachine + "#2/Locate\nframes 90");
+            Assert.Null(GameObject.Find(EnginePanel));
+            Vector3 centre = Object.FindObjectOfType<MimeRia.Camera.CameraData>().SphCam.Get();
+            Assert.Equal(dumpster.Entrance.position.x, centre.x, 0.5f);
+            Assert.Equal(dumpster.Entrance.position.z, centre.z, 0.5f);
+
+            float fiber = RessourceManager.Access.RessourceValue(RESSOURCES.CARBON_FIBER);
+            output += s.RunLogged(BuyDumpsterUpgrade);
+            // UPG_CARBON_DUMBSTER_EXTRA_QUANTITY_COSTS 4 carbon fiber and 2 electronic parts; the selected character goes to the terminal.
+            Assert.Equal(fiber - 4, RessourceManager.Access.RessourceValue(RESSOURCES.CARBON_FIBER));
+            Assert.Equal(0, dumpster.Upgrades[0].Progression.Value);
+            Assert.Null(GameObject.Find(EnginePanel));
+            Assert.Same(dumpster.GetComponentInParent<RoomSlot>(), GlobalRef.Access.HubRef.PendingUpgradeEngineRoom);
+
+            // The room terminal's action menu while an upgrade is pending: ACTION_CANCEL, then RESUME.
+            output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/Terminal\nframes 10\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)#1\nframes 5");
+
+            Assert.Equal(fiber, RessourceManager.Access.RessourceValue(RESSOURCES.CARBON_FIBER));
+            Assert.Equal(-1, dumpster.Upgrades[0].Progression.Value);
+            Assert.Null(GlobalRef.Access.HubRef.PendingUpgradeEngineRoom);
             Assert.DoesNotContain("[error]", output);
         }
 

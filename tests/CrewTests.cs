@@ -192,5 +192,118 @@ namespace Game.Tests
             Assert.Contains(First.CharacterFullName + " refuses to work.", notices);
             Assert.DoesNotContain("[error]", output);
         }
+    
+
+        /// <summary>
+        /// A new game where Jack has woken the second survivor (Ryan) as the player does: inspect
+        /// the other pod, close the tutorial box that follows, then wake him. Jack is in good
+        /// spirits, so he follows every order.
+        /// </summary>
+        private static Session TwoAwake()
+        {
+            Session s = Playing();
+            s.Run("key Selectchar1\npoint 28 0.3 8\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 420\n" +
+                "click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 5\nclick /Canvas/HUD/Clock/Speed1\n" +
+                "point 28 0.3 8\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 150\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90");
+            return s;
+        }
+
+        private static ControllerChar Second => CharacterManager.Access.GetAllChar()[1];
+
+        /// <summary>Jack's action menu on Ryan (right-click on him), then that button.</summary>
+        private static string OnRyan(string button)
+        {
+            Vector3 at = Second.transform.position;
+            return "point " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/" + button;
+        }
+
+        [Fact]
+        public void TalkingWithATeammateRaisesBothTheirMentalHealth()
+        {
+            using Session s = TwoAwake();
+            float jack = First.JaugeValue(JAUGE.MENTAL_HEALTH);
+            float ryan = Second.JaugeValue(JAUGE.MENTAL_HEALTH);
+            string output = s.RunLogged(OnRyan("ActionButton(Clone)#2") + "\nframes 150");
+            Assert.Equal(8, First.CurrentAction.ActionTargetIndex);
+            Assert.Equal(9, Second.CurrentAction.ActionTargetIndex);
+            Assert.True(First.JaugeValue(JAUGE.MENTAL_HEALTH) > jack);
+            Assert.True(Second.JaugeValue(JAUGE.MENTAL_HEALTH) > ryan);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void SharingOxygenEvensTheTwoTanks()
+        {
+            using Session s = TwoAwake();
+            string output = s.RunLogged("call CharacterManager.SetOxygen Ryan 20\n" + OnRyan("ActionButton(Clone)") + "\nframes 240");
+            Assert.InRange(Second.EvaOxygen.Value, 30f, 60f);
+            Assert.InRange(First.EvaOxygen.Value - Second.EvaOxygen.Value, -1f, 1f);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void AnExchangeWithATeammateMovesAnItemToHim()
+        {
+            using Session s = TwoAwake();
+            const string Panel = "/Canvas/Pannels/ExchangeCharacter(Clone)/";
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack MEDIKIT 2\n" + OnRyan("ActionButton(Clone)#3") + "\nframes 30");
+            Assert.Equal("Medical kit", GameObject.Find(Panel + "Giver/IVA/Consumable1/Name").GetComponent<TMP_Text>().text);
+            output += s.RunLogged("drag " + Panel + "Giver/IVA/Consumable1/Item " + Panel + "Receiver/IVA/Consumable1/Item\nframes 5");
+            Assert.False(First.Inventory.HaveItem(ITEM.MEDIKIT));
+            Assert.Equal(2, Second.Inventory.NumberItem(ITEM.MEDIKIT));
+            Assert.Equal("Medical kit", GameObject.Find(Panel + "Receiver/IVA/Consumable1/Name").GetComponent<TMP_Text>().text);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void AnExhaustedTeammateIsWokenUp()
+        {
+            using Session s = TwoAwake();
+            string output = s.RunLogged("call CharacterManager.SetJauge Ryan TIREDNESS 5\ncall CharacterManager.AddBuff Ryan EXHAUSTED\nframes 30\n" + OnRyan("ActionButton(Clone)") + "\nframes 360");
+            Assert.Equal("Wake up!", GameObject.Find(Portrait + "/Talk/Text").GetComponent<TMP_Text>().text);
+            Assert.DoesNotContain(Second.CharBuff, b => b.Name == BUFFNAME.EXHAUSTED);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void ABurnedTeammateIsStabilizedWithAMedikit()
+        {
+            using Session s = TwoAwake();
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack MEDIKIT 1\ncall CharacterManager.AddBuff Ryan BIG_BURN\nframes 5\n" + OnRyan("ActionButton(Clone)#4") + "\nframes 150\npoint 26 0 20\nkey Rightclick\nframes 5");
+            Assert.Contains(Second.CharBuff, b => b.Name == BUFFNAME.BIG_BURN_STABILIZED);
+            Assert.False(First.Inventory.HaveItem(ITEM.MEDIKIT));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void OrdersQueuedWithTheModifierShowOnTheOverlayWhereAClickCancelsOrReopensAStep()
+        {
+            using Session s = Playing();
+            string output = s.RunLogged("key Selectchar1\nframes 30\npoint 26 0 20\nkey Rightclick\npoint 22 0 24\nkey ActiveProgrammableAction\nkey ActiveProgrammableAction Rightclick\npoint 16 0 24\nkey ActiveProgrammableAction\nkey ActiveProgrammableAction Rightclick\nkey ActiveProgrammableAction");
+            Assert.Equal(3, First.States.Count);
+            Assert.Equal(3, Object.FindObjectsOfType<PathFindingPointControll>().Length);
+            output += s.RunLogged("point 22 0.3 24\nkey ActiveProgrammableAction\nkey ActiveProgrammableAction Leftclick\nkey ActiveProgrammableAction");
+            Assert.True(Vector3.Distance(new Vector3(16, 0, 24), First.States.Last().Actions[0].Destination) < 0.1f);
+            Assert.Equal(2, First.States.Count);
+            output += s.RunLogged("point 16 0.3 24\nkey ActiveProgrammableAction\nkey ActiveProgrammableAction Rightclick");
+            string menu = s.Run("show /Canvas/ActionMenu(Clone)");
+            Assert.Contains("Label: Sleep on the floor", menu);
+            output += s.RunLogged("frames 2");
+            Assert.Empty(Object.FindObjectsOfType<PathFindingPointControll>());
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void AMaddenedTeammateIsAppeased()
+        {
+            using Session s = TwoAwake();
+            string output = s.RunLogged("call CharacterManager.SetJauge Ryan MENTAL_HEALTH 0\nframes 90");
+            string menu = s.Run(OnRyan("ActionButton(Clone)").Replace("\nclick", "\nshow /Canvas/ActionMenu(Clone)\nclick"));
+            output += s.RunLogged("frames 150");
+            Assert.Contains("Label: Appease", menu);
+            Assert.DoesNotContain(Second.CharBuff, b => b.Name == BUFFNAME.MADNESS);
+            Assert.True(Second.JaugeValue(JAUGE.MENTAL_HEALTH) > 1f);
+            Assert.DoesNotContain("[error]", output);
+        }
     }
 }

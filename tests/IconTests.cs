@@ -91,6 +91,34 @@ namespace Game.Tests
             Assert.DoesNotContain("[error]", output);
         }
 
+        [Fact]
+        public void TheShortcutButtonsTintShowTheirHelpSelectTheViewAndOpenTheirPanels()
+        {
+            using Session s = GameStart.NewGame(2);
+            s.Run("frames 340");
+            const string Row = "/Canvas/HUD/Shortcuts/";
+            string output = s.RunLogged("hover " + Row + "Help\nframes 30");
+            Assert.Contains("Right-click a machine", string.Join(" ", Singleton<InfoBulleV2>.Access.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text)));
+            output += s.RunLogged("unhover " + Row + "Help\nhover " + Row + "Crew");
+            Assert.Equal(Color.yellow, Player.Interpreter.Resolve(Row + "Crew").GetComponent<UnityEngine.UI.Image>().color);
+            output += s.RunLogged("unhover " + Row + "Crew");
+            Assert.Equal(Color.black, Player.Interpreter.Resolve(Row + "Crew").GetComponent<UnityEngine.UI.Image>().color);
+
+            // The view pair is a radio group: Outside is selected at start, Inside takes the selection.
+            Assert.False(CameraData.Access.DisplayInsideBtn.Value);
+            output += s.RunLogged("click " + Row + "Inside");
+            Assert.True(CameraData.Access.DisplayInsideBtn.Value);
+            Assert.Equal(Color.gray, Player.Interpreter.Resolve(Row + "Outside").GetComponent<UnityEngine.UI.Image>().color);
+
+            output += s.RunLogged("click " + Row + "Crew\nframes 2");
+            Assert.Contains("CrewQuarters(Clone)", s.Run("show /Canvas/Pannels"));
+            output += s.RunLogged("click " + Row + "Objectives\nframes 20");
+            Assert.Contains("VictoryConditions(Clone)", s.Run("show /Canvas/Pannels"));
+            output += s.RunLogged("click " + Row + "Options\nframes 20");
+            Assert.Contains("OptionPannel(Clone)", s.Run("show /Canvas"));
+            Assert.DoesNotContain("[error]", output);
+        }
+
         /// <summary>The image InputManager last gave Cursor.SetCursor.</summary>
         private static string CursorName()
         {

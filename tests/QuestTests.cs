@@ -113,5 +113,47 @@ namespace Game.Tests
             Assert.False(goals[2].CheckMark.gameObject.activeSelf);
             Assert.DoesNotContain("[error]", output);
         }
+
+        [Fact]
+        public void TheChecklistTicksTheLiftRideAndShowsTheNextGroup()
+        {
+            using Session s = WorldTests.Playing();
+            UI_TaskListManager tasks = Singleton<UI_TaskListManager>.Access;
+            Assert.Equal("Take the lift up to the station", Object.FindObjectOfType<UI_ItemTaskListController>().GetComponentInChildren<TMPro.TMP_Text>().text);
+            MimeRia.Engine.AscenssorController lift = Object.FindObjectOfType<MimeRia.Engine.AscenssorController>();
+            // The new game's first trip takes the cabin down to the terrain: the order waits for it,
+            // the mouse resting on the lift (away from the screen's border, which scrolls the camera).
+            string output = s.RunLogged("point 16 0 0\nframes 60\n" + WorldTests.Order(lift.transform.position) + "frames 450");
+            Assert.True(Singleton<MimeRia.Character.CharacterManager>.Access.GetSelectedCharacter().InsideStation.Value);
+            Assert.Equal(1, tasks.CurrentGroup.Value);
+            string[] rows = Object.FindObjectsOfType<UI_ItemTaskListController>().Select(r => r.GetComponentInChildren<TMPro.TMP_Text>().text).ToArray();
+            Assert.Equal(new[] { "Open a crate", "Load oxygen into the station", "Take off an EVA suit" }, rows);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheRoadmapBoardOpensItsPopupAndItsButtonClosesIt()
+        {
+            using Session s = GameStart.NewGame(2);
+            string output = GameStart.StartLog + s.RunLogged("frames 340\nclick /World/Station/HUB/Roadmap\nframes 2");
+            Assert.Equal("Roadmap", WorldTests.BoxTitle());
+            output += s.RunLogged("show /Canvas/Pannels/EventBox169(Clone)\nclick /Canvas/Pannels/EventBox169(Clone)/Choices/Choice(Clone)\nframes 5");
+            Assert.Contains("Got it", output);
+            Assert.Null(Object.FindObjectOfType<UI_PannelEvent>());
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheOverlayShowsThePlayTimeTheFrameRateAndTheVersion()
+        {
+            using Session s = GameStart.NewGame(2);
+            string output = GameStart.StartLog + s.RunLogged("frames 400");
+            UI_PreAlphaFPSDisclamer overlay = Singleton<UI_PreAlphaFPSDisclamer>.Access;
+            // Each frame's rate is truncated before averaging: 1 / (1/30 s) in floats gives 29.
+            Assert.Equal("29 FPS", overlay.FPS.text);
+            Assert.Equal("TPSD ALPHA 1.0", overlay.TextNewVersion.text);
+            Assert.Matches(@"^0 : \d+$", overlay.Timer.text);
+            Assert.DoesNotContain("[error]", output);
+        }
     }
 }

@@ -53,5 +53,34 @@ namespace Game.Tests
             System.IO.File.Delete(file);
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4).ToArray());
         }
+
+        [Fact]
+        public void TheChecklistsDebugButtonValidatesATaskAndMovesToTheNextGroup()
+        {
+            using Session s = GameStart.NewGame(2);
+            string output = GameStart.StartLog + s.RunLogged("frames 5\ncall UI_TaskListManager.DebugValidateTask 0\nframes 2");
+            Assert.Equal(1, Singleton<UI_TaskListManager>.Access.CurrentGroup.Value);
+            Assert.Equal(3, Object.FindObjectsOfType<UI_ItemTaskListController>().Length);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void APassengerBoardsFromTheMenuTakesTheFreeDriversSeatAndLeaves()
+        {
+            using Session s = MachineTests.Powered(out string output);
+            RoverMovement rover = GameScene.Rover;
+            MimeRia.Character.ControllerChar jack = Singleton<MimeRia.Character.CharacterManager>.Access.GetAllChar()[0];
+            Vector3 roof = rover.transform.position + Vector3.up;
+            // Outside, the second button is "Devenir passager"; seated with the driver's seat free,
+            // the buttons are "Sortir" and "Passer pilote".
+            output += s.RunLogged("key Selectchar1\nframes 60\n" + WorldTests.Order(roof, 1) + "frames 300");
+            Assert.Equal(rover.Seats[1], rover.UsedSeats[jack]);
+            output += s.RunLogged(WorldTests.Order(roof, 1) + "frames 5");
+            Assert.Equal(rover.Seats[0], rover.UsedSeats[jack]);
+            output += s.RunLogged(WorldTests.Order(roof) + "frames 5");
+            Assert.Empty(rover.UsedSeats);
+            Assert.Contains(jack.transform.position, rover.EntryPoints.Select(e => e.position));
+            Assert.DoesNotContain("[error]", output);
+        }
     }
 }

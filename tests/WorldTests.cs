@@ -97,8 +97,11 @@ namespace Game.Tests
             Assert.True(seism.GameSimulation.Count > 10);
             Assert.True(seism.AlertNextSeism);
             Assert.NotNull(seism.RefNotification);
+            // The HUD's seismograph blinks and sounds the alarm.
+            Assert.Contains("event:/UI/V2/AlarmDanger", FMODUnity.RuntimeManager.Played);
             output += s.RunLogged("frames 300");
             Assert.False(seism.AlertNextSeism);
+            Assert.Contains("event:/UI/V2/AlarmSism", FMODUnity.RuntimeManager.Played);
             Assert.True(Singleton<SistemicManager>.Access.RefVolcan.TargetTemperature.Value > 0);
             Assert.DoesNotContain("[error]", output);
         }
@@ -128,6 +131,123 @@ namespace Game.Tests
             Assert.Equal(10 + outside, storm.GetComponentsInChildren<LightningController>().Length);
             Assert.All(MimeRia.Character.CharacterManager.Access.GetAllCharAlive(), c => Assert.Contains(c.CharBuff, b => b.Name == BUFFNAME.LIGHTNING_STRIKE));
             Assert.True(storm.StormLoading.Value < 0.1f);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void ABreachLeaksTheHubsOxygenUntilItIsRepaired()
+        {
+            using Session s = Playing();
+            MimeRia.Room.WallController wall = Object.FindObjectOfType<MimeRia.Room.WallController>();
+            string output = s.RunLogged("call WallController.RemoveLife 5\nframes 30");
+            // Magnitude 5 takes 2 of the wall's 10 life (SYSTEMIC_WALL_DAMAGE_POWER 1~3): a small breach.
+            Assert.Equal(MimeRia.Room.WallController.WALLSTATE.WHOLE, wall.WallState);
+            Assert.True(wall.BreachSmall.activeSelf);
+            Assert.True(wall.RefRoom.Oxygen.Value < 100);
+            Assert.Equal(1, Singleton<MimeRia.Seism.WallManager>.Access.BreachNumber);
+            // The breach's danger icon opens the wall's action menu: repair.
+            output += s.RunLogged("call RessourceManager.AddRessource CARBON_FIBER 10\nclick /Canvas/UIWorldManager/DangerIcon(Clone)\nframes 5\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nkey numpad3\nframes 1500");
+            Assert.True(wall.IsIntact);
+            Assert.False(wall.BreachSmall.activeSelf);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void DrillingASulphurWellFillsTheSulphurStock()
+        {
+            using Session s = Playing();
+            SulfureWell well = Object.FindObjectOfType<SulfureWell>();
+            float quantity = well.Quantity.Value;
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack MANUAL_DRILL 1\n" + Order(well.transform.position) + "key numpad3\nframes 600");
+            float drilled = Singleton<RessourceManager>.Access.RessourceValue(RESSOURCES.SULPHUR_DIOXIDE);
+            Assert.True(drilled > 1, drilled + " " + output);
+            Assert.Equal(quantity - drilled, well.Quantity.Value, 2);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheStartingCrateHoldsTheStartingResources()
+        {
+            using Session s = Playing();
+            MimeRia.Loot.ControllerLoot crate = GameObject.Find("/World/StartingCrate").GetComponent<MimeRia.Loot.ControllerLoot>();
+            string output = s.RunLogged(Order(crate.transform.position) + "frames 900");
+            Assert.True(crate == null);
+            // RESSOURCE_CARBON_INITIAL_QUANTITY and RESSOURCE_RARE_EARTH_INITIAL_QUANTITY at difficulty 2.
+            Assert.Equal(30, Singleton<RessourceManager>.Access.RessourceValue(RESSOURCES.CARBON));
+            Assert.Equal(20, Singleton<RessourceManager>.Access.RessourceValue(RESSOURCES.RARE_EARTH));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void AnUnsearchedStartingCrateKeepsItsResourcesThroughASaveAndALoad()
+        {
+            using Session s = Playing();
+            // The pause menu's Save, then the load that the main menu's Continue starts (a key on the loading screen).
+            string output = s.RunLogged("key Escape\nframes 10\nkey Escape\nframes 2\nclick /Canvas/OptionPannel(Clone)/Buttons/Save\nframes 2\n"
+                + "call DataManager.LoadWithReloading Save0.pioneers\nframes 10\nkey Space\nframes 30");
+            Assert.Equal("Game", s.Run("scene").Trim());
+            // UniqueLootManager's load check keeps it, and the crate reads its resources back.
+            MimeRia.Loot.ControllerLoot crate = GameObject.Find("/World/StartingCrate").GetComponent<MimeRia.Loot.ControllerLoot>();
+            Assert.Equal(30, crate.Ressources[RESSOURCES.CARBON]);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void ExplosivesClearARockfall()
+        {
+            using Session s = Playing();
+            MimeRia.TerrainEvent.EbouliController rockfall = Object.FindObjectOfType<MimeRia.TerrainEvent.EbouliController>();
+            // The rockfall is a machine (ControllerEngine): its actions wait for the reactor's power.
+            string output = s.RunLogged("call ControllerGenerator.SetPower true\ncall CharacterManager.AddEquipment Jack EXPLOSIVE 1\n" + Order(rockfall.transform.position) + "key numpad3\nframes 900");
+            Assert.Equal(100, rockfall.ExcavationProgression.Value);
+            Assert.False(rockfall.Graphic.gameObject.activeSelf);
+            Assert.False(rockfall.GetComponent<Collider>().enabled);
+            Assert.True(rockfall.Explosion.enabled);
+            Assert.False(MimeRia.Character.CharacterManager.Access.GetSelectedCharacter().Inventory.HaveItem(ITEM.EXPLOSIVE));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void ADrillingWellReachesTheTerrainAndIsHarvestedByHand()
+        {
+            using Session s = MachineTests.Powered(out string output);
+            const string Well = "/World/Station/HUB/SlotForage/RareEarthDrill(Clone)";
+            MimeRia.Slot.ForageSlot slot = GameObject.Find("/World/Station/HUB/SlotForage").GetComponent<MimeRia.Slot.ForageSlot>();
+            // The collar went down from 2 to the terrain's top (y -0.1).
+            Assert.Equal(-0.1f, slot.Collier.localPosition.y, 2);
+            MimeRia.Engine.PuitForrage well = GameObject.Find(Well).GetComponent<MimeRia.Engine.PuitForrage>();
+            float stock = well.RessourceAmount.Value;
+            Assert.True(stock > 0);
+            output += s.RunLogged("key Selectchar1\ncall UiManager.OpenActionMenu " + Well + "\nframes 10\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nkey numpad3\nframes 300");
+            Assert.True(Singleton<RessourceManager>.Access.RessourceValue(RESSOURCES.RARE_EARTH) >= stock);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void AZiplineInstalledOnARockyWallStaysThere()
+        {
+            using Session s = Playing();
+            EventTerrainFranchissement wall = Object.FindObjectOfType<EventTerrainFranchissement>();
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack ZIPLINE 1\n" + Order(wall.transform.position) + "key numpad3\nframes 450");
+            output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)#2\nframes 20");
+            Assert.Equal("Zipline installed", BoxTitle());
+            Assert.True(((GameObject)Player.Make.Get(wall, "zipline")).activeSelf);
+            Assert.True(wall.TyrolienneInstalled.Value);
+            Assert.False(MimeRia.Character.CharacterManager.Access.GetSelectedCharacter().Inventory.HaveItem(ITEM.ZIPLINE));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void DrillingACarbonSeamInASuitMovesItsCarbonIntoTheStation()
+        {
+            using Session s = Playing();
+            SeamController seam = Object.FindObjectsOfType<SeamController>().First(c => c.Ressource == RESSOURCES.CARBON);
+            float quantity = seam.Quantity.Value;
+            Assert.True(MimeRia.Character.CharacterManager.Access.GetSelectedCharacter().HasEvaSuite.Value);
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack MANUAL_DRILL 1\n" + Order(seam.transform.position) + "key numpad3\nframes 450");
+            float drilled = Singleton<RessourceManager>.Access.RessourceValue(RESSOURCES.CARBON);
+            Assert.True(drilled > 1);
+            Assert.Equal(quantity - drilled, seam.Quantity.Value, 2);
             Assert.DoesNotContain("[error]", output);
         }
     }

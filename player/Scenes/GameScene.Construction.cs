@@ -1,7 +1,8 @@
 // The "Game" scene's construction: the hub's room box and junctions, the rooms that can be built
-// (prefabs and models on StationManager), the construction robot's parts, the room-building panel
-// (UI_ConstructionRoomController) and the machine panel of the room terminal
-// (ConstructionEngineManager), as the scene file and its prefabs would hold them.
+// (prefabs and models on StationManager, each with its floor and walls), the construction robot's
+// parts, the room-building panel (UI_ConstructionRoomController), the machine panel of the room
+// terminal (ConstructionEngineManager) and the machine names GoalManager listens for, as the scene
+// file and its prefabs would hold them.
 using System.Collections.Generic;
 using MimeRia.Engine;
 using MimeRia.Room;
@@ -56,6 +57,12 @@ namespace Player
             Pannels.PrefabModuleUI = ModulePanel(new List<ModelRoom> { workshop }, new List<ModelRoom> { passage });
             Pannels.PrefabRoomUI = EnginePanel();
             Make.Set(Hub.RefTerminal, "OpenRoomTerminal", new LocalizedString("Action", "OPEN_ENGINE_UI"));
+
+            // GoalManager hears of a new machine by its translated name.
+            GoalManager goals = Managers.GetComponentInChildren<GoalManager>();
+            Make.Set(goals, "LOC_PuitCarbon", new LocalizedString("InteractableName", "CARBON_DRILL"));
+            Make.Set(goals, "LOC_PuitTerresRares", new LocalizedString("InteractableName", "RARE_EARTH_DRILL"));
+            Make.Set(goals, "LOC_FouRefusion", new LocalizedString("InteractableName", "REFLOW_FURNACE"));
         }
 
         /// <summary>
@@ -67,6 +74,8 @@ namespace Player
         {
             ConstructionEngineManager panel = Make.Ui<ConstructionEngineManager>("EngineConstruction", null);
             Transform root = panel.transform;
+            // In the middle of the screen, as the scene lays it out (its buttons are clicked there, away from the camera's border panning).
+            root.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
             Make.Button("Close", root, panel.ClosePanel);
             GameObject cost = Prefab(CostEntry("Cost"));
             GameObject item = Prefab(UiPart<ConstructionEngineItem>("Machine", null, i =>
@@ -175,7 +184,7 @@ namespace Player
             });
         }
 
-        /// <summary>A buildable room prefab: its box, a junction on each side, its view and engine slots.</summary>
+        /// <summary>A buildable room prefab: its box, a junction on each side, its view, floor, two walls (front and back) and engine slots.</summary>
         private static GameObject RoomPrefab(string name, BlocKind kind, ACTION install, float size, int slots)
         {
             RoomController room = Make.Object<RoomController>(name);
@@ -185,6 +194,16 @@ namespace Player
             Junction(room, 0);
             Junction(room, 180);
             room.gameObject.AddComponent<RoomView>();
+            Floor(room, StationLayer, new Vector3(size, 1, size), -0.55f);
+            foreach (float side in new[] { -size / 2, size / 2 })
+            {
+                WallController wall = Interactable<WallController>(side < 0 ? "WallBack" : "WallFront", room.transform, new Vector3(0, 1.5f, side));
+                wall.Kind = INTERACTABLE.WALL;
+                Make.Object("__Entrance Position__", wall.transform).transform.position = new Vector3(0, 0, side * 0.8f);
+                wall.BreachSmall.SetActive(false);
+                wall.BreachMedium.SetActive(false);
+                wall.BreachHuge.SetActive(false);
+            }
             for (int i = 0; i < slots; i++)
             {
                 Slot(room, "Slot" + i, new Vector3(-size / 4 + (i % 2) * size / 2, 0, -size / 4 + (i / 2) * size / 4));

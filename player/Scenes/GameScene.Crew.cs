@@ -25,7 +25,8 @@ namespace Player
 
             Pods = Make.Object<SurvivalPodManager>("SurvivalPodManager", World);
             Pods.FirstSurvivalPOD = Pod("SurvivalPod1", Pods.transform, new Vector3(20, 0, 10));
-            Pods.SecondSurvivalPOD = Pod("SurvivalPod2", Pods.transform, new Vector3(-20, 0, 10));
+            // The second survivor's pod lies a short walk from the first, where the crash-landing left it.
+            Pods.SecondSurvivalPOD = Pod("SurvivalPod2", Pods.transform, new Vector3(28, 0, 8));
             CapsuleO2Controller podPrefab = Make.Prefab(Pod("SurvivalPod", null, Vector3.zero));
             List<Transform> spots = new List<Transform>();
             for (int i = 0; i < 4; i++)
@@ -41,6 +42,8 @@ namespace Player
             CapsuleO2Controller pod = Interactable<CapsuleO2Controller>(name, parent, position);
             pod.Kind = INTERACTABLE.NONE;
             pod.NewCharEmplacement.localPosition = new Vector3(0, 0, 2);
+            // The spot beside the pod where a character stands to inspect or open it.
+            pod._entrance.localPosition = new Vector3(-1.5f, 0, 0);
             return pod;
         }
 
@@ -77,6 +80,7 @@ namespace Player
             }
             GameObject model = Make.Object("Model_" + design.name);
             model.AddComponent<Animator>();
+            model.AddComponent<ApplyRMToChar>();
             Host.Prefab(model);
             design.GraphicPrefab = model;
             design.GraphicPrefabRagdoll = model;

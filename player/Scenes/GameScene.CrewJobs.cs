@@ -21,6 +21,8 @@ namespace Player
             UI_CharManager charManager = Hud.GetComponentInChildren<UI_CharManager>(true);
             charManager.PlanchettePrefab = Planchette().gameObject;
             Pannels.SkillPannel = CrewQuarters().gameObject;
+            Pannels.ExchangeCharacter = ExchangeCharacterPanel();
+            PathOverlay(Managers.Find("DrawingPathManager").GetComponent<DrawingPathManager>());
             Global.RaycastManager.PrefabValidPath = Marker("ValidPath");
             Global.RaycastManager.PrefabInvalidPath = Marker("InvalidPath");
             ControllerChar character = CharPrefab.GetComponent<ControllerChar>();
@@ -67,6 +69,21 @@ namespace Player
             TargetCircleController marker = Make.Object<TargetCircleController>(name);
             marker.gameObject.AddComponent<Animator>();
             return Make.Prefab(marker).gameObject;
+        }
+
+        /// <summary>
+        /// The planned-path overlay's prefabs: the trail drawn along each character's queued moves
+        /// and the marker of each planned step (a clickable runner pose on the step's spot).
+        /// </summary>
+        private static void PathOverlay(DrawingPathManager paths)
+        {
+            paths.PathPrefab = Make.Prefab(Make.Object<UnityEngine.VFX.VisualEffect>("Path")).gameObject;
+            PathFindingPointControll point = Make.Object<PathFindingPointControll>("PointPassage");
+            point.gameObject.AddComponent<BoxCollider>();
+            point._refAnimator = point.gameObject.AddComponent<Animator>();
+            point._meshRenderer = Make.Object<SkinnedMeshRenderer>("Body", point.transform);
+            point.packDorsal = Make.Object<SkinnedMeshRenderer>("PackDorsal", point.transform);
+            paths.PointPassagePrefab = Make.Prefab(point).gameObject;
         }
 
         /// <summary>The ring under the character, shown while it is the selected one.</summary>
@@ -138,6 +155,13 @@ namespace Player
             animator.AddTransition("anim_refuse_ordre", "Idle");
             animator.AddTransition("anim_discuter_proche_start", "anim_discuter_proche_idle");
             animator.AddTransition("anim_discuter_proche_exit", "Idle");
+            animator.AddTransition("eat_refectory_start", "eat_refectory");
+            animator.AddTransition("eat_refectory_end", "Idle");
+            animator.AddTransition("medic_bed_enter", "medic_bed_idle");
+            animator.AddTransition("medic_bed_exit", "Idle");
+            animator.AddTransition("repair breach enter", "repair breach idle");
+            animator.AddTransition("anim_forage_character_entry", "anim_forage_character_loop");
+            animator.AddTransition("anim_forage_character_exit", "Idle");
         }
 
         /// <summary>A character's HUD portrait: name, selection, temperature, gauges, buffs and action icon.</summary>
@@ -348,7 +372,8 @@ namespace Player
                 return;
             }
             CharEquipmentManager equipment = model.AddComponent<CharEquipmentManager>();
-            foreach (string bone in new[] { "mixamorig:Head", "mixamorig:HeadTop_End", "mixamorig:LeftFoot", "mixamorig:RightFoot", "mixamorig:LeftForeArm", "mixamorig:RightForeArm", "packDorsalJauge" })
+            foreach (string bone in new[] { "mixamorig:Head", "mixamorig:HeadTop_End", "mixamorig:LeftFoot", "mixamorig:RightFoot", "mixamorig:LeftForeArm", "mixamorig:RightForeArm", "packDorsalJauge",
+                "mixamorig:LeftArm", "mixamorig:RightArm", "mixamorig:LeftHand", "mixamorig:RightHand" })
             {
                 Make.Object(bone, model.transform);
             }
@@ -370,8 +395,14 @@ namespace Player
             navigation.FullName = (TextMeshProUGUI)Make.Text("FullName", navigation.transform);
             navigation.Title = (TextMeshProUGUI)Make.Text("Rank", navigation.transform);
 
-            CharacterEquipmentManager equipment = Make.Ui<CharacterEquipmentManager>("Slots", navigation.transform);
-            navigation.EquipmentManager = equipment;
+            navigation.EquipmentManager = CharacterEquipment("Slots", navigation.transform);
+            return navigation.gameObject;
+        }
+
+        /// <summary>One character's equipment (CharacterEquipmentManager): title, close, the IVA/EVA toggles and both suits' slots.</summary>
+        private static CharacterEquipmentManager CharacterEquipment(string name, Transform parent)
+        {
+            CharacterEquipmentManager equipment = Make.Ui<CharacterEquipmentManager>(name, parent);
             equipment.IsSelectedController = false;
             equipment.DisableButtons = true;
             equipment.Title = (TextMeshProUGUI)Make.Text("Title", equipment.transform);
@@ -383,7 +414,17 @@ namespace Player
             equipment.EVATranform = Make.Ui("EVA", equipment.transform).transform;
             equipment.IVA = SuitSlots("IVA", equipment.IVATranform);
             equipment.EVA = SuitSlots("EVA", equipment.EVATranform);
-            return navigation.gameObject;
+            return equipment;
+        }
+
+        /// <summary>The panel of an exchange between two characters (PannelManager.ExchangeCharacter): the giver's equipment, then the receiver's.</summary>
+        private static GameObject ExchangeCharacterPanel()
+        {
+            RectTransform panel = Make.Ui("ExchangeCharacter", null).GetComponent<RectTransform>();
+            Make.Prefab(panel);
+            CharacterEquipment("Giver", panel);
+            CharacterEquipment("Receiver", panel);
+            return panel.gameObject;
         }
 
         private static ToggleButtonsEquipment SuitToggle(string name, Transform parent)

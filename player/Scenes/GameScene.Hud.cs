@@ -138,6 +138,10 @@ namespace Player
             bubble.ShortTextTitiliumBold = Text("TitiliumBold");
             bubble.ShortTextTitiliumSemiBold = Text("TitiliumSemiBold");
             bubble.PrerequisitePrefab = PrerequisitePrefab();
+            GameObject separator = Make.Ui("YellowSeparator", null);
+            separator.AddComponent<Image>().color = Color.yellow;
+            separator.AddComponent<UI_RectTransfParentWidth>();
+            bubble.YellowSeparator = Make.Prefab(separator.transform).gameObject;
         }
     }
 }

@@ -1,11 +1,15 @@
 // The "Game" scene's machines: the hub's engine slots with the machines that a new game finds
-// installed there (producer, storage, transformer, boosters), each machine a prefab that the slot
-// instantiates, with its upgrades as the prefab lists them.
+// installed there (producer, storage, transformer, boosters, medical bay, space culture,
+// electrolyser, item exchanger, craft table), each machine a prefab that the slot instantiates,
+// with its upgrades as the prefab lists them and its hover tooltip; the panels the workshop
+// machines open.
 using System.Collections.Generic;
 using MimeRia.Engine;
 using MimeRia.Room;
 using MimeRia.Slot;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -26,15 +30,202 @@ namespace Player
             ControllerTransformator furnace = Machine<ControllerTransformator>("ReflowFurnace", INTERACTABLE.REFLOW_FURNACE,
                 UPGRADE.TRANSFO_LENGTH_REDUCTION, UPGRADE.TRANSFO_RESSOURCE_COST, UPGRADE.INJECTOR);
             furnace.Upgrades[2].UnlockActionNb = 2;
-            CabineCommunication cabin = Machine<CabineCommunication>("CabinCommunication", INTERACTABLE.CABIN_COMMUNICATION);
+            CabineCommunication cabin = EngineTooltip(Machine<CabineCommunication>("CabinCommunication", INTERACTABLE.CABIN_COMMUNICATION));
             cabin.Jauge = JAUGE.MENTAL_HEALTH;
             cabin.Action_BoostName = new UnityEngine.Localization.LocalizedString("Action", "FAMILY_COMMUNICATION");
+            TooltipsProductor drillTip = drill.gameObject.AddComponent<TooltipsProductor>();
+            drillTip.UnitWordProduction = Loc("Tooltips", "PRODUCTOR_PRODUCTION");
+            drillTip.UnitWordStorage = Loc("Tooltips", "PRODUCTOR_STORAGE");
+            drillTip.StateProductor3 = Loc("Tooltips", "PRODUCTOR_FULL_IN");
+            TooltTipsStorage dumpsterTip = dumpster.gameObject.AddComponent<TooltTipsStorage>();
+            dumpsterTip.UnitWordStorage = Loc("Tooltips", "STORAGE_UNIT");
+            dumpsterTip.TimeBeforeFullStorage = Loc("Tooltips", "STORAGE_FULL_IN");
+            dumpsterTip.BonusStorage = Loc("Tooltips", "STORAGE_BONUS");
+            dumpsterTip.StationStorage = Loc("Tooltips", "STORAGE_STATION");
+            furnace.gameObject.AddComponent<ToolTipsTransformateur>();
 
             Slot(Hub, "SlotDrill", new Vector3(-8, 0, 8), drill);
             Slot(Hub, "SlotDumpster", new Vector3(-8, 0, -8), dumpster);
             Slot(Hub, "SlotFurnace", new Vector3(8, 0, 8), furnace);
             Slot(Hub, "SlotCabin", new Vector3(8, 0, -8), cabin);
             Slot(Hub, "SlotFree", new Vector3(0, 0, 8));
+            BuildCrewMachines();
+            BuildWorkshopMachines();
+        }
+
+        /// <summary>
+        /// The item exchanger and the craft table, with the panels they open: PannelManager.Exchange
+        /// (the character's equipment beside the station's storage) and PannelManager.ArmoryPanel.
+        /// </summary>
+        public static void BuildWorkshopMachines()
+        {
+            EchangeurController exchanger = Machine<EchangeurController>("ItemExchanger", INTERACTABLE.ITEM_EXCHANGER);
+            CraftTableController craft = Machine<CraftTableController>("CraftTable", INTERACTABLE.CRAFT_TABLE);
+            EngineTooltip(exchanger);
+            EngineTooltip(craft);
+            Slot(Hub, "SlotExchanger", new Vector3(3, 0, -6), exchanger);
+            Slot(Hub, "SlotCraftTable", new Vector3(6, 0, -3), craft);
+
+            GameObject exchange = Make.Ui("Exchange", null);
+            EquipmentPanel(exchange.transform);
+            StoragePanel(exchange.transform);
+            Pannels.Exchange = Make.Prefab(exchange.transform).gameObject;
+
+            ArmoryPanelManager armory = Make.Ui<ArmoryPanelManager>("Armory", null);
+            armory.CharacterEquipment = EquipmentPanel(armory.transform);
+            armory.StationStorage = StoragePanel(armory.transform);
+            armory.Craftable = ArmoryCategory("Craftable", armory.transform);
+            armory.Uncraftable = ArmoryCategory("Uncraftable", armory.transform);
+            armory.Prerequisite = ArmoryCategory("Prerequisite", armory.transform);
+            armory.ItemDescription = ArmoryDescription(armory.transform);
+            Pannels.ArmoryPanel = Make.Prefab(armory).gameObject;
+        }
+
+        /// <summary>The hover tooltip of a machine without one of its own kind: its name, upgrades and description.</summary>
+        private static T EngineTooltip<T>(T engine) where T : ControllerEngine
+        {
+            ToolTipsEngine tip = engine.gameObject.AddComponent<ToolTipsEngine>();
+            tip.ShowLevel2Name = true;
+            tip.ShowLevel2Upgrade = true;
+            tip.ShowLevel2Description = true;
+            return engine;
+        }
+
+        /// <summary>A localized text as the inspector holds it: its table and key.</summary>
+        private static UnityEngine.Localization.LocalizedString Loc(string table, string key)
+        {
+            return new UnityEngine.Localization.LocalizedString(table, key);
+        }
+
+        /// <summary>A character's equipment (CharacterEquipmentManager) that its panel fills for the character it is given.</summary>
+        private static CharacterEquipmentManager EquipmentPanel(Transform parent)
+        {
+            CharacterEquipmentManager equipment = Make.Ui<CharacterEquipmentManager>("Equipment", parent);
+            equipment.IsSelectedController = false;
+            equipment.Title = (TextMeshProUGUI)Make.Text("Title", equipment.transform);
+            equipment.ClosePannel = Make.Button("Close", equipment.transform);
+            equipment.ButtonOpenCharacterEquipementPanel = Make.Button("Open", equipment.transform).gameObject;
+            equipment.IVAToggle = SuitToggle("IVAToggle", equipment.transform);
+            equipment.EVAToggle = SuitToggle("EVAToggle", equipment.transform);
+            equipment.IVATranform = Make.Ui("IVA", equipment.transform).transform;
+            equipment.EVATranform = Make.Ui("EVA", equipment.transform).transform;
+            equipment.IVA = SuitSlots("IVA", equipment.IVATranform);
+            equipment.EVA = SuitSlots("EVA", equipment.EVATranform);
+            return equipment;
+        }
+
+        /// <summary>The station's storage grid (StationStorageManager and its InventoryStorage of item cells).</summary>
+        private static StationStorageManager StoragePanel(Transform parent)
+        {
+            StationStorageManager storage = Make.Ui<StationStorageManager>("Storage", parent);
+            storage.Inventory = Make.Ui<InventoryStorage>("Grid", storage.transform);
+            storage.Inventory.Content = Make.Ui("Content", storage.Inventory.transform).transform;
+            storage.Inventory.ItemPrefab = Make.Prefab(ItemCell(null, ITEM_SLOT.ANY)).gameObject;
+            return storage;
+        }
+
+        /// <summary>One tab of the armory (its header, arrow and list of item entries).</summary>
+        private static ArmoryCategoryPrefab ArmoryCategory(string name, Transform parent)
+        {
+            ArmoryCategoryPrefab tab = Make.Ui<ArmoryCategoryPrefab>(name, parent);
+            tab.Title = Make.Text("Title", tab.transform, name);
+            tab.Background = tab.gameObject.AddComponent<Image>();
+            tab.ScrollView = Make.Ui<ScrollRect>("ScrollView", tab.transform);
+            tab.Arrow = (RectTransform)Make.Ui<Image>("Arrow", tab.transform).transform;
+            tab.Content = Make.Ui("Content", tab.ScrollView.transform).transform;
+            ArmoryItemPrefab entry = Make.Ui<ArmoryItemPrefab>("Item", null);
+            entry.Sprite = Make.Ui<Image>("Icon", entry.transform);
+            entry.Title = (TextMeshProUGUI)Make.Text("Name", entry.transform);
+            tab.ArmoryItemPrefab = Make.Prefab(entry).gameObject;
+            return tab;
+        }
+
+        /// <summary>The armory's item page: name, type, time, costs and machines needed, the batch count and start/stop.</summary>
+        private static ArmoryItemDescription ArmoryDescription(Transform parent)
+        {
+            ArmoryItemDescription page = Make.Ui<ArmoryItemDescription>("Description", parent);
+            page.ItemDescription = Make.Text("Text", page.transform);
+            page.TitleText = (TextMeshProUGUI)Make.Text("Title", page.transform);
+            page.TypeText = (TextMeshProUGUI)Make.Text("Type", page.transform);
+            page.TypeIcon = Make.Ui<Image>("TypeIcon", page.transform);
+            page.ItemIcon = Make.Ui<Image>("ItemIcon", page.transform);
+            page.TimeText = (TextMeshProUGUI)Make.Text("Time", page.transform);
+            page.CountText = (TextMeshProUGUI)Make.Text("Count", page.transform);
+            page.MaterialTransform = Make.Ui("Materials", page.transform).transform;
+            page.RequiredMachineTransform = Make.Ui("Machines", Make.Ui("Required", page.transform).transform).transform;
+            page.BuffTransform = Make.Ui("Buffs", page.transform).transform;
+            page.RequiredIcon = Make.Ui<Image>("RequiredIcon", page.transform);
+            page.MaterialPrefab = Make.Prefab(Row("Material")).gameObject;
+            page.MachinePrfab = Make.Prefab(Row("Machine")).gameObject;
+            page.BuffPrefab = Make.Prefab(Row("Buff")).gameObject;
+            page.AddButton = Make.Button("Add", page.transform);
+            page.RemoveButton = Make.Button("Remove", page.transform);
+            page.StartButton = Make.Button("Start", page.transform);
+            page.StopButton = Make.Button("Stop", page.transform);
+            page.AutoEquip = Make.Ui<Toggle>("AutoEquip", page.transform);
+            page.gameObject.SetActive(false);
+            return page;
+        }
+
+        /// <summary>A row of the item page: an icon and its text.</summary>
+        private static Image Row(string name)
+        {
+            Image icon = Make.Ui<Image>(name, null);
+            Make.Text("Text", icon.transform);
+            return icon;
+        }
+
+        /// <summary>
+        /// The hub's crew machines: the refectory with its chairs, the sport machine, the medical bed
+        /// beside its orthopaedic table, the space-culture module (a fruit producer) and the electrolyser.
+        /// </summary>
+        public static void BuildCrewMachines()
+        {
+            RefectoryController refectory = Machine<RefectoryController>("Refectory", INTERACTABLE.REFECTORY, UPGRADE.COST_REDUCTION, UPGRADE.SPEED_RECOVERY);
+            refectory.Jauge = JAUGE.HUNGER;
+            refectory.Action_BoostName = new UnityEngine.Localization.LocalizedString("Action", "EAT_REFECTORY");
+            for (int i = 0; i < 2; i++)
+            {
+                RefectoryChair chair = Make.Object<RefectoryChair>("Chair" + i, refectory.transform);
+                chair.transform.localPosition = new Vector3(i * 2 - 1, 0, -1.2f);
+                chair.ChairAnimator = chair.gameObject.AddComponent<Animator>();
+                chair.ChairEntrance = Make.Object("ChairEntrance", chair.transform).transform;
+                chair.ChairEntrance.localPosition = new Vector3(0, 0, -0.8f);
+                refectory.ChairEntrance.Add(chair);
+            }
+
+            SportEngineController sport = Machine<SportEngineController>("SportEngine", INTERACTABLE.SPORT_ENGINE, UPGRADE.MUSCU_BENCH);
+            sport.EntranceBancMuscu.localPosition = new Vector3(1.5f, 0, -1.5f);
+
+            MedicalBed bed = Machine<MedicalBed>("MedicalBed", INTERACTABLE.MEDICAL_BED);
+            bed.EntranceSoin.localPosition = new Vector3(1.5f, 0, 0);
+            OrtopedieTable table = Machine<OrtopedieTable>("OrthopaedicTable", INTERACTABLE.ORTHOPAEDIC_TABLE);
+
+            SpatioCulture farm = Machine<SpatioCulture>("SpatioCulture", INTERACTABLE.FRUIT_FARM,
+                UPGRADE.INCREASE_BLOC, UPGRADE.INCREASE_BLOC, UPGRADE.STOCKAGE_QUANTITY, UPGRADE.CYCLE_SPEED);
+            farm.Ressource = RESSOURCES.FRUIT;
+            // The second extra block comes after the first.
+            farm.Upgrades[1].UpgradeIndexRequirement.Add(0);
+            farm.EndBlockPos.AddRange(new[] { 0f, 1f, 2f });
+            for (int i = 0; i < 3; i++)
+            {
+                farm.MidBlock.Add(Make.Object("MidBlock" + i, farm.transform).transform);
+                farm.LampesUV.Add(Make.Object("LampUV" + i, farm.transform).transform);
+            }
+
+            foreach (ControllerEngine engine in new ControllerEngine[] { refectory, sport, bed, table, farm })
+            {
+                EngineTooltip(engine);
+            }
+            Slot(Hub, "SlotRefectory", new Vector3(-6, 0, 3), refectory);
+            Slot(Hub, "SlotSport", new Vector3(6, 0, 3), sport);
+            Slot(Hub, "SlotMedical", new Vector3(-6, 0, -3), bed);
+            Slot(Hub, "SlotOrthopaedic", new Vector3(-3, 0, -6), table);
+            Slot(Hub, "SlotFarm", new Vector3(3, 0, 6), farm);
+
+            // The electrolyser (oxygen regulator) that fills the station's rooms while the reactor runs.
+            ControllerRegulator electrolyser = EngineTooltip(Machine<ControllerRegulator>("Electrolyser", INTERACTABLE.ELECTROLYSER));
+            Slot(Hub, "SlotElectrolyser", new Vector3(-3, 0, 6), electrolyser);
         }
 
         /// <summary>The hub's model (made once): its name and the machines its slots can take.</summary>
@@ -56,7 +247,8 @@ namespace Player
 
         /// <summary>
         /// A machine prefab (kept inactive outside the scene) of that kind, with a collider to be
-        /// clicked, an entrance in front of it and its upgrades not installed; the hub's model lists it.
+        /// clicked, an entrance in front of it and its upgrades not installed; the hub's model lists it,
+        /// and so does the station's catalogue of interactables (StationManager.Interactables).
         /// </summary>
         public static T Machine<T>(string name, INTERACTABLE kind, params UPGRADE[] upgrades) where T : ControllerEngine
         {
@@ -72,6 +264,7 @@ namespace Player
             Blanks(engine, true);
             Make.Prefab(engine);
             HubRoomModel().RoomEnginePref.Add(engine.gameObject);
+            Station.Interactables.Add(engine.gameObject);
             return engine;
         }
 

@@ -1,5 +1,6 @@
 // The "Game" scene's goal and end: the play-time overlay, the end panel with its score rows and
-// portraits, and what ScoreManager counts.
+// portraits, what ScoreManager counts, the hub's lift, the tutorial checklist and the roadmap board.
+using MimeRia.Engine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +17,102 @@ namespace Player
             BuildVictoryConditions();
             BuildScore();
             BuildGuide();
+            BuildElevator();
+            BuildTaskList();
+            BuildRoadmap();
+        }
+
+        /// <summary>
+        /// The hub's lift (AscenssorController), east of the hub and out from under its roof: its cabin
+        /// (collider and three spots) that rises from the terrain's level to the station's floor, the
+        /// waiting spots on either side, the door animator's states and the action labels.
+        /// </summary>
+        public static void BuildElevator()
+        {
+            AscenssorController lift = Make.Object<AscenssorController>("Elevator", Hub.transform);
+            lift.transform.localPosition = new Vector3(16, 0, 0);
+            lift.gameObject.AddComponent<BoxCollider>();
+            lift.Kind = INTERACTABLE.ELEVATOR;
+            Make.Set(lift, "PositionUp", 0.5f);
+            Make.Set(lift, "PositionDown", 0f);
+            lift.TranslationLength = 1f;
+            Make.Set(lift, "GoInsideStation", new UnityEngine.Localization.LocalizedString("Action", "ELEVATOR_GO_INSIDE"));
+            Make.Set(lift, "GoOutsideStation", new UnityEngine.Localization.LocalizedString("Action", "ELEVATOR_GO_OUTSIDE"));
+            Make.Set(lift, "EnterToAscensor", new UnityEngine.Localization.LocalizedString("Action", "ELEVATOR_ENTER"));
+            Transform cabin = Make.Object("CabineMaster", lift.transform).transform;
+            cabin.localPosition = new Vector3(0, 0.5f, 0);
+            Make.Set(lift, "CabineMaster", cabin.gameObject);
+            BoxCollider cabinBox = cabin.gameObject.AddComponent<BoxCollider>();
+            cabinBox.center = new Vector3(0, 0.5f, 0);
+            cabinBox.size = new Vector3(3, 3, 3);
+            lift.CabineCollider = cabinBox;
+            Blanks(lift, true);
+            foreach (Vector3 spot in new[] { new Vector3(-0.7f, 0, 0.7f), new Vector3(0.7f, 0, 0.7f), new Vector3(0, 0, -0.7f) })
+            {
+                Transform t = Make.Object("Spot", cabin).transform;
+                t.localPosition = spot;
+                lift.SpotInsideElevator.Add(t);
+            }
+            lift.WaitingStation.localPosition = new Vector3(-8.5f, 0, 0);
+            lift.WaitingTerrain.localPosition = new Vector3(3, 0, 0);
+            lift._entrance.localPosition = new Vector3(3, 0, 0);
+            lift.StationInsideLayer = LayerMask.GetMask(StationLayer);
+            lift.TerrainLayer = LayerMask.GetMask("Terrain");
+            Animator doors = (Animator)Make.Get(lift, "_animator");
+            doors.AddTransition("Interior open", "Interior idle");
+            doors.AddTransition("Exterior open", "Exterior idle");
+        }
+
+        /// <summary>
+        /// UI_TaskListManager (kept off the HUD, which the opening fade disables) with its row prefab
+        /// and its Config: one entry per event it listens to (the entry's position picks the event),
+        /// grouped in the order the tutorial asks for them, each with its line of the AI.
+        /// </summary>
+        public static void BuildTaskList()
+        {
+            UI_TaskListManager tasks = Make.Ui<UI_TaskListManager>("TaskList", Canvas.transform);
+            Make.Set(tasks, "MasterTask", Make.Ui("Tasks", tasks.transform).transform);
+            UI_ItemTaskListController row = Make.Prefab(Make.Ui<UI_ItemTaskListController>("Task", null));
+            Make.Set(row, "Toggle", Make.Ui<Image>("Toggle", row.transform));
+            Make.Set(row, "Text", Make.Text("Text", row.transform));
+            Make.Set(row, "Green", Color.green);
+            Blanks(row);
+            Make.Set(tasks, "PrefabTask", row.gameObject);
+            foreach ((int group, string key, bool optional, MELRONIA.AI_KEYS line) in new[]
+            {
+                (0, "REACH_STATION", false, MELRONIA.AI_KEYS.TUTO_VALIDATION_OBJECTIVE_REACH_STATION),
+                (1, "OPEN_CRATE", false, MELRONIA.AI_KEYS.TUTO_VALIDATION_OBJECTIVE_COLLECT_RESSOURCES),
+                (1, "LOAD_OXYGEN", false, MELRONIA.AI_KEYS.NONE),
+                (1, "TAKE_OFF_EVA", false, MELRONIA.AI_KEYS.TUTO_VALIDATION_OBJECTIVE_STATION_TAKECARE),
+                (2, "CONNECTOR", false, MELRONIA.AI_KEYS.TUTO_VALIDATION_OBJECTIVE_ASSEMBLE_CONNECTOR),
+                (2, "DRILLING_PLATFORM", false, MELRONIA.AI_KEYS.TUTO_VALIDATION_OBJECTIVE_ASSEMBLE_DRILLING_PLATFORM),
+                (3, "RARE_EARTH_WELL", false, MELRONIA.AI_KEYS.TUTO_VALIDATION_OBJECTIVE_INSTALL_RARE_EARTH_WELL),
+                (3, "CARBON_WELL", false, MELRONIA.AI_KEYS.TUTO_VALIDATION_OBJECTIVE_INSTALL_CARBON_WELL),
+                (4, "REFINERY", false, MELRONIA.AI_KEYS.TUTO_VALIDATION_OBJECTIVE_ASSEMBLE_REFINERY),
+                (4, "REFLOW_FURNACE", false, MELRONIA.AI_KEYS.TUTO_VALIDATION_OBJECTIVE_INSTALL_REFLOW_FURNACE),
+                (4, "NANOTUBER", false, MELRONIA.AI_KEYS.TUTO_VALIDATION_OBJECTIVE_INSTALL_CARBON_NANOTUBER),
+                (5, "DEMO_WIN", false, MELRONIA.AI_KEYS.NONE),
+                (5, "ROBOTIC_ARM", true, MELRONIA.AI_KEYS.NONE),
+                (5, "ZIPLINE", true, MELRONIA.AI_KEYS.NONE),
+                (5, "DYNAMITE", true, MELRONIA.AI_KEYS.NONE),
+            })
+            {
+                tasks.Config.Add(new UI_TaskListManager.TaskListConfig
+                {
+                    Group = group,
+                    Description = new UnityEngine.Localization.LocalizedString("TaskList", "TASK_" + key),
+                    optionnal = optional,
+                    audioKey = line,
+                });
+            }
+        }
+
+        /// <summary>The roadmap board in the hub (RoadmapController): a click on it opens the roadmap popup.</summary>
+        public static void BuildRoadmap()
+        {
+            RoadmapController roadmap = Interactable<RoadmapController>("Roadmap", Hub.transform, new Vector3(0, 1, -7.9f));
+            roadmap.transform.localScale = new Vector3(2, 2, 0.2f);
+            roadmap.Validate = new UnityEngine.Localization.LocalizedString("MainUI", "ROADMAP_VALIDATE");
         }
 
         /// <summary>

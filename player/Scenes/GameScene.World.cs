@@ -1,8 +1,10 @@
 // The "Game" scene's world events and hazards: the sky of the day cycle, the heat map and the
 // systemic elements (volcano, chimney) that earthquakes wake, the seismograph on the HUD, the
-// electromagnetic storm's area and bolts, the loot crates' spots, the cave and the satellite wrecks.
+// electromagnetic storm's area and bolts, the loot crates' spots, the cave and the satellite wrecks,
+// the hub's walls that quakes breach, the seams and the hub's drilling well, the starting crate.
 using System.Collections.Generic;
 using MimeRia.Camera;
+using MimeRia.Engine;
 using MimeRia.Loot;
 using MimeRia.StormEM;
 using UnityEngine;
@@ -27,6 +29,102 @@ namespace Player
             BuildCrossing();
             BuildRockfall();
             BuildQualityOfLife();
+            BuildWalls();
+            BuildSeams();
+            BuildStartingCrate();
+        }
+
+        /// <summary>
+        /// The crate beside the survival pods that a new game fills with the starting resources
+        /// (RESSOURCE_X_INITIAL_QUANTITY): a unique loot, which UniqueLootManager checks on a load.
+        /// </summary>
+        public static void BuildStartingCrate()
+        {
+            ControllerLoot crate = Interactable<ControllerLoot>("StartingCrate", World, new Vector3(24, 0, 16));
+            crate.PlayerInitialLoot = true;
+            crate.Model = ControllerLoot.MODELOOT.RESSOURCE;
+            Managers.GetComponentInChildren<UniqueLootManager>().UniqueLoots.Add(crate);
+        }
+
+        /// <summary>
+        /// The hub's drilling slot (ForageSlot, after the machines' slots) and the rare-earth drilling
+        /// well (PuitForrage) that a new game finds in it: the well lowers the slot's collar to the
+        /// terrain when installed.
+        /// </summary>
+        public static void BuildDrillingWell()
+        {
+            PuitForrage well = Make.Object<PuitForrage>("RareEarthDrill");
+            well.Kind = INTERACTABLE.RARE_EARTH_DRILL;
+            well.Ressource = RESSOURCES.RARE_EARTH;
+            well.SlotNature = MimeRia.Slot.SlotKind.forage;
+            well.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+            well._entrance = Make.Object("__Entrance Position__", well.transform).transform;
+            well._entrance.localPosition = new Vector3(0, 0, 1.5f);
+            foreach (UPGRADE type in new[] { UPGRADE.STOCKAGE_QUANTITY, UPGRADE.CYCLE_SPEED, UPGRADE.AUTOMATIC_RECOLT })
+            {
+                well.Upgrades.Add(new Upgrade { Type = type, Progression = new CustomFloat(-1), UpgradeIndexRequirement = new List<int>(), RefController = well });
+            }
+            Blanks(well, true);
+            Make.Prefab(well);
+
+            MimeRia.Slot.ForageSlot slot = Make.Object<MimeRia.Slot.ForageSlot>("SlotForage", Hub.transform);
+            slot.transform.localPosition = new Vector3(0, 0, -8);
+            slot.SlotNature = MimeRia.Slot.SlotKind.forage;
+            slot.Collier = Make.Object("Collier", slot.transform).transform;
+            slot.Collier.localPosition = new Vector3(0, 2, 0);
+            slot.TerrainMask = LayerMask.GetMask("Terrain");
+            slot.NewGameInstalledPrefab = well.gameObject;
+            Hub.SlotsRoom.Add(slot);
+        }
+
+        /// <summary>
+        /// SeamManager's seams that a new game spawns: a carbon seam (SeamController) and a sulphur
+        /// well (SulfureWell, with its activity as a systemic element), each on one of its spots.
+        /// </summary>
+        public static void BuildSeams()
+        {
+            SeamManager seams = Blanks(Make.Object<SeamManager>("SeamManager", Managers));
+            SeamController carbon = Make.Prefab(Interactable<SeamController>("CarbonSeam", null, Vector3.zero));
+            carbon.Ressource = RESSOURCES.CARBON;
+            carbon.Quantity = new CustomFloat(0);
+
+            SulfureWell sulphur = Interactable<SulfureWell>("SulphurSeam", null, Vector3.zero);
+            sulphur.Ressource = RESSOURCES.SULPHUR_DIOXIDE;
+            sulphur.Quantity = new CustomFloat(0);
+            SulfureWellSistemic activity = Blanks(sulphur.gameObject.AddComponent<SulfureWellSistemic>(), true);
+            activity.Name = SISTEMIC.SULFURE_WELLS;
+            activity.Smoke = Make.Object<VisualEffect>("Smoke", sulphur.transform);
+            Make.Prefab(sulphur);
+
+            Transform spots = Make.Object("SeamSpots", World).transform;
+            Vector3[] places = { new Vector3(12, 0, 18), new Vector3(-12, 0, 18) };
+            SeamController[] prefabs = { carbon, sulphur };
+            for (int i = 0; i < prefabs.Length; i++)
+            {
+                Transform spot = Make.Object("Spot" + i, spots).transform;
+                spot.position = places[i];
+                seams.Instances.Add(new InstanceManager<SeamController, SeamManager>.Element { Prefab = prefabs[i].gameObject, PossiblePositions = new List<Transform> { spot }, NumberOfInstances = 1 });
+            }
+        }
+
+        /// <summary>
+        /// The hub's walls (WallController, found by the room on its start): one on each side,
+        /// halfway up, with its three breach models hidden and its repair spot inside the room.
+        /// </summary>
+        public static void BuildWalls()
+        {
+            Managers.GetComponentInChildren<MimeRia.Seism.WallManager>().BreachHeight = 1.5f;
+            Vector3[] sides = { new Vector3(-8, 1.5f, 0), new Vector3(8, 1.5f, 0) };
+            for (int i = 0; i < sides.Length; i++)
+            {
+                MimeRia.Room.WallController wall = Interactable<MimeRia.Room.WallController>("Wall" + i, Hub.transform, sides[i]);
+                wall.Kind = INTERACTABLE.WALL;
+                Transform entrance = Make.Object("__Entrance Position__", wall.transform).transform;
+                entrance.position = new Vector3(sides[i].x * 0.8f, 0, 0);
+                wall.BreachSmall.SetActive(false);
+                wall.BreachMedium.SetActive(false);
+                wall.BreachHuge.SetActive(false);
+            }
         }
 
         /// <summary>A terrain event of that kind and variant (-1: none), with one entrance beside it.</summary>

@@ -49,6 +49,7 @@ namespace Player
             BuildWorld();
             BuildQuest();
             BuildMachines();
+            BuildDrillingWell();
             BuildConstruction();
             BuildSystemic();
             BuildShuttle();

@@ -58,7 +58,9 @@ namespace MimeRia.Character
         /// </summary>
         public void SetIdle(ControllerChar character)
         {
-            var action = new CharAction(character, character, null, null, null, () => character.States.Count > 1).Do(a =>
+            // Idling reserves nobody and can always start, so a teammate's order (talk, share oxygen)
+            // can start on this character and a reserved character still falls back to idle.
+            var action = new CharAction(character, character, null, null, null, () => character.States.Count > 1, CanEnterAction: () => true, AutoReservation: false).Do(a =>
             {
                 a.EnterTrigger += () =>
                 {
@@ -376,8 +378,9 @@ namespace MimeRia.Character
             // Skipped states get no ExitTrigger and do not pop MoveToDestination.
             while (!CurrentAction.CanEnterAction()) // Skip action with CanEnterAction = false
             {
-                States.RemoveAt(0);
+                // As above, idle is queued before the last state goes, so a state is always left.
                 if (States.Count == 1) SetIdle(character);
+                States.RemoveAt(0);
             }
             CurrentAction.EnterTrigger?.Invoke();
             ExitActionAsap.Value = false;

@@ -551,7 +551,8 @@ namespace MimeRia.Character
                     return AddNewBuff(new Buff(BUFFNAME.MADNESS, character, false, false, 
                         onAdd: () => 
                         { 
-                            character.ForceExitAllActions(); SetStateByIndex(character, 6).Invoke(); 
+                            // The maddened character itself takes the pose (not the selected one), without the refusal roll.
+                            character.ForceExitAllActions(); SetStateByIndex(character, 6, false, canBeCancelled: false).Invoke(); 
                         }, 
                         autoRemoveCondition: () => character.GetJauge(JAUGE.MENTAL_HEALTH).Jauge.Value > 1f)
                     .RefreshCallBack((b, delta) => {
@@ -559,7 +560,7 @@ namespace MimeRia.Character
                         {
                             character.ForceExitAllActions();
                         }
-                        SetStateByIndex(character, 6).Invoke(); })
+                        SetStateByIndex(character, 6, false, canBeCancelled: false).Invoke(); })
                     , false, loading);
                 // The caller must put a float "moralPerMinute" into BlackBox before the first
                 // refresh. The buff ends when no other living colonist in the same room is within

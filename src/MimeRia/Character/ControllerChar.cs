@@ -710,14 +710,15 @@ namespace MimeRia.Character
 						{
 							button.ExitTrigger += () =>
 							{
-								// The buffs treated come from this character's list; the
-								// stabilized versions go to the acting character, and the medikit
-								// is taken from the acting character's inventory.
-								foreach (CharacterBuff.Buff b in CharBuff)
+								// The buffs treated come from this character's list and their
+								// stabilized versions go to it too (on a copy of the list, which
+								// they change); the medikit is taken from the acting character's
+								// inventory.
+								foreach (CharacterBuff.Buff b in CharBuff.ToList())
 								{
 									if (EquilibrageManager.KeyExist($"BUFF_{b.Name.ToString()}_MEDIKIT"))
 									{
-										character.AddNewBuff((BUFFNAME)Enum.Parse(typeof(BUFFNAME), $"{b.Name.ToString()}_STABILIZED"), this);
+										AddNewBuff((BUFFNAME)Enum.Parse(typeof(BUFFNAME), $"{b.Name.ToString()}_STABILIZED"), this);
 									}
 								}
 

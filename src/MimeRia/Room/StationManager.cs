@@ -49,9 +49,11 @@ namespace MimeRia.Room
 
 			// The slot count must match the saved inventory list length, since saved entries are
 			// restored by slot index.
+			// Universal (ANY) slots: the station's storage takes any item (Inventory.AddItem and
+			// CanAddItems look for ANY slots).
 			for (int i = 0; i < 66; i++) // CAREFULLl
 			{
-				Inventory.Slots.Add(new InventorySlot(i));
+				Inventory.Slots.Add(new InventorySlot(i, ITEM_SLOT.ANY));
 			}
 
 			if (!newGame)
