@@ -47,12 +47,14 @@ public class EventDefautEngine : MonoBehaviour
         // getting events.
         _refController.Installation.RegisterEvent(OnInstallation);
         _refController.Reparation.RegisterEvent(OnReparation);
+        MimeRia.Room.StationManager.Access.RefReactor.Power.RegisterEvent(OnTurnedOnOff);
     }
 
     protected virtual void OnDisable()
     {
         _refController.Installation.UnRegisterEvent(OnInstallation);
         _refController.Reparation.UnRegisterEvent(OnReparation);
+        if (MimeRia.Room.StationManager.Access != null) MimeRia.Room.StationManager.Access.RefReactor.Power.UnRegisterEvent(OnTurnedOnOff);
     }
 
     protected virtual void OnReparation(float value, float oldValue = 0f)
@@ -99,6 +101,7 @@ public class EventDefautEngine : MonoBehaviour
         // 100 counts as removed or broken.
         PlayEvent(_refController.Installation.Value == 100 ? EventType.OnInstall : EventType.OnUninstall);
         PlayEvent(_refController.Reparation.Value == 100 ? EventType.OnRepair : EventType.OnBreak);
+        OnTurnedOnOff(MimeRia.Room.StationManager.Access.RefReactor.Power.Value);
     }
 
     protected void PlayEvent(EventType eventType)

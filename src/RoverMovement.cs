@@ -265,8 +265,8 @@ public class RoverMovement : ControllerEngine
     public override List<CharAction> PossibleActionByIndex(ControllerChar character, int index)
     {
         // The condition and preview lambdas index UsedSeats directly, so they assume the character
-        // is already seated when they are run.
-        var baseAction = new CharAction(character, this, autoExitAction: () => UsedSeats[character] != Seats[0], ActionCanExit: () => UsedSeats.ContainsKey(character), CanEnterAction: null, symbol: null, canBeInjuried: true, skill: SKILL.NONE, action: ACTION.NONE)
+        // is already seated when they are run. Sitting reserves nothing: the rover seats several.
+        var baseAction = new CharAction(character, this, autoExitAction: () => UsedSeats[character] != Seats[0], ActionCanExit: () => UsedSeats.ContainsKey(character), CanEnterAction: null, AutoReservation: false, symbol: null, canBeInjuried: true, skill: SKILL.NONE, action: ACTION.NONE)
             .Do(a => a.EnterTrigger += () => a.Symbol = ((bool)a.BlackBox["driving"]) ? Driving : Seated)
             .Do(a=>a.TriggerEachFrame+=()=>{
                 character.AddJaugeValue(JAUGE.OXYGEN,character.GetDecreaseJaugePerSec(JAUGE.OXYGEN) ); 

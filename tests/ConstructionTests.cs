@@ -248,6 +248,9 @@ namespace Game.Tests
             Assert.Same(robot, character.CurrentAction.ActionTarget);
             Assert.InRange(character.CurrentAction.Timer, 10f, 299f);
             Assert.True(robot.IsBreaked);
+            // The rest at the clock's top speed (its inspector button SetGameSpeed).
+            output += s.RunLogged("call ClockController.SetGameSpeed 10\nframes 900");
+            Assert.False(robot.IsBreaked);
             Assert.DoesNotContain("[error]", output);
         }
     }

@@ -199,7 +199,7 @@ namespace Game.Tests
         /// the other pod, close the tutorial box that follows, then wake him. Jack is in good
         /// spirits, so he follows every order.
         /// </summary>
-        private static Session TwoAwake()
+        internal static Session TwoAwake()
         {
             Session s = Playing();
             s.Run("key Selectchar1\npoint 28 0.3 8\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 420\n" +

@@ -252,7 +252,10 @@ namespace Game.Tests
             // INT_CARBON_DRILL_POWER 2 a minute into its stock of INT_CARBON_DRILL_STORAGE 20.
             Assert.Contains("+2kg/min", Bubble());
             Assert.Contains("kg/20.00kg", Bubble());
-            output += s.RunLogged("unhover " + Drill + "\nhover /World/Station/HUB/SlotDumpster/CarbonDumpster(Clone)\nframes 40");
+            // The drill's head hands its hover on to the drill's tooltip.
+            output += s.RunLogged("unhover " + Drill + "\nframes 2\nhover " + Drill + "/Head\nframes 40");
+            Assert.Contains("+2kg/min", Bubble());
+            output += s.RunLogged("unhover " + Drill + "/Head\nhover /World/Station/HUB/SlotDumpster/CarbonDumpster(Clone)\nframes 40");
             // INT_CARBON_DUMBSTER_STORAGE 40 on top of the station's 60.
             Assert.Contains("+40.00kg", Bubble());
             Assert.Contains("100.00kg", Bubble());

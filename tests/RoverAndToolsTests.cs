@@ -82,5 +82,21 @@ namespace Game.Tests
             Assert.Contains(jack.transform.position, rover.EntryPoints.Select(e => e.position));
             Assert.DoesNotContain("[error]", output);
         }
+
+        [Fact]
+        public void ASecondCharacterBecomingPilotSwapsSeatsWithTheDriver()
+        {
+            using Session s = CrewTests.TwoAwake();
+            RoverMovement rover = GameScene.Rover;
+            MimeRia.Character.ControllerChar[] crew = Singleton<MimeRia.Character.CharacterManager>.Access.GetAllChar().ToArray();
+            Vector3 roof = rover.transform.position + Vector3.up;
+            // Jack takes the wheel ("Piloter "); Ryan then gets " Devenir pilote", which seats him and swaps.
+            string output = s.RunLogged("call ControllerGenerator.SetPower true\n" + WorldTests.Order(roof) + "key numpad3\nframes 300");
+            Assert.Same(rover.Seats[0], rover.UsedSeats[crew[0]]);
+            output += s.RunLogged("key Selectchar2\nframes 2\n" + WorldTests.Order(roof) + "frames 400");
+            Assert.Same(rover.Seats[0], rover.UsedSeats[crew[1]]);
+            Assert.Same(rover.Seats[1], rover.UsedSeats[crew[0]]);
+            Assert.DoesNotContain("[error]", output);
+        }
     }
 }

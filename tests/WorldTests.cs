@@ -140,7 +140,7 @@ namespace Game.Tests
             using Session s = Playing();
             MimeRia.Room.WallController wall = Object.FindObjectOfType<MimeRia.Room.WallController>();
             string output = s.RunLogged("call WallController.RemoveLife 5\nframes 30");
-            // Magnitude 5 takes 2 of the wall's 10 life (SYSTEMIC_WALL_DAMAGE_POWER 1~3): a small breach.
+            // Magnitude 5 takes 2 of the wall's 10 life (SYSTEMIC_WALL_DAMAGE_POWER 1~3), 1 with the hub's seismic suppressor: a small breach.
             Assert.Equal(MimeRia.Room.WallController.WALLSTATE.WHOLE, wall.WallState);
             Assert.True(wall.BreachSmall.activeSelf);
             Assert.True(wall.RefRoom.Oxygen.Value < 100);

@@ -159,6 +159,8 @@ namespace Player
             animator.AddTransition("eat_refectory_end", "Idle");
             animator.AddTransition("medic_bed_enter", "medic_bed_idle");
             animator.AddTransition("medic_bed_exit", "Idle");
+            animator.AddTransition("sleep_in_bed_start", "sleep_in_bed_idle");
+            animator.AddTransition("sleep_in_bed_end", "Idle");
             animator.AddTransition("repair breach enter", "repair breach idle");
             animator.AddTransition("anim_forage_character_entry", "anim_forage_character_loop");
             animator.AddTransition("anim_forage_character_exit", "Idle");

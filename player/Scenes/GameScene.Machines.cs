@@ -37,6 +37,8 @@ namespace Player
             drillTip.UnitWordProduction = Loc("Tooltips", "PRODUCTOR_PRODUCTION");
             drillTip.UnitWordStorage = Loc("Tooltips", "PRODUCTOR_STORAGE");
             drillTip.StateProductor3 = Loc("Tooltips", "PRODUCTOR_FULL_IN");
+            // The drill's head has its own collider, which hands its hover to the drill's tooltip.
+            Make.Object<BoxCollider>("Head", drill.transform).gameObject.AddComponent<ColliderTriggerToolTips>()._ref = drillTip;
             TooltTipsStorage dumpsterTip = dumpster.gameObject.AddComponent<TooltTipsStorage>();
             dumpsterTip.UnitWordStorage = Loc("Tooltips", "STORAGE_UNIT");
             dumpsterTip.TimeBeforeFullStorage = Loc("Tooltips", "STORAGE_FULL_IN");

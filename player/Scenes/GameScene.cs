@@ -49,9 +49,11 @@ namespace Player
             BuildWorld();
             BuildQuest();
             BuildMachines();
+            BuildEva();
             BuildDrillingWell();
             BuildConstruction();
             BuildSystemic();
+            BuildAlarms();
             BuildShuttle();
             BuildIcons();
         }

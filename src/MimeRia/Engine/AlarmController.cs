@@ -109,6 +109,7 @@ namespace MimeRia.Engine
             if (!Singleton<StationManager>.Access.RefReactor.Power.Value)
             {
                 DestroyJauge();
+                CurrentLevel.Value = 0;
                 SwitchAlarm(0);
                 return;
             }

@@ -3,7 +3,7 @@
 // controller asset: parameters are the values set on the animator; Play and the cross-fades switch
 // the state of a layer at once; a state lasts 1 s and its normalized time grows with the game time
 // times the animator's speed; at its end a state with an exit transition (AddTransition) goes on
-// to the next one.
+// to the next one, and a state with a bool transition goes on while its parameter holds the value.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -66,6 +66,7 @@ namespace UnityEngine
         private readonly Dictionary<int, LayerState> _layers = new Dictionary<int, LayerState>();
         private readonly List<(string state, StateMachineBehaviour behaviour)> _behaviours = new List<(string, StateMachineBehaviour)>();
         private Dictionary<string, string> _exitTransitions = new Dictionary<string, string>();
+        private readonly List<(string from, string to, string parameter, bool value)> _boolTransitions = new List<(string, string, string, bool)>();
         private float _speed = 1f;
 
         // No animation clip moves the root here: root motion is nil each frame.
@@ -182,6 +183,14 @@ namespace UnityEngine
             {
                 ChangeState(layer, layerIndex, next, layer.State.Length == 0 ? 0f : layer.Normalized - 1f);
             }
+            foreach ((string from, string to, string parameter, bool value) in _boolTransitions)
+            {
+                if (layer.State == from && GetBool(parameter) == value)
+                {
+                    ChangeState(layer, layerIndex, to, 0f);
+                    break;
+                }
+            }
             return Info(layer, layerIndex);
         }
 
@@ -246,6 +255,13 @@ namespace UnityEngine
         public void AddTransition(string fromState, string toState)
         {
             _exitTransitions[fromState] = toState;
+        }
+
+        // Stand-in only: a transition of the controller asset on a bool parameter. While the layer
+        // is in fromState and the parameter holds that value, the layer goes on to toState.
+        public void AddTransition(string fromState, string toState, string boolParameter, bool value)
+        {
+            _boolTransitions.Add((fromState, toState, boolParameter, value));
         }
 
         private void Set(string name, AnimatorControllerParameterType type, object value)
