@@ -282,5 +282,24 @@ namespace Game.Tests
             Assert.True(farm.MidBlock[1].gameObject.activeSelf);
             Assert.DoesNotContain("[error]", output);
         }
+
+        [Fact]
+        public void ACycleUpgradeBuiltOnTheDrillRaisesItsProduction()
+        {
+            using Session s = Powered(out string output);
+            const string Panel = "/Canvas/Pannels/EngineConstruction(Clone)";
+            ControllerProductor drill = GameObject.Find(Drill).GetComponent<ControllerProductor>();
+            output += s.RunLogged("key Selectchar1\ncall RessourceManager.AddHundrerRessources\ncall PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10");
+            output += s.RunLogged("click " + Panel + "/InstalledMachines/Content/InstalledMachine(Clone)/Select\nframes 2\nclick " + Panel + "/Upgrades/Content/Upgrade(Clone)#2/Select\nframes 2\nclick " + Panel + "/Upgrades/InstallButton\nframes 5");
+            Assert.Equal(0, drill.Upgrades[1].Progression.Value);
+
+            // UPG_CARBON_DRILL_CYCLE_SPEED_INSTALLATION_LENGTH 45 s, longer by Jack's DRILLING: the walk at x3, the work at x10.
+            output += s.RunLogged("key numpad3\nframes 200\ncall ClockController.SetGameSpeed 10\nframes 700");
+
+            // INT_CARBON_DRILL_POWER 2 a minute, UPG_CARBON_DRILL_CYCLE_SPEED_BONUS 25%.
+            Assert.True(drill.Upgrades[1].Installed);
+            Assert.Equal(2.5f, drill.ProductionPerMinute(), 3);
+            Assert.DoesNotContain("[error]", output);
+        }
     }
 }

@@ -250,5 +250,24 @@ namespace Game.Tests
             Assert.Equal(quantity - drilled, seam.Quantity.Value, 2);
             Assert.DoesNotContain("[error]", output);
         }
+
+        [Fact]
+        public void FarFromEveryRelayTheCameraLosesItsSignal()
+        {
+            using Session s = Playing();
+            UI_Brouillage gauge = Object.FindObjectOfType<UI_Brouillage>();
+            UnityEngine.UI.RawImage glitch = Object.FindObjectOfType<CameraInterferenceController>().GetComponent<UnityEngine.UI.RawImage>();
+            // The mouse rests on the camera's focus (the screen's centre), away from the scrolling borders.
+            Vector3 focus = MimeRia.Camera.CameraData.Access.SphCam.Value;
+            string output = s.RunLogged(FormattableString.Invariant($"point {focus.x} {focus.y} {focus.z}\n") + "call CameraController.CenterCamera 120,0,120\nframes 150");
+            // About 131 m from the nearest relay (the rover): (131 - 50) / (150 - 50) of the signal lost.
+            Assert.True(gauge.LoosingSignal.activeSelf);
+            Assert.True(glitch.enabled);
+            Assert.Equal("19%", gauge.PercentNoise.text);
+            output += s.RunLogged("call CameraController.CenterCamera 0,0,0\nframes 150");
+            Assert.False(gauge.LoosingSignal.activeSelf);
+            Assert.False(glitch.enabled);
+            Assert.DoesNotContain("[error]", output);
+        }
     }
 }

@@ -169,14 +169,22 @@ namespace Player
             cycle.EnvNight.SetActive(false);
         }
 
-        /// <summary>The interference overlay (CameraInterferenceController) over the HUD, fed by CameraInterference.</summary>
+        /// <summary>
+        /// The interference overlay (CameraInterferenceController) over the HUD, fed by CameraInterference,
+        /// which the scene turns on: the signal fades from 50 m to 150 m away from the nearest relay.
+        /// </summary>
         private static void BuildInterferenceOverlay()
         {
             CameraInterferenceController overlay = Make.Ui<CameraInterferenceController>("InterferenceOverlay", Canvas.transform);
             RawImage image = overlay.gameObject.AddComponent<RawImage>();
             image.material = new Material(Shader.Find("HDRP/Lit"));
             Make.Set(overlay, "_img", image);
-            Make.Set(overlay, "_viewCamera", Managers.GetComponentInChildren<CameraInterference>());
+            CameraInterference interference = Managers.GetComponentInChildren<CameraInterference>();
+            Make.Set(overlay, "_viewCamera", interference);
+            interference.ImgGlitch = image;
+            interference.BeginDistance = 50;
+            interference.EndDistance = 150;
+            interference.EnableInterference = true;
         }
     }
 }
