@@ -102,17 +102,8 @@ namespace Player
         /// <summary>A character's equipment (CharacterEquipmentManager) that its panel fills for the character it is given.</summary>
         private static CharacterEquipmentManager EquipmentPanel(Transform parent)
         {
-            CharacterEquipmentManager equipment = Make.Ui<CharacterEquipmentManager>("Equipment", parent);
-            equipment.IsSelectedController = false;
-            equipment.Title = (TextMeshProUGUI)Make.Text("Title", equipment.transform);
-            equipment.ClosePannel = Make.Button("Close", equipment.transform);
-            equipment.ButtonOpenCharacterEquipementPanel = Make.Button("Open", equipment.transform).gameObject;
-            equipment.IVAToggle = SuitToggle("IVAToggle", equipment.transform);
-            equipment.EVAToggle = SuitToggle("EVAToggle", equipment.transform);
-            equipment.IVATranform = Make.Ui("IVA", equipment.transform).transform;
-            equipment.EVATranform = Make.Ui("EVA", equipment.transform).transform;
-            equipment.IVA = SuitSlots("IVA", equipment.IVATranform);
-            equipment.EVA = SuitSlots("EVA", equipment.EVATranform);
+            CharacterEquipmentManager equipment = CharacterEquipment("Equipment", parent);
+            equipment.DisableButtons = false;
             return equipment;
         }
 
