@@ -41,7 +41,7 @@ public class ControllerProductor : ControllerEngine
 		float baseStock = EquilibrageManager.Value<int>($"INT_{Kind.ToString()}_STORAGE");
         // First throws if no STOCKAGE_QUANTITY upgrade is in the list, so every producer needs
         // one.
-        return baseStock + Upgrades.Count(u => u.Type == UPGRADE.EXTRA_QUANTITY && u.Installed) * baseStock * Upgrades.First(u => u.Type == UPGRADE.STOCKAGE_QUANTITY).InstallBonus / 100;
+        return baseStock + Upgrades.Count(u => u.Type == UPGRADE.STOCKAGE_QUANTITY && u.Installed) * baseStock * Upgrades.First(u => u.Type == UPGRADE.STOCKAGE_QUANTITY).InstallBonus / 100;
     }
 	public float RecoltSpeed => EquilibrageManager.Value<float>($"ACTION_{Kind.ToString()}_RECOLT_POWER");
 	public SKILL RecoltSkill => EquilibrageManager.Value<SKILL>($"ACTION_{Kind.ToString()}_RECOLT_SKILL");

@@ -284,7 +284,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACycleUpgradeBuiltOnTheDrillRaisesItsProduction()
+        public void CycleAndStorageUpgradesBuiltOnTheDrillRaiseItsProductionAndItsStock()
         {
             using Session s = Powered(out string output);
             const string Panel = "/Canvas/Pannels/EngineConstruction(Clone)";
@@ -299,6 +299,14 @@ namespace Game.Tests
             // INT_CARBON_DRILL_POWER 2 a minute, UPG_CARBON_DRILL_CYCLE_SPEED_BONUS 25%.
             Assert.True(drill.Upgrades[1].Installed);
             Assert.Equal(2.5f, drill.ProductionPerMinute(), 3);
+
+            // Then its storage upgrade (INT_CARBON_DRILL_STORAGE 20, UPG_CARBON_DRILL_STOCKAGE_QUANTITY_BONUS 50%),
+            // by a crewman in good spirits: low morale stops a task at random.
+            MimeRia.Character.CharacterManager.Access.GetSelectedCharacter().AddJaugeMentalHealth(60, "TEST");
+            output += s.RunLogged("call PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10\nclick " + Panel + "/InstalledMachines/Content/InstalledMachine(Clone)/Select\nframes 2\nclick " + Panel + "/Upgrades/Content/Upgrade(Clone)/Select\nframes 2\nclick " + Panel + "/Upgrades/InstallButton\nframes 5");
+            output += s.RunLogged("frames 900");
+            Assert.True(drill.Upgrades[0].Installed);
+            Assert.Equal(30f, drill.Stock(), 3);
             Assert.DoesNotContain("[error]", output);
         }
     }

@@ -107,6 +107,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEarthquakeKnocksDownAndInjuresAStandingSurvivorWithoutMagneticBoots()
+        {
+            foreach (bool boots in new[] { false, true })
+            {
+                using Session s = Playing();
+                MimeRia.Character.ControllerChar jack = MimeRia.Character.CharacterManager.Access.GetSelectedCharacter();
+                if (boots)
+                {
+                    jack.Inventory.AddItem(ITEM.MAGNETIC_BOOTS, 1);
+                }
+                // This seed rolls a fall (THREAT_SISMIC_CHAR_FALL_POWER 0.3) and its second injury, a fracture.
+                UnityEngine.Random.InitState(17);
+                string output = s.RunLogged("call SeismManager.NewSeism 8 3\nframes 420");
+                Assert.Equal(!boots, jack.MentalHealthLog.Contains("-5|SEISM_CHAR_FALL"));
+                Assert.Equal(!boots, jack.CharHasBuff(BUFFNAME.FRACTURE));
+                Assert.DoesNotContain("[error]", output);
+            }
+        }
+
+        [Fact]
         public void HoveringAHazardShowsItsNameAndTemperature()
         {
             using Session s = GameStart.NewGame(2);
