@@ -266,6 +266,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABurnedCharacterStabilizesHimselfWithHisMedikit()
+        {
+            using Session s = Playing();
+            Vector3 at = First.transform.position;
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack MEDIKIT 1\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall CharacterManager.AddBuff Jack BIG_BURN\nframes 5\nkey Selectchar1\npoint " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 10");
+            output += s.RunLogged("click /Canvas/ActionMenu(Clone)/ActionButton(Clone)#7\nframes 200");
+            Assert.Contains(First.CharBuff, b => b.Name == BUFFNAME.BIG_BURN_STABILIZED);
+            Assert.DoesNotContain(First.CharBuff, b => b.Name == BUFFNAME.BIG_BURN);
+            Assert.False(First.Inventory.HaveItem(ITEM.MEDIKIT));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
         public void ABurnedTeammateIsStabilizedWithAMedikit()
         {
             using Session s = TwoAwake();

@@ -672,9 +672,9 @@ namespace MimeRia.Character
 						IsStoppable: true)
 						.Do(a => a.ExitTrigger += () =>
 						{
-							// The loop reads this character's CharBuff, but the stabilized buffs
-							// go to the acting character.
-							foreach (CharacterBuff.Buff b in CharBuff)
+							// The loop reads this character's CharBuff (a copy, which the stabilized
+							// buffs change), but the stabilized buffs go to the acting character.
+							foreach (CharacterBuff.Buff b in CharBuff.ToList())
 							{
 								// A buff counts as treatable only if a BUFF_<name>_MEDIKIT
 								// balancing key exists. Enum.Parse then requires a matching
