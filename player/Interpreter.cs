@@ -80,12 +80,22 @@ namespace Player
                             Host.Hold(name);
                         }
                         break;
+                    case "hold":
+                    case "release":
+                        foreach (string name in words.Skip(1))
+                        {
+                            Host.Keep(name, words[0] == "hold");
+                        }
+                        break;
                     case "point":
                         Vector3 world = new Vector3(Number(words[1]), Number(words[2]), Number(words[3]));
                         Host.MousePosition = UnityEngine.Camera.main.WorldToScreenPoint(world);
                         break;
                     case "call":
                         Call(words[1], words.Skip(2).ToArray());
+                        break;
+                    case "sounds":
+                        Sounds();
                         break;
                     case "chat":
                         StreamChat.ChatService.Say(words[1], rest.Substring(words[1].Length).Trim());
@@ -243,6 +253,24 @@ namespace Player
                 return type == typeof(Color) ? (object)color : (Color32)color;
             }
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The events playing now with their volume and parameters, then the global parameters (the volumes).</summary>
+        private void Sounds()
+        {
+            foreach (var e in FMODUnity.RuntimeManager.PlayingEvents)
+            {
+                output.WriteLine(e.path + " volume=" + Text(e.volume) + string.Concat(e.parameters.Select(p => " " + p.Key + "=" + Text(p.Value))));
+            }
+            foreach (var p in FMODUnity.RuntimeManager.GlobalParameters)
+            {
+                output.WriteLine(p.Key + " = " + Text(p.Value));
+            }
+        }
+
+        private static string Text(float value)
+        {
+            return value.ToString(CultureInfo.InvariantCulture);
         }
 
         private void Show(Transform from)

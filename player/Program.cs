@@ -21,6 +21,7 @@ namespace Player
             }
             Start(data);
             new Interpreter(Console.Out).Run(Console.In);
+            Host.Quit();
             return 0;
         }
 

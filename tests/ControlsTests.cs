@@ -42,8 +42,10 @@ namespace Game.Tests
         public void TheHudSpeedButtonSetsTheSpeed()
         {
             using Session s = Started();
-            s.Run("click /Canvas/HUD/Clock/Speed3");
+            Vector3 focus = CameraData.Access.SphCam.Value;
+            s.Run("click /Canvas/HUD/Clock/Speed3\nframes 30");
             Assert.Equal(3f, Time.timeScale);
+            Assert.Equal(focus, CameraData.Access.SphCam.Value);
         }
 
         [Fact]
@@ -72,14 +74,32 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(Camera.main.transform.position, data.SphCam.Value) > Vector3.Distance(near, data.SphCam.Value));
         }
 
+        /// <summary>The `point` command that puts the mouse at that place on screen (over the ground).</summary>
+        private static string PointAt(float x, float y)
+        {
+            Ray ray = Camera.main.ScreenPointToRay(new Vector3(x, y, 0));
+            Vector3 ground = ray.origin + ray.direction * (-ray.origin.y / ray.direction.y);
+            return FormattableString.Invariant($"point {ground.x} {ground.y} {ground.z}");
+        }
+
         [Fact]
         public void TheCursorAtTheScreenEdgeScrollsTheCamera()
         {
             using Session s = Started();
-            Ray edge = Camera.main.ScreenPointToRay(new Vector3(Screen.width - 5, Screen.height / 2f, 0));
-            Vector3 ground = edge.origin + edge.direction * (-edge.origin.y / edge.direction.y);
-            s.Run(FormattableString.Invariant($"point {ground.x} {ground.y} {ground.z}\nframes 10"));
+            s.Run(PointAt(Screen.width - 5, Screen.height / 2f) + "\nframes 10");
             Assert.True(CameraData.Access.SphCam.Value.x > 1f);
+        }
+
+        [Fact]
+        public void MovingTheMouseWithTheMiddleButtonHeldTurnsAndTiltsTheCamera()
+        {
+            using Session s = Started();
+            CameraData data = CameraData.Access;
+            float phi = data.Phi.Value;
+            float theta = data.Theta.Value;
+            s.Run("hold middleButton\n" + PointAt(Screen.width / 2f + 100, Screen.height / 2f + 20) + "\nframes 60\nrelease middleButton");
+            Assert.Equal(phi + 100 * data.RotationSensibilité, data.Phi.Value, 0.5f);
+            Assert.Equal(theta + 20 * data.RotationSensibilité, data.Theta.Value, 0.5f);
         }
 
         [Fact]

@@ -94,13 +94,47 @@ namespace Game.Tests
             using Session s = Session.Consented();
             string output = s.RunLogged("click " + Menu + "Survivors\nframes 1");
             const string choices = "/Canvas/Menu/Survivors/Choices/Survivor(Clone)#";
-            output += s.RunLogged("click " + choices + "1\nclick " + choices + "3\nclick " + choices + "5");
+            output += s.RunLogged("click " + choices + "1\nclick " + choices + "3\nclick " + choices + "5\nclick " + choices + "2");
             Assert.Equal("Hailey Williams", Text("/Canvas/Menu/Survivors/Slot2/Name"));
+            Assert.Equal("Leo Virtanen", Text("/Canvas/Menu/Survivors/Slot3/Name"));
             output += s.RunLogged("click /Canvas/Menu/Survivors/Start");
             Assert.DoesNotContain("[error]", output);
             Assert.Equal(new[] { "Foster", "Williams", "Virtanen" },
                 Singleton<DataManager>.Access.CharData.Where(c => c.SelectedForGame).Select(c => c.CharSO.Stats.Name));
             Assert.Equal("LoadingScreen", s.Run("scene").Trim());
+        }
+
+        /// <summary>Runs the program as `dotnet run --project player -- --data DIR` reading those lines.</summary>
+        private static string Play(string data, string input)
+        {
+            TextReader stdin = Console.In;
+            TextWriter stdout = Console.Out;
+            StringWriter printed = new StringWriter();
+            Console.SetIn(new StringReader(input));
+            Console.SetOut(printed);
+            try
+            {
+                Program.Main(new[] { "--data", data });
+            }
+            finally
+            {
+                Console.SetIn(stdin);
+                Console.SetOut(stdout);
+            }
+            return printed.ToString();
+        }
+
+        [Fact]
+        public void AfterTheFirstGameIsQuitARestartWakesASurvivorChosenInTheMenu()
+        {
+            using Session s = new Session();
+            const string intro = "frames 5\nkey Space\nframes 3\nhold CloseCurrentPannel\nframes 110\nrelease CloseCurrentPannel\nframes 30\n";
+            Play(s.DataFolder, "click /Canvas/Menu/Consent/Accept\n" + intro + "quit");
+            const string choices = "/Canvas/Menu/Survivors/Choices/Survivor(Clone)#";
+            string output = Play(s.DataFolder, "click " + Menu + "Survivors\nclick " + choices + "2\nclick " + choices + "4\nclick " + choices + "5\nclick /Canvas/Menu/Survivors/Start\n"
+                + intro + "key Selectchar1\nkey c\nframes 5\nshow /Canvas/Pannels");
+            string woken = output.Split('\n').Single(l => l.Contains("FullName: ")).Trim();
+            Assert.Contains(woken, new[] { "FullName: Ryan Stephenson", "FullName: Jonas Lindqvist", "FullName: Leo Virtanen" });
         }
 
         [Fact]

@@ -35,9 +35,10 @@ namespace Game.Tests
         public void TheGamePlaysItsMusicAndStationAmbienceAndStopsTheMusicWhenLeft()
         {
             using Session s = GameStart.NewGame();
-            s.Run("frames 5");
-            Assert.Contains("event:/Musics/Game", RuntimeManager.Playing);
-            Assert.Contains("event:/Environments/Station", RuntimeManager.Playing);
+            string sounds = s.Run("frames 5\nsounds");
+            Assert.Contains("event:/Musics/Game volume=1", sounds);
+            Assert.Contains("event:/Environments/Station volume=1", sounds);
+            Assert.Contains("parameter:/Options/Music Volume = ", sounds);
             SceneManager.LoadScene("Main menu");
             s.Run("frames 2");
             Assert.DoesNotContain("event:/Musics/Game", RuntimeManager.Playing);

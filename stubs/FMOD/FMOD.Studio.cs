@@ -82,6 +82,12 @@ namespace FMOD.Studio
             return RESULT.ERR_EVENT_NOTFOUND;
         }
 
+        /// <summary>The global parameters as last set (the options' volumes among them).</summary>
+        internal static Dictionary<string, float> GlobalParameters()
+        {
+            return new Dictionary<string, float>(parameters);
+        }
+
         internal void update()
         {
             EventInstance.Update();
@@ -207,11 +213,12 @@ namespace FMOD.Studio
             }
         }
 
-        internal static List<string> PlayingPaths()
+        /// <summary>Each playing instance: its path, volume and parameters.</summary>
+        internal static List<(string path, float volume, Dictionary<string, float> parameters)> PlayingEvents()
         {
             lock (gate)
             {
-                return states.Values.Where(s => s.playing).Select(s => s.path).ToList();
+                return states.Values.Where(s => s.playing).Select(s => (s.path, s.volume, new Dictionary<string, float>(s.parameters))).ToList();
             }
         }
 

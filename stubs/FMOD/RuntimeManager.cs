@@ -3,7 +3,7 @@
 // use; each frame it moves attached instances with their transforms and runs the studio update
 // (which fires event callbacks); destroyed (a new run of the host), it releases the system and
 // all it kept. Banks are only names here: loading one makes it loaded at once.
-// Played, Playing and Parameters are the stand-in's own read-outs of what the device was asked
+// Played, Playing, PlayingEvents, Parameters and GlobalParameters are the stand-in's own read-outs of what the device was asked
 // to play.
 using System.Collections.Generic;
 using FMOD.Studio;
@@ -67,7 +67,25 @@ namespace FMODUnity
         {
             get
             {
-                return EventInstance.PlayingPaths();
+                return EventInstance.PlayingEvents().ConvertAll(e => e.path);
+            }
+        }
+
+        /// <summary>The events playing now, each with its volume and parameters (stand-in only).</summary>
+        public static List<(string path, float volume, Dictionary<string, float> parameters)> PlayingEvents
+        {
+            get
+            {
+                return EventInstance.PlayingEvents();
+            }
+        }
+
+        /// <summary>The global parameters, the options' volumes among them (stand-in only).</summary>
+        public static Dictionary<string, float> GlobalParameters
+        {
+            get
+            {
+                return FMOD.Studio.System.GlobalParameters();
             }
         }
 

@@ -3,7 +3,7 @@
 // bindings, e.g. "escape" for "<Keyboard>/escape" (names compare case-insensitively). A held,
 // enabled action is triggered and pressed in that frame; ReadValue gives 1 for a held axis or
 // button (one wheel notch, 120, for the scroll axis), the mouse position for a "<Mouse>/position"
-// binding and the sum of the held parts of a 2D vector composite ("up", "down", "left", "right").
+// binding, its move since the last frame for "<Mouse>/delta" and the sum of the held parts of a 2D vector composite ("up", "down", "left", "right").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -113,6 +113,10 @@ namespace UnityEngine.InputSystem
                 if (string.Equals(b.effectivePath, "<Mouse>/position", StringComparison.OrdinalIgnoreCase))
                 {
                     return Host.MousePosition;
+                }
+                if (string.Equals(b.effectivePath, "<Mouse>/delta", StringComparison.OrdinalIgnoreCase))
+                {
+                    return Host.MouseDelta;
                 }
                 if (b.isPartOfComposite && IsHeld(b))
                 {

@@ -5,6 +5,7 @@
 // first object up the hierarchy that handles it, a click reaches the click handler (Button, Toggle)
 // when the pointer is released over it, and two presses within 0.3 s count as a double click.
 // Scene objects also get OnMouseEnter/OnMouseExit/OnMouseDown/OnMouseUp, found by reflection.
+// An object whose Graphic is no raycast target catches no pointer: a click or hover on it does nothing.
 using System;
 using UnityEngine.EventSystems;
 
@@ -22,6 +23,10 @@ namespace UnityEngine.UI
 
         public static void Click(GameObject go, bool right)
         {
+            if (!CatchesPointer(go))
+            {
+                return;
+            }
             PointerEventData.InputButton button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left;
             PointerEventData data = NewData(button);
             Aim(go, data);
@@ -40,6 +45,10 @@ namespace UnityEngine.UI
 
         public static void Enter(GameObject go)
         {
+            if (!CatchesPointer(go))
+            {
+                return;
+            }
             PointerEventData data = NewData(PointerEventData.InputButton.Left);
             Aim(go, data);
             MoveTo(go, data);
@@ -65,6 +74,10 @@ namespace UnityEngine.UI
         // Press on `from`, move a little (the drag begins), move onto `to`, release there.
         public static void Drag(GameObject from, GameObject to)
         {
+            if (!CatchesPointer(from))
+            {
+                return;
+            }
             PointerEventData data = NewData(PointerEventData.InputButton.Left);
             Aim(from, data);
             MoveTo(from, data);
@@ -103,15 +116,22 @@ namespace UnityEngine.UI
             return data;
         }
 
-        // The pointer goes to go: for a UI object (under a Canvas) the mouse moves to its position
-        // on screen and the pointer counts as over UI until the mouse moves again.
+        private static bool CatchesPointer(GameObject go)
+        {
+            Graphic graphic = go.GetComponent<Graphic>();
+            return graphic == null || graphic.raycastTarget;
+        }
+
+        // The pointer goes to go: a UI object (under a Canvas) gets the event at its position on
+        // screen, the mouse stays where it was, and the pointer counts as over UI until the mouse
+        // moves again.
         private static void Aim(GameObject go, PointerEventData data)
         {
             data.pointerCurrentRaycast = new RaycastResult { gameObject = go };
+            data.position = new Vector2(Host.MousePosition.x, Host.MousePosition.y);
             if (go.GetComponentInParent<Canvas>() != null)
             {
-                Vector3 p = go.transform.position;
-                Host.MousePosition = new Vector3(p.x, p.y, 0f);
+                data.position = new Vector2(go.transform.position.x, go.transform.position.y);
                 EventSystem.pointerOver = go;
                 EventSystem.pointerOverMouse = Host.MousePosition;
             }
@@ -119,7 +139,6 @@ namespace UnityEngine.UI
             {
                 EventSystem.pointerOver = null;
             }
-            data.position = new Vector2(Host.MousePosition.x, Host.MousePosition.y);
         }
 
         // Exit for the old hovered object and its parents up to the first parent shared with the

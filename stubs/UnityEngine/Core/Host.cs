@@ -16,6 +16,8 @@ namespace UnityEngine
         private static readonly List<(Object target, float at)> toDestroy = new List<(Object, float)>();
         private static readonly Dictionary<string, (int index, Action build)> scenes = new Dictionary<string, (int, Action)>();
         private static readonly HashSet<string> held = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private static readonly HashSet<string> kept = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private static Vector3 lastMousePosition;
         private static readonly List<Component> deferred = new List<Component>();
         private static int deferDepth;
         private static (string name, AsyncOperation op, bool async)? pendingScene;
@@ -35,22 +37,38 @@ namespace UnityEngine
         /// </summary>
         public static Vector3 MousePosition { get; set; } = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 
+        /// <summary>How far the mouse moved since the frame before (the mouse's delta control).</summary>
+        public static Vector2 MouseDelta { get; private set; }
+
         public static bool QuitRequested { get; internal set; }
 
         public static bool IsHeld(string name)
         {
-            return held.Contains(name);
+            return held.Contains(name) || kept.Contains(name);
         }
 
         public static bool AnyHeld
         {
-            get { return held.Count > 0; }
+            get { return held.Count > 0 || kept.Count > 0; }
         }
 
         /// <summary>Holds a key or input action down for the next frame.</summary>
         public static void Hold(string name)
         {
             held.Add(name);
+        }
+
+        /// <summary>Holds a key or input action down until it is released (the player's `hold` and `release`).</summary>
+        public static void Keep(string name, bool down)
+        {
+            if (down)
+            {
+                kept.Add(name);
+            }
+            else
+            {
+                kept.Remove(name);
+            }
         }
 
         public static void RegisterScene(string name, int buildIndex, Action build)
@@ -292,6 +310,8 @@ namespace UnityEngine
         private static void Frame()
         {
             Time.Advance();
+            MouseDelta = MousePosition - lastMousePosition;
+            lastMousePosition = MousePosition;
             // Behaviours that a Start creates or enables get their Start in the same frame too.
             List<MonoBehaviour> starting;
             while ((starting = Running().Where(b => !b.started).ToList()).Count > 0)
@@ -414,11 +434,27 @@ namespace UnityEngine
             objects.Clear();
             toDestroy.Clear();
             held.Clear();
+            kept.Clear();
             pendingScene = null;
             ActiveSceneName = "";
             QuitRequested = false;
             MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+            lastMousePosition = MousePosition;
+            MouseDelta = Vector2.zero;
             Time.Reset();
+        }
+
+        /// <summary>
+        /// Ends the run as the engine does when the application quits: OnApplicationQuit to each
+        /// active behaviour, then every object is destroyed (OnDisable, OnDestroy).
+        /// </summary>
+        public static void Quit()
+        {
+            Each("OnApplicationQuit", Running());
+            foreach (GameObject root in Roots().ToList())
+            {
+                DestroyNow(root);
+            }
         }
 
         internal sealed class PendingInvoke
