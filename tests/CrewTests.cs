@@ -46,7 +46,7 @@ namespace Game.Tests
         public void RightClickOnTheGroundWalksTheCharacterThere()
         {
             using Session s = Playing();
-            s.Run("key Selectchar1");
+            s.Run("key Selectchar1\nframes 10");
             Vector3 start = First.transform.position;
             string output = s.RunLogged("point 26 0 20\nkey Rightclick\nframes 2");
             Assert.Single(Object.FindObjectsOfType<TargetCircleController>());
@@ -155,7 +155,7 @@ namespace Game.Tests
         public void AnOrderIsAnsweredAloudInTheSpeechBubble()
         {
             using Session s = Playing();
-            string output = s.RunLogged("key Selectchar1\npoint 26 0 20\nkey Rightclick\nframes 20");
+            string output = s.RunLogged("key Selectchar1\nframes 10\npoint 26 0 20\nkey Rightclick\nframes 20");
             Assert.Equal("On my way.", GameObject.Find(Portrait + "/Talk/Text").GetComponent<TMP_Text>().text);
             Assert.True(GameObject.Find(Portrait + "/Talk").GetComponent<CanvasGroup>().alpha > 0.3f);
             Assert.DoesNotContain("[error]", output);
@@ -166,7 +166,7 @@ namespace Game.Tests
         {
             using Session s = Playing();
             Vector3 at = First.transform.position;
-            string output = s.RunLogged("call CharacterManager.AddEquipment Jack RADIO_BEACON 1\nkey Selectchar1\npoint " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 10");
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack RADIO_BEACON 1\nkey Selectchar1\nframes 10\npoint " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 10");
             string menu = s.Run("show /Canvas/ActionMenu(Clone)");
             Assert.Contains("Label: Sleep on the floor", menu);
             Assert.Contains("Label: Eat a ration", menu);
@@ -202,7 +202,7 @@ namespace Game.Tests
         internal static Session TwoAwake()
         {
             Session s = Playing();
-            s.Run("key Selectchar1\npoint 28 0.3 8\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 420\n" +
+            s.Run("key Selectchar1\nframes 10\npoint 28 0.3 8\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 420\n" +
                 "click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 5\nclick /Canvas/HUD/Clock/Speed1\n" +
                 "point 28 0.3 8\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 150\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90");
             return s;
@@ -270,7 +270,7 @@ namespace Game.Tests
         {
             using Session s = Playing();
             Vector3 at = First.transform.position;
-            string output = s.RunLogged("call CharacterManager.AddEquipment Jack MEDIKIT 1\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall CharacterManager.AddBuff Jack BIG_BURN\nframes 5\nkey Selectchar1\npoint " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 10");
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack MEDIKIT 1\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall CharacterManager.AddBuff Jack BIG_BURN\nframes 5\nkey Selectchar1\nframes 10\npoint " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 10");
             output += s.RunLogged("click /Canvas/ActionMenu(Clone)/ActionButton(Clone)#7\nframes 200");
             Assert.Contains(First.CharBuff, b => b.Name == BUFFNAME.BIG_BURN_STABILIZED);
             Assert.DoesNotContain(First.CharBuff, b => b.Name == BUFFNAME.BIG_BURN);

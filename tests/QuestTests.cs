@@ -44,7 +44,9 @@ namespace Game.Tests
             string output = "";
             foreach (SatelliteController satellite in Object.FindObjectsOfType<SatelliteController>().OrderBy(w => w.transform.position.x))
             {
-                output += s.RunLogged(WorldTests.Order(satellite.transform.position) + "frames 700");
+                // The camera goes to each wreck first (the mouse would scroll it there).
+                Vector3 at = satellite.transform.position;
+                output += s.RunLogged(System.FormattableString.Invariant($"call CameraController.CenterCamera {at.x},{at.y},{at.z}\nframes 30\n") + WorldTests.Order(at) + "frames 700");
                 Assert.Equal("Satellite wreck", WorldTests.BoxTitle());
                 // Take it out carefully: a sure minute of work.
                 output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 1800");

@@ -93,7 +93,7 @@ namespace Game.Tests
             // Jack takes the wheel ("Piloter "); Ryan then gets " Devenir pilote", which seats him and swaps.
             string output = s.RunLogged("call ControllerGenerator.SetPower true\n" + WorldTests.Order(roof) + "key numpad3\nframes 300");
             Assert.Same(rover.Seats[0], rover.UsedSeats[crew[0]]);
-            output += s.RunLogged("key Selectchar2\nframes 2\n" + WorldTests.Order(roof) + "frames 400");
+            output += s.RunLogged("key Selectchar2\nframes 10\n" + WorldTests.Order(roof) + "frames 400");
             Assert.Same(rover.Seats[0], rover.UsedSeats[crew[1]]);
             Assert.Same(rover.Seats[1], rover.UsedSeats[crew[0]]);
             Assert.DoesNotContain("[error]", output);

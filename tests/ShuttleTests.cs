@@ -47,7 +47,7 @@ namespace Game.Tests
             Assert.True(Singleton<QuestManager>.Access.UniqueGoal(GOAL.EMBARK_SURVIVORS).Available());
             for (int i = 1; i <= CharacterManager.Access.CharAliveNumber; i++)
             {
-                output += s.RunLogged($"key Selectchar{i}\n" + WorldTests.Order(navette.transform.position));
+                output += s.RunLogged($"key Selectchar{i}\nframes 10\n" + WorldTests.Order(navette.transform.position));
             }
             output += s.RunLogged("frames 900");
             Assert.Equal(CharacterManager.Access.CharAliveNumber, navette.NumberCharBoarding);

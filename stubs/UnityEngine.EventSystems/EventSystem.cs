@@ -7,10 +7,10 @@ namespace UnityEngine.EventSystems
     {
         private GameObject selected;
 
-        // The UI object under the pointer and the mouse position at the time it got there; the
-        // pointer has left it once the mouse moves elsewhere (the player's `point` command).
+        // The UI object under the pointer and the count of mouse moves at the time it got there;
+        // the pointer has left it once the mouse moves (the player's `point` command).
         internal static GameObject pointerOver;
-        internal static Vector3 pointerOverMouse;
+        internal static int pointerOverMoves;
 
         public static EventSystem current { get; set; }
 
@@ -41,7 +41,7 @@ namespace UnityEngine.EventSystems
 
         public bool IsPointerOverGameObject()
         {
-            return pointerOver != null && pointerOver.activeInHierarchy && Host.MousePosition == pointerOverMouse;
+            return pointerOver != null && pointerOver.activeInHierarchy && Host.MouseMoves == pointerOverMoves;
         }
     }
 }

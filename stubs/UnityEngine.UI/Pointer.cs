@@ -133,7 +133,7 @@ namespace UnityEngine.UI
             {
                 data.position = new Vector2(go.transform.position.x, go.transform.position.y);
                 EventSystem.pointerOver = go;
-                EventSystem.pointerOverMouse = Host.MousePosition;
+                EventSystem.pointerOverMoves = Host.MouseMoves;
             }
             else
             {

@@ -31,11 +31,24 @@ namespace UnityEngine
         /// <summary>The folder behind Application.persistentDataPath.</summary>
         public static string DataPath { get; set; } = Path.GetFullPath("userdata");
 
+        private static Vector3 mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+
         /// <summary>
         /// The mouse position in screen pixels (the player's `point` command); it starts at the
         /// middle of the screen.
         /// </summary>
-        public static Vector3 MousePosition { get; set; } = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        public static Vector3 MousePosition
+        {
+            get { return mousePosition; }
+            set
+            {
+                mousePosition = value;
+                MouseMoves++;
+            }
+        }
+
+        /// <summary>How many times the mouse was moved.</summary>
+        internal static int MouseMoves { get; private set; }
 
         /// <summary>How far the mouse moved since the frame before (the mouse's delta control).</summary>
         public static Vector2 MouseDelta { get; private set; }
