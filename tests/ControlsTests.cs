@@ -104,12 +104,15 @@ namespace Game.Tests
         public void TheInOutViewShowsTheInsideAndLiftsTheRoof()
         {
             using Session s = Started();
-            s.Run("key tab");
+            s.Run("key tab\nframes 5");
             Assert.True(CameraData.Access.DisplayInsideBtn.Value);
+            // The camera looks at the hub: its inside is shown.
+            Assert.True(CameraData.Access.DisplayInside.Value);
             Assert.Contains("InOutView\n    In\n", s.Run("show /Canvas/HUD/CameraButtons").Replace("\r", ""));
             Assert.Null(GameObject.Find("HubRoof"));
             s.Run("click /Canvas/HUD/CameraButtons/InOutView");
             Assert.False(CameraData.Access.DisplayInsideBtn.Value);
+            Assert.False(CameraData.Access.DisplayInside.Value);
             Assert.NotNull(GameObject.Find("HubRoof"));
         }
 
@@ -163,7 +166,10 @@ namespace Game.Tests
             string notification = s.Run("show /Canvas/Notifications");
             Assert.Contains("Compteur: 9", notification);
             output += s.RunLogged("click /Canvas/Notifications/Notification(Clone)\nframes 5");
-            Assert.Contains("Choice(Clone)", s.Run("show /Canvas/Pannels/EventBox(Clone)"));
+            string box = s.Run("show /Canvas/Pannels/EventBox(Clone)");
+            Assert.Contains("Title: Earthquake alert", box);
+            Assert.Contains("Description: The seismograph has picked up a coming earthquake.", box);
+            Assert.Contains("Choice(Clone)\n      Label: Understood", box.Replace("\r", ""));
             output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 5");
             Assert.DoesNotContain("EventBox(Clone)", s.Run("show /Canvas/Pannels"));
             output += s.RunLogged("frames 300");

@@ -39,6 +39,12 @@ namespace Game.Tests
             int athletics = First.GetCharacterSkill(SKILL.ATHLETICISM);
             Image[] points = GameObject.Find("/Canvas/Pannels/CrewQuarters(Clone)/Stats/Skills/ATHLETICISM").GetComponentsInChildren<Image>().Where(i => i.name.StartsWith("Point")).ToArray();
             Assert.Equal(athletics, points.Count(p => p.fillAmount == 1f));
+
+            // Hovering the oxygen tank's icon shows its name and its timer.
+            output += s.RunLogged("hover " + Portrait + "/Buffs/Buff(Clone)\nframes 10");
+            string bubble = s.Run("show /Canvas/InfoBulle");
+            Assert.Contains(": Oxygen tank", bubble);
+            Assert.Matches(@": \d+ min \d+ s", bubble);
             Assert.DoesNotContain("[error]", output);
         }
 

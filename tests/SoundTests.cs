@@ -50,9 +50,9 @@ namespace Game.Tests
             s.Run("frames 300\nkey GameSpeed3\nkey InOutView");
             Assert.Equal(3f, Global("parameter:/Logic/Game Speed"));
             Assert.True(RuntimeManager.Played.Contains("event:/UI/Mouse/FloorUp") || RuntimeManager.Played.Contains("event:/UI/Mouse/FloorDown"));
-            float inside = CameraData.Access.CameraInsideStation.Value > 0.5f ? 1 : 0;
-            Assert.Equal(inside, Global("parameter:/Logic/Zones/Station"));
-            Assert.Equal(1 - inside, Global("parameter:/Logic/Zones/Outdoors"));
+            // The camera looks at the hub: the mix turns to the station's.
+            Assert.Equal(1f, Global("parameter:/Logic/Zones/Station"));
+            Assert.Equal(0f, Global("parameter:/Logic/Zones/Outdoors"));
         }
 
         [Fact]

@@ -12,7 +12,7 @@ namespace Game.Tests
         {
             using Session s = GameStart.NewGame(2);
             LavaLacController lake = Object.FindObjectOfType<LavaLacController>();
-            string output = GameStart.StartLog + s.RunLogged("frames 900\nhover /World/Hazards/LavaLake\nframes 60");
+            string output = GameStart.StartLog + s.RunLogged("frames 900\nhover /Managers/SistemicManager/Hazards/LavaLake\nframes 60");
             Assert.Equal(0, lake.LavaMesh.transform.localPosition.y, 2);
             Assert.False(lake.LavaMesh.GetComponent<Collider>().enabled);
             Assert.Equal(-10, lake.LavaMesh.GetComponent<MeshRenderer>().material.GetFloat("_rive"));
@@ -73,7 +73,7 @@ namespace Game.Tests
             Assert.Equal(55, ((System.Collections.Generic.Dictionary<string, object>)Player.Make.Get(well.Smoke, "_properties"))["ACIDE_SPAWNRATE"]);
             Assert.Equal(0, lake.State.Value);
             Assert.Equal(LayerMask.NameToLayer("Terrain_walkableTrue_cameraTrue"), lake.SulfureGO.layer);
-            output += s.RunLogged("hover /World/Hazards/SulphurLake\nframes 60");
+            output += s.RunLogged("hover /Managers/SistemicManager/Hazards/SulphurLake\nframes 60");
             string bubble = string.Join(" ", Singleton<InfoBulleV2>.Access.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
             Assert.Contains("Sulphur lake", bubble);
             Assert.Contains("Solid", bubble);

@@ -130,11 +130,11 @@ namespace Game.Tests
         public void HoveringAHazardShowsItsNameAndTemperature()
         {
             using Session s = GameStart.NewGame(2);
-            string output = GameStart.StartLog + s.RunLogged("frames 250\nhover /World/Hazards/Chimney\nframes 60");
+            string output = GameStart.StartLog + s.RunLogged("frames 250\nhover /Managers/SistemicManager/Hazards/Chimney\nframes 60");
             string bubble = string.Join(" ", Singleton<InfoBulleV2>.Access.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
             Assert.Contains("Chimney", bubble);
             Assert.Contains("°C", bubble);
-            output += s.RunLogged("unhover /World/Hazards/Chimney\nframes 2");
+            output += s.RunLogged("unhover /Managers/SistemicManager/Hazards/Chimney\nframes 2");
             Assert.DoesNotContain("[error]", output);
         }
 
@@ -254,6 +254,32 @@ namespace Game.Tests
             Assert.True(((GameObject)Player.Make.Get(wall, "zipline")).activeSelf);
             Assert.True(wall.TyrolienneInstalled.Value);
             Assert.False(MimeRia.Character.CharacterManager.Access.GetSelectedCharacter().Inventory.HaveItem(ITEM.ZIPLINE));
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void ASurvivorSetsUpAZiplineAnotherRidesItToItsEndAndItIsTakenDown()
+        {
+            using Session s = CrewTests.TwoAwake();
+            MimeRia.Character.ControllerChar jack = MimeRia.Character.CharacterManager.Access.GetAllChar()[0];
+            MimeRia.Character.ControllerChar ryan = MimeRia.Character.CharacterManager.Access.GetAllChar()[1];
+            s.Run("key Selectchar1\nframes 60");
+            // Jack's own action (a right click on him), then a click for each post, 18 apart.
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack ZIPLINE 1\n" + Order(jack.transform.position + new Vector3(0, 0.3f, 0), 3)
+                + "frames 2\npoint 22 0 12\nframes 5\nkey Leftclick\nframes 2\npoint 22 0 30\nframes 5\nkey Leftclick\nkey numpad3\nframes 400");
+            System.Collections.Generic.List<TyrolienneController> posts = TyrolienneManager.Access._instanciedZipLine;
+            Assert.Equal(2, posts.Count);
+            Assert.Equal(posts[1], posts[0].otherPost);
+            Assert.True(Vector3.Distance(new Vector3(22, 0, 30), posts[1].transform.position) < 0.1f);
+            Assert.False(jack.Inventory.HaveItem(ITEM.ZIPLINE));
+
+            output += s.RunLogged("key Selectchar2\nframes 30\n" + Order(new Vector3(22, 0.3f, 12), 1) + "frames 200");
+            Assert.True(Vector2.Distance(new Vector2(ryan.transform.position.x, ryan.transform.position.z), new Vector2(22, 30)) < 1, "Ryan at " + ryan.transform.position);
+
+            output += s.RunLogged("key Selectchar1\nframes 30\n" + Order(new Vector3(22, 0.3f, 12)) + "frames 150");
+            Assert.Empty(posts);
+            Assert.Empty(Object.FindObjectsOfType<TyrolienneController>());
+            Assert.True(jack.Inventory.HaveItem(ITEM.ZIPLINE));
             Assert.DoesNotContain("[error]", output);
         }
 

@@ -1,6 +1,6 @@
 // The "Game" scene's controls: the HUD's clock (speed buttons, hour and day, the day banner), the
-// camera buttons (lock, inside/outside view), the camera's playable area, follow and roof
-// colliders, and the parallax camera, as the scene file would hold them.
+// camera buttons (lock, inside/outside view), the camera's playable area, follow, roof and
+// station layers, and the parallax camera, as the scene file would hold them.
 using MimeRia.Camera;
 using TMPro;
 using UnityEngine;
@@ -89,6 +89,7 @@ namespace Player
             roof.AddComponent<BoxCollider>();
             Global.CamController.TerrainLayer = LayerMask.GetMask("Terrain");
             Global.CamController.RoofLayer = LayerMask.GetMask("Roof");
+            Global.CamController.StationLayer = LayerMask.GetMask(StationLayer);
             CameraColliderController roofs = Make.Object<CameraColliderController>("CameraColliderController", World);
             Make.Set(roofs, "RoofColliders", new System.Collections.Generic.List<GameObject> { roof });
 

@@ -1,8 +1,8 @@
 // The "Game" scene's crew jobs: the HUD portrait of each character (UI_CharManager's planchette with
 // its gauges, buffs, action icon and speech bubble), what the character prefab carries for its orders,
 // needs and actions (the animator's exit transitions, the gauges' thresholds, its equipment slots and
-// head icons, the beacon it drops), the world icons (UIWorldManager), and the crew-quarters panel
-// (stats, bio, equipment).
+// head icons, the beacon it drops and the zipline it sets up), the world icons (UIWorldManager), and
+// the crew-quarters panel (stats, bio, equipment).
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -48,6 +48,7 @@ namespace Player
             BeaconController beacon = Make.Prefab(Interactable<BeaconController>("Beacon", null, Vector3.zero));
             beacon.actionTooltip = new UnityEngine.Localization.LocalizedString("Action", "BEACON_TOOLTIP");
             Managers.Find("BeaconManager").GetComponent<BeaconManager>().BeaconPrefab = beacon.gameObject;
+            Managers.Find("TyrolienneManager").GetComponent<TyrolienneManager>().ZipLinePrefab = ZiplinePost();
             UIWorldManager worldIcons = Canvas.GetComponentInChildren<UIWorldManager>(true);
             worldIcons.PrefabAction = WorldIcon("ActionIcon");
             worldIcons.PrefabDangerScene = WorldIcon("DangerIcon");
@@ -61,6 +62,27 @@ namespace Player
                     ModelEquipment(model);
                 }
             }
+        }
+
+        /// <summary>
+        /// A zipline post (TyrolienneController), set up in pairs by a character outside (its own
+        /// action): placed on the terrain, its head 3 high holds the cable's end and the collider
+        /// ("Zipline") that the cable test of the other post looks for; its entrance is at its foot.
+        /// </summary>
+        private static GameObject ZiplinePost()
+        {
+            TyrolienneController post = Interactable<TyrolienneController>("ZiplinePost", null, Vector3.zero);
+            post.Kind = INTERACTABLE.ZIPLINE;
+            post.mask = LayerMask.GetMask("Terrain");
+            Make.Object<MeshRenderer>("Model", post.transform);
+            post.head.localPosition = new Vector3(0, 3, 0);
+            post.cable.SetParent(post.head, false);
+            GameObject top = Make.Object("Zipline", post.head);
+            top.AddComponent<BoxCollider>();
+            top.AddComponent<MimeRia.Engine.ViewInteractableTriggerCollider>();
+            post._uiPosition = post.head;
+            post._entrance = post.transform;
+            return Make.Prefab(post).gameObject;
         }
 
         /// <summary>The marker left where the player ordered a move (its animator speeds up when a new one comes).</summary>
@@ -328,7 +350,7 @@ namespace Player
             SkillInfoPrefab row = Make.Ui<SkillInfoPrefab>(skill.ToString(), parent);
             row.tooltip = row.gameObject.AddComponent<TooltipUISkill>();
             row.tooltip.textValues.textLocalized = new UnityEngine.Localization.LocalizedString("MainUI", "PANEL_SKILLS_" + skill);
-            row.tooltip.descriptionValues.textLocalized = new UnityEngine.Localization.LocalizedString("MainUI", "PANEL_SKILLS_" + skill);
+            row.tooltip.descriptionValues.textLocalized = new UnityEngine.Localization.LocalizedString("MainUI", "PANEL_SKILLS_" + skill + "_DES");
             row.skillsPoint = new List<Image>();
             row.skillsMalus = new List<Image>();
             for (int i = 0; i < CharDesignData.InitialCompetence.MaxLevel; i++)

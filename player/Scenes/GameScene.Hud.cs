@@ -127,16 +127,23 @@ namespace Player
                 return Make.Prefab(line.transform).gameObject;
             }
             GameObject Text(string name) => Make.Prefab(Make.Text(name, null)).gameObject;
+            // A short text sizes itself to its content (a tooltip may turn that off for a fixed width).
+            GameObject ShortText(string name)
+            {
+                GameObject text = Text(name);
+                text.AddComponent<ContentSizeFitter>();
+                return text;
+            }
             bubble.LineHorizontalLayoutContentSizeFitter = Line("LineFitter", true);
             bubble.LineHorizontalLayoutContentSizeParent = Line("LineParent", true);
             bubble.LineVerticalLayout = Line("LineVertical", false);
             bubble.SpacePrefab = Make.Prefab(Make.Ui("Space", null).transform).gameObject;
             bubble.ImagePrefab = Make.Prefab(Make.Ui<Image>("Image", null)).gameObject;
             bubble.LongTextPrefab = Text("LongText");
-            bubble.ShortTextGilroyBold = Text("GilroyBold");
-            bubble.ShortTextTitiliumRegular = Text("TitiliumRegular");
-            bubble.ShortTextTitiliumBold = Text("TitiliumBold");
-            bubble.ShortTextTitiliumSemiBold = Text("TitiliumSemiBold");
+            bubble.ShortTextGilroyBold = ShortText("GilroyBold");
+            bubble.ShortTextTitiliumRegular = ShortText("TitiliumRegular");
+            bubble.ShortTextTitiliumBold = ShortText("TitiliumBold");
+            bubble.ShortTextTitiliumSemiBold = ShortText("TitiliumSemiBold");
             bubble.PrerequisitePrefab = PrerequisitePrefab();
             GameObject separator = Make.Ui("YellowSeparator", null);
             separator.AddComponent<Image>().color = Color.yellow;

@@ -12,10 +12,10 @@ namespace Player
 {
     public static partial class GameScene
     {
-        /// <summary>The systemic elements, under /World/Hazards (made by BuildHeat).</summary>
+        /// <summary>The systemic elements, under /Managers/SistemicManager/Hazards (made by BuildHeat).</summary>
         public static void BuildSystemic()
         {
-            Transform hazards = World.Find("Hazards");
+            Transform hazards = Managers.Find("SistemicManager/Hazards");
             BuildLavaLake(hazards);
             BuildLavaTrench(hazards);
             BuildSulphur(hazards);

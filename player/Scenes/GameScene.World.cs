@@ -231,7 +231,7 @@ namespace Player
             sky.DirectionnalTheta2 = 150;
         }
 
-        /// <summary>HeatManager's compute shader and decal, the volcano and a chimney (SistemicManager's elements).</summary>
+        /// <summary>HeatManager's compute shader and decal, the volcano and a chimney (SistemicManager's elements, under its Hazards child).</summary>
         public static void BuildHeat()
         {
             HeatManager heat = Managers.GetComponentInChildren<HeatManager>();
@@ -240,7 +240,9 @@ namespace Player
             SistemicManager sistemic = Managers.GetComponentInChildren<SistemicManager>();
             sistemic.DecalTransform = heat.HeatDecalGobj.transform;
 
-            Transform hazards = Make.Object("Hazards", World).transform;
+            // The elements lie under the manager's third child, where RefreshChemineyList collects them.
+            Transform hazards = Make.Object("Hazards", sistemic.transform).transform;
+            hazards.SetSiblingIndex(2);
             Volcano = Interactable<VolcanoController>("Volcano", hazards, new Vector3(-200, 0, 150));
             Volcano.Name = SISTEMIC.VOLCANO;
             Volcano.River = Make.Object<MeshRenderer>("River", Volcano.transform);
@@ -262,9 +264,16 @@ namespace Player
             }
         }
 
-        /// <summary>SismographManager and the HUD's seismograph (SeismUIManager) with its columns of points.</summary>
+        /// <summary>
+        /// SismographManager and the HUD's seismograph (SeismUIManager) with its columns of points;
+        /// the texts of the quake alert's event box (SeismManager).
+        /// </summary>
         public static void BuildSeismograph()
         {
+            MimeRia.Seism.SeismManager seism = Managers.GetComponentInChildren<MimeRia.Seism.SeismManager>();
+            seism.Title = new UnityEngine.Localization.LocalizedString("Guidelines", "SEISM_ALERT_TITLE");
+            seism.Description = new UnityEngine.Localization.LocalizedString("Guidelines", "SEISM_ALERT_DESC");
+            seism.ButtonValidate = new UnityEngine.Localization.LocalizedString("Guidelines", "SEISM_ALERT_OK");
             SismographManager sismograph = Make.Object<SismographManager>("SismographManager", Managers);
             sismograph.randomEveryPixel = 2;
             GameObject panel = Make.Ui("Seismograph", Hud.transform);
