@@ -93,7 +93,11 @@ namespace Game.Tests
         {
             using Session s = GameStart.NewGame(2);
             SeismManager seism = Singleton<SeismManager>.Access;
-            string output = GameStart.StartLog + s.RunLogged("frames 250\ncall SeismManager.NewSeism 8 3\nframes 120");
+            HeatManager heat = Singleton<HeatManager>.Access;
+            Vector3 volcano = GameObject.Find("/World/Hazards/Volcano").transform.position;
+            string output = GameStart.StartLog + s.RunLogged("frames 250");
+            float cold = heat.GetHeat(volcano);
+            output += s.RunLogged("call SeismManager.NewSeism 8 3\nframes 120");
             Assert.True(seism.GameSimulation.Count > 10);
             Assert.True(seism.AlertNextSeism);
             Assert.NotNull(seism.RefNotification);
@@ -103,6 +107,8 @@ namespace Game.Tests
             Assert.False(seism.AlertNextSeism);
             Assert.Contains("event:/UI/V2/AlarmSism", FMODUnity.RuntimeManager.Played);
             Assert.True(Singleton<SistemicManager>.Access.RefVolcan.TargetTemperature.Value > 0);
+            // The volcano heats up the map around it, beyond the day's warming.
+            Assert.True(heat.GetHeat(volcano) > Mathf.Max(cold, heat.GlobalTemperature) + 0.03f, cold + " " + heat.GetHeat(volcano) + " " + heat.GlobalTemperature);
             Assert.DoesNotContain("[error]", output);
         }
 
@@ -126,15 +132,42 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The temperature that the hazard's tooltip shows.</summary>
+        private static string Temperature(string bubble) => bubble.Split(' ').Single(t => t.EndsWith("°C"));
+
         [Fact]
-        public void HoveringAHazardShowsItsNameAndTemperature()
+        public void HoveringTheChimneyAndTheVolcanoShowsTheirOwnTemperatures()
         {
             using Session s = GameStart.NewGame(2);
-            string output = GameStart.StartLog + s.RunLogged("frames 250\nhover /World/Hazards/Chimney\nframes 60");
-            string bubble = string.Join(" ", Singleton<InfoBulleV2>.Access.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
-            Assert.Contains("Chimney", bubble);
-            Assert.Contains("°C", bubble);
-            output += s.RunLogged("unhover /World/Hazards/Chimney\nframes 2");
+            // At noon (the day's heat on the whole map), the chimney's inspector button wakes it alone; 20 s at x3.
+            string output = GameStart.StartLog + s.RunLogged("frames 250\ncall ClockController.SetHour 12\nkey numpad3\ncall ChimneyController.OnSeism 6 6\nframes 200\nhover /World/Hazards/Chimney\nframes 5");
+            string chimney = string.Join(" ", Singleton<InfoBulleV2>.Access.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+            output += s.RunLogged("unhover /World/Hazards/Chimney\nhover /World/Hazards/Volcano\nframes 5");
+            string volcano = string.Join(" ", Singleton<InfoBulleV2>.Access.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+            Assert.Contains("Chimney", chimney);
+            Assert.Contains("Volcano", volcano);
+            Assert.NotEqual(Temperature(chimney), Temperature(volcano));
+            Assert.NotEqual("-200°C", Temperature(chimney));
+            Assert.NotEqual("-200°C", Temperature(volcano));
+            output += s.RunLogged("unhover /World/Hazards/Volcano\nframes 2");
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
+        public void TheWokenVolcanoTurnsTheSulphurLakeToGasAndUncoversTheSmallSatelliteWreck()
+        {
+            using Session s = Playing();
+            SulfureLacController lake = Object.FindObjectOfType<SulfureLacController>();
+            ShellSatelliteController wreck = Object.FindObjectOfType<ShellSatelliteController>();
+            // At x3, Jack walks to the lake while the quake's volcano heats its north side past the gas threshold.
+            string output = s.RunLogged("key numpad3\ncall SeismManager.NewSeism 8 3\n" + Order(lake.transform.position + new Vector3(0, 0, -25)) + "frames 900");
+            Assert.Equal(2, lake.State.Value);
+            output += s.RunLogged(Order(wreck.transform.position) + "frames 150");
+            Assert.Equal("Small satellite wreck", BoxTitle());
+            // Salvage it: 30 s of work for EVENT_SATELIT_SMALL_OUTPUT_BASE 3 (Jack has no ELECTRONIC skill) of an electronic part, a battery or metal.
+            output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 320");
+            Assert.Equal("Satellite salvaged", BoxTitle());
+            Assert.Equal(3, new[] { RESSOURCES.ELECTRONIC_PART, RESSOURCES.BATTERY, RESSOURCES.METAL }.Sum(r => Singleton<RessourceManager>.Access.RessourceValue(r)));
             Assert.DoesNotContain("[error]", output);
         }
 

@@ -1,7 +1,7 @@
 // The "Game" scene's systemic elements beside the volcano and the chimney (GameScene.World.cs):
-// the lava lake, the lava trench with its rivers, the sulphur lake and a sulphur well, a rock that
-// an earthquake splits, a fault that opens a hole in the terrain, the day and night environment
-// effects and the camera interference overlay.
+// the lava lake, the lava trench with its rivers, the sulphur lake with the small satellite wreck
+// in its bed and a sulphur well, a rock that an earthquake splits, a fault that opens a hole in the
+// terrain, the day and night environment effects and the camera interference overlay.
 using System.Collections.Generic;
 using MimeRia.Camera;
 using UnityEngine;
@@ -58,15 +58,23 @@ namespace Player
 
         /// <summary>
         /// The sulphur lake (SulfureLacController, starting solid, its surface a 30 x 30 mesh collider)
-        /// and a sulphur well's activity (SulfureWellSistemic) with its acid smoke.
+        /// at the volcano's foot, the small satellite wreck (ShellSatelliteController) in its bed that
+        /// can be searched once the lake has turned to gas, and a sulphur well's activity
+        /// (SulfureWellSistemic) with its acid smoke.
         /// </summary>
         private static void BuildSulphur(Transform hazards)
         {
-            SulfureLacController lake = Interactable<SulfureLacController>("SulphurLake", hazards, new Vector3(-150, 0, 100));
+            SulfureLacController lake = Interactable<SulfureLacController>("SulphurLake", hazards, new Vector3(-200, 0, 120));
             lake.Name = SISTEMIC.SULFURE;
             lake.SulfureGO.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("HDRP/Lit"));
             lake.SulfureGO.AddComponent<MeshCollider>();
             lake.SulfureGO.transform.localScale = new Vector3(30, 1, 30);
+
+            ShellSatelliteController wreck = TerrainEvent<ShellSatelliteController>("SmallSatellite", World.Find("TerrainEvents"), lake.transform.position + new Vector3(-5, 0, -5), EVENT.SATELIT_SMALL, -1);
+            wreck.refLac = lake;
+            Make.Set(wreck, "resourcesFilter", new List<RESSOURCES> { RESSOURCES.ELECTRONIC_PART, RESSOURCES.BATTERY, RESSOURCES.METAL });
+            wreck.Initial = EventBox("SATELIT_SMALL_INITIAL", "TAKE", "LEAVE");
+            wreck.Success = EventBox("SATELIT_SMALL_SUCCESS", "RETURN");
 
             SulfureWellSistemic well = Interactable<SulfureWellSistemic>("SulphurWell", hazards, new Vector3(0, 0, 30));
             well.Name = SISTEMIC.SULFURE_WELLS;

@@ -235,7 +235,7 @@ namespace Player
         public static void BuildHeat()
         {
             HeatManager heat = Managers.GetComponentInChildren<HeatManager>();
-            heat.DrawCircleShader = new ComputeShader();
+            heat.DrawCircleShader = new ComputeShader(DrawCircleKernels.Kernels);
             heat.HeatDecalGobj = Make.Object("HeatDecal", World);
             SistemicManager sistemic = Managers.GetComponentInChildren<SistemicManager>();
             sistemic.DecalTransform = heat.HeatDecalGobj.transform;

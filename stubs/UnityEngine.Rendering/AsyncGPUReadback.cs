@@ -23,26 +23,31 @@ namespace UnityEngine.Rendering
             {
                 return new byte[0];
             }
-            bool r16 = texture.format == RenderTextureFormat.R16;
-            int size = r16 ? 2 : 4;
-            byte[] bytes = new byte[texture.width * texture.height * size];
+            int width = texture.width;
+            if (texture.format == RenderTextureFormat.R16)
+            {
+                ushort[] texels = new ushort[width * texture.height];
+                for (int y = 0; y < texture.height; y++)
+                {
+                    Span<float> row = texture.Row(y);
+                    for (int x = 0; x < row.Length; x++)
+                    {
+                        texels[y * width + x] = (ushort)(Math.Clamp(row[x], 0f, 1f) * 65535f + 0.5f);
+                    }
+                }
+                return MemoryMarshal.AsBytes(texels.AsSpan()).ToArray();
+            }
+            byte[] bytes = new byte[width * texture.height * 4];
             for (int y = 0; y < texture.height; y++)
             {
-                for (int x = 0; x < texture.width; x++)
+                for (int x = 0; x < width; x++)
                 {
                     Color c = texture.Pixel(x, y);
-                    int i = (y * texture.width + x) * size;
-                    if (r16)
-                    {
-                        BitConverter.TryWriteBytes(new Span<byte>(bytes, i, 2), (ushort)Mathf.Round(Mathf.Clamp01(c.r) * 65535f));
-                    }
-                    else
-                    {
-                        bytes[i] = (byte)Mathf.Round(Mathf.Clamp01(c.r) * 255f);
-                        bytes[i + 1] = (byte)Mathf.Round(Mathf.Clamp01(c.g) * 255f);
-                        bytes[i + 2] = (byte)Mathf.Round(Mathf.Clamp01(c.b) * 255f);
-                        bytes[i + 3] = (byte)Mathf.Round(Mathf.Clamp01(c.a) * 255f);
-                    }
+                    int i = (y * width + x) * 4;
+                    bytes[i] = (byte)Mathf.Round(Mathf.Clamp01(c.r) * 255f);
+                    bytes[i + 1] = (byte)Mathf.Round(Mathf.Clamp01(c.g) * 255f);
+                    bytes[i + 2] = (byte)Mathf.Round(Mathf.Clamp01(c.b) * 255f);
+                    bytes[i + 3] = (byte)Mathf.Round(Mathf.Clamp01(c.a) * 255f);
                 }
             }
             return bytes;

@@ -230,10 +230,12 @@ namespace UnityEngine
         }
     }
 
-    // A render target. Nothing renders into it here, so its pixels stay clear.
+    // A render target. Nothing renders into it here; compute kernels write its red channel
+    // (RWTexture2D), which keeps what they write and reads as the format stores it (R16: unsigned
+    // normalised, so clamped to 0..1).
     public class RenderTexture : Texture
     {
-        private Color[] _pixels;
+        private float[] _red;
 
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
@@ -252,22 +254,29 @@ namespace UnityEngine
 
         public bool Create()
         {
-            _pixels = new Color[width * height];
+            _red = new float[width * height];
             return true;
         }
 
         public void Release()
         {
-            _pixels = null;
+            _red = null;
+        }
+
+        // The red channel's row y (empty outside the texture).
+        internal Span<float> Row(int y)
+        {
+            return _red == null || y < 0 || y >= height ? Span<float>.Empty : new Span<float>(_red, y * width, width);
         }
 
         internal Color Pixel(int x, int y)
         {
-            if (_pixels == null || x < 0 || y < 0 || x >= width || y >= height)
+            if (_red == null || x < 0 || y < 0 || x >= width || y >= height)
             {
                 return Color.clear;
             }
-            return _pixels[y * width + x];
+            float r = _red[y * width + x];
+            return new Color(format == RenderTextureFormat.R16 ? Math.Clamp(r, 0f, 1f) : r, 0f, 0f, 1f);
         }
     }
 }
