@@ -94,7 +94,7 @@ namespace Game.Tests
             using Session s = GameStart.NewGame(2);
             SeismManager seism = Singleton<SeismManager>.Access;
             HeatManager heat = Singleton<HeatManager>.Access;
-            Vector3 volcano = GameObject.Find("/World/Hazards/Volcano").transform.position;
+            Vector3 volcano = GameObject.Find("/Managers/SistemicManager/Hazards/Volcano").transform.position;
             string output = GameStart.StartLog + s.RunLogged("frames 250");
             float cold = heat.GetHeat(volcano);
             output += s.RunLogged("call SeismManager.NewSeism 8 3\nframes 120");
