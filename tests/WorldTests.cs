@@ -19,7 +19,7 @@ namespace Game.Tests
             Session s = GameStart.NewGame(2);
             // The same rolls in every run, whichever tests ran before (orders can be refused, skills are rolled).
             UnityEngine.Random.InitState(1);
-            s.Run("frames 360\nclick /Canvas/HUD/Clock/Speed1\nframes 2\nkey Selectchar1");
+            s.Run("frames 360\nclick /Canvas/HUD/Clock/Speed1\nframes 2\nkey Selectchar1\nframes 10");
             return s;
         }
 
