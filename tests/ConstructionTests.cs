@@ -17,8 +17,11 @@ namespace Game.Tests
         private const string InstalledMachine = EnginePanel + "/InstalledMachines/Content/InstalledMachine(Clone)";
         private const string Pause = "/Canvas/OptionPannel(Clone)/";
         private const string WithResources = "key Selectchar1\ncall RessourceManager.AddHundrerRessources";
-        // The terminal's OPEN_BUILDING_UI, the Modules tab, the small workshop, then a click on its ghost.
-        private const string BuildLittleRoom = WithResources + "\ncall ControllerConstructor.OpenUIConstruction\nframes 10\nclick " + ModulePanel + "/Modules\nclick " + ModulePanel + "/TwoSizes/Small\nframes 5\nhover /World/Station/LittleRoom(Clone)\nclick /World/Station/LittleRoom(Clone)";
+        // The terminal's OPEN_BUILDING_UI, the Connectors tab, the corridor (the hub takes connectors only), then a click on its first ghost.
+        private const string ChooseCorridor = WithResources + "\ncall ControllerConstructor.OpenUIConstruction\nframes 10\nclick " + ModulePanel + "/Connectors\nclick " + ModulePanel + "/OneSize/Install\nframes 5";
+        private const string BuildCorridor = ChooseCorridor + "\nhover /World/Station/Corridor(Clone)\nclick /World/Station/Corridor(Clone)";
+        // Then the Modules tab and the small workshop, whose ghost stands at the corridor's free end.
+        private const string BuildWorkshop = "call ControllerConstructor.OpenUIConstruction\nframes 10\nclick " + ModulePanel + "/Modules\nclick " + ModulePanel + "/TwoSizes/Small\nframes 5\nhover /World/Station/LittleRoom(Clone)\nclick /World/Station/LittleRoom(Clone)";
         // The room terminal's machine panel (its OPEN_ENGINE_UI button).
         private const string OpenPanel = "call PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10";
         // The first buildable machine (the carbon drill), its install button, then a click on the hub's free slot.
@@ -32,52 +35,97 @@ namespace Game.Tests
             using Session s = MachineTests.Playing(out string output);
             RessourceManager ressources = RessourceManager.Access;
             // The terminal's OPEN_BUILDING_UI button runs OpenUIConstruction.
-            output += s.RunLogged("key Selectchar1\ncall RessourceManager.AddHundrerRessources\ncall ControllerConstructor.OpenUIConstruction\nframes 10\nclick " + ModulePanel + "/Modules\nclick " + ModulePanel + "/TwoSizes/Small\nframes 5");
-            Assert.Equal(2, Object.FindObjectsOfType<RoomController>().Count(r => r.name == "LittleRoom(Clone)"));
-            float carbon = ressources.RessourceValue(RESSOURCES.CARBON), fiber = ressources.RessourceValue(RESSOURCES.CARBON_FIBER);
+            output += s.RunLogged(ChooseCorridor);
+            // A ghost at each of the hub's two junctions.
+            Assert.Equal(2, Object.FindObjectsOfType<RoomController>().Count(r => r.name == "Corridor(Clone)"));
+            float carbon = ressources.RessourceValue(RESSOURCES.CARBON);
 
-            output += s.RunLogged("hover /World/Station/LittleRoom(Clone)\nclick /World/Station/LittleRoom(Clone)\nframes 5");
+            output += s.RunLogged("hover /World/Station/Corridor(Clone)\nclick /World/Station/Corridor(Clone)\nframes 5");
 
-            Assert.Equal(carbon - 15, ressources.RessourceValue(RESSOURCES.CARBON));
-            Assert.Equal(fiber - 3, ressources.RessourceValue(RESSOURCES.CARBON_FIBER));
+            // ACTION_BLOCK_TERMINAL_INSTALL_CORRIDOR_COSTS 10 carbon.
+            Assert.Equal(carbon - 10, ressources.RessourceValue(RESSOURCES.CARBON));
             Assert.Equal(0, GlobalRef.Access.Constructor.InstallProgression.Value);
-            Assert.DoesNotContain(Object.FindObjectsOfType<RoomController>(), r => r.name == "LittleRoom(Clone)");
+            Assert.DoesNotContain(Object.FindObjectsOfType<RoomController>(), r => r.name == "Corridor(Clone)");
 
             // The selected character walks to the terminal; the robot goes out and builds.
             output += s.RunLogged("frames 500");
             ConstructionRobot robot = GlobalRef.Access.Calranex;
             Assert.Equal(ConstructionRobot.CalranexInstruction.CalranexInstruc.construction, robot.CalranexInstructions.Last().Instruction);
             Assert.InRange(GlobalRef.Access.Constructor.InstallProgression.Value, 0.5f, 99f);
+            Assert.Single(Object.FindObjectsOfType<RoomController>(), r => r.name == "Corridor(Clone)");
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        /// <summary>
+        /// A corridor on the hub, then a small workshop at its end, each built to the end: Jack, in
+        /// good spirits (low morale stops a task at random), walks at x3 and works at the clock's x10
+        /// (its inspector button). ACTION_BLOCK_TERMINAL_INSTALL_CORRIDOR_LENGTH 45 s and the little
+        /// room's 60 s are made 225 s and 300 s by his REPARATION 1.
+        /// </summary>
+        private static RoomController BuiltWorkshop(Session s, ref string output)
+        {
+            output += s.RunLogged("call CharacterManager.SetJauge Jack MENTAL_HEALTH 90\n" + BuildCorridor + "\nkey numpad3\nframes 150\ncall ClockController.SetGameSpeed 10\nframes 750");
+            output += s.RunLogged(BuildWorkshop + "\nframes 100\ncall ClockController.SetGameSpeed 10\nframes 720");
+            return StationManager.Access.InstalledRooms.Last();
+        }
+
+        [Fact]
+        public void ARoomBuiltToTheEndIsJoinedThroughAConnectorAQuakeBreachesItAndASaveKeepsIt()
+        {
+            using Session s = MachineTests.Powered(out string output);
+            RoomController room = BuiltWorkshop(s, ref output);
+
+            Assert.Equal(new[] { "HUB", "Corridor(Clone)", "LittleRoom(Clone)" }, StationManager.Access.InstalledRooms.Select(r => r.name));
+            Assert.Equal("Workshop", room.RoomData.name);
+            Assert.Equal(-1, GlobalRef.Access.Constructor.InstallProgression.Value);
+            // Only the rooms themselves are left: the ghosts and the robot's preview are gone.
             Assert.Single(Object.FindObjectsOfType<RoomController>(), r => r.name == "LittleRoom(Clone)");
+            RoomController corridor = StationManager.Access.InstalledRooms[1];
+            Assert.Contains(GlobalRef.Access.HubRef.Jonctions, j => j.ConnectedRoom() == corridor);
+            Assert.Contains(room.Jonctions, j => j.ConnectedRoom() == corridor);
+            Assert.Equal(2, room.Walls.Count);
+            Assert.All(room.Walls, w => Assert.True(w.IsIntact));
+
+            // Quakes (their inspector button NewSeism) until one breaches the workshop: its wall looks
+            // for the suppressors of the corridor it is joined to.
+            for (int i = 0; i < 8 && room.Walls.All(w => w.IsIntact); i++)
+            {
+                output += s.RunLogged("call SeismManager.NewSeism 9 1\nframes 200");
+            }
+            Assert.Contains(room.Walls, w => !w.IsIntact);
+
+            // A save and load keep them: rebuilt from the save, joined and installed again.
+            output += s.RunLogged(SaveAndLoad);
+            Assert.False(Singleton<DataManager>.Access.IsNewGame);
+            Assert.Equal(new[] { "HUB", "Corridor(Clone)", "LittleRoom(Clone)" }, StationManager.Access.InstalledRooms.Select(r => r.name));
+            room = StationManager.Access.InstalledRooms.Last();
+            Assert.Equal("Workshop", room.RoomData.name);
+            Assert.Contains(room.Jonctions, j => j.ConnectedRoom() == StationManager.Access.InstalledRooms[1]);
+            Assert.Equal(-1, GlobalRef.Access.Constructor.InstallProgression.Value);
             Assert.DoesNotContain("[error]", output);
         }
 
         [Fact]
-        public void ARoomBuiltToTheEndIsJoinedToTheStationAndASaveKeepsIt()
+        public void AMachineIsInstalledInANewWorkshopsSlotFromItsTerminal()
         {
             using Session s = MachineTests.Powered(out string output);
-            StationManager station = StationManager.Access;
-            // ACTION_BLOCK_TERMINAL_INSTALL_LITTLE_ROOM_LENGTH 60 s, made 300 s by Jack's REPARATION 1; at x3.
-            output += s.RunLogged(BuildLittleRoom + "\nkey numpad3\nframes 3250");
+            RoomController room = BuiltWorkshop(s, ref output);
+            RoomSlot slot = room.SlotsRoom[0];
+            Vector3 terminal = room.RefTerminal.transform.position, at = slot.transform.position;
+            float carbon = RessourceManager.Access.RessourceValue(RESSOURCES.CARBON);
 
-            RoomController room = station.InstalledRooms.Last();
-            Assert.Equal("LittleRoom(Clone)", room.name);
-            Assert.Equal("Workshop", room.RoomData.name);
-            Assert.Equal(-1, GlobalRef.Access.Constructor.InstallProgression.Value);
-            // Only the room itself is left: the ghosts and the robot's preview are gone.
-            Assert.Single(Object.FindObjectsOfType<RoomController>(), r => r.name == "LittleRoom(Clone)");
-            Assert.Contains(GlobalRef.Access.HubRef.Jonctions, j => j.ConnectedRoom() == room);
-            Assert.Equal(2, room.Walls.Count);
-            Assert.All(room.Walls, w => Assert.True(w.IsIntact));
+            // A right click on the workshop's terminal: its Machines button, the first buildable
+            // machine (the carbon drill) and its install button, then a click on the workshop's slot.
+            output += s.RunLogged(System.FormattableString.Invariant($"key Selectchar1\nframes 30\npoint {terminal.x} 0.3 {terminal.z}\nkey Rightclick\nframes 10\n") +
+                "click /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 10\nclick " + EnginePanel + "/Buildable/Content/Machine(Clone)\nclick " + EnginePanel + "/Install/InstallButton\nframes 10\n" +
+                System.FormattableString.Invariant($"hover /World/Station/LittleRoom(Clone)/Slot0\npoint {at.x} 0 {at.z}\nkey Leftclick\nframes 3"));
+            Assert.Equal(carbon - 8, RessourceManager.Access.RessourceValue(RESSOURCES.CARBON));
+            Assert.Same(slot, room.PendingEngineRoom);
 
-            // A save and load keep it: rebuilt from the save, joined and installed again.
-            output += s.RunLogged(SaveAndLoad);
-            Assert.False(Singleton<DataManager>.Access.IsNewGame);
-            room = StationManager.Access.InstalledRooms.Last();
-            Assert.Equal("LittleRoom(Clone)", room.name);
-            Assert.Equal("Workshop", room.RoomData.name);
-            Assert.Contains(GlobalRef.Access.HubRef.Jonctions, j => j.ConnectedRoom() == room);
-            Assert.Equal(-1, GlobalRef.Access.Constructor.InstallProgression.Value);
+            // Jack walks to that terminal and installs the drill there.
+            output += s.RunLogged("key numpad3\nframes 300");
+            Assert.Same(room.RefTerminal, MimeRia.Character.CharacterManager.Access.GetSelectedCharacter().CurrentAction.ActionTarget);
+            Assert.True(slot.Progress.Value > 0);
             Assert.DoesNotContain("[error]", output);
         }
 
@@ -86,7 +134,7 @@ namespace Game.Tests
         {
             using Session s = MachineTests.Powered(out string output);
             CustomFloat progress = GlobalRef.Access.Constructor.InstallProgression;
-            output += s.RunLogged(BuildLittleRoom + "\nkey numpad3\nframes 400");
+            output += s.RunLogged(BuildCorridor + "\nkey numpad3\nframes 400");
             Assert.True(progress.Value > 0);
 
             // Another order (a move) interrupts the character: the build stands still.
@@ -198,16 +246,15 @@ namespace Game.Tests
         {
             using Session s = MachineTests.Powered(out string output);
             RessourceManager ressources = RessourceManager.Access;
-            output += s.RunLogged("key Selectchar1\ncall RessourceManager.AddHundrerRessources\ncall ControllerConstructor.OpenUIConstruction\nframes 10\nclick " + ModulePanel + "/Modules\nclick " + ModulePanel + "/TwoSizes/Small\nframes 5");
-            float carbon = ressources.RessourceValue(RESSOURCES.CARBON), fiber = ressources.RessourceValue(RESSOURCES.CARBON_FIBER);
-            output += s.RunLogged("hover /World/Station/LittleRoom(Clone)\nclick /World/Station/LittleRoom(Clone)\nframes 5");
-            Assert.Equal(carbon - 15, ressources.RessourceValue(RESSOURCES.CARBON));
+            output += s.RunLogged(ChooseCorridor);
+            float carbon = ressources.RessourceValue(RESSOURCES.CARBON);
+            output += s.RunLogged("hover /World/Station/Corridor(Clone)\nclick /World/Station/Corridor(Clone)\nframes 5");
+            Assert.Equal(carbon - 10, ressources.RessourceValue(RESSOURCES.CARBON));
 
             // The constructor's action menu while a build is pending: ACTION_CANCEL, then RESUME.
             output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/Constructor\nframes 10\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)#1\nframes 5");
 
             Assert.Equal(carbon, ressources.RessourceValue(RESSOURCES.CARBON));
-            Assert.Equal(fiber, ressources.RessourceValue(RESSOURCES.CARBON_FIBER));
             Assert.Equal(-1, GlobalRef.Access.Constructor.InstallProgression.Value);
             Assert.DoesNotContain("[error]", output);
         }

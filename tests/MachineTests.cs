@@ -52,6 +52,7 @@ namespace Game.Tests
 
         private const string Menu = "/Canvas/ActionMenu(Clone)/ActionButton(Clone)";
         private const string Drill = "/World/Station/HUB/SlotDrill/CarbonDrill(Clone)";
+        private const string Farm = "/World/Station/HUB/SlotFarm/SpatioCulture(Clone)";
 
         /// <summary>Selects the character of that key (Selectchar1..3).</summary>
         private static ControllerChar Select(Session s, string key, ref string output)
@@ -74,6 +75,14 @@ namespace Game.Tests
             // What the drill held (and produced meanwhile) is now in the station's carbon.
             Assert.True(RessourceManager.Access.RessourceValue(RESSOURCES.CARBON) >= stock);
             Assert.True(drill.RessourceAmount.Value < stock);
+
+            // The space culture's harvest (RECOLT_FRUIT_FARM) moves its stock into the fruit.
+            ControllerProductor farm = GameObject.Find(Farm).GetComponent<ControllerProductor>();
+            float fruit = RessourceManager.Access.RessourceValue(RESSOURCES.FRUIT);
+            stock = farm.RessourceAmount.Value;
+            output += s.RunLogged("call UiManager.OpenActionMenu " + Farm + "\nframes 10\nclick " + Menu + "\nframes 200");
+            Assert.True(RessourceManager.Access.RessourceValue(RESSOURCES.FRUIT) >= fruit + stock);
+            Assert.True(farm.RessourceAmount.Value < stock);
             Assert.DoesNotContain("[error]", output);
         }
 

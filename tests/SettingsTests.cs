@@ -128,11 +128,15 @@ namespace Game.Tests
             s.Run($"click {Panel}/Tabs/Game\nclick {Content}/Language(Clone)/Right\nclick {Content}/KeyboardLayout(Clone)/Left");
             Assert.Equal((SettingsData.Language.FR, SettingsData.KeyboardMode.AZERTY), (Pending.game.language, Pending.game.keyboardMode));
             Assert.Equal("en", LocalizationSettings.SelectedLocale.Identifier.Code);
-            s.Run($"click {Panel}/Back\nclick {Confirm}/Apply\nclick /Canvas/Menu/Buttons/Settings\nclick {Panel}/Tabs/Video");
+            s.Run($"click {Panel}/Back");
+            Assert.Equal("Leave", Text(Confirm + "/Leave"));
+            s.Run($"click {Confirm}/Apply\nclick /Canvas/Menu/Buttons/Settings\nclick {Panel}/Tabs/Video");
             string locale = LocalizationSettings.SelectedLocale.Identifier.Code;
-            string mode = Text(Content + "/DisplayMode(Clone)/Value");
+            // The menu's own labels follow too.
+            string[] texts = { Text(Content + "/DisplayMode(Clone)/Value"), Text("/Canvas/Menu/Buttons/NewGame"), Text(Panel + "/Tabs/Video") };
             LocalizationSettings.SelectedLocale = null;
-            Assert.Equal(("fr", "Plein écran"), (locale, mode));
+            Assert.Equal("fr", locale);
+            Assert.Equal(new[] { "Plein écran", "Nouvelle partie", "Vidéo" }, texts);
         }
 
         [Fact]
@@ -195,11 +199,14 @@ namespace Game.Tests
                 + $"click {Panel}/Tabs/Controls\nclick {Content}/Pause(Clone)/Key\nkey k\nclick {KeyPanel}/Apply\n"
                 + $"click {Panel}/Tabs/Video\nclick {Content}/DisplayMode(Clone)/Right\nclick {Panel}/Back\nclick {Confirm}/Apply");
             Options.MusicVolume = 1f;
+            // A new start begins in the system's language.
+            LocalizationSettings.SelectedLocale = null;
             Program.Start(s.DataFolder);
             s.Run("frames 3");
             string locale = LocalizationSettings.SelectedLocale.Identifier.Code;
+            string label = Text("/Canvas/Menu/Buttons/Settings");
             LocalizationSettings.SelectedLocale = null;
-            Assert.Equal(("fr", 0.25f, UnityEngine.FullScreenMode.MaximizedWindow), (locale, Options.MusicVolume, Screen.fullScreenMode));
+            Assert.Equal(("fr", "Options", 0.25f, UnityEngine.FullScreenMode.MaximizedWindow), (locale, label, Options.MusicVolume, Screen.fullScreenMode));
             s.Run($"click /Canvas/Menu/Buttons/Settings\nclick {Panel}/Tabs/Game");
             Assert.Equal("français", Text(Content + "/Language(Clone)/Value"));
             s.Run($"click {Panel}/Tabs/Controls");

@@ -83,7 +83,7 @@ namespace Player
         public static void BuildSeismicSuppressor()
         {
             ControllerProtector suppressor = EngineTooltip(Machine<ControllerProtector>("SeismicSuppressor", INTERACTABLE.SEISMIC_SUPPRESSOR, UPGRADE.ENHANCED_PROTECTION));
-            Slot(Hub, "SlotSuppressor", new Vector3(0, 0, -6), suppressor);
+            Slot(Hub, "SlotSuppressor", new Vector3(2.5f, 0, 2.5f), suppressor);
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace Player
         /// </summary>
         public static void BuildLadder()
         {
-            Vector3 foot = new Vector3(-6, 0, -6);
+            Vector3 foot = new Vector3(-2.5f, 0, 2.5f);
             LadderTrapController hatch = Make.Object<LadderTrapController>("LadderHatch", Hub.transform);
             hatch.transform.localPosition = foot + new Vector3(0, 4, 0);
             GameObject lid = Make.Object("Lid", hatch.transform);

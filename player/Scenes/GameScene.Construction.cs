@@ -28,7 +28,7 @@ namespace Player
             RoomBox(Hub, 16);
             foreach (float orientation in new[] { 0f, 180f })
             {
-                Junction(Hub, orientation);
+                Junction(Hub, orientation, ConstructibleRoom.RoomJonction.JonctionKind.B);
             }
             Hub.gameObject.AddComponent<RoomView>();
 
@@ -171,12 +171,16 @@ namespace Player
             room.gameObject.layer = LayerMask.NameToLayer(StationLayer);
         }
 
-        /// <summary>A junction of type A on the room's side at that orientation, with its door and wall placeholders.</summary>
-        private static void Junction(ConstructibleRoom room, float orientation)
+        /// <summary>
+        /// A junction of that kind on the room's side at that orientation, with its door and wall
+        /// placeholders. Rooms have B junctions and connectors Bopp ones, which plug only into each
+        /// other (ControllerConstructor.JonctionCompatibility): rooms join through connectors.
+        /// </summary>
+        private static void Junction(ConstructibleRoom room, float orientation, ConstructibleRoom.RoomJonction.JonctionKind kind)
         {
             room.Jonctions.Add(new ConstructibleRoom.RoomJonction
             {
-                Type = ConstructibleRoom.RoomJonction.JonctionKind.A,
+                Type = kind,
                 Orientations = orientation,
                 RefRoom = room,
                 ActiveWhenAvailable = Make.Object("Door" + orientation, room.transform),
@@ -184,15 +188,18 @@ namespace Player
             });
         }
 
-        /// <summary>A buildable room prefab: its box, a junction on each side, its view, floor, two walls (front and back) and engine slots.</summary>
+        /// <summary>A buildable room prefab: its box, a junction on each side, its view, floor, two walls (front and back), engine slots and their terminal.</summary>
         private static GameObject RoomPrefab(string name, BlocKind kind, ACTION install, float size, int slots)
         {
             RoomController room = Make.Object<RoomController>(name);
             room.Kind = kind;
             room.InstallAction = install;
             RoomBox(room, size);
-            Junction(room, 0);
-            Junction(room, 180);
+            ConstructibleRoom.RoomJonction.JonctionKind junction = kind == BlocKind.Corridor
+                ? ConstructibleRoom.RoomJonction.JonctionKind.Bopp
+                : ConstructibleRoom.RoomJonction.JonctionKind.B;
+            Junction(room, 0, junction);
+            Junction(room, 180, junction);
             room.gameObject.AddComponent<RoomView>();
             Floor(room, StationLayer, new Vector3(size, 1, size), -0.55f);
             foreach (float side in new[] { -size / 2, size / 2 })
@@ -207,6 +214,12 @@ namespace Player
             for (int i = 0; i < slots; i++)
             {
                 Slot(room, "Slot" + i, new Vector3(-size / 4 + (i % 2) * size / 2, 0, -size / 4 + (i / 2) * size / 4));
+            }
+            if (slots > 0)
+            {
+                // The room terminal, whose Machines button fills these slots, in the column between them.
+                ControllerTerminal terminal = Interactable<ControllerTerminal>("Terminal", room.transform, new Vector3(0, 0, size / 4));
+                Make.Set(terminal, "OpenRoomTerminal", new LocalizedString("Action", "OPEN_ENGINE_UI"));
             }
             Make.Prefab(room);
             return room.gameObject;

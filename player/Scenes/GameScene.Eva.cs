@@ -21,6 +21,9 @@ namespace Player
             module.EntranceInside.localPosition = Vector3.zero;
             module.VitreDessus.sharedMaterials = new[] { new Material(Shader.Find("HDRP/Lit")), new Material(Shader.Find("HDRP/Lit")), new Material(Shader.Find("HDRP/Lit")) };
             module.EvaPart.Add(Make.Object("Suit", module.transform));
+            // The cabin doors' sounds, named as the lift's doors name theirs.
+            module.audioSourceOpenDoor.eventPath = "event:/Station/EVA/DoorOpen";
+            module.audioSourceCloseDoor.eventPath = "event:/Station/EVA/DoorClose";
             TooltipsEVA moduleTip = module.gameObject.AddComponent<TooltipsEVA>();
             moduleTip.ShowLevel2Name = true;
             moduleTip.ShowLevel2Upgrade = true;
@@ -30,7 +33,7 @@ namespace Player
             StationRechargeO2 o2 = EngineTooltip(Machine<StationRechargeO2>("O2Station", INTERACTABLE.O2_LOADING_STATION, UPGRADE.SPEED_RECOVERY));
             o2.Jauge = JAUGE.OXYGEN;
             o2.Action_BoostName = Loc("Action", "RELOAD_O2");
-            Slot(Hub, "SlotO2Station", new Vector3(-6, 0, 6), o2);
+            Slot(Hub, "SlotO2Station", new Vector3(-6, 0, 5.5f), o2);
 
             ControllerCouchette bunk = EngineTooltip(Machine<ControllerCouchette>("Bunk", INTERACTABLE.BUNK, UPGRADE.SPEED_RECOVERY));
             bunk.Jauge = JAUGE.TIREDNESS;

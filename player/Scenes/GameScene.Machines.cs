@@ -33,10 +33,7 @@ namespace Player
             CabineCommunication cabin = EngineTooltip(Machine<CabineCommunication>("CabinCommunication", INTERACTABLE.CABIN_COMMUNICATION));
             cabin.Jauge = JAUGE.MENTAL_HEALTH;
             cabin.Action_BoostName = new UnityEngine.Localization.LocalizedString("Action", "FAMILY_COMMUNICATION");
-            TooltipsProductor drillTip = drill.gameObject.AddComponent<TooltipsProductor>();
-            drillTip.UnitWordProduction = Loc("Tooltips", "PRODUCTOR_PRODUCTION");
-            drillTip.UnitWordStorage = Loc("Tooltips", "PRODUCTOR_STORAGE");
-            drillTip.StateProductor3 = Loc("Tooltips", "PRODUCTOR_FULL_IN");
+            TooltipsProductor drillTip = ProductorTooltip(drill);
             // The drill's head has its own collider, which hands its hover to the drill's tooltip.
             Make.Object<BoxCollider>("Head", drill.transform).gameObject.AddComponent<ColliderTriggerToolTips>()._ref = drillTip;
             TooltTipsStorage dumpsterTip = dumpster.gameObject.AddComponent<TooltTipsStorage>();
@@ -48,7 +45,7 @@ namespace Player
 
             Slot(Hub, "SlotDrill", new Vector3(-8, 0, 8), drill);
             Slot(Hub, "SlotDumpster", new Vector3(-8, 0, -8), dumpster);
-            Slot(Hub, "SlotFurnace", new Vector3(8, 0, 8), furnace);
+            Slot(Hub, "SlotFurnace", new Vector3(6, 0, 7), furnace);
             Slot(Hub, "SlotCabin", new Vector3(8, 0, -8), cabin);
             Slot(Hub, "SlotFree", new Vector3(0, 0, 8));
             BuildCrewMachines();
@@ -91,6 +88,16 @@ namespace Player
             tip.ShowLevel2Upgrade = true;
             tip.ShowLevel2Description = true;
             return engine;
+        }
+
+        /// <summary>A producer's hover tooltip (TooltipsProductor): its production, its stock and the time until it is full.</summary>
+        private static TooltipsProductor ProductorTooltip(ControllerProductor productor)
+        {
+            TooltipsProductor tip = productor.gameObject.AddComponent<TooltipsProductor>();
+            tip.UnitWordProduction = Loc("Tooltips", "PRODUCTOR_PRODUCTION");
+            tip.UnitWordStorage = Loc("Tooltips", "PRODUCTOR_STORAGE");
+            tip.StateProductor3 = Loc("Tooltips", "PRODUCTOR_FULL_IN");
+            return tip;
         }
 
         /// <summary>A localized text as the inspector holds it: its table and key.</summary>
@@ -206,10 +213,11 @@ namespace Player
                 farm.LampesUV.Add(Make.Object("LampUV" + i, farm.transform).transform);
             }
 
-            foreach (ControllerEngine engine in new ControllerEngine[] { refectory, sport, bed, table, farm })
+            foreach (ControllerEngine engine in new ControllerEngine[] { refectory, sport, bed, table })
             {
                 EngineTooltip(engine);
             }
+            ProductorTooltip(farm);
             Slot(Hub, "SlotRefectory", new Vector3(-6, 0, 3), refectory);
             Slot(Hub, "SlotSport", new Vector3(6, 0, 3), sport);
             Slot(Hub, "SlotMedical", new Vector3(-6, 0, -3), bed);

@@ -43,6 +43,7 @@ namespace Player
             ControllerLoot crate = Interactable<ControllerLoot>("StartingCrate", World, new Vector3(24, 0, 16));
             crate.PlayerInitialLoot = true;
             crate.Model = ControllerLoot.MODELOOT.RESSOURCE;
+            Make.Set(crate, "InspectLoot", Loc("Action", "INSPECT"));
             Managers.GetComponentInChildren<UniqueLootManager>().UniqueLoots.Add(crate);
         }
 
@@ -64,6 +65,7 @@ namespace Player
             {
                 well.Upgrades.Add(new Upgrade { Type = type, Progression = new CustomFloat(-1), UpgradeIndexRequirement = new List<int>(), RefController = well });
             }
+            ProductorTooltip(well);
             Blanks(well, true);
             Make.Prefab(well);
 
@@ -321,6 +323,7 @@ namespace Player
         {
             LootManager loot = Managers.GetComponentInChildren<LootManager>();
             ControllerLoot crate = Make.Prefab(Interactable<ControllerLoot>("Loot", null, Vector3.zero));
+            Make.Set(crate, "InspectLoot", Loc("Action", "INSPECT"));
             Transform spots = Make.Object("LootSpots", World).transform;
             List<Transform> positions = new List<Transform>();
             for (int i = 0; i < 14; i++)

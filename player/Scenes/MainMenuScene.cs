@@ -77,8 +77,8 @@ namespace Player
             bugBoard.Sprite = Make.Ui<Image>("Icon", bugBoard.transform);
             Toggle skipTutorial = Make.Ui<Toggle>("SkipTutorial", buttons);
             skipTutorial.onValueChanged.AddListener(mainMenu.SkipTutoriel);
-            Make.Text("Label", skipTutorial.transform, Text("MENU_SKIP_TUTORIAL"));
-            Make.Text("News", buttons, Text("MENU_NEWS")).gameObject.AddComponent<LinkOpener>();
+            Text("Label", skipTutorial.transform, "MENU_SKIP_TUTORIAL");
+            Text("News", buttons, "MENU_NEWS").gameObject.AddComponent<LinkOpener>();
             TwitchOptions(buttons);
 
             // The privacy consent, shown until it is accepted; on the first run accepting also
@@ -88,7 +88,7 @@ namespace Player
             playFab.Blur = blur;
             Transform consent = Make.Ui("Consent", menu).transform;
             playFab.Analytics = consent.gameObject;
-            Make.Text("Text", consent, Text("MENU_CONSENT")).gameObject.AddComponent<LinkOpener>();
+            Text("Text", consent, "MENU_CONSENT").gameObject.AddComponent<LinkOpener>();
             Button accept = Label(Make.Button("Accept", consent, playFab.AcceptConsent), "MENU_ACCEPT");
             accept.onClick.AddListener(mainMenu.LaunchGameIfNewGame);
 
@@ -127,9 +127,15 @@ namespace Player
             return LocalizationManager.Translate("MainUI", key);
         }
 
+        /// <summary>A label of the menu's table (MainUI), kept in the selected language.</summary>
+        private static TMP_Text Text(string name, Transform parent, string key)
+        {
+            return Make.Localized(Make.Text(name, parent), "MainUI", key);
+        }
+
         private static Button Label(Button button, string key)
         {
-            Make.Text("Label", button.transform, Text(key));
+            Text("Label", button.transform, key);
             return button;
         }
 
@@ -137,7 +143,7 @@ namespace Player
         private static void TwitchOptions(Transform parent)
         {
             BouttonTwitchToggle toggle = Make.Ui<BouttonTwitchToggle>("TwitchToggle", parent);
-            Make.Text("Label", toggle.transform, Text("MENU_TWITCH_MODE"));
+            Text("Label", toggle.transform, "MENU_TWITCH_MODE");
             toggle.On.Add(Make.Ui("On", toggle.transform));
             toggle.Off.Add(Make.Ui("Off", toggle.transform));
             // The streamer's channel, shown with stream mode on: entering it joins the chat.
@@ -145,7 +151,7 @@ namespace Player
             channel.onValueChanged.AddListener(toggle.RefreshInputField);
 
             TwitchSetSubController sub = Make.Ui<TwitchSetSubController>("TwitchSubGoal", parent);
-            sub.InitialText = Make.Text("Label", sub.transform, Text("MENU_TWITCH_SUB_GOAL")).gameObject;
+            sub.InitialText = Text("Label", sub.transform, "MENU_TWITCH_SUB_GOAL").gameObject;
             Slider slider = Make.Ui<Slider>("Slider", sub.transform);
             slider.minValue = 1;
             slider.maxValue = 20;
@@ -274,7 +280,9 @@ namespace Player
             BouttonEventBox cancel = EventButton("Cancel", panel.transform);
             Make.Set(panel, "applyButton", apply);
             Make.Set(panel, "cancelButton", cancel);
-            Make.Set(panel, "leaveButton", EventButton("Leave", panel.transform));
+            BouttonEventBox leave = EventButton("Leave", panel.transform);
+            Make.Localized((TMP_Text)Make.Get(leave, "Text"), "MainUI", "CONFIRM_PANEL_LEAVE");
+            Make.Set(panel, "leaveButton", leave);
             Make.Set(panel, "firstButtonText", Make.Get(apply, "Text"));
             Make.Set(panel, "secondButtonText", Make.Get(cancel, "Text"));
             return Make.Prefab(panel).gameObject;

@@ -6,6 +6,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.Localization;
+using UnityEngine.Localization.Components;
 using UnityEngine.UI;
 
 namespace Player
@@ -59,6 +61,18 @@ namespace Player
             TextMeshProUGUI t = Ui<TextMeshProUGUI>(name, parent);
             t.text = text;
             return t;
+        }
+
+        /// <summary>
+        /// The text shows that string table entry, as the scene's LocalizeStringEvent beside it
+        /// does: now and again each time the selected language changes.
+        /// </summary>
+        public static TMP_Text Localized(TMP_Text text, string table, string key)
+        {
+            LocalizeStringEvent localize = text.gameObject.AddComponent<LocalizeStringEvent>();
+            localize.OnUpdateString.AddListener(text.SetText);
+            localize.StringReference = new LocalizedString(table, key);
+            return text;
         }
 
         public static Button Button(string name, Transform parent, UnityAction onClick = null)

@@ -99,7 +99,7 @@ namespace Player
         {
             UI_GroupOptionBoutton tab = Make.Ui<UI_GroupOptionBoutton>(name, tabs);
             tab.Background = tab.gameObject.AddComponent<Image>();
-            tab.Text = Make.Text("Label", tab.transform, name);
+            tab.Text = Make.Localized(Make.Text("Label", tab.transform), "Setting menu", "TAB_" + name.ToUpperInvariant());
             tab.Black = Color.black;
             tab.Yellow = Color.yellow;
             tab.Transparent = Color.clear;
