@@ -29,7 +29,7 @@ public class CapsuleO2Controller : ControllerInteractable
         
         // After one second the woken character runs action 0, the climb-out animation, while the
         // capsule animation plays.
-        this.InstructionWithDelay(1, ()=> { SetStateByIndex(newCharacter, 0).Invoke(); });
+        this.InstructionWithDelay(1, ()=> { SetStateByIndex(newCharacter, 0, false).Invoke(); });
         // Repeated three times, one second apart, so the flags stay true even if they are reset
         // meanwhile.
         this.InstructionWithDelayXtimes(1, 3, () => { Inspected.Value = true; Awake.Value = true; });

@@ -235,6 +235,9 @@ public class JaugeHazardV2 : Singleton<JaugeHazardV2>
                 }
                 break;
             case EventController.HazardEvent.sismic:
+                // A quake as the world's own: magnitude and alert length from the balancing data.
+                MimeRia.Seism.SeismManager.Access.NewSeism((int)EquilibrageManager.Value<float>(BalancingKey.THREAT_SISMIC_MAGNITUDE_INITIAL_VALUE) + EquilibrageManager.RandomInt(BalancingKey.THREAT_SISMIC_MAGNITUDE_RANDOM_INTERVAL_VALUE),
+                    EquilibrageManager.RandomInt(BalancingKey.THREAT_SISMIC_ALERT_LENGTH));
                 break;
             case EventController.HazardEvent.lootbox:
                 break;

@@ -55,7 +55,7 @@ public class ScoreManager : Singleton<ScoreManager>
 
     public float GrottePtn()
     {
-        return Mathf.Min(1045f, (RefGrotte.IsActive.Value ? 1 : 0) * PtnPerExplorationEvent.Value);
+        return Mathf.Min(1045f, (RefGrotte.IsActive.Value ? 0 : 1) * PtnPerExplorationEvent.Value);
     }
 
     public override void Initialization(bool newGame, DataManager dataManager)

@@ -113,12 +113,12 @@ public class SettingsManager : Singleton<SettingsManager>
 
     /// <summary>
     /// With vSync true the frame cap is set to -1, which is the platform default, and vSyncCount to
-    /// 0. With vSync false the saved fps becomes the cap and vSyncCount is 1.
+    /// 1. With vSync false the saved fps becomes the cap and vSyncCount is 0.
     /// </summary>
     public void UpdateFPS()
     {
         Application.targetFrameRate = (jsonManager.settingsData.video.vSync) ? -1 : jsonManager.settingsData.video.fps;
-        QualitySettings.vSyncCount = (jsonManager.settingsData.video.vSync) ? 0 : 1;
+        QualitySettings.vSyncCount = (jsonManager.settingsData.video.vSync) ? 1 : 0;
     }
 
     public void UpdateResolution()

@@ -127,8 +127,10 @@ public static class UtilityClass
     }
 
     /// <summary>
-    /// Shows or hides a panel with a fade of its CanvasGroup in unscaled time; a hidden panel is
-    /// deactivated once faded out. The previous fade held in tween is killed first.
+    /// Shows or hides a panel with a fade of its CanvasGroup in unscaled time; a panel hidden with a
+    /// fade is deactivated once faded out, one hidden at once (duration 0, as its scene starts)
+    /// stays active so that its children's first frame runs whole. The previous fade held in tween
+    /// is killed first.
     /// </summary>
     public static void OpenUIwithCrossFade(GameObject ui, ref Tween tween, bool open, float duration)
     {
@@ -153,7 +155,7 @@ public static class UtilityClass
         group.blocksRaycasts = open;
         return group.DOFade(open ? 1f : 0f, duration).SetUpdate(true).OnComplete(() =>
         {
-            if (!open)
+            if (!open && duration > 0)
                 ui.SetActive(false);
         });
     }

@@ -1,5 +1,6 @@
 using System.Linq;
 using MimeRia.Character;
+using Player;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,6 +33,7 @@ namespace Game.Tests
             string output = s.RunLogged("key Selectchar1\nclick " + Portrait + "\nframes 2\ncall UI_IconeCharSelection.OpenCharacterPanel\nframes 10\nshow /Canvas/Pannels");
 
             Assert.True(First.SelectionCircle.SelectionCircle.activeSelf);
+            Assert.Equal(First.CharName, GameObject.Find(Portrait + "/NameBackground/Name").GetComponent<TMP_Text>().text);
             Assert.Equal("80%", GameObject.Find(Portrait + "/Jauges/HUNGER/Value").GetComponent<TMP_Text>().text);
             Assert.Contains(First.CharBuff, b => b.Name == BUFFNAME.OXYGEN_TANK);
             Assert.NotNull(GameObject.Find(Portrait + "/Buffs/Buff(Clone)"));
@@ -195,16 +197,26 @@ namespace Game.Tests
     
 
         /// <summary>
-        /// A new game where Jack has woken the second survivor (Ryan) as the player does: inspect
-        /// the other pod, close the tutorial box that follows, then wake him. Jack is in good
-        /// spirits, so he follows every order.
+        /// A new game where Jack wakes the second survivor (Ryan) as the player does: inspect the
+        /// other pod, close the tutorial box that follows, then order the wake-up.
         /// </summary>
-        internal static Session TwoAwake()
+        private static Session WakingRyan()
         {
             Session s = Playing();
-            s.Run("key Selectchar1\npoint 28 0.3 8\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 420\n" +
+            // Ryan's climb-out is rolled against his own spirits (a 5 % refusal): the seed keeps him obeying.
+            Random.InitState(1);
+            // Selectchar1 on Jack, already selected, centres the camera on him: the pod is pointed at once it stops.
+            s.Run("key Selectchar1\nframes 60\npoint 28 0.3 8\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 420\n" +
                 "click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 5\nclick /Canvas/HUD/Clock/Speed1\n" +
-                "point 28 0.3 8\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 150\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90");
+                "point 28 0.3 8\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)");
+            return s;
+        }
+
+        /// <summary>Ryan awake and out of his pod; Jack is in good spirits, so he follows every order.</summary>
+        internal static Session TwoAwake()
+        {
+            Session s = WakingRyan();
+            s.Run("frames 200\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90");
             return s;
         }
 
@@ -215,6 +227,18 @@ namespace Game.Tests
         {
             Vector3 at = Second.transform.position;
             return "point " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 2\nclick /Canvas/ActionMenu(Clone)/" + button;
+        }
+
+        [Fact]
+        public void AWokenSurvivorClimbsOutOfHisPodWhileHisWakerStaysWhereHeStands()
+        {
+            using Session s = WakingRyan();
+            // Jack's 3 s of work, then a second before Ryan climbs out.
+            string output = s.RunLogged("frames 135");
+            Assert.Equal(0, Second.CurrentAction.ActionTargetIndex);
+            Assert.NotEqual(0, First.CurrentAction.ActionTargetIndex);
+            Assert.True(Vector3.Distance(First.transform.position, GameScene.Pods.SecondSurvivalPOD.NewCharEmplacement.position) > 1);
+            Assert.DoesNotContain("[error]", output);
         }
 
         [Fact]

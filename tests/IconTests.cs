@@ -30,10 +30,12 @@ namespace Game.Tests
             Assert.False(icon.transform.GetChild(0).gameObject.activeSelf);
             output += s.RunLogged(PointAtScreen(Screen.width - 5, Screen.height / 2) + "\nframes 90\n" + PointAtScreen(Screen.width / 2, Screen.height / 2));
             Assert.True(icon.transform.GetChild(0).gameObject.activeSelf);
-            float x = CameraData.Access.SphCam.Value.x;
-            output += s.RunLogged("click /Canvas/BorderIconesManager/IconCircle(Clone)\nframes 30");
+            output += s.RunLogged("click /Canvas/BorderIconesManager/IconCircle(Clone)\nframes 90");
             Assert.True(CameraData.Access.DisplayInsideBtn.Value);
-            Assert.True(CameraData.Access.SphCam.Value.x < x - 10);
+            // The camera goes on until it is centred on the station on both axes.
+            Vector3 station = MimeRia.Room.StationManager.Access.transform.position;
+            Assert.InRange(CameraData.Access.SphCam.Value.x, station.x - 0.01f, station.x + 0.01f);
+            Assert.InRange(CameraData.Access.SphCam.Value.z, station.z - 0.01f, station.z + 0.01f);
             Assert.DoesNotContain("[error]", output);
         }
 

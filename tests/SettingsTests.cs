@@ -159,7 +159,7 @@ namespace Game.Tests
                 + $"click {Panel}/Back\nclick {Confirm}/Apply");
             Assert.Contains("\"msaa\": 3", File.ReadAllText(Path.Combine(s.DataFolder, "config.json")));
             SettingsManager m = Singleton<SettingsManager>.Access;
-            Assert.Equal((120, 1), (Application.targetFrameRate, QualitySettings.vSyncCount));
+            Assert.Equal((120, 0), (Application.targetFrameRate, QualitySettings.vSyncCount));
             Assert.Equal(MSAASamples.None, m.customQuality.currentPlatformRenderPipelineSettings.msaaSampleCount);
             Assert.Equal(1024, m.customQuality.currentPlatformRenderPipelineSettings.hdShadowInitParams.shadowResolutionDirectional[1]);
             Assert.True(m.SkyAndFogProfile.TryGet(out Fog fog) && !fog.active);

@@ -72,6 +72,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheQuakeHazardShakesTheWorldAfterItsAlert()
+        {
+            using Session s = Session.Consented();
+            StartStreamGame(s);
+            // The hazard that a most-voted !sismic fires (the inspector's button of the revenge's TriggerEvent).
+            string output = s.RunLogged("frames 300\nclick /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 120\nkey GameSpeed3\n"
+                + "call JaugeHazardV2.TriggerEvent sismic\nframes 30");
+            Assert.NotNull(MimeRia.Seism.SeismManager.Access.RefNotification);
+            Assert.DoesNotContain("event:/UI/ScreenShake", FMODUnity.RuntimeManager.Played);
+            // The quake follows the balancing's alert (20 to 40 s) by 3 s.
+            output += s.RunLogged("frames 420");
+            Assert.Contains("event:/UI/ScreenShake", FMODUnity.RuntimeManager.Played);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
         public void WithoutStreamModeTheGaugeLeavesWithoutARevenge()
         {
             using Session s = GameStart.NewGame();

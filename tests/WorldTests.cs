@@ -37,14 +37,18 @@ namespace Game.Tests
         {
             using Session s = Playing();
             Grotte cave = Object.FindObjectOfType<Grotte>();
-            string output = s.RunLogged(Order(cave.transform.position) + "frames 1500");
+            // Selectchar1 on the selected survivor centred the camera on him: the order points once it stops.
+            string output = s.RunLogged("frames 60\n" + Order(cave.transform.position) + "frames 1500");
             Assert.Equal("A cave", BoxTitle());
             output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 20");
             Assert.Contains(BoxTitle(), new[] { "Success", "Failure" });
             output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 20");
             Assert.True(cave.IsActive.Value);
+            Assert.Equal(0f, Singleton<ScoreManager>.Access.GrottePtn());
             output += s.RunLogged("frames 1800");
             Assert.False(cave.IsActive.Value);
+            // The explored cave scores its SCORE_EXPLORED_EVENT_POINT.
+            Assert.Equal(150f, Singleton<ScoreManager>.Access.GrottePtn());
             Assert.DoesNotContain("[error]", output);
         }
 

@@ -395,9 +395,9 @@ namespace MimeRia.Camera
         private IEnumerator MooveCameraSomeWhere(Vector3 position)
         {
             float securityTime = 0;
-            // Runs for at least 0.3 s, then until X or Z is within 0.01 of the target or the
-            // camera becomes locked. The && binds tighter than ||.
-            while ((Mathf.Abs(position.x - SphCam.Get().x) > 0.01) && (Mathf.Abs(position.z - SphCam.Get().z) > 0.01) && !ModelCam.CameraLocked.Value || securityTime < 0.3f)
+            // Runs for at least 0.3 s, then until both X and Z are within 0.01 of the target or
+            // the camera becomes locked.
+            while (((Mathf.Abs(position.x - SphCam.Get().x) > 0.01) || (Mathf.Abs(position.z - SphCam.Get().z) > 0.01)) && !ModelCam.CameraLocked.Value || securityTime < 0.3f)
             {
                 securityTime += Time.unscaledDeltaTime;
                 SphCam.Set(UtilityClass.DampVec3(SphCam.Get(), new Vector3(position.x, SphCam.Get().y, position.z), _lerpPowerCenterPlayer, Time.unscaledDeltaTime));
