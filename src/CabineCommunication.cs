@@ -76,8 +76,7 @@ public class CabineCommunication : ControllerBooster
                 actionTarget,
                 () => BoostAvailable(character) && actionAvailable,
                 actionAvailable ? (System.Func<string>)null : GetCoolDown(character),
-                // No returnToDefault: its SetIdle would replace the call just queued (a new order replaces the queue); the idle follows the call anyway.
-                SetStateByIndex(character, 0, overrideFacilitator: true),
+                SetStateByIndex(character, 0, overrideFacilitator: true, returnToDefault: true),
                 symbol: IconeManager.Icone(ICON.ICON_ACTION_SOCIAL)));
 
         return response;

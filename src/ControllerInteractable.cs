@@ -164,8 +164,8 @@ public abstract class ControllerInteractable : MonoBehaviorGenerated
     /// passed character, but the order goes to the selected character when selectedChar is true.
     /// </summary>
     /// loadingMode (an order restored from a save) and overrideFacilitator skip the refusal roll;
-    /// isDelayable queues the order after the current ones; installationBuff adds the probability
-    /// buffs of installing this target; returnToDefault sends the character back to idle after it.
+    /// isDelayable queues the order after the current ones; returnToDefault queues the return to
+    /// idle after it.
     public UnityAction SetStateByIndex(ControllerChar character, int index = 0, bool selectedChar = true, bool loadingMode = false, int position = -1, bool forceProgrammation = false, bool canBeCancelled = true,
         bool isDelayable = false, bool installationBuff = false, bool overrideFacilitator = false, bool returnToDefault = false)
     {
@@ -188,10 +188,9 @@ public abstract class ControllerInteractable : MonoBehaviorGenerated
                 // from.
                 a.TargetPersistentID = PersistanceID;
                 a.ActionTargetIndex = index;
-                if (installationBuff) a.ProbaBuff.AddRange(CharacterBuff.BuffProba.Compute(character2, a.Skill, Kind.ToString(), ACTION.INSTALLATION.ToString()));
             });
             character2.AddState(charActions, index, position, forceProgrammation || isDelayable);
-            if (returnToDefault) character2.SetIdle(character2);
+            if (returnToDefault) character2.SetIdle(character2, true);
         });
     }
 

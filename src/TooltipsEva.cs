@@ -43,9 +43,10 @@ public class TooltipsEVA : ToolTipsEngine
         infobulle.ClearInfobulle();
         AddEngineName(infobulle);
 
-        infobulle.AddNewLine(horizontalLine: false);
+        infobulle.AddNewLine(horizontalLine: true);
             
-        // A vertical line, whose VerticalLayoutGroup spacing is reset to 0 so the larger title sits tight.
+        // The horizontal line still needs a VerticalLayoutGroup on the current child; its spacing
+        // is reset to 0 so the larger title sits tight.
         infobulle.CurrentChild.GetComponent<VerticalLayoutGroup>().spacing = 0;
         infobulle.AddCstShortText(() => LocalizationManager.Translate("Engine state", "STATE_EVA_MODULE_1", _refEva), font: InfoBulleV2.FontType.TitiliumBold, color: () => _refEva.HasEva.Value ? Color.green : Color.red, fontSize: 20);
 

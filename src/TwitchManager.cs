@@ -114,16 +114,19 @@ public class TwitchManager : Singleton<TwitchManager>
     public IEnumerator SendMessageCoroutine(string message)
     {
         yield return new WaitForSeconds(2);
+        Debug.Log(message);
         client?.SendMessage(message);
     }
     [Button]
     public void SendMessageToChannel(string message)
     {
+        Debug.Log(message);
         client?.SendMessage(message);
     }
     [Button]
     public void SendMessageToChannelNoProtection(string message)
     {
+        Debug.Log(message);
         client?.SendMessage(message);
     }
 

@@ -135,6 +135,8 @@ namespace Player
                 return text;
             }
             bubble.LineHorizontalLayoutContentSizeFitter = Line("LineFitter", true);
+            // The EVA module's tooltip sets the spacing of this line's VerticalLayoutGroup.
+            bubble.LineHorizontalLayoutContentSizeFitter.AddComponent<VerticalLayoutGroup>();
             bubble.LineHorizontalLayoutContentSizeParent = Line("LineParent", true);
             bubble.LineVerticalLayout = Line("LineVertical", false);
             bubble.SpacePrefab = Make.Prefab(Make.Ui("Space", null).transform).gameObject;

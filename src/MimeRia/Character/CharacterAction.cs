@@ -54,9 +54,10 @@ namespace MimeRia.Character
         }
 
         /// <summary>
-        /// Queues an idle action that can exit as soon as another state is waiting.
+        /// Queues an idle action that can exit as soon as another state is waiting; queued, it
+        /// follows the orders already given instead of replacing them.
         /// </summary>
-        public void SetIdle(ControllerChar character)
+        public void SetIdle(ControllerChar character, bool queued = false)
         {
             // Idling reserves nobody and can always start, so a teammate's order (talk, share oxygen)
             // can start on this character and a reserved character still falls back to idle.
@@ -93,7 +94,7 @@ namespace MimeRia.Character
                     character.GetComponent<Collider>().enabled = true;
                 };
             });
-            AddState(new List<CharAction>() { action }, -1);
+            AddState(new List<CharAction>() { action }, -1, forceProgrammedAction: queued);
         }
 
         /// <summary>
