@@ -6,16 +6,5 @@ namespace InstaLOD
     [Serializable]
     public struct NativeBool
     {
-        private byte value;
-
-        public static implicit operator bool(NativeBool b)
-        {
-            return b.value != 0;
-        }
-
-        public static implicit operator NativeBool(bool b)
-        {
-            return new NativeBool { value = (byte)(b ? 1 : 0) };
-        }
     }
 }

@@ -14,17 +14,13 @@ namespace QFSW.QC
 
         public event Action OnDeactivate;
 
-        public bool IsActive { get; private set; }
-
         public void Activate()
         {
-            IsActive = true;
             OnActivate?.Invoke();
         }
 
         public void Deactivate()
         {
-            IsActive = false;
             OnDeactivate?.Invoke();
         }
 

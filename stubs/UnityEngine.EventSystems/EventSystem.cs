@@ -14,11 +14,6 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current { get; set; }
 
-        public GameObject currentSelectedGameObject
-        {
-            get { return selected; }
-        }
-
         protected override void OnEnable()
         {
             base.OnEnable();

@@ -42,12 +42,6 @@ namespace UnityEngine.Localization
             set { m_Identifier = value; }
         }
 
-        public string LocaleName
-        {
-            get { return m_LocaleName; }
-            set { m_LocaleName = value; }
-        }
-
         // As the editor names a new locale asset: the culture's English name and its code.
         public static Locale CreateLocale(string code)
         {

@@ -26,18 +26,6 @@ namespace UnityEngine.Localization
             m_TableEntryReference = entryReference;
         }
 
-        public TableReference TableReference
-        {
-            get { return m_TableReference; }
-            set { m_TableReference = value; }
-        }
-
-        public TableEntryReference TableEntryReference
-        {
-            get { return m_TableEntryReference; }
-            set { m_TableEntryReference = value; }
-        }
-
         public bool IsEmpty
         {
             get { return string.IsNullOrEmpty(m_TableReference.TableCollectionName) || string.IsNullOrEmpty(m_TableEntryReference.Key); }

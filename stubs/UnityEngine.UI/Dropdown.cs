@@ -18,12 +18,6 @@ namespace UnityEngine.UI
             {
                 m_Text = text;
             }
-
-            public string text
-            {
-                get { return m_Text; }
-                set { m_Text = value; }
-            }
         }
 
         [Serializable]

@@ -5,13 +5,6 @@ using System.Collections;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    public enum AsyncOperationStatus
-    {
-        None,
-        Succeeded,
-        Failed
-    }
-
     public struct AsyncOperationHandle<TObject> : IEnumerator
     {
         public AsyncOperationHandle(TObject result)
@@ -24,11 +17,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public bool IsDone
         {
             get { return true; }
-        }
-
-        public AsyncOperationStatus Status
-        {
-            get { return AsyncOperationStatus.Succeeded; }
         }
 
         object IEnumerator.Current

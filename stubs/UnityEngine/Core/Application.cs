@@ -26,18 +26,6 @@ namespace UnityEngine
             get { return Path.Combine(dataPath, "StreamingAssets"); }
         }
 
-        public static string version { get; } = "1.0";
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
         public static int targetFrameRate { get; set; } = -1;
 
         public static bool runInBackground { get; set; }

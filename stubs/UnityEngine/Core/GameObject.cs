@@ -50,11 +50,6 @@ namespace UnityEngine
             get { return this; }
         }
 
-        public Scene scene
-        {
-            get { return new Scene(transform.root.gameObject.sceneName); }
-        }
-
         public bool activeSelf
         {
             get { return active; }
@@ -131,26 +126,9 @@ namespace UnityEngine
             return components.FirstOrDefault(c => type.IsInstanceOfType(c) && c);
         }
 
-        public Component GetComponent(string type)
-        {
-            return components.FirstOrDefault(c => c.GetType().Name == type && c);
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             return components.Where(c => c).OfType<T>().ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
         }
 
         public T GetComponentInChildren<T>()
@@ -174,12 +152,6 @@ namespace UnityEngine
                 .Where(t => includeInactive || t.gameObject.activeInHierarchy)
                 .SelectMany(t => t.gameObject.GetComponents<T>())
                 .ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
         }
 
         public T GetComponentInParent<T>()
@@ -263,21 +235,6 @@ namespace UnityEngine
                 return null;
             }
             return Host.SceneGameObjects(false).FirstOrDefault(g => g.name == name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return Host.SceneGameObjects(false).FirstOrDefault(g => g.tag == tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Host.SceneGameObjects(false).Where(g => g.tag == tag).ToArray();
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type)

@@ -18,7 +18,6 @@ namespace UnityEngine
         private static readonly HashSet<string> held = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private static readonly HashSet<string> kept = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private static Vector3 lastMousePosition;
-        private static readonly List<Component> deferred = new List<Component>();
         private static int deferDepth;
         private static (string name, AsyncOperation op, bool async)? pendingScene;
 
@@ -92,11 +91,6 @@ namespace UnityEngine
         internal static string SceneName(int buildIndex)
         {
             return scenes.First(s => s.Value.index == buildIndex).Key;
-        }
-
-        internal static int BuildIndex(string name)
-        {
-            return scenes.TryGetValue(name, out var s) ? s.index : -1;
         }
 
         /// <summary>Builds objects as a scene file would: values are set before Awake and OnEnable run.</summary>

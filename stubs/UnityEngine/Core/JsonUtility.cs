@@ -53,11 +53,6 @@ namespace UnityEngine
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
         };
 
-        public static string ToJson(object obj)
-        {
-            return ToJson(obj, false);
-        }
-
         public static string ToJson(object obj, bool prettyPrint)
         {
             return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
@@ -66,11 +61,6 @@ namespace UnityEngine
         public static T FromJson<T>(string json)
         {
             return JsonConvert.DeserializeObject<T>(json, settings);
-        }
-
-        public static object FromJson(string json, Type type)
-        {
-            return JsonConvert.DeserializeObject(json, type, settings);
         }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)

@@ -26,33 +26,7 @@ namespace UnityEngine
             System.IO.File.WriteAllText(File, JsonConvert.SerializeObject(all, Formatting.Indented));
         }
 
-        private static object Get(string key)
-        {
-            return Load().TryGetValue(key, out object v) ? v : null;
-        }
-
         public static bool HasKey(string key) { return Load().ContainsKey(key); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value); }
-        public static int GetInt(string key, int defaultValue = 0) { object v = Get(key); return v == null ? defaultValue : System.Convert.ToInt32(v); }
-        public static float GetFloat(string key, float defaultValue = 0f) { object v = Get(key); return v == null ? defaultValue : System.Convert.ToSingle(v); }
-        public static string GetString(string key, string defaultValue = "") { object v = Get(key); return v == null ? defaultValue : v.ToString(); }
-
-        public static void DeleteKey(string key)
-        {
-            Dictionary<string, object> all = Load();
-            all.Remove(key);
-            System.IO.File.WriteAllText(File, JsonConvert.SerializeObject(all, Formatting.Indented));
-        }
-
-        public static void DeleteAll()
-        {
-            System.IO.File.Delete(File);
-        }
-
-        public static void Save()
-        {
-        }
     }
 }

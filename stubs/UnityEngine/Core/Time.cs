@@ -15,11 +15,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        public static float fixedTime
-        {
-            get { return time; }
-        }
-
         internal static void Advance()
         {
             frameCount++;

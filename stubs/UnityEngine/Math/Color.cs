@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Color: an RGBA colour of floats in [0, 1] with Unity's named
-// colours, component-wise arithmetic and its conversions to and from Vector4.
+// colours, component-wise arithmetic and its conversion to Vector4.
 using System;
 using System.Globalization;
 
@@ -44,12 +44,6 @@ namespace UnityEngine
         // Perceived brightness.
         public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
 
-        public static Color Lerp(Color a, Color b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
         public static Color operator *(Color a, float f) => new Color(a.r * f, a.g * f, a.b * f, a.a * f);
         public static Color operator /(Color a, float f) => new Color(a.r / f, a.g / f, a.b / f, a.a / f);
 
@@ -57,7 +51,6 @@ namespace UnityEngine
         public static bool operator !=(Color lhs, Color rhs) => !(lhs == rhs);
 
         public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-        public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
         public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
         public override bool Equals(object other) => other is Color c && Equals(c);

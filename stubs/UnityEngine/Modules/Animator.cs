@@ -32,11 +32,6 @@ namespace UnityEngine
 
         public float normalizedTime { get; internal set; }
 
-        public float length
-        {
-            get { return Animator.StateLength; }
-        }
-
         public int fullPathHash
         {
             get { return Animator.StringToHash(layerName + "." + stateName); }
@@ -146,11 +141,6 @@ namespace UnityEngine
             EnterState(stateName, layer, normalizedTime);
         }
 
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            EnterState(NameOf(stateNameHash), layer, normalizedTime);
-        }
-
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1,
             float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f)
         {
@@ -167,12 +157,6 @@ namespace UnityEngine
             float fixedTimeOffset = 0f, float normalizedTransitionTime = 0f)
         {
             EnterState(stateName, layer, fixedTimeOffset / StateLength);
-        }
-
-        public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration, int layer = -1,
-            float fixedTimeOffset = 0f, float normalizedTransitionTime = 0f)
-        {
-            EnterState(NameOf(stateHashName), layer, fixedTimeOffset / StateLength);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -241,13 +225,6 @@ namespace UnityEngine
             {
                 EnterState("", index, 0f);
             }
-        }
-
-        // Stand-in only: what a state of the controller asset carries. The behaviour gets
-        // OnStateEnter/OnStateExit when a layer enters or leaves that state.
-        public void AddStateBehaviour(string stateName, StateMachineBehaviour behaviour)
-        {
-            _behaviours.Add((stateName, behaviour));
         }
 
         // Stand-in only: an exit-time transition of the controller asset. When fromState has played

@@ -1,18 +1,8 @@
-// Stand-in for Unity's UnityEngine.Canvas, RenderMode and CanvasGroup (UI module): keep the values
-// set on them; the headless host draws nothing, so forcing a canvas update has nothing to do.
+// Stand-in for Unity's UnityEngine.Canvas and CanvasGroup (UI module): keep the values set on them; the headless host draws nothing, so forcing a canvas update has nothing to do.
 namespace UnityEngine
 {
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2
-    }
-
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
-
         public static void ForceUpdateCanvases()
         {
         }

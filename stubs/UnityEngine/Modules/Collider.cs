@@ -203,11 +203,5 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider { get; internal set; }
-
-        public GameObject gameObject
-        {
-            get { return collider == null ? null : collider.gameObject; }
-        }
     }
 }

@@ -70,12 +70,6 @@ namespace UnityEngine
             set { SetColor("_Color", value); }
         }
 
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
         public void SetColor(string name, Color value) { _properties[name] = value; }
         public Color GetColor(string name) { return _properties.TryGetValue(name, out object v) && v is Color c ? c : Color.white; }
         public void SetFloat(string name, float value) { _properties[name] = value; }

@@ -38,12 +38,6 @@ namespace UnityEngine
             set { _triangles = (int[])value.Clone(); }
         }
 
-        public Vector3[] normals
-        {
-            get { return (Vector3[])_normals.Clone(); }
-            set { _normals = (Vector3[])value.Clone(); }
-        }
-
         public Vector2[] uv
         {
             get { return (Vector2[])_uv.Clone(); }

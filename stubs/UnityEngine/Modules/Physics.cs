@@ -26,11 +26,6 @@ namespace UnityEngine
         {
             get { return collider == null ? null : collider.transform; }
         }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider == null ? null : collider.attachedRigidbody; }
-        }
     }
 
     public static class Physics

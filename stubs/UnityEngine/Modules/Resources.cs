@@ -1,7 +1,7 @@
-// Stand-in for Unity's UnityEngine.Resources: assets registered by the player's scene builders
-// (stand-in-only Register) are found first; text data ships as files under
+// Stand-in for Unity's UnityEngine.Resources: text data ships as files under
 // <output>/Resources/<path>.json|.txt|.csv|.bytes and loads as a TextAsset; missing art (textures,
-// sprites, materials, meshes) loads as a blank placeholder of the asked type named after the path.
+// sprites, materials, meshes) loads as a blank placeholder of the asked type named after the path,
+// the same one each time it is asked for.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,20 +13,9 @@ namespace UnityEngine
         private static readonly string[] TextExtensions = { ".json", ".txt", ".csv", ".bytes" };
         private static readonly Dictionary<string, Object> Registry = new Dictionary<string, Object>();
 
-        // Stand-in only: makes an asset loadable under a Resources path.
-        public static void Register(string path, Object asset)
-        {
-            Registry[path] = asset;
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return (T)Load(path, typeof(T));
-        }
-
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
         }
 
         public static Object Load(string path, Type systemTypeInstance)

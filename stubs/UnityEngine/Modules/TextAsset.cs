@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.TextAsset: the text and raw bytes of a data file.
+// Stand-in for Unity's UnityEngine.TextAsset: the text of a data file.
 using System.Text;
 
 namespace UnityEngine
@@ -30,11 +30,6 @@ namespace UnityEngine
                 bool bom = _bytes.Length >= 3 && _bytes[0] == 0xEF && _bytes[1] == 0xBB && _bytes[2] == 0xBF;
                 return bom ? Encoding.UTF8.GetString(_bytes, 3, _bytes.Length - 3) : Encoding.UTF8.GetString(_bytes);
             }
-        }
-
-        public byte[] bytes
-        {
-            get { return _bytes; }
         }
 
         public override string ToString()

@@ -25,25 +25,9 @@ namespace UnityEngine.SceneManagement
             get { return sceneName; }
         }
 
-        public int buildIndex
-        {
-            get { return Host.BuildIndex(sceneName); }
-        }
-
-        public bool isLoaded
-        {
-            get { return IsValid(); }
-        }
-
         public bool IsValid()
         {
             return !string.IsNullOrEmpty(sceneName);
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            string n = sceneName;
-            return Host.Roots().Where(g => g.sceneName == n).ToArray();
         }
 
         public static bool operator ==(Scene a, Scene b) { return a.sceneName == b.sceneName; }
@@ -68,11 +52,6 @@ namespace UnityEngine.SceneManagement
             Host.RequestScene(sceneName, false);
         }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            Host.RequestScene(sceneName, false);
-        }
-
         public static void LoadScene(int sceneBuildIndex)
         {
             Host.RequestScene(Host.SceneName(sceneBuildIndex), false);
@@ -81,11 +60,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             return Host.RequestScene(sceneName, true);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return Host.RequestScene(Host.SceneName(sceneBuildIndex), true);
         }
 
         internal static void RaiseUnloaded(Scene old)
