@@ -201,8 +201,10 @@ namespace Player
                 .Select(Assembly.Load)
                 .SelectMany(a => a.GetTypes())
                 .First(t => t.Name == typeName || t.FullName == typeName);
+            // What a scene's event or an inspector button reaches: a public method, or one marked [Button].
             MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-                .First(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+                .First(m => m.Name == methodName && (m.IsPublic || m.IsDefined(typeof(EasyButtons.ButtonAttribute)))
+                    && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
             // A static method of a class that is no component (e.g. a debug utility) needs no object.
             UnityEngine.Object component = UnityEngine.Object.FindObjectOfType(type);
             if (component == null && !(method.IsStatic && !typeof(Component).IsAssignableFrom(type)))

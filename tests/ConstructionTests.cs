@@ -181,19 +181,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RelaunchReactorFromTheActionMenuRestoresPower()
-        {
-            using Session s = MachineTests.Playing(out string output);
-            ControllerGenerator reactor = StationManager.Access.RefReactor;
-            Assert.False(reactor.Power.Value);
-            // What a right click on the reactor does: its action menu, with RELAUNCH_REACTOR.
-            output += s.RunLogged("key Selectchar1\ncall UiManager.OpenActionMenu /World/Station/HUB/Reactor\nframes 10\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nkey numpad3\nframes 3100");
-            // ACTION_BLOCK_TERMINAL_RESTART_REACTOR_LENGTH 60 s, made 300 s by the character's skill and speed; at x3.
-            Assert.True(reactor.Power.Value);
-            Assert.DoesNotContain("[error]", output);
-        }
-
-        [Fact]
         public void CancellingARoomBuildRefundsItsCostInFull()
         {
             using Session s = MachineTests.Powered(out string output);

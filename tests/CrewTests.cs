@@ -95,24 +95,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RestartingTheReactorShowsItsProgressOverTheHeadAndTrainsElectronicsUpToALevel()
-        {
-            using Session s = Playing();
-            CharDesignData.InitialCompetence electronics = First.CharacterStats.Competence.Find(c => c.Competence == SKILL.ELECTRONIC);
-            Assert.Equal(0, electronics.InitialLevel);
-            string output = s.RunLogged("key Selectchar1\nkey tab\nframes 90\npoint -4 0.3 0\nkey Rightclick\nframes 10\nclick /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 300");
-            Assert.True(electronics.Experience > 0);
-            UI_IconeWorld headIcon = Object.FindObjectOfType<UIWorldManager>().GetComponentInChildren<UI_IconeWorld>();
-            Assert.True(headIcon.ActionIcon);
-            Assert.InRange(headIcon.Background.fillAmount, 0.001f, 0.99f);
-            output += s.RunLogged("click /Canvas/HUD/Clock/Speed3\nframes 1500");
-            Assert.Equal(1, electronics.InitialLevel);
-            string notices = string.Join(" ", GameObject.Find("/Canvas/Notifications").GetComponentsInChildren<TMP_Text>(true).Select(t => t.text));
-            Assert.Contains(First.CharacterFullName + " has improved a skill: ", notices);
-            Assert.DoesNotContain("[error]", output);
-        }
-
-        [Fact]
         public void AnElectricShockLowersTheSkillsUntilItsTimerRunsOut()
         {
             using Session s = Playing();

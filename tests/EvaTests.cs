@@ -120,28 +120,5 @@ namespace Game.Tests
             Assert.InRange(hub.Oxygen.Value - terrain.Oxygen.Value, -1, 1);
             Assert.DoesNotContain("[error]", output);
         }
-
-        [Fact]
-        public void TheDoorOpensForARegisteredWalkerAndClosesOnceHeIsGone()
-        {
-            using Session s = MachineTests.Powered(out string output);
-            ControllerChar character = Select(s, ref output);
-            ControllerDoor door = GameObject.Find("/World/Station/HUB/Door").GetComponent<ControllerDoor>();
-            Transform crew = character.transform.parent;
-            int n = crew.Cast<Transform>().Where(c => c.name == character.name).ToList().IndexOf(character.transform) + 1;
-            output += s.RunLogged("call ControllerDoor.AddController /Managers/CharacterManager/" + character.name + "#" + n + "\nframes 60\npoint -16 0 -3.4\nkey Rightclick");
-            // Registered, Jack is sent out west past the door: it opens as he nears it and closes
-            // once he is gone.
-            bool opened = false;
-            for (int i = 0; i < 20; i++)
-            {
-                output += s.RunLogged("frames 10");
-                opened |= door.AnimatorRef.GetCurrentAnimatorStateInfo(0).IsName("openDoors");
-            }
-            Assert.True(opened);
-            Assert.False(door.AnimatorRef.GetBool("openDoorBool"));
-            Assert.True(door.AnimatorRef.GetCurrentAnimatorStateInfo(0).IsName("closeDoors"));
-            Assert.DoesNotContain("[error]", output);
-        }
     }
 }

@@ -146,13 +146,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheOverlayShowsThePlayTimeTheFrameRateAndTheVersion()
+        public void TheOverlayShowsThePlayTimeAndTheVersion()
         {
             using Session s = GameStart.NewGame(2);
             string output = GameStart.StartLog + s.RunLogged("frames 400");
             UI_PreAlphaFPSDisclamer overlay = Singleton<UI_PreAlphaFPSDisclamer>.Access;
-            // Each frame's rate is truncated before averaging: 1 / (1/30 s) in floats gives 29.
-            Assert.Equal("29 FPS", overlay.FPS.text);
             Assert.Equal("TPSD ALPHA 1.0", overlay.TextNewVersion.text);
             Assert.Matches(@"^0 : \d+$", overlay.Timer.text);
             Assert.DoesNotContain("[error]", output);

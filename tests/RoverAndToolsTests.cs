@@ -33,8 +33,9 @@ namespace Game.Tests
             using Session s = Started();
             RoverMovement rover = GameScene.Rover;
             Vector3 start = rover.transform.position;
-            // Boarding as the action menu's "Piloter" button ends (EnterRover on the driver's seat).
-            string output = s.RunLogged("call RoverMovement.EnterRover /Managers/CharacterManager/Character(Clone) 0\n" +
+            // The driver boards with the rover's "Piloter" button (its action menu's first), then
+            // the pilot's left click on the ground places the target.
+            string output = s.RunLogged("call ControllerGenerator.SetPower true\nkey Selectchar1\nframes 10\n" + WorldTests.Order(rover.transform.position + Vector3.up) + "key numpad3\nframes 300\n" +
                 "point 30 0 45\nkey Leftclick\nframes 300");
             Assert.True(rover.Arrived);
             Assert.True(rover.transform.position.z > start.z + 8);

@@ -60,10 +60,15 @@ namespace Game.Tests
             ControllerChar hero = CharacterManager.Access.GetAllCharAlive().First();
             float hunger = hero.GetJauge(JAUGE.HUNGER).Jauge.Value;
 
-            // The countdown's end (10 minutes of play) fires the revenge: two whole points of gauge
-            // fire the two most-voted hazards.
+            // The countdown's end (10 minutes of play, here at speed x3) fires the revenge: two
+            // whole points of gauge fire the two most-voted hazards.
             Assert.True(GameScene.Hud.activeSelf);
-            s.Run("call JaugeHazardV2.TriggerRevenge");
+            s.Run("key numpad3");
+            for (int frame = 0; frame < 7000 && JaugeHazardV2.Access.Votes.Count > 0; frame++)
+            {
+                hunger = hero.GetJauge(JAUGE.HUNGER).Jauge.Value;
+                s.Run("frames 1");
+            }
             Assert.False(GameScene.Hud.activeSelf);
             Assert.Equal(hunger / 2, hero.GetJauge(JAUGE.HUNGER).Jauge.Value, 2);
             Assert.Empty(JaugeHazardV2.Access.Votes);

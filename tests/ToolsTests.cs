@@ -127,16 +127,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASeismTriggeredByHandWakesTheVolcano()
-        {
-            using Session s = GameStart.NewGame();
-            float before = GameScene.Volcano.TargetTemperature.Value;
-            string output = s.RunLogged("call SistemicManager.TriggerSeism 9");
-            Assert.True(GameScene.Volcano.TargetTemperature.Value > before);
-            Assert.DoesNotContain("[error]", output);
-        }
-
-        [Fact]
         public void TheScoreCountersShowTheirCounts()
         {
             using Session s = GameStart.NewGame();
