@@ -59,9 +59,8 @@ namespace MimeRia.Character
         /// </summary>
         public void SetIdle(ControllerChar character, bool queued = false)
         {
-            // Idling reserves nobody and can always start, so a teammate's order (talk, share oxygen)
-            // can start on this character and a reserved character still falls back to idle.
-            var action = new CharAction(character, character, null, null, null, () => character.States.Count > 1, CanEnterAction: () => true, AutoReservation: false).Do(a =>
+            // Idling reserves nobody, so a teammate's order (talk, share oxygen) can start on this character.
+            var action = new CharAction(character, character, null, null, null, () => character.States.Count > 1, AutoReservation: false).Do(a =>
             {
                 a.EnterTrigger += () =>
                 {
