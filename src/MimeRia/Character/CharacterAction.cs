@@ -54,13 +54,13 @@ namespace MimeRia.Character
         }
 
         /// <summary>
-        /// Queues an idle action that can exit as soon as another state is waiting.
+        /// Queues an idle action that can exit as soon as another state is waiting; queued, it
+        /// follows the orders already given instead of replacing them.
         /// </summary>
-        public void SetIdle(ControllerChar character)
+        public void SetIdle(ControllerChar character, bool queued = false)
         {
-            // Idling reserves nobody and can always start, so a teammate's order (talk, share oxygen)
-            // can start on this character and a reserved character still falls back to idle.
-            var action = new CharAction(character, character, null, null, null, () => character.States.Count > 1, CanEnterAction: () => true, AutoReservation: false).Do(a =>
+            // Idling reserves nobody, so a teammate's order (talk, share oxygen) can start on this character.
+            var action = new CharAction(character, character, null, null, null, () => character.States.Count > 1, AutoReservation: false).Do(a =>
             {
                 a.EnterTrigger += () =>
                 {
@@ -93,7 +93,7 @@ namespace MimeRia.Character
                     character.GetComponent<Collider>().enabled = true;
                 };
             });
-            AddState(new List<CharAction>() { action }, -1);
+            AddState(new List<CharAction>() { action }, -1, forceProgrammedAction: queued);
         }
 
         /// <summary>
