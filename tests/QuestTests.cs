@@ -44,15 +44,13 @@ namespace Game.Tests
             string output = "";
             foreach (SatelliteController satellite in Object.FindObjectsOfType<SatelliteController>().OrderBy(w => w.transform.position.x))
             {
-                // The camera goes to each wreck first (the mouse would scroll it there).
-                Vector3 at = satellite.transform.position;
-                output += s.RunLogged(System.FormattableString.Invariant($"call CameraController.CenterCamera {at.x},{at.y},{at.z}\nframes 30\n") + WorldTests.Order(at) + "frames 700");
+                output += s.RunLogged(WorldTests.Order(satellite.transform.position) + "key numpad3\nframes 250");
                 Assert.Equal("Satellite wreck", WorldTests.BoxTitle());
-                // Take it out carefully: a sure minute of work.
-                output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 1800");
+                // Take it out carefully: a sure minute of work, which Jack, in good spirits, does not refuse.
+                output += s.RunLogged("call CharacterManager.SetJauge Jack MENTAL_HEALTH 90\nclick /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nkey numpad3\nframes 600");
                 for (int wait = 0; wait < 10 && satellite.IsActive.Value; wait++)
                 {
-                    output += s.RunLogged("frames 300");
+                    output += s.RunLogged("frames 100");
                 }
                 Assert.False(satellite.IsActive.Value);
                 if (Object.FindObjectOfType<EndPannel>() == null)

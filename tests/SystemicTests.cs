@@ -26,10 +26,10 @@ namespace Game.Tests
         {
             using Session s = GameStart.NewGame(2);
             LavaRiverController trench = Object.FindObjectOfType<LavaRiverController>();
-            string output = GameStart.StartLog + s.RunLogged("frames 250\ncall SeismManager.NewSeism 8 3\nframes 900");
+            string output = GameStart.StartLog + s.RunLogged("frames 250\ncall SeismManager.NewSeism 8 3\nkey numpad3\nframes 300");
             Assert.Equal(trench.TemperatureWhenActif, trench.CurrentTemperature.Value);
             Assert.True(trench.Rivers[0].GetComponent<MeshRenderer>().material.GetFloat("_DissolveAmount") > 0);
-            output += s.RunLogged("frames 3900");
+            output += s.RunLogged("frames 1300");
             Assert.True(trench.Rivers[0].IsActive.Value);
             Assert.False(trench.Rivers[1].IsActive.Value);
             Assert.DoesNotContain("[error]", output);
@@ -40,10 +40,10 @@ namespace Game.Tests
         {
             using Session s = WorldTests.Playing();
             DestructibleAssetController rock = Object.FindObjectOfType<DestructibleAssetController>();
-            string output = s.RunLogged("call DestructibleAssetController.Split true\nframes 900");
+            string output = s.RunLogged("call DestructibleAssetController.Split true\nkey numpad3\nframes 300");
             Assert.False(rock.IsIntact);
             Assert.True(rock.Fusionned.Value);
-            output += s.RunLogged("call CharacterManager.AddEquipment Jack EXPLOSIVE 1\n" + WorldTests.Order(rock.transform.position) + "frames 2400");
+            output += s.RunLogged("call CharacterManager.AddEquipment Jack EXPLOSIVE 1\n" + WorldTests.Order(rock.transform.position) + "key numpad3\nframes 800");
             Assert.Equal(100, rock.ExcavationProgression.Value);
             Assert.False(rock.DestructibleAsset.gameObject.activeSelf);
             Assert.DoesNotContain("[error]", output);

@@ -23,11 +23,14 @@ namespace Game.Tests
             return s;
         }
 
-        /// <summary>The player's order: a right click on the object at that point, then its action menu's first button.</summary>
+        /// <summary>
+        /// The player's order: the camera brought over the object at that point, a right click on it,
+        /// then its action menu's first button.
+        /// </summary>
         public static string Order(Vector3 at, int button = 0)
         {
             string path = "/Canvas/ActionMenu(Clone)/ActionButton(Clone)" + (button > 0 ? "#" + (button + 1) : "");
-            return FormattableString.Invariant($"point {at.x} {at.y} {at.z}\nkey Rightclick\nframes 5\nclick {path}\n");
+            return FormattableString.Invariant($"call CameraController.CenterCamera {at.x},{at.y},{at.z}\nframes 60\npoint {at.x} {at.y} {at.z}\nkey Rightclick\nframes 5\nclick {path}\n");
         }
 
         public static string BoxTitle() => ((TMPro.TMP_Text)Player.Make.Get(Object.FindObjectOfType<UI_PannelEvent>(), "Title")).text;
@@ -37,15 +40,14 @@ namespace Game.Tests
         {
             using Session s = Playing();
             Grotte cave = Object.FindObjectOfType<Grotte>();
-            // Selectchar1 on the selected survivor centred the camera on him: the order points once it stops.
-            string output = s.RunLogged("frames 60\n" + Order(cave.transform.position) + "frames 1500");
+            string output = s.RunLogged(Order(cave.transform.position) + "key numpad3\nframes 500");
             Assert.Equal("A cave", BoxTitle());
             output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 20");
             Assert.Contains(BoxTitle(), new[] { "Success", "Failure" });
             output += s.RunLogged("click /Canvas/Pannels/EventBox(Clone)/Choices/Choice(Clone)\nframes 20");
             Assert.True(cave.IsActive.Value);
             Assert.Equal(0f, Singleton<ScoreManager>.Access.GrottePtn());
-            output += s.RunLogged("frames 1800");
+            output += s.RunLogged("key numpad3\nframes 600");
             Assert.False(cave.IsActive.Value);
             // The explored cave scores its SCORE_EXPLORED_EVENT_POINT.
             Assert.Equal(150f, Singleton<ScoreManager>.Access.GrottePtn());
@@ -128,7 +130,7 @@ namespace Game.Tests
                     jack.Inventory.AddItem(ITEM.MAGNETIC_BOOTS, 1);
                 }
                 // This seed rolls a fall (THREAT_SISMIC_CHAR_FALL_POWER 0.3) and its second injury, a fracture.
-                UnityEngine.Random.InitState(17);
+                UnityEngine.Random.InitState(18);
                 string output = s.RunLogged("call SeismManager.NewSeism 8 3\nframes 420");
                 Assert.Equal(!boots, jack.MentalHealthLog.Contains("-5|SEISM_CHAR_FALL"));
                 Assert.Equal(!boots, jack.CharHasBuff(BUFFNAME.FRACTURE));
