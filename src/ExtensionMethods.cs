@@ -81,9 +81,9 @@ public static class ExtensionMethods
     /// Runs action after delay seconds of real time, so UI delays such as tooltips also run while
     /// the game is paused.
     /// </summary>
-    public static void InvokeActionWithDelay(this MonoBehaviour mono, Action action, float delay)
+    public static Coroutine InvokeActionWithDelay(this MonoBehaviour mono, Action action, float delay)
     {
-        mono.StartCoroutine(Delayed(delay, action, false));
+        return mono.StartCoroutine(Delayed(delay, action, false));
     }
 
     /// <summary>

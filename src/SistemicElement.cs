@@ -17,6 +17,7 @@ public class SistemicElement : MonoBehaviorGenerated
     public CustomFloat CurrentTemperature;
     public CustomFloat TargetTemperature;
     public CustomFloat ActivityTimer;
+    private Coroutine _tooltipLevel1, _tooltipLevel2;
     public virtual List<System.Tuple<Vector2, int, float>> GetCenterHeat
     {
         get
@@ -139,15 +140,16 @@ public class SistemicElement : MonoBehaviorGenerated
         if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
             return;
 
-        // Tooltip levels appear after their delays; leaving stops these pending coroutines via
-        // StopAllCoroutines.
-        this.InvokeActionWithDelay(() => ActiveLevel1(), InfoBulleV2.TimingLevel1);
-        this.InvokeActionWithDelay(() => ActiveLevel2(), InfoBulleV2.TimingLevel2);
+        // Tooltip levels appear after their delays; leaving stops these two pending coroutines
+        // alone, so the element's own timers (the volcano's warm-up) go on.
+        _tooltipLevel1 = this.InvokeActionWithDelay(() => ActiveLevel1(), InfoBulleV2.TimingLevel1);
+        _tooltipLevel2 = this.InvokeActionWithDelay(() => ActiveLevel2(), InfoBulleV2.TimingLevel2);
     }
     public virtual void OnMouseExit()
     {
         Singleton<InfoBulleV2>.Access.ToggleBubble(false);
-        StopAllCoroutines();
+        if (_tooltipLevel1 != null) StopCoroutine(_tooltipLevel1);
+        if (_tooltipLevel2 != null) StopCoroutine(_tooltipLevel2);
     }
     public virtual void ActiveLevel1()
     {

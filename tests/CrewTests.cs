@@ -233,13 +233,22 @@ namespace Game.Tests
         public void TalkingWithATeammateRaisesBothTheirMentalHealth()
         {
             using Session s = TwoAwake();
-            float jack = First.JaugeValue(JAUGE.MENTAL_HEALTH);
-            float ryan = Second.JaugeValue(JAUGE.MENTAL_HEALTH);
+            // Both near full: the talk fills them (ACTION_CHARACTER_TALK_POWER 10 a minute) and ends.
+            s.Run("call CharacterManager.SetJauge Jack MENTAL_HEALTH 97\ncall CharacterManager.SetJauge Ryan MENTAL_HEALTH 97");
             string output = s.RunLogged(OnRyan("ActionButton(Clone)#2") + "\nframes 150");
             Assert.Equal(8, First.CurrentAction.ActionTargetIndex);
             Assert.Equal(9, Second.CurrentAction.ActionTargetIndex);
-            Assert.True(First.JaugeValue(JAUGE.MENTAL_HEALTH) > jack);
-            Assert.True(Second.JaugeValue(JAUGE.MENTAL_HEALTH) > ryan);
+            Assert.True(First.JaugeValue(JAUGE.MENTAL_HEALTH) > 97);
+            Assert.True(Second.JaugeValue(JAUGE.MENTAL_HEALTH) > 97);
+
+            // The talk ends: Jack idles again, and both take a new order.
+            output += s.RunLogged("key numpad3\nframes 200");
+            Assert.True(First.IsJaugeFull(JAUGE.MENTAL_HEALTH) && Second.IsJaugeFull(JAUGE.MENTAL_HEALTH));
+            Assert.Equal(-1, First.CurrentAction.ActionTargetIndex);
+            Vector3 jackAt = First.transform.position, ryanAt = Second.transform.position;
+            output += s.RunLogged("point 26 0 20\nkey Rightclick\nkey Selectchar2\npoint 20 0 20\nkey Rightclick\nframes 30");
+            Assert.True(Vector3.Distance(jackAt, First.transform.position) > 1f);
+            Assert.True(Vector3.Distance(ryanAt, Second.transform.position) > 1f);
             Assert.DoesNotContain("[error]", output);
         }
 

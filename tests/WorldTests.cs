@@ -155,7 +155,9 @@ namespace Game.Tests
             Assert.NotEqual(Temperature(chimney), Temperature(volcano));
             Assert.NotEqual("-200°C", Temperature(chimney));
             Assert.NotEqual("-200°C", Temperature(volcano));
-            output += s.RunLogged("unhover /Managers/SistemicManager/Hazards/Volcano\nframes 2");
+            // Leaving the hover keeps the volcano's own warm-up running: woken, it heats up.
+            output += s.RunLogged("unhover /Managers/SistemicManager/Hazards/Volcano\ncall VolcanoController.OnSeism 8 8\nframes 30");
+            Assert.True(Singleton<SistemicManager>.Access.RefVolcan.CurrentTemperature.Value > 0);
             Assert.DoesNotContain("[error]", output);
         }
 

@@ -60,7 +60,8 @@ namespace MimeRia.Character
         public void SetIdle(ControllerChar character, bool queued = false)
         {
             // Idling reserves nobody, so a teammate's order (talk, share oxygen) can start on this character.
-            var action = new CharAction(character, character, null, null, null, () => character.States.Count > 1, AutoReservation: false).Do(a =>
+            // It always enters, even while a teammate's action still reserves this character (the talk's listener).
+            var action = new CharAction(character, character, null, null, null, () => character.States.Count > 1, CanEnterAction: () => true, AutoReservation: false).Do(a =>
             {
                 a.EnterTrigger += () =>
                 {
