@@ -8,7 +8,7 @@ namespace Game.Tests
     public class SystemicTests
     {
         [Fact]
-        public void TheLavaLakeRisesLiquidInANewGame()
+        public void TheLavaLakeRisesLiquidInANewGameAndSetsAfterNightfall()
         {
             using Session s = GameStart.NewGame(2);
             LavaLacController lake = Object.FindObjectOfType<LavaLacController>();
@@ -18,6 +18,13 @@ namespace Game.Tests
             Assert.Equal(-10, lake.LavaMesh.GetComponent<MeshRenderer>().material.GetFloat("_rive"));
             string bubble = string.Join(" ", Singleton<InfoBulleV2>.Access.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
             Assert.Contains("Caldera", bubble);
+            Assert.Contains("Liquid", bubble);
+            Assert.InRange(float.Parse(WorldTests.Temperature(bubble).TrimEnd('°', 'C')), -200, 1500);
+            // Without the day's heat it cools below SYSTEMIC_CALDEIRA_TEMP_SOLID within 20 s at x3, and can be walked on.
+            output += s.RunLogged("unhover /Managers/SistemicManager/Hazards/LavaLake\ncall ClockController.SetHour 20\nkey numpad3\nframes 200\nhover /Managers/SistemicManager/Hazards/LavaLake\nframes 5");
+            bubble = string.Join(" ", Singleton<InfoBulleV2>.Access.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+            Assert.Contains("Solid", bubble);
+            Assert.True(lake.LavaMesh.GetComponent<Collider>().enabled);
             Assert.DoesNotContain("[error]", output);
         }
 

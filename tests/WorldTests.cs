@@ -139,7 +139,7 @@ namespace Game.Tests
         }
 
         /// <summary>The temperature that the hazard's tooltip shows.</summary>
-        private static string Temperature(string bubble) => bubble.Split(' ').Single(t => t.EndsWith("°C"));
+        internal static string Temperature(string bubble) => bubble.Split(' ').Single(t => t.EndsWith("°C"));
 
         [Fact]
         public void HoveringTheChimneyAndTheVolcanoShowsTheirOwnTemperatures()

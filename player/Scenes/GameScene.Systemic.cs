@@ -25,12 +25,16 @@ namespace Player
             BuildInterferenceOverlay();
         }
 
-        /// <summary>The lava lake (a caldera): its lava surface starts sunk 5 units below its raised height.</summary>
+        /// <summary>
+        /// The lava lake (a caldera): its lava surface starts sunk 5 units below its raised height; it
+        /// cools by a whole heat map unit (-200 to 1500 °C) in 1000 s, so a new game's lake, kept molten
+        /// by the morning's warming, sets about 3 hours into the first day.
+        /// </summary>
         private static void BuildLavaLake(Transform hazards)
         {
             LavaLacController lake = Interactable<LavaLacController>("LavaLake", hazards, new Vector3(120, 0, 120));
             lake.Name = SISTEMIC.CALDEIRA;
-            lake.SecondToCool = 50;
+            lake.SecondToCool = 1000;
             lake.LavaMesh.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("HDRP/Lit"));
             BoxCollider surface = lake.LavaMesh.AddComponent<BoxCollider>();
             surface.size = new Vector3(20, 1, 20);
