@@ -268,10 +268,17 @@ namespace Game.Tests
         public void ABrokenRobotOffersItsRepairAndTheCharacterRepairsIt()
         {
             using Session s = MachineTests.Powered(out string output);
+            // The robot out building a corridor.
+            output += s.RunLogged(BuildCorridor + "\nkey numpad3\nframes 200");
+            // What the storm does to the robot (its inspector button BreakCalranex): it drives to the build's start and breaks down there.
+            output += s.RunLogged("call ConstructionRobot.BreakCalranex true\nframes 60");
+            Assert.Equal(ConstructionRobot.CalranexInstruction.CalranexInstruc.breaked, GlobalRef.Access.Calranex.CalranexInstructions[0].Instruction);
+
+            // A save and load keep it broken, with its danger icon.
+            output += s.RunLogged(SaveAndLoad);
             ConstructionRobot robot = GlobalRef.Access.Calranex;
-            // What the storm does to the robot (its inspector button BreakCalranex).
-            output += s.RunLogged("call ConstructionRobot.BreakCalranex true\nframes 5");
             Assert.True(robot.IsBreaked);
+            Assert.Contains("DangerIcon(Clone)", s.Run("show /Canvas/UIWorldManager"));
             output += s.RunLogged("key Selectchar1\ncall UiManager.OpenActionMenu /World/Station/HUB/ConstructionRobot\nframes 10");
             Assert.Contains("Label: ", s.Run("show /Canvas/ActionMenu(Clone)"));
 
@@ -285,6 +292,7 @@ namespace Game.Tests
             // The rest at the clock's top speed (its inspector button SetGameSpeed).
             output += s.RunLogged("call ClockController.SetGameSpeed 10\nframes 900");
             Assert.False(robot.IsBreaked);
+            Assert.Equal(ConstructionRobot.CalranexInstruction.CalranexInstruc.construction, robot.CalranexInstructions[0].Instruction);
             Assert.DoesNotContain("[error]", output);
         }
     }

@@ -219,7 +219,9 @@ namespace MimeRia.Engine
                         // only nears the target and may not match it exactly.
                         return Quaternion.Angle(Quaternion.Euler(0, Ref.Calranex.transform.localEulerAngles.y, 0), Quaternion.Euler(0, Target.Value.x, 0)) < 0.1f;
                     case CalranexInstruc.translationBreaked:
-                        return Ref.Calranex.transform.localPosition.x == Target.Value.x && Ref.Calranex.transform.localPosition.z == Target.Value.z;
+                        // Vector3 == allows 1e-5, as Lerp from any start may stop a float step short
+                        // of the target.
+                        return Ref.Calranex.transform.localPosition == new Vector3(Target.Value.x, Ref.Calranex.transform.localPosition.y, Target.Value.z);
                     case CalranexInstruc.translateX:
                         return Ref.Calranex.transform.localPosition.x == Target.Value.x;
                     case CalranexInstruc.translateZ:
@@ -334,6 +336,7 @@ namespace MimeRia.Engine
                     CamController.CenterCamera(this.transform.position, true, true);
                 }, "");
 
+                AddRemoveIcon(true);
                 _refIcone.ChangeBackgroundColor(UnityEngine.Color.red);
             }
         }
