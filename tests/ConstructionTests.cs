@@ -12,7 +12,7 @@ namespace Game.Tests
         private const string ModulePanel = "/Canvas/Pannels/ModuleConstruction(Clone)";
         private const string EnginePanel = "/Canvas/Pannels/EngineConstruction(Clone)";
         // The pause menu's Save, End mission, then the main menu's Load of that save.
-        private const string SaveAndLoad = "key Escape\nframes 2\nclick " + Pause + "Buttons/Save\nframes 2\nclick " + Pause + "Buttons/EndMission\nframes 3\nclick /Canvas/Menu/Buttons/Load\n" +
+        internal const string SaveAndLoad = "key Escape\nframes 2\nclick " + Pause + "Buttons/Save\nframes 2\nclick " + Pause + "Buttons/EndMission\nframes 3\nclick /Canvas/Menu/Buttons/Load\n" +
             "click /Canvas/Menu/LoadPanel/Scroll/Viewport/Content/Save(Clone)/Load\nclick /Canvas/ConfirmPanel(Clone)/Apply\nframes 5\nkey Space\nframes 70";
         private const string InstalledMachine = EnginePanel + "/InstalledMachines/Content/InstalledMachine(Clone)";
         private const string Pause = "/Canvas/OptionPannel(Clone)/";

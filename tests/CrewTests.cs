@@ -278,6 +278,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASuffocatingSurvivorFallsWhoeverIsSelectedAndHisDeathKeepsTheSelectionThroughALoad()
+        {
+            using Session s = TwoAwake();
+            ControllerChar jack = First;
+            string output = s.RunLogged("key Selectchar2\ncall CharacterManager.SetOxygen Jack 0\nkey numpad3\nframes 60");
+            Assert.Equal(4, jack.CurrentAction.ActionTargetIndex);
+            Assert.NotEqual(4, Second.CurrentAction.ActionTargetIndex);
+            // Jack, first in the list, dies while Ryan is selected: the selection stays on Ryan.
+            output += s.RunLogged("frames 560");
+            Assert.False(jack.CharacterIsAlive.Value);
+            Assert.Same(Second, CharacterManager.Access.GetSelectedCharacter());
+            output += s.RunLogged(ConstructionTests.SaveAndLoad);
+            Assert.False(First.CharacterIsAlive.Value);
+            Assert.Same(Second, CharacterManager.Access.GetSelectedCharacter());
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
         public void ABurnedCharacterStabilizesHimselfWithHisMedikit()
         {
             using Session s = Playing();

@@ -522,7 +522,8 @@ namespace MimeRia.Character
                     return AddNewBuff(new Buff(BUFFNAME.SUFFOCATING, character, false, true,
                         onAdd: () =>
                         {
-                            character.SetStateByIndex(character, 4).Invoke();
+                            // The suffocating character itself falls, not the selected one.
+                            character.SetStateByIndex(character, 4, false).Invoke();
                         }, autoRemoveCondition: () => character.CurrentOxygen() > EquilibrageManager.Value<float>(BalancingKey.BUFF_SUFFOCATING_TRESHOLD)).FixedTimer(EquilibrageManager.Value<float>(BalancingKey.BUFF_SUFFOCATING_LENGTH))
                         .RefreshCallBack((b, delta) =>
                         {

@@ -53,8 +53,8 @@ namespace MimeRia.Character
 
         public ControllerChar GetSelectedCharacter()
         { 
-            // IndexCharSelected is an index into the alive list, not into the full list, so it
-            // shifts when an earlier member dies.
+            // IndexCharSelected is an index into the alive list, not into the full list;
+            // KillCharacter moves it back when an earlier member dies.
             return GetAllCharAlive()[IndexCharSelected.Value];
         }
         
@@ -242,11 +242,13 @@ namespace MimeRia.Character
         public void KillCharacter(ControllerChar character)
         {
             // The selection is moved before the death event so that listeners see a valid
-            // selection.
-            if (_character.IndexOf(character) == IndexCharSelected.Value && IsThereCharAlive())
+            // selection. The dead member's place is counted among the living, as the selection is.
+            int index = _character.FindAll(c => c == character || c.CharacterIsAlive.Value).IndexOf(character);
+            if (index == IndexCharSelected.Value && IsThereCharAlive())
             {
                 SelectFirstAliveChar();
             }
+            else if (index < IndexCharSelected.Value) IndexCharSelected.Value--;
             CharacterDieEvent?.Invoke(character);
 
             // With no one left alive the game ends here, and no mental-health penalty is applied.

@@ -32,6 +32,8 @@ namespace MimeRia.Character {
         #region Gestion Ragdoll
 
         public void ActiveRagdollOnKill() {
+            // A member dead on load may start before this viewer has built his model.
+            if (_controllerChar.Graphic.childCount == 0) EquipEvaCombinaison(_controllerChar.HasEvaSuite.Value);
             // Pose is captured as a flat list in GetComponentsInChildren order, so it can only be
             // reapplied if the new prefab has the same hierarchy under child 0 of child 0.
             var t1 = _controllerChar.transform.GetChild(0).GetChild(0).GetComponentsInChildren<Transform>().ToList<Transform>();
