@@ -298,9 +298,12 @@ namespace Game.Tests
             output += s.RunLogged("frames 560");
             Assert.False(jack.CharacterIsAlive.Value);
             Assert.Same(Second, CharacterManager.Access.GetSelectedCharacter());
+            float spirits = Second.JaugeValue(JAUGE.MENTAL_HEALTH);
             output += s.RunLogged(ConstructionTests.SaveAndLoad);
             Assert.False(First.CharacterIsAlive.Value);
             Assert.Same(Second, CharacterManager.Access.GetSelectedCharacter());
+            // The dead survivor's buffs stay still after the load: his death's penalty is not taken twice.
+            Assert.True(Second.JaugeValue(JAUGE.MENTAL_HEALTH) > spirits - 10);
             Assert.DoesNotContain("[error]", output);
         }
 

@@ -322,11 +322,11 @@ namespace MimeRia.Character
 		[Button]
 		public void KillCharacter(bool gameIsLoading = false)
 		{
+			CancelInvoke(); // annule tous les is refraichisseur
 			if (!gameIsLoading)
 			{
 				// Death events fire and the current action is exited before the alive flag
 				// changes. A reserved target is released so other characters can use it.
-				CancelInvoke(); // annule tous les is refraichisseur
 				characterDie?.Invoke();
 				CurrentAction.ExitTrigger?.Invoke();
 				if (CurrentAction.ActionTarget != null) CurrentAction.ActionTarget.IsReserved.Value = false;
