@@ -126,6 +126,8 @@ namespace Game.Tests
             output += s.RunLogged("key numpad3\nframes 300");
             Assert.Same(room.RefTerminal, MimeRia.Character.CharacterManager.Access.GetSelectedCharacter().CurrentAction.ActionTarget);
             Assert.True(slot.Progress.Value > 0);
+            // Until its install is done, the drill in the slot is inactive: not shown, no menu.
+            Assert.False(slot.GetComponentInChildren<ControllerProductor>(true).gameObject.activeSelf);
             Assert.DoesNotContain("[error]", output);
         }
 

@@ -100,24 +100,39 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ForcingTheAirlockOpenLetsTheHubsOxygenOutOntoTheTerrain()
+        public void TheAirlocksMenuForcesItOpenLettingTheHubsOxygenOutAndSwitchesItBackToAutomatic()
         {
-            using Session s = MachineTests.Powered(out string output);
-            Select(s, ref output);
-            output += s.RunLogged("frames 150");
+            using Session s = MachineTests.Playing(out string output);
             ControllerSAS sas = GameObject.Find(Airlock).GetComponent<ControllerSAS>();
             RoomController hub = GameObject.Find("/World/Station/HUB").GetComponent<RoomController>();
             RoomController terrain = GameObject.Find("/World/Terrain").GetComponent<RoomController>();
-            Assert.True(hub.Oxygen.Value > 10);
-            Assert.Equal(0, terrain.Oxygen.Value);
+            // The inside shown and the camera over the airlock (at -8, 0, 0), a right-click on it.
+            const string RightClick = "point -8 0 0\nkey Rightclick\nframes 5";
+            Select(s, ref output);
+            output += s.RunLogged("key tab\ncall CameraController.CenterCamera -8,0,0\nframes 60\n" + RightClick);
 
-            output += s.RunLogged("call UiManager.OpenActionMenu " + Airlock + "\nframes 10\nclick " + Menu + "\nkey numpad3\nframes 300");
-
-            // Kept open, the oxygen flows to the poorer side until both rooms hold the same.
+            // Without power, the closed airlock can be forced: it stays open.
+            Assert.Contains("Label: Force the door", s.Run("show /Canvas/ActionMenu(Clone)"));
+            output += s.RunLogged("click " + Menu + "\nkey numpad3\nframes 300");
             Assert.False(sas.DoorAutomaticBehaviour.Value);
             Assert.True(sas.IsOpen);
+
+            // Kept open, the oxygen that the powered hub makes flows to the poorer side until both rooms hold the same.
+            output += s.RunLogged("call ControllerGenerator.SetPower true\nframes 150");
             Assert.True(terrain.Oxygen.Value > 10);
             Assert.InRange(hub.Oxygen.Value - terrain.Oxygen.Value, -1, 1);
+
+            // With power, the menu switches it to automatic (closed) and back to kept open.
+            output += s.RunLogged(RightClick);
+            Assert.Contains("Label: Airlock on automatic", s.Run("show /Canvas/ActionMenu(Clone)"));
+            output += s.RunLogged("click " + Menu + "\nframes 50");
+            Assert.True(sas.DoorAutomaticBehaviour.Value);
+            Assert.True(sas.IsClose);
+            output += s.RunLogged(RightClick);
+            Assert.Contains("Label: Keep the airlock open", s.Run("show /Canvas/ActionMenu(Clone)"));
+            output += s.RunLogged("click " + Menu + "\nframes 50");
+            Assert.False(sas.DoorAutomaticBehaviour.Value);
+            Assert.True(sas.IsOpen);
             Assert.DoesNotContain("[error]", output);
         }
     }

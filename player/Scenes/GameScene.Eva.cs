@@ -70,9 +70,9 @@ namespace Player
 
         /// <summary>
         /// The airlock in the hub's west wall: its inner entrance on the hub's floor, its outer one on
-        /// the terrain (the room found below it on the station and terrain layers), the door
-        /// animator's states (each move goes on to its idle), its two mode labels and the
-        /// depressurisation effects.
+        /// the terrain (the room found below it on the station and terrain layers), its body that
+        /// the right-click reaches, the door animator's states (each move goes on to its idle), its
+        /// two mode labels and the depressurisation effects.
         /// </summary>
         public static ControllerSAS BuildAirlock()
         {
@@ -85,6 +85,8 @@ namespace Player
             doorway.size = new Vector3(1, 2, 2);
             doorway.isTrigger = true;
             sas.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            // Its body, on the layer that the right-click reaches (its action menu).
+            Make.Object<BoxCollider>("Body", sas.transform).size = doorway.size;
             sas.DoorAutomaticBehaviour = new CustomBool(true) { InitialValue = true };
             sas.EntranceInside = Make.Object("EntranceInside", sas.transform).transform;
             sas.EntranceInside.localPosition = new Vector3(1.5f, 0, 0);

@@ -86,7 +86,7 @@ namespace Player
             return b;
         }
 
-        /// <summary>Keeps go as a prefab: inactive, outside the scene; its copies start active.</summary>
+        /// <summary>Keeps go as a prefab: outside the scene and never active there; its copies take its own active state.</summary>
         public static T Prefab<T>(T component) where T : Component
         {
             Host.Prefab(component.gameObject);

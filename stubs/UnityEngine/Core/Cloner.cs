@@ -32,10 +32,6 @@ namespace UnityEngine
             {
                 copy = CopyTree(source, parent, map);
                 copy.name = source.name + "(Clone)";
-                if (source.isPrefabAsset)
-                {
-                    copy.active = true;
-                }
                 foreach (var pair in map.ToList())
                 {
                     if (pair.Key is Component from && !(from is Transform))

@@ -60,7 +60,7 @@ namespace UnityEngine
             get
             {
                 Transform parent = transform.parent;
-                return active && !destroyed && (parent == null || parent.gameObject.activeInHierarchy);
+                return active && !destroyed && !isPrefabAsset && (parent == null || parent.gameObject.activeInHierarchy);
             }
         }
 

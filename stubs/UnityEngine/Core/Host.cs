@@ -121,11 +121,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Keeps a prefab: inactive and outside every scene; its copies start active.</summary>
+        /// <summary>Keeps a prefab: outside every scene and never active there; its copies take its own active state.</summary>
         public static GameObject Prefab(GameObject go)
         {
             go.isPrefabAsset = true;
-            go.active = false;
             go.sceneName = null;
             Changed();
             return go;
