@@ -126,6 +126,16 @@ namespace Game.Tests
             output += s.RunLogged("key numpad3\nframes 300");
             Assert.Same(room.RefTerminal, MimeRia.Character.CharacterManager.Access.GetSelectedCharacter().CurrentAction.ActionTarget);
             Assert.True(slot.Progress.Value > 0);
+
+            // The lift, off the line where rooms join the hub, takes Jack up, then down to the terrain outside every room.
+            MimeRia.Character.ControllerChar jack = MimeRia.Character.CharacterManager.Access.GetSelectedCharacter();
+            AscenssorController lift = Object.FindObjectOfType<AscenssorController>();
+            output += s.RunLogged(WorldTests.Order(lift.transform.position) + "frames 300");
+            Assert.True(jack.InsideStation.Value);
+            output += s.RunLogged(WorldTests.Order(lift.transform.position) + "frames 200");
+            Assert.False(jack.InsideStation.Value);
+            Assert.True(Vector3.Distance(jack.transform.position, lift.WaitingTerrain.position) < 1, jack.transform.position.ToString());
+            Assert.DoesNotContain(StationManager.Access.InstalledRooms, r => r.RoomCollider.bounds.Contains(jack.transform.position + Vector3.up));
             Assert.DoesNotContain("[error]", output);
         }
 

@@ -123,7 +123,7 @@ namespace Game.Tests
             MimeRia.Engine.AscenssorController lift = Object.FindObjectOfType<MimeRia.Engine.AscenssorController>();
             // The new game's first trip takes the cabin down to the terrain: the order waits for it,
             // the mouse resting on the lift (away from the screen's border, which scrolls the camera).
-            string output = s.RunLogged("point 16 0 0\nframes 60\n" + WorldTests.Order(lift.transform.position) + "frames 450");
+            string output = s.RunLogged("point 4.5 0 16\nframes 60\n" + WorldTests.Order(lift.transform.position) + "frames 450");
             Assert.True(Singleton<MimeRia.Character.CharacterManager>.Access.GetSelectedCharacter().InsideStation.Value);
             Assert.Equal(1, tasks.CurrentGroup.Value);
             string[] rows = Object.FindObjectsOfType<UI_ItemTaskListController>().Select(r => r.GetComponentInChildren<TMPro.TMP_Text>().text).ToArray();

@@ -107,11 +107,15 @@ namespace Game.Tests
             Assert.True(seism.GameSimulation.Count > 10);
             Assert.True(seism.AlertNextSeism);
             Assert.NotNull(seism.RefNotification);
+            // The hub's seismic suppressor plays its quake animation from the alert until the quake is over.
+            Animator suppressor = Object.FindObjectOfType<MimeRia.Engine.ControllerProtector>().AnimatorRef;
+            Assert.True(suppressor.GetCurrentAnimatorStateInfo(0).IsName("anim seism"));
             // The HUD's seismograph blinks and sounds the alarm.
             Assert.Contains("event:/UI/V2/AlarmDanger", FMODUnity.RuntimeManager.Played);
             output += s.RunLogged("frames 300");
             Assert.False(seism.AlertNextSeism);
             Assert.Contains("event:/UI/V2/AlarmSism", FMODUnity.RuntimeManager.Played);
+            Assert.True(suppressor.GetCurrentAnimatorStateInfo(0).IsName("defaut"));
             Assert.True(Singleton<SistemicManager>.Access.RefVolcan.TargetTemperature.Value > 0);
             // The volcano heats up the map around it, beyond the day's warming.
             Assert.True(heat.GetHeat(volcano) > Mathf.Max(cold, heat.GlobalTemperature) + 0.03f, cold + " " + heat.GetHeat(volcano) + " " + heat.GlobalTemperature);
@@ -184,6 +188,21 @@ namespace Game.Tests
             StormEmManger storm = Singleton<StormEmManger>.Access;
             string output = GameStart.StartLog + s.RunLogged("frames 250\ncall StormEmManger.NewStorm\nframes 30");
             Assert.NotNull(Player.Make.Get(storm, "_refNotification") as NotificationController);
+            // Its notification opens the storm's box; again in French, chosen in the pause menu's settings.
+            const string Box = "/Canvas/Pannels/EventBox(Clone)", Pause = "/Canvas/OptionPannel(Clone)/";
+            const string French = "\nkey Escape\nframes 2\nclick " + Pause + "Buttons/Settings\nclick " + Pause + "SettingsPanel/Body/ScrollView/Viewport/Content/Language(Clone)/Right\n"
+                + "click " + Pause + "SettingsPanel/Back\nclick " + Pause + "ConfirmPanel(Clone)/Apply\nclick " + Pause + "Buttons/Resume\nframes 10\n";
+            output += s.RunLogged("click /Canvas/Notifications/Notification(Clone)\nframes 5");
+            string english = s.Run("show " + Box).Replace("\r", "");
+            output += s.RunLogged("click " + Box + "/Choices/Choice(Clone)\nframes 10" + French + "click /Canvas/Notifications/Notification(Clone)\nframes 5");
+            string french = s.Run("show " + Box).Replace("\r", "");
+            output += s.RunLogged("click " + Box + "/Choices/Choice(Clone)\nframes 10");
+            Assert.Contains("Title: Electromagnetic storm", english);
+            Assert.Contains("Description: An electromagnetic storm is coming.", english);
+            Assert.Contains("Choice(Clone)\n      Label: Understood", english);
+            Assert.Contains("Title: Tempête électromagnétique", french);
+            Assert.Contains("Description: Une tempête électromagnétique approche.", french);
+            Assert.Contains("Choice(Clone)\n      Label: Compris", french);
             output += s.RunLogged("frames 600");
             // Ten bolts over the area, one more on each survivor outside (the pods stand on the terrain).
             int outside = MimeRia.Character.CharacterManager.Access.GetAllCharAlive().Count;

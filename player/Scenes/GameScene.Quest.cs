@@ -23,14 +23,15 @@ namespace Player
         }
 
         /// <summary>
-        /// The hub's lift (AscenssorController), east of the hub and out from under its roof: its cabin
+        /// The hub's lift (AscenssorController), north of the hub and out from under its roof, off the
+        /// east-west line where rooms join the hub (their junctions face east and west): its cabin
         /// (collider and three spots) that rises from the terrain's level to the station's floor, the
         /// waiting spots on either side, the door animator's states and the action labels.
         /// </summary>
         public static void BuildElevator()
         {
             AscenssorController lift = Make.Object<AscenssorController>("Elevator", Hub.transform);
-            lift.transform.localPosition = new Vector3(16, 0, 0);
+            lift.transform.localPosition = new Vector3(4.5f, 0, 16);
             lift.gameObject.AddComponent<BoxCollider>();
             lift.Kind = INTERACTABLE.ELEVATOR;
             Make.Set(lift, "PositionUp", 0.5f);
@@ -53,9 +54,9 @@ namespace Player
                 t.localPosition = spot;
                 lift.SpotInsideElevator.Add(t);
             }
-            lift.WaitingStation.localPosition = new Vector3(-8.5f, 0, 0);
-            lift.WaitingTerrain.localPosition = new Vector3(3, 0, 0);
-            lift._entrance.localPosition = new Vector3(3, 0, 0);
+            lift.WaitingStation.localPosition = new Vector3(0, 0, -8.5f);
+            lift.WaitingTerrain.localPosition = new Vector3(0, 0, 3);
+            lift._entrance.localPosition = new Vector3(0, 0, 3);
             lift.StationInsideLayer = LayerMask.GetMask(StationLayer);
             lift.TerrainLayer = LayerMask.GetMask("Terrain");
             Animator doors = (Animator)Make.Get(lift, "_animator");

@@ -111,11 +111,14 @@ namespace Player
 
         /// <summary>
         /// The hub's walls (WallController, found by the room on its start): one on each side,
-        /// halfway up, with its three breach models hidden and its repair spot inside the room.
+        /// halfway up, with its three breach models hidden and its repair spot inside the room;
+        /// the name by which WallManager finds the seismic suppressors that a quake sets going.
         /// </summary>
         public static void BuildWalls()
         {
-            Managers.GetComponentInChildren<MimeRia.Seism.WallManager>().BreachHeight = 1.5f;
+            MimeRia.Seism.WallManager walls = Managers.GetComponentInChildren<MimeRia.Seism.WallManager>();
+            walls.BreachHeight = 1.5f;
+            walls.protector_Name = new UnityEngine.Localization.LocalizedString("InteractableName", "SEISMIC_SUPPRESSOR");
             Vector3[] sides = { new Vector3(-8, 1.5f, 0), new Vector3(8, 1.5f, 0) };
             for (int i = 0; i < sides.Length; i++)
             {
@@ -299,10 +302,13 @@ namespace Player
             }
         }
 
-        /// <summary>The storm's area, its bolt prefab and auroras on StormEmManger.</summary>
+        /// <summary>The storm's area, its bolt prefab, auroras and the texts of its notification's box on StormEmManger.</summary>
         public static void BuildStorm()
         {
             StormEmManger storm = Managers.GetComponentInChildren<StormEmManger>();
+            Make.Set(storm, "StormTitle", new UnityEngine.Localization.LocalizedString("Guidelines", "STORM_ALERT_TITLE"));
+            Make.Set(storm, "StormDescription", new UnityEngine.Localization.LocalizedString("Guidelines", "STORM_ALERT_DESC"));
+            Make.Set(storm, "StormBtnValidation", new UnityEngine.Localization.LocalizedString("Guidelines", "STORM_ALERT_OK"));
             Make.Set(storm, "PeriodStormHours", 24);
             Make.Set(storm, "numberStrike", 10);
             Make.Set(storm, "StormDuration", 10f);
