@@ -341,6 +341,9 @@ public class DataMonoBehavior : MonoBehaviour
         Initialization(newGame, _refDataManager);
         SceneManager.sceneLoaded += OnSceneLoaded;
         SceneManager.sceneUnloaded += OnSceneUnLoaded;
+        // An object that starts in the Game scene came after its sceneLoaded.
+        if (SceneManager.GetActiveScene().name == "Game")
+            StationManager.Access.RefReactor.Power.RegisterEvent(OnShutDown);
     }
 
     protected virtual void OnSceneLoaded(Scene scene, LoadSceneMode mode)

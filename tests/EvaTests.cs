@@ -100,7 +100,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheAirlocksMenuForcesItOpenLettingTheHubsOxygenOutAndSwitchesItBackToAutomatic()
+        public void TheAirlocksMenuForcesItOpenItClosesWhenPowerComesBackAndItsMenuKeepsItOpenLettingTheHubsOxygenOut()
         {
             using Session s = MachineTests.Playing(out string output);
             ControllerSAS sas = GameObject.Find(Airlock).GetComponent<ControllerSAS>();
@@ -117,20 +117,28 @@ namespace Game.Tests
             Assert.False(sas.DoorAutomaticBehaviour.Value);
             Assert.True(sas.IsOpen);
 
-            // Kept open, the oxygen that the powered hub makes flows to the poorer side until both rooms hold the same.
-            output += s.RunLogged("call ControllerGenerator.SetPower true\nframes 150");
+            // The reactor's restart sets it back to automatic: it closes.
+            output += s.RunLogged("call ControllerGenerator.SetPower true\nframes 60");
+            Assert.True(sas.DoorAutomaticBehaviour.Value);
+            Assert.True(sas.IsClose);
+
+            // With power, the menu keeps it open: the oxygen that the powered hub makes flows to the
+            // poorer side until both rooms hold the same. Then the menu switches it back to automatic.
+            output += s.RunLogged(RightClick);
+            Assert.Contains("Label: Keep the airlock open", s.Run("show /Canvas/ActionMenu(Clone)"));
+            output += s.RunLogged("click " + Menu + "\nframes 150");
+            Assert.False(sas.DoorAutomaticBehaviour.Value);
+            Assert.True(sas.IsOpen);
             Assert.True(terrain.Oxygen.Value > 10);
             Assert.InRange(hub.Oxygen.Value - terrain.Oxygen.Value, -1, 1);
-
-            // With power, the menu switches it to automatic (closed) and back to kept open.
             output += s.RunLogged(RightClick);
             Assert.Contains("Label: Airlock on automatic", s.Run("show /Canvas/ActionMenu(Clone)"));
             output += s.RunLogged("click " + Menu + "\nframes 50");
             Assert.True(sas.DoorAutomaticBehaviour.Value);
             Assert.True(sas.IsClose);
-            output += s.RunLogged(RightClick);
-            Assert.Contains("Label: Keep the airlock open", s.Run("show /Canvas/ActionMenu(Clone)"));
-            output += s.RunLogged("click " + Menu + "\nframes 50");
+
+            // A power loss leaves it on manual: it opens and stays open.
+            output += s.RunLogged("call ControllerGenerator.SetPower false\nframes 60");
             Assert.False(sas.DoorAutomaticBehaviour.Value);
             Assert.True(sas.IsOpen);
             Assert.DoesNotContain("[error]", output);
