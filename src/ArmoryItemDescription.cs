@@ -42,7 +42,7 @@ public class ArmoryItemDescription : MonoBehaviour
     /// and if place available in inventory
     /// </summary>
     public bool IsCraftable => Item.Craftable.Resources.TrueForAll(i => Singleton<RessourceManager>.Access.RessourceValue(i.Resource) >= i.Cost * Count)
-                                && Singleton<StationManager>.Access.Inventory.CanAddItems(Item.EnumName, 1);
+                                && Singleton<StationManager>.Access.Inventory.CanAddItems(Item.EnumName, Count);
 
     public bool IsPrerequisitesComplete => Item.Craftable.IsPrerequisitesComplete;
 

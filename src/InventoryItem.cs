@@ -59,13 +59,14 @@ public class Inventory
     public List<Item> AllItem => Slots.Where(s => !s.IsEmpty).Select(s => s.CurrentItem).ToList();
 
     /// <summary>
-    /// Checks room for a single unit only; quantity is never read.
+    /// Checks room for the whole quantity: the free room of this item's stacks, then a full stack
+    /// in each empty slot of the item's own type or ANY.
     /// </summary>
     public bool CanAddItems(ITEM type, int quantity)
     {
-        return Slots.Exists(s => s.CurrentItem.EnumName == type && s.CurrentItem.RemainingStack > 0) ||
-            Slots.Exists(s => s.IsEmpty && s.Type == ItemSlotType(type)) ||
-            Slots.Exists(s => s.IsEmpty && s.Type == ITEM_SLOT.ANY);
+        int room = Slots.Where(s => s.CurrentItem.EnumName == type).Sum(s => Mathf.Max(0, s.CurrentItem.RemainingStack)) +
+            Slots.Count(s => s.IsEmpty && (s.Type == ItemSlotType(type) || s.Type == ITEM_SLOT.ANY)) * Mathf.Max(1, new Item(type, 1).MaxCount);
+        return room >= quantity;
     }
 
 
