@@ -102,9 +102,12 @@ public class ArmoryPanelManager : Singleton<ArmoryPanelManager>
             }
             else
             {
-                // Character item going to the station is not checked for space first.
-                StationStorage.Inventory.Inventory.AddItem(it.CurrentSlot);
-                CharacterEquipment.Inventory.AddItem(it.CurrentSlot, true);
+                // Character item moves to the station only if the whole stack fits.
+                if (StationStorage.Inventory.Inventory.CanAddItems(it.CurrentSlot.CurrentItem.EnumName, it.CurrentSlot.CurrentItem.Count))
+                {
+                    StationStorage.Inventory.Inventory.AddItem(it.CurrentSlot);
+                    CharacterEquipment.Inventory.AddItem(it.CurrentSlot, true);
+                }
             }
 
             CharacterEquipment.UpdateUI();

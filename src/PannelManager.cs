@@ -452,9 +452,8 @@ public class PannelManager : Singleton<PannelManager>
             };
             UnityAction<InventoryItem> action = (InventoryItem it) =>
             {
-                // An item moves from 0 to 1 only when CanAddItems accepts the whole stack;
-                // otherwise nothing moves. The reverse direction adds with no capacity check. Both
-                // UIs refresh either way.
+                // An item moves either way only when CanAddItems accepts the whole stack;
+                // otherwise nothing moves. Both UIs refresh either way.
                 if (it.Inventory == equipments[0].Inventory)
                 {
                     if (equipments[1].Inventory.CanAddItems(it.CurrentSlot.CurrentItem.EnumName, it.CurrentSlot.CurrentItem.Count))
@@ -467,7 +466,7 @@ public class PannelManager : Singleton<PannelManager>
                         equipments[0].Inventory.AddItem(it.CurrentSlot, true);
                     }
                 }
-                else
+                else if (equipments[0].Inventory.CanAddItems(it.CurrentSlot.CurrentItem.EnumName, it.CurrentSlot.CurrentItem.Count))
                 {
                     equipments[0].Inventory.AddItem(it.CurrentSlot, false);
                     equipments[1].Inventory.AddItem(it.CurrentSlot, true);
@@ -497,8 +496,7 @@ public class PannelManager : Singleton<PannelManager>
             UnityAction resetColor = () => { storage.ResetDragColor(); equipment.ResetDragColor(); };
             UnityAction<InventoryItem> action = (InventoryItem it) =>
             {
-                // Storage items move to the character only when the whole stack fits. Items from
-                // the character go to storage unchecked.
+                // Items move between storage and the character only when the whole stack fits.
                 if (it.Inventory == storage.Inventory.Inventory)
                 {
                     if (equipment.Inventory.CanAddItems(it.CurrentSlot.CurrentItem.EnumName, it.CurrentSlot.CurrentItem.Count))
@@ -508,7 +506,7 @@ public class PannelManager : Singleton<PannelManager>
                         storage.Inventory.Inventory.AddItem(it.CurrentSlot, true);
                     }
                 }
-                else
+                else if (storage.Inventory.Inventory.CanAddItems(it.CurrentSlot.CurrentItem.EnumName, it.CurrentSlot.CurrentItem.Count))
                 {
                     storage.Inventory.Inventory.AddItem(it.CurrentSlot, false);
                     equipment.Inventory.AddItem(it.CurrentSlot, true);
@@ -557,7 +555,7 @@ public class PannelManager : Singleton<PannelManager>
                         storage.Inventory.Inventory.AddItem(it.CurrentSlot, true);
                     }
                 }
-                else
+                else if (storage.Inventory.Inventory.CanAddItems(it.CurrentSlot.CurrentItem.EnumName, it.CurrentSlot.CurrentItem.Count))
                 {
                     storage.Inventory.Inventory.AddItem(it.CurrentSlot, false);
                     equipment.Inventory.AddItem(it.CurrentSlot, true);

@@ -248,6 +248,15 @@ namespace Game.Tests
 
             Assert.False(table.IsCrafting.Value);
             Assert.Equal(before, item.Craftable.Resources.Select(r => ressources.RessourceValue(r.Resource)));
+
+            // With the station full, a medical kit double-clicked in the armory stays with the character.
+            character.Inventory.AddItem(ITEM.MEDIKIT, 1);
+            int kits = character.Inventory.NumberItem(ITEM.MEDIKIT);
+            StationManager.Access.Inventory.AddItem(ITEM.HEADLAMP, StationManager.Access.Inventory.Slots.Count);
+            output += s.RunLogged("call UiManager.OpenActionMenu " + Table + "\nframes 10\nclick " + Menu + "\nframes 10");
+            InventoryItem kit = Object.FindObjectsOfType<InventoryItem>().First(it => it.Inventory == character.Inventory && it.CurrentSlot.CurrentItem.EnumName == ITEM.MEDIKIT);
+            kit.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { clickCount = 2 });
+            Assert.Equal(kits, character.Inventory.NumberItem(ITEM.MEDIKIT));
             Assert.DoesNotContain("[error]", output);
         }
     
