@@ -60,6 +60,9 @@ public class BouttonEventBox : UI_HelpBubble
 
         System.Text.StringBuilder tooltipBuilder = new("");
 
+        if (tooltip != null)
+            LOC_ToolTip = tooltip;
+
         if (LOC_ToolTip != null)
         {
             tooltipBuilder.Append(LOC_ToolTip.Translate(Formatteur != null ? Formatteur : this));
