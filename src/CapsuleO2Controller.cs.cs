@@ -129,8 +129,9 @@ public class CapsuleO2Controller : ControllerInteractable
                 return TriggerAction(character, 3, () => 
                 {
                     Inspected.Value = true;
-                    // Assumes CharacterToWakeUp is set; inspecting an empty capsule would throw
-                    // here.
+                    // An empty capsule has no survivor to name or announce.
+                    if (CharacterToWakeUp == null)
+                        return;
                     loc_char_name = CharacterToWakeUp.Stats.FirstName + " " + CharacterToWakeUp.Stats.Name;
                     Singleton<NotificationManager>.Access.NewNotification(10f, IconeManager.Icone(ICON.ACTION_AMELIORERMACHINE),
                         null,
