@@ -130,9 +130,10 @@ public class CharEquipmentManager : MonoBehaviour
     [Button]
     public void AddHandConstraint(Transform target, bool leftArm = true)
     {
-        // With Unity objects the ?? operator skips Unity's null override, so a destroyed
-        // RigBuilder is not treated as missing here.
-        var rigBuilder = gameObject.GetComponent<RigBuilder>() ?? gameObject.AddComponent<RigBuilder>();
+        // Compared with Unity's == null so a missing or destroyed RigBuilder is treated as absent.
+        var rigBuilder = gameObject.GetComponent<RigBuilder>();
+        if (rigBuilder == null)
+            rigBuilder = gameObject.AddComponent<RigBuilder>();
         
         var parentRig = new GameObject(leftArm ? "Left arm rig" : "Right arm rig").AddComponent<Rig>();
         parentRig.transform.parent = transform;
