@@ -73,7 +73,7 @@ public class ClimbCharController : MonoBehaviour
         {
             // This assumes the last state has at least one action. First() throws on an empty
             // list.
-            InitialPos = Character.States.Last().Actions.First().Destination;
+            InitialPos = Character.States.Count() > 0 ? Character.States.Last().Actions.First().Destination : Vector3.zero;
             InitialPos = InitialPos == Vector3.zero ? Character.transform.position : InitialPos;
         }
         
@@ -383,10 +383,10 @@ public class ClimbCharController : MonoBehaviour
 
         bool needToStepUP = false;
         var lastPoint = HoldPointsList.Last().Item2;
-        // This needs at least three passage points, or it indexes out of range. An angle between
+        // With fewer than three passage points no step-up is played. An angle between
         // 80 and 120 degrees at the second-to-last point means the path finishes over a ledge, so
         // a step-up is played.
-        float angle = Vector3.Angle(lastPoint - passagePoints[passagePoints.Count - 2].Item2, passagePoints[passagePoints.Count - 3].Item2 - passagePoints[passagePoints.Count - 2].Item2);
+        float angle = passagePoints.Count >= 3 ? Vector3.Angle(lastPoint - passagePoints[passagePoints.Count - 2].Item2, passagePoints[passagePoints.Count - 3].Item2 - passagePoints[passagePoints.Count - 2].Item2) : 0f;
         if (angle > 80 && angle < 120)
             needToStepUP = true;
 
@@ -512,7 +512,7 @@ public class ClimbCharController : MonoBehaviour
                 {
                     while (Vector3.Angle(Character.transform.up, Vector3.up) > 10)
                     {
-                        Quaternion rot = Quaternion.LookRotation(EndPos, Vector3.up);
+                        Quaternion rot = Quaternion.LookRotation(Vector3.ProjectOnPlane(EndPos - Character.transform.position, Vector3.up), Vector3.up);
                         Character.transform.rotation = Quaternion.Slerp(Character.transform.rotation, rot, .5f * Time.deltaTime);
                         yield return null;
                     }
@@ -527,7 +527,7 @@ public class ClimbCharController : MonoBehaviour
             {
                 while (Vector3.Distance(Character.transform.position, passagePoints[pose].Item2) > 0.2f)
                 {
-                    Quaternion rot = Quaternion.LookRotation(EndPos, Vector3.up);
+                    Quaternion rot = Quaternion.LookRotation(Vector3.ProjectOnPlane(EndPos - Character.transform.position, Vector3.up), Vector3.up);
                     Character.transform.rotation = Quaternion.Slerp(Character.transform.rotation, rot, .5f * Time.deltaTime);
                     yield return null;
                 }
@@ -547,7 +547,7 @@ public class ClimbCharController : MonoBehaviour
         //straighten up before leaving the climb
         while (!Character.AnimController.CheckAnimatorState("Idle") && Vector3.Angle(Character.transform.up, Vector3.up) > 10)
         {
-            Quaternion upright = Quaternion.LookRotation(EndPos, Vector3.up);
+            Quaternion upright = Quaternion.LookRotation(Vector3.ProjectOnPlane(EndPos - Character.transform.position, Vector3.up), Vector3.up);
             Character.transform.rotation = Quaternion.Slerp(Character.transform.rotation, upright, .5f * Time.deltaTime);
             yield return null;
         }
@@ -703,7 +703,7 @@ public class ClimbCharController : MonoBehaviour
 
         // After a fall or a cancel the character goes idle. Otherwise it walks on to the clicked
         // point.
-        if (state != CLIMB_STATES.FALLING && EndPos != Vector3.zero)
+        if (state == CLIMB_STATES.CLIMBING && EndPos != Vector3.zero)
             Character.SetMoveTo(Character, EndPos, true, false);
         else
             Character.SetIdle(Character);
