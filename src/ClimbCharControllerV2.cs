@@ -86,6 +86,8 @@ public class ClimbCharControllerV2 : MonoBehaviour
         }
         Singleton<InfoBulleV2>.Access.ToggleBubble(false);
         DrawingPathManager.RemovePath();
+        if (Singleton<InputManager>.Access.InputControls.Game.Rightclick.triggered)
+            yield break;
 
         NavMeshPath tmpPath = new();
 
@@ -202,14 +204,13 @@ public class ClimbCharControllerV2 : MonoBehaviour
         _refCharacter.AnimController.CrossFadeOnAnimation("Idle", 2.0f);
         while (!_refCharacter.AnimController.CheckAnimatorState("Idle"))
         {
-            // The result of the sample is not checked; with no navmesh within 0.4 units, hit keeps
-            // its default position.
-            NavMesh.SamplePosition(Path.Last().position, out var hit, 0.4f, NavMesh.AllAreas);
+            // With no navmesh within 0.4 units, the last path point is used as the target.
+            Vector3 endTarget = NavMesh.SamplePosition(Path.Last().position, out var hit, 0.4f, NavMesh.AllAreas) ? hit.position : Path.Last().position;
 
             // Faces along the horizontal perpendicular to the last segment, turning 1.5 times
             // faster than during the climb.
             _refCharacter.transform.rotation = Quaternion.Slerp(_refCharacter.transform.rotation, Quaternion.LookRotation(Vector3.Cross(Vector3.up, Path.Last().position - Path[Path.Count - 2].position), Vector3.up), 1.5f * LerpSpeedRotation * Time.deltaTime);
-            _refCharacter.transform.position = Vector3.Lerp(_refCharacter.transform.position, hit.position, LerpSpeedPosition * Time.deltaTime);
+            _refCharacter.transform.position = Vector3.Lerp(_refCharacter.transform.position, endTarget, LerpSpeedPosition * Time.deltaTime);
             yield return null;
         }
         _climbCoroutine = false;
