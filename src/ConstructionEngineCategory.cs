@@ -50,8 +50,9 @@ using UnityEngine.UI;
     		Controller = constructionEnginePanel;
     		OnClick= onClick;
             Engines = engines;
-            // The handler is added on every Initialize, so repeated calls can make OnClickEngine
-            // fire more than once per click; OnDestroy removes only one subscription.
+            // The handler is removed then added on every Initialize, so OnClickEngine
+            // fires once per click; OnDestroy removes the subscription.
+            OnClickEngineAction -= OnClickEngine;
             OnClickEngineAction += OnClickEngine;
             
             EnginePrefabs.ForEach(i=> Destroy(i));
