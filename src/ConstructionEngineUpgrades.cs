@@ -80,7 +80,7 @@ public class ConstructionEngineUpgrades : MonoBehaviour
             // No connector after the last installed upgrade.
             if (i < Installed.Count - 1)
             {
-                upgradeObject.GetComponentsInChildren<Image>()[1].gameObject.SetActive(true);
+                upgradeObject.GetComponentsInChildren<Image>(true)[1].gameObject.SetActive(true);
             }
 
             upgrades.Add(upgradeObject);
