@@ -26,10 +26,11 @@ public class ConstructionEnginesUpgradesPanel : MonoBehaviour
 
     public void Initialize(ConstructionEngineManager constructionEnginePanel)
     {
-        // Initialize can run again; old entries are destroyed first. The click handler is added
-        // again on every call, so repeated calls stack it.
+        // Initialize can run again; old entries are destroyed first. The click handler is removed
+        // before it is added, so repeated calls do not stack it.
         Clear();
 
+        OnClickUpgradeAction -= OnClickUpgrade;
         OnClickUpgradeAction += OnClickUpgrade;
         ConstructionEnginePanel = constructionEnginePanel;
 
