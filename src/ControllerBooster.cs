@@ -26,10 +26,10 @@ public class ControllerBooster : ControllerEngine
     }
     public Dictionary<RESSOURCES, float> Cost() {
         Dictionary<RESSOURCES, float> costs = EquilibrageManager.KeyExist($"ACTION_{Kind.ToString()}_BOOST_COSTS") ? EquilibrageManager.GetCost($"ACTION_{Kind.ToString()}_BOOST") : new Dictionary<RESSOURCES, float>();
-        // The check looks for an installed COST_REDUCTION upgrade, but the bonus is read from the
-        // first COST_REDUCTION upgrade in the list, installed or not.
+        // The check looks for an installed COST_REDUCTION upgrade, and the bonus is read from the
+        // first installed COST_REDUCTION upgrade in the list.
         if (Upgrades.Exists(u => (u.Type == UPGRADE.COST_REDUCTION) && u.Installed)) {
-            costs = RessourceManager.ReduceCost(costs, Upgrades.Find(u => (u.Type == UPGRADE.COST_REDUCTION)).InstallBonus);
+            costs = RessourceManager.ReduceCost(costs, Upgrades.Find(u => (u.Type == UPGRADE.COST_REDUCTION) && u.Installed).InstallBonus);
         }
         return costs;
     }
