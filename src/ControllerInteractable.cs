@@ -216,7 +216,7 @@ public abstract class ControllerInteractable : MonoBehaviorGenerated
             {
                 // This check runs every frame while moving. The character falls back to idle
                 // instead of continuing to the entrance.
-                if ((a.ActionTarget.IsReserved.Value && Vector3.Distance(transform.position, Entrance.position) < 5) || a.ActionTarget == null || a.ActionTarget.gameObject == null)
+                if (a.ActionTarget == null || a.ActionTarget.gameObject == null || (a.ActionTarget.IsReserved.Value && Vector3.Distance(transform.position, Entrance.position) < 5))
                 {
                     character.SetIdle(character);
                     Debug.Log("Idle because target reserved or null");
@@ -277,10 +277,9 @@ public abstract class ControllerInteractable : MonoBehaviorGenerated
     
     public CharAction ClampToNavMesh(ControllerChar character, float length = .2f)
     {
-        // Sampled once when the action is built. The result of SamplePosition is not checked
-        // before hit.position is used.
-        NavMesh.SamplePosition(character.transform.position,  out var hit, 1.5f,NavMesh.AllAreas);
-        var destination =  hit.position;
+        // Sampled once when the action is built. If no NavMesh point is found, the character
+        // stays where it is.
+        var destination = NavMesh.SamplePosition(character.transform.position,  out var hit, 1.5f,NavMesh.AllAreas) ? hit.position : character.transform.position;
         return new CharAction(character, this).Do(a=>
         {
             a.EnterTrigger +=() =>
