@@ -78,6 +78,10 @@ public class CraftTableController : ControllerEngine
                     .Do(a => a.EnterTrigger += () =>
                     {
                         Debug.Log("Reprendre");
+                        if (ItemLengthMax <= 0)
+                        {
+                            ItemLengthMax = new Item(CraftedItem, 1).Craftable.CraftLength;
+                        }
                     })
                     .Do(a => a.TriggerEachFrame += () =>
                     {
@@ -117,7 +121,7 @@ public class CraftTableController : ControllerEngine
     public void NewCraft(ITEM type, float lengthCraft, int numberItem)
     {
         ItemLengthTime.Value = lengthCraft;
-        // ItemLengthMax is not saved, so after loading it stays 0 until a new craft begins.
+        // ItemLengthMax is not saved; after loading, resuming takes it from the crafted item's length.
         ItemLengthMax = lengthCraft;
         NbItemToCraft.Value = numberItem;
         CraftedItem = type;
