@@ -35,8 +35,16 @@ public class CrewQuarterScollViewContent : MonoBehaviour, IPointerClickHandler, 
 
     public void OnPointerClick(PointerEventData eventData)
     {
+        GameObject previous = Panel.SelectedContent;
         Panel.SelectedContent = gameObject;
         Panel.RefreshContent();
+        if (previous != null && previous != gameObject)
+        {
+            CrewQuarterScollViewContent previousTab = previous.GetComponent<CrewQuarterScollViewContent>();
+            if (previousTab != null)
+                previousTab.UpdateHighlight();
+        }
+        UpdateHighlight();
     }
 
     /// <summary>
