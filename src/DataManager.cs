@@ -73,7 +73,7 @@ public class DataManager : Singleton<DataManager>
         fileMeta = new List<FileInfo>();
         fileSave = new List<FileInfo>();
 
-        if (!IsNewGame)
+        if (!IsNewGame && fileMeta.Count > 0)
             GenericDictionnary = LoadFromFile(GetLastPlayedSaveFile());
 
         // add an action executed when a scene was fully loaded.
