@@ -202,8 +202,9 @@ public class DataMonoBehavior : MonoBehaviour
         foreach (var item in AllRigidBody)
         {
             Rigidbody rb = (Rigidbody)item.GetValue(this);
-            // Unlike animators, a null Rigidbody field is not skipped here.
-            SaveProperty(rb.velocity, PersistanceID + item.Name + "rigibody_velocity");
+            // As with animators, a null Rigidbody field is skipped here.
+            if (rb != null)
+                SaveProperty(rb.velocity, PersistanceID + item.Name + "rigibody_velocity");
         }
     }
 
@@ -238,7 +239,8 @@ public class DataMonoBehavior : MonoBehaviour
             foreach (var item in AllRigidBody)
             {
                 Rigidbody rb = (Rigidbody)item.GetValue(this);
-                rb.velocity = LoadProperty<Vector3>(PersistanceID + item.Name + "rigibody_velocity");
+                if (rb != null)
+                    rb.velocity = LoadProperty<Vector3>(PersistanceID + item.Name + "rigibody_velocity");
             }
         }
     }
@@ -287,7 +289,12 @@ public class DataMonoBehavior : MonoBehaviour
 
     protected virtual void OnEnable()
     {
-
+        if (_refDataManager != null && !DataManager.Access.DataClass.Contains(this))
+        {
+            DataManager.Access.DataClass.Add(this);
+            if (StationManager.Access != null)
+                StationManager.Access.RefReactor.Power.RegisterEvent(OnShutDown);
+        }
     }
 
     /// <summary>
