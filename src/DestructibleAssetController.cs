@@ -57,6 +57,11 @@ public class DestructibleAssetController : ControllerInteractable
             // check with no wait.
             Split(!Fusionned.Value);
         }
+        else if (!Fusionned.Value)
+        {
+            AssetLod.gameObject.SetActive(true);
+            DestructibleAsset.gameObject.SetActive(false);
+        }
         else
         {
             AssetLod.gameObject.SetActive(false);
@@ -123,10 +128,13 @@ public class DestructibleAssetController : ControllerInteractable
                         if (character.CharAgent.isActiveAndEnabled)
                         {
                             character.CharAgent.CalculatePath(hit.position, p);
-                            path.Add(p);
+                            if (p.corners.Length > 0)
+                                path.Add(p);
                         }
                     }
                 }
+                if (path.Count == 0)
+                    return new List<CharAction>();
                 //Get the closest path
                 NavMeshPath pathToApply = path.Aggregate((d1, d2) => Vector3.Distance(character.transform.position, d1.corners.Last()) < Vector3.Distance(character.transform.position, d2.corners.Last()) ? d1 : d2);
                 return new List<CharAction>

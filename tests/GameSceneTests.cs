@@ -125,6 +125,8 @@ namespace Game.Tests
             Assert.Equal("Foster", loaded.RefCharDesign.Stats.Name);
             Assert.Equal(position, loaded.transform.position);
             Assert.InRange(loaded.GetJauge(JAUGE.HUNGER).Jauge.Value, 32.5f, 33f);
+            // The rock, never split, stands whole.
+            Assert.True(Object.FindObjectOfType<DestructibleAssetController>().IsIntact);
             Assert.Equal(buffs, loaded.CharBuff.Count);
             output += s.RunLogged("frames 40");
             Assert.Equal(orders, loaded.States.Select(st => st.Actions[0].ActionTargetIndex).ToArray());
