@@ -179,7 +179,10 @@ public class DrawingPathManager : Singleton<DrawingPathManager>
                 tex.wrapMode = TextureWrapMode.Repeat;
                 tex.SetPixels(positionColors.ToArray());
                 tex.Apply();
+                Texture oldTex = _pathData[i].VFX.GetTexture("PositionMap");
                 _pathData[i].VFX.SetTexture("PositionMap", tex);
+                if (oldTex != null && oldTex != tex && oldTex.name == tex.name)
+                    Destroy(oldTex);
                 _pathData[i].VFX.SetInt("PositionCount", presentPathContain.Count());
             }
         }
@@ -235,7 +238,10 @@ public class DrawingPathManager : Singleton<DrawingPathManager>
             tex.wrapMode = TextureWrapMode.Repeat;
             tex.SetPixels(positionColors.ToArray());
             tex.Apply();
+            Texture oldTex = CustomVFX.GetTexture("PositionMap");
             CustomVFX.SetTexture("PositionMap", tex);
+            if (oldTex != null && oldTex != tex && oldTex.name == tex.name)
+                Destroy(oldTex);
             CustomVFX.SetInt("PositionCount", points.Count());
             CustomVFX.SetFloat("Set size", 0.05f);
             // Scales the colour by 19.4 × 255 ≈ 4947, so a channel of 0.5 becomes about 2473.5.

@@ -720,7 +720,7 @@ public class RoverMovement : ControllerEngine
         if (points.Count > 0 && effect != null)
         {
             // Each path corner becomes one float texel (x, y+1, z); the +1 lifts the drawn path
-            // above the ground. A new texture is made on every call.
+            // above the ground. A new texture is made on every call and replaces the last one.
             Texture2D _posTexture = new Texture2D(points.Count(), 1, TextureFormat.RGBAFloat, false);
             List<Color> posColor = new List<Color>();
             foreach (Vector3 point in points)
@@ -732,7 +732,10 @@ public class RoverMovement : ControllerEngine
             _posTexture.wrapMode = TextureWrapMode.Repeat;
             _posTexture.SetPixels(posColor.ToArray());
             _posTexture.Apply();
+            Texture oldTex = effect.GetTexture("PositionMap");
             effect.SetTexture("PositionMap", _posTexture);
+            if (oldTex != null && oldTex != _posTexture && oldTex.name == _posTexture.name)
+                Destroy(oldTex);
             effect.SetInt("PositionCount", points.Count());
             effect.SetFloat("Set size", 0.05f);
             // The color is scaled up before being sent to the effect's color parameter.

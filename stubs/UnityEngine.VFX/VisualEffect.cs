@@ -50,6 +50,11 @@ namespace UnityEngine.VFX
             _properties[name] = t;
         }
 
+        public Texture GetTexture(string name)
+        {
+            return _properties.TryGetValue(name, out object value) ? (Texture)value : null;
+        }
+
         public void SetVector4(string name, Vector4 v)
         {
             _properties[name] = v;
