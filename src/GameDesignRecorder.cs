@@ -19,7 +19,7 @@ public class GameDesignRecorder : MonoBehaviour
     /// Total time of the first living character only, used as the percentage base for all
     /// characters.
     /// </summary>
-    private float TotalTime => actionTimeChar.Where(s => s.Key.Contains(CharManager.GetAllCharAlive()[0].CharacterStats.Name)).Sum(s => s.Value);
+    private float TotalTime => CharManager.GetAllCharAlive().Count == 0 ? 0 : actionTimeChar.Where(s => s.Key.Contains(CharManager.GetAllCharAlive()[0].CharacterStats.Name)).Sum(s => s.Value);
 
     void Start()
     {
