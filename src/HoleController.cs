@@ -218,26 +218,26 @@ public class HoleController : DataMonoBehavior
         // Starts 500 above the hole and is lowered to the lowest ground found at the four corner
         // probes.
         float target = transform.position.y + 500;
-        if (Physics.Raycast(transform.position + new Vector3(c.bounds.size.x, transform.position.y + 50, c.bounds.size.z), Vector3.down, out var hit, 150))
+        if (Physics.Raycast(transform.position + new Vector3(c.bounds.size.x, 50, c.bounds.size.z), Vector3.down, out var hit, 150))
         {
             target = Mathf.Min(target, hit.point.y);
         }
 
-        if (Physics.Raycast(transform.position + new Vector3(c.bounds.size.x, transform.position.y + 50, -c.bounds.size.z), Vector3.down, out var hit2, 150))
+        if (Physics.Raycast(transform.position + new Vector3(c.bounds.size.x, 50, -c.bounds.size.z), Vector3.down, out var hit2, 150))
         {
             target = Mathf.Min(target, hit2.point.y);
         }
-        if (Physics.Raycast(transform.position + new Vector3(-c.bounds.size.x, transform.position.y + 50, c.bounds.size.z), Vector3.down, out var hit3, 150))
+        if (Physics.Raycast(transform.position + new Vector3(-c.bounds.size.x, 50, c.bounds.size.z), Vector3.down, out var hit3, 150))
         {
             target = Mathf.Min(target, hit3.point.y);
         }
-        if (Physics.Raycast(transform.position + new Vector3(-c.bounds.size.x, transform.position.y + 50, -c.bounds.size.z), Vector3.down, out var hit4, 150))
+        if (Physics.Raycast(transform.position + new Vector3(-c.bounds.size.x, 50, -c.bounds.size.z), Vector3.down, out var hit4, 150))
         {
             target = Mathf.Min(target, hit4.point.y);
         }
 
-        // Only the y coordinate comes from the probes; x and z are set to 0.
-        c.transform.position = new Vector3(0, target, 0);
+        // Only the y coordinate comes from the probes; x and z are kept.
+        c.transform.position = new Vector3(c.transform.position.x, target, c.transform.position.z);
         c.enabled = true;
     }
 
