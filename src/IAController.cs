@@ -49,6 +49,7 @@ public class IAController : Singleton<IAController>
 
     private Tween _videoPannelTween;
     private Tween _videoPannelExtendTween;
+    private bool _endOfTutorielPending;
     private Tween _selectionMenuTween;
 
     public GameObject ContentPannelListUnlockedTutoriels;
@@ -69,7 +70,7 @@ public class IAController : Singleton<IAController>
         UnlockedTutoriels.Add(key);
         // The key goes into UnlockedTutoriels before playing or queueing, so queued tutorials
         // already count as unlocked and show in the replay list.
-        if (WaitList.Count() == 0 && IsIAReady) PlayTutoriel(key, true);
+        if (WaitList.Count() == 0 && IsIAReady && !_endOfTutorielPending) PlayTutoriel(key, true);
         else WaitList.Add(key);
     }
 
@@ -134,6 +135,7 @@ public class IAController : Singleton<IAController>
         // Stops a pending close from the previous tutorial so it cannot shut panels opened for
         // this one.
         StopCoroutine(nameof(EndOfTutoriel));
+        _endOfTutorielPending = false;
         if (firstTimePlayed)
         {
             // Blink hints and follow-up callbacks run only on the first automatic play, not on
@@ -191,9 +193,11 @@ public class IAController : Singleton<IAController>
     {
         // Waits until the small video is within 1% of its end, or stopped, and the extended video
         // has stopped.
+        _endOfTutorielPending = true;
         while ((RefVideo.isPlaying && RefVideo.time < RefVideo.length * 0.99f) || RefVideoExtended.isPlaying)
             yield return null;
 
+        _endOfTutorielPending = false;
         CloseTutorial();
         EmptyWaitList();
 
