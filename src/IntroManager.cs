@@ -159,7 +159,7 @@ public class IntroManager : MonoBehaviour
         tmp.text = "";
         yield return DOTween.To(() => tmp.text, x => tmp.text = x, textToType, textToType.Count() * length)
             .SetEase(Ease.Linear)
-            .OnUpdate(() => { tmp.text = tmp.text.Substring(0, tmp.text.Count() - 1) + chars[UnityEngine.Random.Range(0, chars.Length)]; })
+            .OnUpdate(() => { tmp.text = tmp.text.Substring(0, Math.Max(0, tmp.text.Count() - 1)) + chars[UnityEngine.Random.Range(0, chars.Length)]; })
             .OnComplete(() => { tmp.text = tmp.text.Substring(0, tmp.text.Count() - 1) + textToType.Last(); })
             .Play().WaitForCompletion();
     }
