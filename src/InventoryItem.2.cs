@@ -329,6 +329,11 @@ public class InventoryItem : ToolTipsUI, IPointerDownHandler, IPointerClickHandl
     }
     private void MoveItem(InventoryItem item)
     {
+        if (item == this)
+        {
+            item.DestroyDrag();
+            return;
+        }
         // Same item kind: stack the two, with overflow left in the source. For example, counts 7
         // and 6 with MaxCount 10 leave the target at 10 and the source at 3.
         if (item.CurrentSlot.CurrentItem.EnumName == CurrentSlot.CurrentItem.EnumName)

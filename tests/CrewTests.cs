@@ -127,6 +127,9 @@ namespace Game.Tests
             Assert.True(First.Inventory.Slots[3].IsEmpty);
             Assert.Equal(ITEM.MEDIKIT, First.Inventory.Slots[5].CurrentItem.EnumName);
             Assert.Equal("2/3", GameObject.Find(Slots + "/IVA/Consumable3/Item/Count/Text").GetComponent<TMP_Text>().text);
+            // Dropped back on its own cell, the stack stays whole.
+            output += s.RunLogged("drag " + Slots + "/IVA/Consumable3/Item " + Slots + "/IVA/Consumable3/Item\nframes 5");
+            Assert.Equal(2, First.Inventory.NumberItem(ITEM.MEDIKIT));
             Assert.DoesNotContain("[error]", output);
         }
 
