@@ -104,7 +104,9 @@ public class Inventory
                     Slots.Find(s => s.IsEmpty && s.Type == ItemSlotType(type)).CurrentItem = new(type, 1);
                 else if (Slots.Any(s => s.IsEmpty && s.Type == ITEM_SLOT.ANY))
                     Slots.Find(s => s.IsEmpty && s.Type == ITEM_SLOT.ANY).CurrentItem = new(type, 1);
-                // Counted down and OnAdd fires even when no slot took the unit, so a full
+                else
+                    break;
+                // Counted down and OnAdd fires only when a slot took the unit; a full
                 // inventory drops the surplus silently.
                 count--;
                 OnAdd(type, RefInteractable);
@@ -120,6 +122,8 @@ public class Inventory
                     Slots.Last(s => s.CurrentItem.EnumName == type && s.CurrentItem.Count == 1).CurrentItem = new();
                 else if (Slots.Any(s => s.CurrentItem.EnumName == type && s.CurrentItem.Count > 1))
                     Slots.Last(s => s.CurrentItem.EnumName == type && s.CurrentItem.Count > 1).CurrentItem.Count--;
+                else
+                    break;
 
                 count++;
                 OnRemove(type, RefInteractable);
@@ -168,9 +172,11 @@ public class Inventory
         Item toInventoryItem = fromInventory.Slots[from.Index].CurrentItem;
         slotFromInventory.CurrentItem = fromInventoryItem;
         slotToInventory.CurrentItem = toInventoryItem;
-        // Effects use the passed slot objects' items, not the swapped ones.
-        toInventory.OnAdd(to.CurrentItem.EnumName, toInventory.RefInteractable);
-        fromInventory.OnRemove(from.CurrentItem.EnumName, fromInventory.RefInteractable);
+        // Effects use the moved items, read before the swap.
+        toInventory.OnAdd(toInventoryItem.EnumName, toInventory.RefInteractable);
+        fromInventory.OnRemove(toInventoryItem.EnumName, fromInventory.RefInteractable);
+        fromInventory.OnAdd(fromInventoryItem.EnumName, fromInventory.RefInteractable);
+        toInventory.OnRemove(fromInventoryItem.EnumName, toInventory.RefInteractable);
         fromInventory.RefreshInteractableStuff();
         toInventory.RefreshInteractableStuff();
     }
@@ -190,14 +196,14 @@ public class Inventory
     public void OnRemove(ITEM item, ControllerInteractable interactable)
     {
         ControllerChar character = interactable as ControllerChar;
-        // The effect is reversed only while the inventory still holds that item type.
-        if (character == null || !interactable.Inventory.HaveItem(item))
+        // The repair tool's effect is reversed for each unit taken out; the gloves' once none is left.
+        if (character == null)
             return;
 
         switch (item)
         {
             case ITEM.IVA_REPAIR_TOOL: character.ModifySkills(SKILL.REPARATION, -EquilibrageManager.Value<int>(BalancingKey.ITEM_IVA_REPAIR_TOOL_POWER)); break;
-            case ITEM.EXO_GLOVES: character.TaskSpeedModificator["EXO_GLOVES"] = EquilibrageManager.Value<float>(BalancingKey.ITEM_EXO_GLOVES_POWER); break;
+            case ITEM.EXO_GLOVES: if (!interactable.Inventory.HaveItem(item)) character.TaskSpeedModificator.Remove("EXO_GLOVES"); break;
         }
     }
 
