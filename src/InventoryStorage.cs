@@ -68,13 +68,13 @@ public class InventoryStorage : MonoBehaviour
         for (int i = 0; i < count; i++)
         {
             var item = Instantiate(ItemPrefab, Content).GetComponent<InventoryItem>();
-            // The index restarts at 0 on each call, so new slots take the index inside this batch
-            // and not their position in Slots.
-            InventorySlot inventorySlot = new InventorySlot(i);
+            // Each new slot takes its position in Slots as its index.
+            int index = Inventory.Slots.Count;
+            InventorySlot inventorySlot = new InventorySlot(index);
             inventorySlot.Type = ITEM_SLOT.ANY;
             Inventory.Slots.Add(inventorySlot);
             Items.Add(item);
-            item.Initialize(Inventory, i, RootParent, this, _onBeginDragEvent, _onEndDragEvent, _onDoubleClick);
+            item.Initialize(Inventory, index, RootParent, this, _onBeginDragEvent, _onEndDragEvent, _onDoubleClick);
         }
     }
     /// <summary>
