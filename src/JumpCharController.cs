@@ -139,10 +139,8 @@ public class JumpCharController : MonoBehaviour
                 infoBulleV2.ToggleBubble(true);
             }
                 
-            // States.Last() runs before the Count check on the next line, so an empty state list
-            // throws here rather than falling back to the current position.
-            initialPos = character.States.Last().Actions.First().Destination;
-            initialPos = character.States.Count() > 0 && Singleton<InputManager>.Access.ProgramationOverlay.Value ? initialPos : transform.position;
+            // An empty state list or a last state without actions falls back to the current position.
+            initialPos = Singleton<InputManager>.Access.ProgramationOverlay.Value && character.States.Count() > 0 && character.States.Last().Actions.Any() ? character.States.Last().Actions.First().Destination : transform.position;
             // Aiming origin is a quarter metre up while Init used a full metre; the value here
             // wins from the first Update on.
             initialPos = initialPos + Vector3.up / 4f;
@@ -200,9 +198,8 @@ public class JumpCharController : MonoBehaviour
                 {
                     if (!character_have_boots)
                     {
-                        // Risky colour is stored in 0 to 1 range here; it is multiplied by 255
-                        // again on return for potential injury.
-                        result = new Color(255f, 238, 0f) / 255;
+                        // Risky colour is stored in 0 to 1 range here and returned as is.
+                        result = new Color(255f, 238f, 0f, 255f) / 255;
                         potentialInjury = true;
                     }
                     else result = Color.green;
@@ -213,7 +210,7 @@ public class JumpCharController : MonoBehaviour
             Singleton<DrawingPathManager>.Access.RefreshParabola(ParabolaPoints, result);
         }
 
-        return (potentialInjury ? result * 255 : result, distance);
+        return (result, distance);
     }
     
     public IEnumerator Sauter(ControllerChar character, List<Vector3> points)
