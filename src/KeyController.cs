@@ -39,7 +39,7 @@ public class KeyController : MonoBehaviour
         // Saved overrides are loaded before the binding path is read, so the key shown is the
         // rebound one and not the asset default.
         var overrides = Singleton<JsonManager>.Access.ReadFile(Singleton<JsonManager>.Access.settingsControlsFileName);
-        inputs.actionMaps[actionsMapsIndex].LoadBindingOverridesFromJson(overrides);
+        inputs.LoadBindingOverridesFromJson(overrides);
 
         currentInputAction = inputs.FindAction(actionName);
         // effectivePath is the override path when one exists, otherwise the asset path.
@@ -65,9 +65,9 @@ public class KeyController : MonoBehaviour
     {
         keyName = text;
         UpdateDisplayText();
-        // All overrides of the action map are saved together, so one rebind rewrites the whole
+        // All overrides of the input asset are saved together, so one rebind rewrites the whole
         // controls file.
-        Singleton<JsonManager>.Access.WriteFile(Singleton<JsonManager>.Access.settingsControlsFileName, inputs.actionMaps[actionsMapsIndex].SaveBindingOverridesAsJson());
+        Singleton<JsonManager>.Access.WriteFile(Singleton<JsonManager>.Access.settingsControlsFileName, inputs.SaveBindingOverridesAsJson());
         Singleton<InputManager>.Access.OnNewBind();
     }
 
