@@ -136,7 +136,7 @@ public class LavaLacController : SistemicElement
 
             // Only a lake still below its raised height gets lifted, so a repeat seism does not
             // restart the rise.
-            if (LavaMesh.transform.localPosition.y < 0.1f)
+            if (LavaMesh.transform.localPosition.y < 0f)
             {
                 Lava.gameObject.SetActive(true);
                 // Set just above the solid threshold so the lake starts liquid.
