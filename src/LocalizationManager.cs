@@ -80,7 +80,7 @@ public class LocalizationManager : Singleton<LocalizationManager>
             translation = Smart.Format(s, formatteur);
         };
         loc.StringChanged += handler;
-        
+        loc.RefreshString();
         loc.StringChanged -= handler;
         return translation;
     }
