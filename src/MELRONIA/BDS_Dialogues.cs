@@ -162,7 +162,7 @@ namespace MELRONIA
             // VoiceLines list, so the query stays valid.
             foreach (VoiceLine VL in PlayListDelayCountDown)
                 if (VL.Delay.Update() == Timer.RESULT.DONE)
-                    Play(VL.Speaker, VL.RawKey);
+                    Play(VL.Speaker, VL.RawKey, VL.OnPlayEvent, VL.OnEndPlayEvent);
         }
 
         #endregion
