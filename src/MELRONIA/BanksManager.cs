@@ -19,8 +19,8 @@ namespace MELRONIA
             // A later call replaces an earlier callback that has not fired yet. Only the last one
             // is invoked.
             OnBanksLoaded = OnBanksLoadedCallBack;
-            // LoadOptions resets the AI locale from the saved settings, so a value set just before
-            // through SetLocaleForAI is overwritten on refresh.
+            // LoadOptions resets the AI locale from the saved settings, so SetLocaleForAI refreshes
+            // the banks without going through here.
             LoadOptions();
             StartCoroutine(ActualiseBanksCo());
         }
@@ -28,13 +28,19 @@ namespace MELRONIA
         {
             LocalisationAI = Localisation;
             if (autoActualise)
-                ActualiseBanks();
+            {
+                OnBanksLoaded = null;
+                StartCoroutine(ActualiseBanksCo());
+            }
         }
         public void SetLocaleForAI(LOCALISATION Localisation = LOCALISATION.EN, bool autoActualise = false, Action OnBanksLoadedCallBack = null)
         {
             LocalisationAI = Localisation;
             if (autoActualise)
-                ActualiseBanks(OnBanksLoadedCallBack);
+            {
+                OnBanksLoaded = OnBanksLoadedCallBack;
+                StartCoroutine(ActualiseBanksCo());
+            }
         }
         public void SetLocaleForCharacters(LOCALISATION Localisation = LOCALISATION.NATIVE, bool autoActualise = false)
         {
