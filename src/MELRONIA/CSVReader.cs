@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -76,7 +77,7 @@ namespace MELRONIA
                         }
 
                     if (typeof(T) == typeof(float))
-                        if (float.TryParse(value, out float result))
+                        if (float.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float result))
                             return (T)(object)result;
                         else
                         {
