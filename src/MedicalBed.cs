@@ -132,7 +132,7 @@ public class MedicalBed : ControllerEngine
                 Prerequist = LocalizationManager.Translate("InteractableName", "BURNS_CART");
 
                 // Returns no tooltip when the cart exists, and the prerequisite warning otherwise.
-                if (!RefRoom.AllInstalledEngine.Exists(e => e.Kind == blessure.HealPrerequist))
+                if (RefRoom.AllInstalledEngine.Exists(e => e.Kind == blessure.HealPrerequist))
                     return null;
                 else
                     return LocalizationManager.Translate("Action", "TOOLTIPS_PREREQUISITE_NEEDED", this);
@@ -156,7 +156,7 @@ public class MedicalBed : ControllerEngine
 {
     Prerequist = LocalizationManager.Translate("InteractableName", "TABLE_ORTHOPEDIC");
 
-    if (!RefRoom.AllInstalledEngine.Exists(e => e.Kind == INTERACTABLE.ORTHOPAEDIC_TABLE))
+    if (RefRoom.AllInstalledEngine.Exists(e => e.Kind == INTERACTABLE.ORTHOPAEDIC_TABLE))
         return null;
     else
         return LocalizationManager.Translate("Action", "TOOLTIPS_PREREQUISITE_NEEDED", this);
