@@ -53,6 +53,9 @@ public class UI_buff_controller : UI_HelpBubble
         {
             Destroy(gameObject);
         };
+        // A buff taken off while PAINKILLER suspends it runs no OnRemove, so leaving the list
+        // takes its icon away too.
+        RefChar.ListBuffChanged += (b, added) => { if (!added && b == buff && this != null) Destroy(gameObject); };
     }
 
     /// <summary>

@@ -320,6 +320,10 @@ namespace Game.Tests
             Assert.Contains(First.CharBuff, b => b.Name == BUFFNAME.BIG_BURN_STABILIZED);
             Assert.DoesNotContain(First.CharBuff, b => b.Name == BUFFNAME.BIG_BURN);
             Assert.False(First.Inventory.HaveItem(ITEM.MEDIKIT));
+            // A stabilized lightning strike, whose strike is gone, loads back too.
+            output += s.RunLogged("call CharacterManager.AddBuff Jack LIGHTNING_STRIKE\ncall CharacterManager.AddBuff Jack LIGHTNING_STRIKE_STABILIZED\nframes 2\nkey Escape\nframes 10\n" + ConstructionTests.SaveAndLoad);
+            Assert.Contains(First.CharBuff, b => b.Name == BUFFNAME.LIGHTNING_STRIKE_STABILIZED);
+            Assert.Contains(First.CharBuff, b => b.Name == BUFFNAME.BIG_BURN_STABILIZED);
             Assert.DoesNotContain("[error]", output);
         }
 

@@ -438,16 +438,17 @@ namespace MimeRia.Character
             if (!newGame)
             {
                 List<BUFFNAME> buffs = ((List<string>)dataManager.GenericDictionnary[PersistanceID + "_CharBuffs"]).ListStringToListEnum<BUFFNAME>();
+                List<float> timers = ((List<float>)dataManager.GenericDictionnary[PersistanceID + "_CharBuffs_Progress"]);
+                timers = timers.Where((t, idx) => buffs[idx] != BUFFNAME.MATE_MORAL).ToList();
                 // MATE_MORAL is not restored from a save. It depends on nearby colonists and on a
                 // rate kept in BlackBox.
                 buffs.RemoveAll(buff => buff == BUFFNAME.MATE_MORAL);
-                List<float> timers = ((List<float>)dataManager.GenericDictionnary[PersistanceID + "_CharBuffs_Progress"]);
                 for (int i = 0; i < buffs.Count; i++)
                 {
                     // loading suppresses notifications. The saved progress is then written onto
                     // the buff just added.
-                    AddNewBuff(buffs[i], this as ControllerChar, loading: true);
-                    CharBuff.Last().Timer = Convert.ToSingle(timers[i]);
+                    Buff loadedBuff = AddNewBuff(buffs[i], this as ControllerChar, loading: true);
+                    if (loadedBuff != null && CharBuff.Contains(loadedBuff)) loadedBuff.Timer = Convert.ToSingle(timers[i]);
                 }
             }
         }
@@ -465,7 +466,15 @@ namespace MimeRia.Character
             // The buff leaves the list before its OnRemove runs, so removal callbacks already see
             // it as gone.
             ListBuffChanged?.Invoke(toRemove, false);
-            toRemove.OnRemove?.Invoke();
+            if (!SuspendedByPainkiller(toRemove)) toRemove.OnRemove?.Invoke();
+        }
+
+        /// <summary>
+        /// True when the buff's effects are currently suspended by an active PAINKILLER.
+        /// </summary>
+        private bool SuspendedByPainkiller(Buff buff)
+        {
+            return buff.Name != BUFFNAME.PAINKILLER && CharHasBuff(BUFFNAME.PAINKILLER) && EquilibrageManager.KeyExist($"BUFF_{buff.Name.ToString()}_PAINKILLER");
         }
 
         private Buff AddNewBuff(Buff buff, bool autoTriggerNotif = true, bool loading = false)
@@ -477,7 +486,7 @@ namespace MimeRia.Character
             CharBuff.Add(buff);
             // OnAdd runs before listeners are told, so skill, gauge and speed effects are already
             // applied when the UI refreshes.
-            buff.OnAdd?.Invoke();
+            if (!SuspendedByPainkiller(buff)) buff.OnAdd?.Invoke();
             ListBuffChanged?.Invoke(buff, true);
             // Notification clicks recenter the camera on the affected colonist. Nothing is shown
             // while loading a save.
@@ -708,7 +717,7 @@ namespace MimeRia.Character
                         .Do(b => { })
                         .Do(b =>
                         {
-                            b.BlackBox.Add("time", GetBuff(BUFFNAME.LIGHTNING_STRIKE).Timer);
+                            b.BlackBox.Add("time", GetBuff(BUFFNAME.LIGHTNING_STRIKE)?.Timer ?? 0f);
                             RemoveBuffByName(BUFFNAME.LIGHTNING_STRIKE);
                             b.OnAutoRemove += () =>
                             {
