@@ -45,7 +45,8 @@ namespace MimeRia.Character {
             else
                 ChangeCharPrefab(_controllerChar.GetCharacterGraphicPrefabRagdoll());
 
-            var t2 = _controllerChar.transform.GetChild(0).GetChild(0).GetComponentsInChildren<Transform>().ToList<Transform>();
+            var g2 = _controllerChar.transform.GetChild(0);
+            var t2 = g2.GetChild(g2.childCount - 1).GetComponentsInChildren<Transform>().ToList<Transform>();
             // Indexes t2 against the old pose lists; a ragdoll prefab with more transforms than
             // the previous model would run past the end of pos and rot.
             for (int i = 0; i < t2.Count; i++) {
@@ -67,7 +68,8 @@ namespace MimeRia.Character {
             else
                 ChangeCharPrefab(_controllerChar.GetCharacterGraphicPrefab());
 
-            var t2 = _controllerChar.transform.GetChild(0).GetChild(0).GetComponentsInChildren<Transform>().ToList<Transform>();
+            var g2 = _controllerChar.transform.GetChild(0);
+            var t2 = g2.GetChild(g2.childCount - 1).GetComponentsInChildren<Transform>().ToList<Transform>();
             for (int i = 0; i < t2.Count; i++) {
                 var item = t2[i];
                 item.position = pos[i];
@@ -139,7 +141,7 @@ namespace MimeRia.Character {
                     _controllerChar._animatorRef.GetBoneTransform(listBone[i]).rotation = rot[i];
                 }
             }
-            enabled = false;
+            enabled = true;
         }
         #endregion
         //Instantie le nouvelle prefab
@@ -151,12 +153,13 @@ namespace MimeRia.Character {
             }
             // Destroy is deferred until the end of the frame, so the old model is still in the
             // hierarchy at this point.
-            _controllerChar._animatorRef = Instantiate(prefab, _controllerChar.Graphic).GetComponent<Animator>();
+            var instance = Instantiate(prefab, _controllerChar.Graphic);
+            _controllerChar._animatorRef = instance.GetComponent<Animator>();
             _listRenderers.Clear();
-            // The lists are rebuilt from every child of this object, so within this frame they can
-            // still include renderers and lights of the model just scheduled for destruction.
-            _listRenderers = GetComponentsInChildren<Renderer>().ToList();
-            _listLights = GetComponentsInChildren<Light>().ToList();
+            // The lists are rebuilt from every child of this object, leaving out renderers and
+            // lights of the model just scheduled for destruction.
+            _listRenderers = GetComponentsInChildren<Renderer>().Where(r => !r.transform.IsChildOf(_controllerChar.Graphic) || r.transform.IsChildOf(instance.transform)).ToList();
+            _listLights = GetComponentsInChildren<Light>().Where(l => !l.transform.IsChildOf(_controllerChar.Graphic) || l.transform.IsChildOf(instance.transform)).ToList();
             // Subscribers are told after the animator reference and the render lists have been
             // updated.
             OnNewPrefab?.Invoke(this);
