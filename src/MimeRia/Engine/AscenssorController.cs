@@ -105,7 +105,7 @@ namespace MimeRia.Engine
             // Free spot index equals the number already aboard, capped from the fourth rider on:
             // with 3 aboard it picks index 2 again, so SpotInsideElevator needs at least 3
             // entries.
-            Vector3 desination = SpotInsideElevator[CharsInsideElevator.Count < 3 ? CharsInsideElevator.Count : CharsInsideElevator.Count - 1].position;
+            Vector3 desination = SpotInsideElevator[Mathf.Min(CharsInsideElevator.Count < 3 ? CharsInsideElevator.Count : CharsInsideElevator.Count - 1, SpotInsideElevator.Count - 1)].position;
             
             // The target keeps the character's own height so only the horizontal position is
             // steered; the step ends as soon as the character is inside the cabin bounds.
@@ -209,14 +209,14 @@ namespace MimeRia.Engine
             while (Vector3.Distance(CabineMaster.transform.localPosition, Target) > 0f)
             {
                 lerp += Time.deltaTime;
-                CabineMaster.transform.localPosition = Vector3.Lerp(StartPosition, Target, lerp * TranslationLength);
+                CabineMaster.transform.localPosition = lerp * TranslationLength >= 1f ? Target : Vector3.Lerp(StartPosition, Target, lerp * TranslationLength);
 
                 // Riders follow the cabin in height only, each at the height of the spot with its
-                // index; more than SpotInsideElevator.Count riders would index past the list.
+                // index; riders beyond SpotInsideElevator.Count share the last spot's height.
                 for (int i = 0; i < characters.Count(); i++)
                 {
                     characters[i].transform.position = new Vector3(characters[i].transform.position.x,
-                        SpotInsideElevator[i].transform.position.y, characters[i].transform.position.z);
+                        SpotInsideElevator[Mathf.Min(i, SpotInsideElevator.Count - 1)].transform.position.y, characters[i].transform.position.z);
                 }
 
                 yield return null;
