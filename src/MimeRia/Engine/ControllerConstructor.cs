@@ -75,6 +75,7 @@ namespace MimeRia.Engine
 				this.InstructionWithDelay(3, () =>
 				{
 					InstallTransparentRoom();
+					_transparentRoomRenderer = _transparentRoom.GetComponentsInChildren<Renderer>(true).Where(s => s.material.shader.name == "Shader Graphs/Lit_Graph_V1_fonctionnel").ToList();
 				}
 				);
 			}
