@@ -26,8 +26,8 @@ namespace MimeRia.Engine
 
         private void Regulate()
         {
-            // Only rooms below full oxygen are touched, so the powered share is split among them
-            // alone.
+            // When powered, only rooms below full oxygen are touched, so the powered share is split
+            // among them alone.
             List<RoomController> rooms = Singleton<StationManager>.Access.InstalledRooms.FindAll(s => s.Oxygen.Value < 100);
 
             if (_refReactor.Power.Value)
@@ -42,9 +42,9 @@ namespace MimeRia.Engine
             }
             else
             {
-                foreach (var room in rooms)
+                foreach (var room in Singleton<StationManager>.Access.InstalledRooms)
                 {
-                    // Unpowered: every room below 100 loses the full malus, not a share, clamped
+                    // Unpowered: every installed room loses the full malus, not a share, clamped
                     // at 0.
                     room.Oxygen.AddWithBorn((-1f * EquilibrageManager.Value<float>(BalancingKey.INT_ELECTROLYSER_MALUS)), 0f, 100f);
                 }
