@@ -291,7 +291,8 @@ namespace Game.Tests
             ConstructionRobot robot = GlobalRef.Access.Calranex;
             Assert.True(robot.IsBreaked);
             Assert.Contains("DangerIcon(Clone)", s.Run("show /Canvas/UIWorldManager"));
-            output += s.RunLogged("key Selectchar1\ncall UiManager.OpenActionMenu /World/Station/HUB/ConstructionRobot\nframes 10");
+            // A high mental health keeps him from refusing the order.
+            output += s.RunLogged("key Selectchar1\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall UiManager.OpenActionMenu /World/Station/HUB/ConstructionRobot\nframes 10");
             Assert.Contains("Label: ", s.Run("show /Canvas/ActionMenu(Clone)"));
 
             // ACTION_CALRANEX_REPARATION_LENGTH 60 s, made 300 s by Jack's REPARATION 1; at x3, under a fifth of it.

@@ -159,7 +159,7 @@ namespace Game.Tests
         {
             using Session s = Playing();
             Vector3 at = First.transform.position;
-            string output = s.RunLogged("call CharacterManager.AddEquipment Jack RADIO_BEACON 1\nkey Selectchar1\nframes 10\npoint " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 10");
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack RADIO_BEACON 1\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90\nkey Selectchar1\nframes 10\npoint " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 10");
             string menu = s.Run("show /Canvas/ActionMenu(Clone)");
             Assert.Contains("Label: Sleep on the floor", menu);
             Assert.Contains("Label: Eat a ration", menu);

@@ -13,13 +13,12 @@ namespace Game.Tests
         [Fact]
         public void RightClickOnTheReactorOpensItsActionMenuAndItsButtonSendsTheCharacterToRestartIt()
         {
-            // A stressed character may refuse an order (a random roll on its mental health): the seed keeps this one obeying.
-            Random.InitState(1);
             using Session s = GameStart.NewGame(2);
             ControllerChar jack = CharacterManager.Access.GetAllChar()[0];
             CharDesignData.InitialCompetence electronics = jack.CharacterStats.Competence.Find(c => c.Competence == SKILL.ELECTRONIC);
             Assert.Equal(0, electronics.InitialLevel);
-            string output = s.RunLogged("frames 340\nkey Selectchar1\nkey tab\nframes 90\npoint -4 0.3 0\nkey Rightclick\nframes 10");
+            // A stressed character may refuse an order (a random roll on its mental health): a high one keeps this one obeying.
+            string output = s.RunLogged("frames 340\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90\nkey Selectchar1\nkey tab\nframes 90\npoint -4 0.3 0\nkey Rightclick\nframes 10");
             string menu = s.Run("show /Canvas/ActionMenu(Clone)");
             Assert.Contains("Label: Restart the reactor", menu);
             output += s.RunLogged("click /Canvas/ActionMenu(Clone)/ActionButton(Clone)\nframes 400");

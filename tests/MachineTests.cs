@@ -151,7 +151,7 @@ namespace Game.Tests
             character.AddJaugeValue(JAUGE.TIREDNESS, -60);
             float tiredness = character.GetJaugeValue(JAUGE.TIREDNESS).Value;
 
-            output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/SlotMedical/MedicalBed(Clone)\nframes 10\nclick " + Menu + "\nkey numpad3\nframes 500");
+            output += s.RunLogged("call CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall UiManager.OpenActionMenu /World/Station/HUB/SlotMedical/MedicalBed(Clone)\nframes 10\nclick " + Menu + "\nkey numpad3\nframes 500");
 
             // ACTION_MEDICAL_BED_BOOST_LENGTH 120: the bed gives 100 points in 120 s.
             MedicalBed bed = GameObject.Find("/World/Station/HUB/SlotMedical/MedicalBed(Clone)").GetComponent<MedicalBed>();
@@ -287,7 +287,7 @@ namespace Game.Tests
             const string Panel = "/Canvas/Pannels/EngineConstruction(Clone)";
             SpatioCulture farm = GameObject.Find("/World/Station/HUB/SlotFarm/SpatioCulture(Clone)").GetComponent<SpatioCulture>();
             Assert.False(farm.MidBlock[1].gameObject.activeSelf);
-            output += s.RunLogged("key Selectchar1\ncall RessourceManager.AddHundrerRessources\ncall PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10");
+            output += s.RunLogged("key Selectchar1\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall RessourceManager.AddHundrerRessources\ncall PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10");
             output += s.RunLogged("click " + Panel + "/InstalledMachines/Content/InstalledMachine(Clone)#9/Select\nframes 2\nclick " + Panel + "/Upgrades/Content/Upgrade(Clone)/Select\nframes 2\nclick " + Panel + "/Upgrades/InstallButton\nframes 5");
             Assert.Equal(0, farm.Upgrades[0].Progression.Value);
 
@@ -307,7 +307,7 @@ namespace Game.Tests
             using Session s = Powered(out string output);
             const string Panel = "/Canvas/Pannels/EngineConstruction(Clone)";
             ControllerProductor drill = GameObject.Find(Drill).GetComponent<ControllerProductor>();
-            output += s.RunLogged("key Selectchar1\ncall RessourceManager.AddHundrerRessources\ncall PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10");
+            output += s.RunLogged("key Selectchar1\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall RessourceManager.AddHundrerRessources\ncall PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10");
             output += s.RunLogged("click " + Panel + "/InstalledMachines/Content/InstalledMachine(Clone)/Select\nframes 2\nclick " + Panel + "/Upgrades/Content/Upgrade(Clone)#2/Select\nframes 2\nclick " + Panel + "/Upgrades/InstallButton\nframes 5");
             Assert.Equal(0, drill.Upgrades[1].Progression.Value);
 

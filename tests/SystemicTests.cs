@@ -33,6 +33,8 @@ namespace Game.Tests
         {
             using Session s = GameStart.NewGame(2);
             LavaRiverController trench = Object.FindObjectOfType<LavaRiverController>();
+            // The seism's rolls are the same in every run, whatever the new game drew before.
+            UnityEngine.Random.InitState(2);
             string output = GameStart.StartLog + s.RunLogged("frames 250\ncall SeismManager.NewSeism 8 3\nkey numpad3\nframes 300");
             Assert.Equal(trench.TemperatureWhenActif, trench.CurrentTemperature.Value);
             Assert.True(trench.Rivers[0].GetComponent<MeshRenderer>().material.GetFloat("_DissolveAmount") > 0);

@@ -39,9 +39,9 @@ namespace MimeRia.Loot
 
 			foreach(string rarity in lootRarity)
 			{
-				// The RandomInt call sits in the loop condition, so it is redrawn on every pass
-				// rather than fixed once.
-				for(int i = 0; i < EquilibrageManager.RandomInt("LOOT_RESSOURCE_"+rarity+"_NB_INSTANCE"); i++)
+				// The instance count is drawn once per rarity, before the loop.
+				int nbInstance = EquilibrageManager.RandomInt("LOOT_RESSOURCE_"+rarity+"_NB_INSTANCE");
+				for(int i = 0; i < nbInstance; i++)
 				{
 					Transform selected = tempRef[UnityEngine.Random.Range(0, tempRef.Count)];
 					tempRef.Remove(selected);
@@ -76,7 +76,8 @@ namespace MimeRia.Loot
 			// integer value as TOOL, CONSO or MEDIC.
 			foreach (ITEM_TYPE TypeItem in ((ITEM_TYPE[])Enum.GetValues(typeof(ITEM_TYPE))).ToList().Where(item => item != ITEM_TYPE.NOTHING))
             {
-				for (int i = 0; i < EquilibrageManager.RandomInt("LOOT_ITEM_" + TypeItem.ToString() + "_NB_INSTANCE"); i++)
+				int nbItemInstance = EquilibrageManager.RandomInt("LOOT_ITEM_" + TypeItem.ToString() + "_NB_INSTANCE");
+				for (int i = 0; i < nbItemInstance; i++)
 				{
 					Transform selected = tempRef[UnityEngine.Random.Range(0, tempRef.Count)];
 					tempRef.Remove(selected);
@@ -91,7 +92,8 @@ namespace MimeRia.Loot
 					// Each item is taken at most once and fills a full stack. Once the choices run
 					// out, the remaining passes do nothing. A quantity above 24 would index past
 					// the slots.
-					for (int j = 0; j < EquilibrageManager.RandomInt("LOOT_ITEM_" + TypeItem.ToString() + "_QUANTITY"); j++)
+					int nbItemQuantity = EquilibrageManager.RandomInt("LOOT_ITEM_" + TypeItem.ToString() + "_QUANTITY");
+					for (int j = 0; j < nbItemQuantity; j++)
 					{
 						if (itemPossibilities.Count != 0)
                         {
