@@ -176,7 +176,7 @@ namespace MimeRia.Room
             {
                 // Any collider on this object that hits the Terrain layer within 1 unit below
                 // marks the preview as invalid.
-                if (Physics.BoxCast(room.gameObject.transform.position + room.center, room.size, Vector3.down, room.transform.rotation, 1, (int)GlobalRef.Access.Terrain))
+                if (Physics.BoxCast(room.transform.TransformPoint(room.center), room.size, Vector3.down, room.transform.rotation, 1, (int)GlobalRef.Access.Terrain))
                 {
                     phantomCollide = true;
                 }
