@@ -62,12 +62,12 @@ namespace MimeRia.Room
         {
             base.Initialization(newGame, dataManager);
             _refRoomController = GetComponent<RoomController>();
+            // Spatioculture lights and effects are never switched off. This has to run before the
+            // first refresh below so they are switched back on.
+            if (_refRoomController.RoomData != null && _refRoomController.RoomData.name == "Spatioculture") removeLights = false;
             RefreshRoofRendering();
             MimeRia.Camera.CameraData.Access.DisplayInside.RegisterEvent(RefreshLightAndVFX);
             StationManager.Access.RefReactor.Power.RegisterEvent(RefreshLightAndVFX);
-            // Spatioculture lights and effects are never switched off. This has to run after the
-            // first refresh above to matter.
-            if (_refRoomController.RoomData != null && _refRoomController.RoomData.name == "Spatioculture") removeLights = false;
         }
         public virtual void RefreshLightAndVFX(bool value = true, bool oldValue = false)
         {
@@ -94,6 +94,11 @@ namespace MimeRia.Room
                 // emergency lights and always-on VFX are excluded.
                 foreach (var light in GetComponentsInChildren<Light>().Where(s => !_lightToIgnore.Contains(s) && !lightsShutDown.Contains(s))) light.enabled = building && !powerOut;
                 foreach (var fx in GetComponentsInChildren<UnityEngine.VFX.VisualEffect>().Where(v => !VFXAlwaysEnable.Contains(v))) fx.enabled = building && !powerOut;
+            }
+            else
+            {
+                foreach (var light in GetComponentsInChildren<Light>().Where(s => !_lightToIgnore.Contains(s) && !lightsShutDown.Contains(s))) light.enabled = true;
+                foreach (var fx in GetComponentsInChildren<UnityEngine.VFX.VisualEffect>().Where(v => !VFXAlwaysEnable.Contains(v))) fx.enabled = true;
             }
         }
     }
