@@ -158,7 +158,7 @@ namespace MimeRia.Room
 						if (!character.AnimController.CheckAnimatorState("repair breach idle"))
 							return;
 
-						RessourceManager.PayEachFrame(Cost, Time.deltaTime / a.GetBB<float>("actionLength"));
+						RessourceManager.PayEachFrame(RessourceManager.MultiplyCost(EquilibrageManager.GetCost("ACTION_WALL_REPARATION"), a.GetBB<float>("lifeToRepair")), Time.deltaTime / a.GetBB<float>("actionLength"));
 						Life.Value += Time.deltaTime * a.GetBB<float>("lifeToRepair") / a.GetBB<float>("actionLength");
 
 						// Snaps to exactly 10 because the Update leak and the breach check compare
@@ -177,7 +177,7 @@ namespace MimeRia.Room
 					// keeps a constant rate even as Life changes.
 					a.SetBB("lifeToRepair", 10f - Life.Value);
 					a.SetBB("actionLength", character.CharTaskSpeed * character.ModifiedActionLength(Length, Skill, SkillImpact));
-					a.JaugeParameter = () => 100f * (Life.Value - a.GetBB<float>("lifeToRepair")) / (10f - a.GetBB<float>("lifeToRepair"));
+					a.JaugeParameter = () => 100f * (Life.Value - (10f - a.GetBB<float>("lifeToRepair"))) / a.GetBB<float>("lifeToRepair");
 				}).AddMoveToAndAlignTo();
 			}
 			else
