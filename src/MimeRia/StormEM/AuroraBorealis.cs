@@ -29,8 +29,8 @@ namespace MimeRia.StormEM
 
         public void Disable()
         {
-            // The object stays active after fading out, and Enable only acts on an inactive
-            // object.
+            // The object is deactivated once it has faded out, so a later Enable can show it
+            // again.
             if (gameObject.activeSelf)
             {
                 StartCoroutine(AlphaSmoothAurore(mat, maxAlpha, 0, timeForFade));
@@ -50,6 +50,8 @@ namespace MimeRia.StormEM
 
             // The loop ends before elapsed reaches duration, so the exact end value is set here.
             aurore.SetFloat("_Alpha", endValue);
+            if (endValue == 0)
+                gameObject.SetActive(false);
         }
     }
 }
