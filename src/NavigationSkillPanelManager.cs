@@ -59,6 +59,8 @@ public class NavigationSkillPanelManager : MonoBehaviour
 	{
 		currentIndex = CharacterManager.Access.GetCharacterIndex(CrewQuarterPanel.Access.SelectedChar);
 		UpdatePortraits();
+		leftButton.enabled = true;
+		rightButton.enabled = true;
 	}
 
 	public void OnNewCharacterSelection(ControllerChar controller, bool isSame)
