@@ -91,9 +91,23 @@ public class ProfileManager : Singleton<ProfileManager>
 
         public override Type BindToType(string assemblyName, string typeName)
         {
-            if (typeName != null && (typeName.StartsWith("System.Collections.Generic.") || AllowedTypes.Contains(typeName)))
+            if (typeName != null && ((typeName.StartsWith("System.Collections.Generic.") && ArgumentsAllowed(typeName)) || AllowedTypes.Contains(typeName)))
                 return null;
             throw new SerializationException("Type non autorisé : " + typeName);
+        }
+
+        private static bool ArgumentsAllowed(string typeName)
+        {
+            foreach (string part in typeName.Split('[').Skip(1))
+            {
+                int end = part.IndexOfAny(new[] { ',', ']' });
+                string name = (end < 0 ? part : part.Substring(0, end)).Trim();
+                if (name.Length == 0)
+                    continue;
+                if (!AllowedTypes.Contains(name) && !name.StartsWith("System.Collections.Generic."))
+                    return false;
+            }
+            return true;
         }
     }
 }
