@@ -75,12 +75,14 @@ public class QualitySelection : MonoBehaviour
             a.transform.parent.gameObject.SetActive(true);
         });
 
-        allToggles.ForEach(a =>
-        {
-            // Toggles are refreshed as on for every index except 3, matching chromatic aberration
-            // in SetQuality.
-            a.Refresh(index != 3);
-        });
+        // Custom keeps the stored effect values, so its toggles are left as they are.
+        if (index != 4)
+            allToggles.ForEach(a =>
+            {
+                // Toggles are refreshed as on for every index except 3, matching chromatic
+                // aberration in SetQuality.
+                a.Refresh(index != 3);
+            });
     }
 
     void DropDownValueChanged(int index)
