@@ -98,13 +98,14 @@ public class QuestScrollViewContent : MonoBehaviour, IPointerEnterHandler, IPoin
     public void OnPointerClick(PointerEventData eventData)
     {
         UpdatePanel();
+        bool wasSelected = Panel.SelectedContent == this;
         // Selection is set before UpdateContents so highlights are recomputed against this row.
         Panel.SelectedContent = this;
         SelectedContent = null;
         Panel.UpdateContents();
         if (Panel.isAnimationComplete)
         {
-            if (Panel.SelectedContent != this)
+            if (!wasSelected)
             {
                 PlayAnimationTest();
             }
