@@ -182,6 +182,8 @@ public abstract class ControllerInteractable : MonoBehaviorGenerated
             
             ControllerChar character2 = selectedChar ? CharacterManager.Access.GetSelectedCharacter() : character;
             List<CharAction> charActions = PossibleActionByIndex(character2, index);
+            // No action (a refectory with every seat taken) queues nothing.
+            if (charActions.Count == 0) return;
             charActions.ForEach(a =>
             {
                 // Every generated action is tagged with this target and the option index it came

@@ -84,9 +84,12 @@ public class RefectoryController : ControllerBooster
 
     public override List<CharAction> PossibleActionByIndex(ControllerChar character, int index)
     {
-        // chairsAvailable is computed before checking index, so an empty list throws in First() or
-        // indexes out of range even when no action is built.
+        // chairsAvailable is computed before checking index; with no free seat no action is built.
         var chairsAvailable = ChairEntrance.FindAll(c => !c.Reserved);
+        if (chairsAvailable.Count == 0)
+        {
+            return new List<CharAction>();
+        }
         // Within 10 units the nearest free seat entrance is taken; farther away a random free seat
         // is picked, spreading crew over the seats.
         var entranceNumber = Vector3.Distance(character.transform.position, this.transform.position) < 10

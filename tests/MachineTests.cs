@@ -195,6 +195,12 @@ namespace Game.Tests
             // ACTION_REFECTORY_BOOST_POWER 100 over its 30 s: some 3 points a second, one ration a meal.
             Assert.True(character.GetJaugeValue(JAUGE.HUNGER).Value > hunger + 30);
             Assert.InRange(RessourceManager.Access.RessourceValue(RESSOURCES.RATION), rations - 1, rations - 0.3f);
+
+            // With every seat taken, an order to eat queues nothing.
+            output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/SlotRefectory/Refectory(Clone)\nframes 10");
+            foreach (RefectoryChair seat in Object.FindObjectsOfType<RefectoryChair>()) seat.Reserved = true;
+            output += s.RunLogged("click " + Menu + "\nframes 30");
+            Assert.All(character.States, st => Assert.NotEmpty(st.Actions));
             Assert.DoesNotContain("[error]", output);
         }
     
