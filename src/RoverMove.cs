@@ -68,6 +68,7 @@ public class RoverMove : ControllerEngine
     public void RefreshPath(Vector3 destination)
     {
         // If no path can be computed, the previous path and stop state are kept.
+        if (currentPath == null) currentPath = new NavMeshPath();
         if (!agent.CalculatePath(destination, currentPath)) return;
         agent.path = currentPath;
         agent.isStopped = false;
