@@ -134,12 +134,12 @@ public class ScoreManager : Singleton<ScoreManager>
 
     public void RefreshPrimRessource(float newValue, float oldValue)
     {
-        Data.RessourcePrimAdded += newValue;
+        Data.RessourcePrimAdded += Mathf.Max(0f, newValue - oldValue);
     }
     
     public void RefreshSndRessource(float newValue, float oldValue)
     {
-        Data.RessourceSndAdded += newValue;
+        Data.RessourceSndAdded += Mathf.Max(0f, newValue - oldValue);
     }
 
     [Button]
