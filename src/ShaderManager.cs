@@ -26,17 +26,17 @@ public class ShaderManager : MonoBehaviour
                     // replaces the material they are read from.
                     Color color = item.material.GetColor("_BaseColor");
                     Texture colorTex = item.material.GetTexture("_BaseColorMap");
-                    float[] metallic = item.material.GetFloatArray("_Metallic");
+                    float metallic = item.material.GetFloat("_Metallic");
                     float metalMin = item.material.GetFloat("_MetallicRemapMin");
                     float metalMax = item.material.GetFloat("_MetallicRemapMax");
-                    float[] smoothness = item.material.GetFloatArray("_Smoothness");
+                    float smoothness = item.material.GetFloat("_Smoothness");
                     float smoothMin = item.material.GetFloat("_SmoothnessRemapMin");
                     float smoothMax = item.material.GetFloat("_SmoothnessRemapMax");
                     float aoMin = item.material.GetFloat("_AORemapMin");
                     float aoMax = item.material.GetFloat("_AORemapMax");
                     Texture mask = item.material.GetTexture("_MaskMap");
                     Texture normalMap = item.material.GetTexture("_NormalMap");
-                    float[] normalScale = item.material.GetFloatArray("_NormalScale");
+                    float normalScale = item.material.GetFloat("_NormalScale");
                     Vector2 tilling = item.material.mainTextureScale;
                     Vector2 offset = item.material.mainTextureOffset;
                     float uvset = item.material.GetFloat("_UVBase");
@@ -49,10 +49,10 @@ public class ShaderManager : MonoBehaviour
                     {
                         item.material.SetTexture("_BaseColorMap", colorTex);
                     }
-                    item.material.SetFloatArray("_Metallic", metallic);
+                    item.material.SetFloat("_Metallic", metallic);
                     item.material.SetFloat("_MetallicRemapMin", metalMin);
                     item.material.SetFloat("_MetallicRemapMax", metalMax);
-                    item.material.SetFloatArray("_Smoothness", smoothness);
+                    item.material.SetFloat("_Smoothness", smoothness);
                     item.material.SetFloat("_SmoothnessRemapMin", smoothMin);
                     item.material.SetFloat("_SmoothnessRemapMax", smoothMax);
                     item.material.SetFloat("_AORemapMin", aoMin);
@@ -71,7 +71,7 @@ public class ShaderManager : MonoBehaviour
                     // The normal map is set even when null, unlike base colour and mask, so the
                     // new material never keeps its own normal map.
                     item.material.SetTexture("_NormalMap", normalMap);
-                    item.material.SetFloatArray("_NormalScale", normalScale);
+                    item.material.SetFloat("_NormalScale", normalScale);
                     // Tiling and offset pack into one vector as (scaleX, scaleY, offsetX,
                     // offsetY). For example, tiling (2,2) with offset (0.5,0) gives (2,2,0.5,0).
                     item.material.SetVector("_TilingAndOffset", new Vector4(tilling.x, tilling.y, offset.x, offset.y));

@@ -122,7 +122,7 @@ namespace Game.Tests
             Material converted = GameObject.Find("Prop1").GetComponent<Renderer>().material;
             Assert.StartsWith("Converted", converted.name);
             Assert.Equal(Color.green, converted.GetColor("_BaseColor"));
-            Assert.Equal(new[] { 0.5f }, converted.GetFloatArray("_Metallic"));
+            Assert.Equal(0.5f, converted.GetFloat("_Metallic"));
             Assert.Equal(0f, converted.GetFloat("_UseMaskMap"));
         }
 

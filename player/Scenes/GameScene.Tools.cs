@@ -100,9 +100,9 @@ namespace Player
                 Material old = new Material(Shader.Find("HDRP/Lit")) { name = prop };
                 old.SetColor("_BaseColor", prop == "Prop0" ? Color.red : Color.green);
                 old.SetTexture("_BaseColorMap", new Texture2D(4, 4));
-                old.SetFloatArray("_Metallic", new[] { 0.5f });
-                old.SetFloatArray("_Smoothness", new[] { 0.25f });
-                old.SetFloatArray("_NormalScale", new[] { 1f });
+                old.SetFloat("_Metallic", 0.5f);
+                old.SetFloat("_Smoothness", 0.25f);
+                old.SetFloat("_NormalScale", 1f);
                 old.mainTextureScale = new Vector2(2, 2);
                 Make.Object<MeshRenderer>(prop, converter.transform).sharedMaterial = old;
             }

@@ -73,8 +73,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { _properties[name] = value; }
         public Color GetColor(string name) { return _properties.TryGetValue(name, out object v) && v is Color c ? c : Color.white; }
         public void SetFloat(string name, float value) { _properties[name] = value; }
-        public void SetFloatArray(string name, float[] values) { _properties[name] = (float[])values.Clone(); }
-        public float[] GetFloatArray(string name) { return _properties.TryGetValue(name, out object v) && v is float[] a ? (float[])a.Clone() : null; }
         public bool doubleSidedGI { get; set; }
 
         public Vector2 mainTextureScale
