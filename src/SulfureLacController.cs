@@ -77,9 +77,9 @@ public class SulfureLacController : SistemicElement
     public override void Initialization(bool newGame, DataManager dataManager)
     {
         refCollider = SulfureGO.GetComponent<Collider>();
+        _heatMapManager = Singleton<HeatManager>.Access;
         base.Initialization(newGame, dataManager);
         SulfureMesh = SulfureGO.GetComponent<MeshRenderer>();
-        _heatMapManager = Singleton<HeatManager>.Access;
         // Applies the saved State at once so position and visibility match before the tween starts
         // from the same value.
         SetState(State.Value);
@@ -175,7 +175,7 @@ public class SulfureLacController : SistemicElement
         // Lerp clamps value - 1 to 0..1, so the lake sits at y 0 for State up to 1 and sinks to
         // -10 at State 2; e.g. State 1.5 gives y -5.
         SulfureGO.transform.localPosition = new Vector3(SulfureGO.transform.localPosition.x, Mathf.Lerp(0, -10, value - 1), SulfureGO.transform.localPosition.z);
-        SulfureGO.SetActive(SulfureGO.transform.localPosition.z > -8);
+        SulfureMesh.enabled = SulfureGO.transform.localPosition.y > -8;
         State.Value = value;
     }
 
