@@ -17,8 +17,8 @@ public class ToggleVFXTerrainCycle : MonoBehaviour
 
     void Start()
     {
-        sequenceDay = DOTween.Sequence();
-        sequenceNight = DOTween.Sequence();
+        sequenceDay = DOTween.Sequence().SetAutoKill(false).Pause();
+        sequenceNight = DOTween.Sequence().SetAutoKill(false).Pause();
 
         // The environment turns on immediately. Joined tweens then start at the same point and run
         // in parallel over 30 s.
@@ -48,7 +48,7 @@ public class ToggleVFXTerrainCycle : MonoBehaviour
             if(isDayPlaying == false)
             {
                 isDayPlaying = true;
-                sequenceNight.Play();
+                sequenceNight.Restart();
             }
         }
         else
@@ -62,12 +62,18 @@ public class ToggleVFXTerrainCycle : MonoBehaviour
             if (isNightPlaying == false)
             {
                 isNightPlaying = true;
-                sequenceDay.Play();
+                sequenceDay.Restart();
             }
         }
         else
         {
             isNightPlaying = false;
         }
+    }
+
+    void OnDestroy()
+    {
+        sequenceDay?.Kill();
+        sequenceNight?.Kill();
     }
 }

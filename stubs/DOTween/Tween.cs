@@ -130,6 +130,15 @@ namespace DG.Tweening
             DOTween.Invoke(onKill);
         }
 
+        /// <summary>Back to the start: the start values are applied again and no callback fires.</summary>
+        internal virtual void Rewind()
+        {
+            elapsed = 0f;
+            completedLoops = 0;
+            isComplete = false;
+            if (started) Evaluate(0, 0f);
+        }
+
         /// <summary>Reads the start value (tweeners) when the tween first starts.</summary>
         internal abstract void Startup();
 
@@ -254,6 +263,16 @@ namespace DG.Tweening
 
         internal override void Startup()
         {
+        }
+
+        internal override void Rewind()
+        {
+            elapsed = 0f;
+            completedLoops = 0;
+            isComplete = false;
+            Move(0f, false);
+            playheadLoop = 0;
+            atLoopStart = true;
         }
 
         internal override void Evaluate(int loop, float position)

@@ -12,6 +12,20 @@ namespace DG.Tweening
             return t;
         }
 
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            if (t != null && t.active && t.sequenceParent == null) t.isPlaying = false;
+            return t;
+        }
+
+        /// <summary>Puts the tween back at its start, without firing callbacks, and plays it.</summary>
+        public static void Restart(this Tween t)
+        {
+            if (t == null || !t.active || t.sequenceParent != null) return;
+            t.Rewind();
+            t.isPlaying = true;
+        }
+
         public static void Kill(this Tween t, bool complete = false)
         {
             if (t != null) t.DoKill(complete);
