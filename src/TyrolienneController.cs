@@ -312,7 +312,7 @@ public class TyrolienneController : ControllerInteractable
         Singleton<TyrolienneManager>.Access.RemoveZipLine(otherPost);
         Singleton<TyrolienneManager>.Access.RemoveZipLine(this);
         Singleton<ClickRaycastManager>.Access.Disable = false;
-        Singleton<ClickRaycastManager>.Access.Disable = false;
+        Singleton<InfoBulleV2>.Access.ToggleBubble(false);
     }
 
     void DisableInput()
