@@ -19,7 +19,7 @@ public class TyrolienneManager : Singleton<TyrolienneManager>
             // Each entry holds a transform as six floats: local position then local Euler angles.
             // Entries come in pairs, one for each end of a line.
             List<List<float>> loadPositions = LoadProperty<List<List<float>>>("ZiplinePositions");
-            for (int i = 0; i < loadPositions.Count; i += 2)
+            for (int i = 0; i + 1 < loadPositions.Count; i += 2)
             {
                 var zipLine1 = Instantiate(ZipLinePrefab, transform).GetComponentInChildren<TyrolienneController>();
                 var zipLine2 = Instantiate(ZipLinePrefab, transform).GetComponentInChildren<TyrolienneController>();

@@ -344,6 +344,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AZiplineSavedWhileItsFirstPostIsBeingPlacedLoadsWithoutIt()
+        {
+            using Session s = CrewTests.TwoAwake();
+            MimeRia.Character.ControllerChar jack = MimeRia.Character.CharacterManager.Access.GetAllChar()[0];
+            s.Run("key Selectchar1\nframes 60");
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack ZIPLINE 1\n" + Order(jack.transform.position + new Vector3(0, 0.3f, 0), 3) + "frames 2\npoint 22 0 12\nframes 5");
+            Assert.Single(TyrolienneManager.Access._instanciedZipLine);
+            output += s.RunLogged(ConstructionTests.SaveAndLoad);
+            Assert.Equal("Game", s.Run("scene").Trim());
+            Assert.Empty(TyrolienneManager.Access._instanciedZipLine);
+            Assert.DoesNotContain("[error]", output);
+        }
+
+        [Fact]
         public void DrillingACarbonSeamInASuitMovesItsCarbonIntoTheStation()
         {
             using Session s = Playing();
