@@ -160,10 +160,14 @@ public class UI_ConstructionRoomController : MonoBehaviour
 
         foreach (var c in costs)
         {       
-            GameObject g = Instantiate(SymbolCostPrefab, ParentSymbolCost);
-            g.GetComponentInChildren<Image>().sprite = IconeManager.IconeRessource(c.Key);
-            g.GetComponentInChildren<UI_HelpBubble>().Tooltip = () => RessourceManager.Access.RessourceName(c.Key);
-            ressourcePrefabs.Add(g);
+            GameObject g;
+            if (ListOptionSize.Count == 0)
+            {
+                g = Instantiate(SymbolCostPrefab, ParentSymbolCost);
+                g.GetComponentInChildren<Image>().sprite = IconeManager.IconeRessource(c.Key);
+                g.GetComponentInChildren<UI_HelpBubble>().Tooltip = () => RessourceManager.Access.RessourceName(c.Key);
+                ressourcePrefabs.Add(g);
+            }
             // Red when stock is below the cost, otherwise green; the tag is closed with ">" on the
             // text line.
             string colorCost = RessourceManager.Access.RessourceValue(c.Key) < c.Value ? "<color="+ EquilibrageManager.GetColorHex(COLOR.ROUGE_FLUO) : "<color="+EquilibrageManager.GetColorHex(COLOR.VERT_FLUO);
