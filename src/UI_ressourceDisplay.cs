@@ -72,19 +72,27 @@ public class UI_ressourceDisplay : UI_HelpBubble
     private void OnEnable()
     {
         GetRessource.Amount.RegisterEvent(RefreshDisplay);
-        GetRessource.Stockage.RegisterEvent(RefreshDisplay);
+        GetRessource.Stockage.RegisterEvent(RefreshStockageDisplay);
     }
 
     private void OnDisable()
     {
         GetRessource.Amount.UnRegisterEvent(RefreshDisplay);
-        GetRessource.Stockage.UnRegisterEvent(RefreshDisplay);
+        GetRessource.Stockage.UnRegisterEvent(RefreshStockageDisplay);
+    }
+
+    private void RefreshStockageDisplay(float newValue, float oldValue)
+    {
+        float amount = GetRessource.Amount.Value;
+        RefreshDisplay(amount, amount);
     }
 
     private void Start()
     {
         Icon.sprite = GetRessource.Symbol();
-        RefreshDisplay(GetRessource.Amount.Value, 0);
+        RefreshDisplay(GetRessource.Amount.Value, GetRessource.Amount.Value);
+        if (GetRessource.Amount.Value != 0f)
+            GetComponentInParent<UI_ChildAnimationRessource>().OpenSubRessources(true);
         
         if (ToolTip != null)
             LOC_ToolTip = ToolTip;
