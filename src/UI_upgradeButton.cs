@@ -51,9 +51,8 @@ public class UI_upgradeButton : UI_HelpBubble
             _tooltip.Append("\n"+LocalizationManager.Access.LocalizedCost(upgrade.InstallCost) 
                 + "\n" + LocalizationManager.Access.InstallTime(Mathf.RoundToInt(installTime)));
 
-        // OnClicked stays null when the upgrade is unavailable during Initialize, even if it
-        // becomes available later.
-        if (!upgrade.Installed && Available())
+        // OnClicked is set for any upgrade not yet installed; availability is checked on click.
+        if (!upgrade.Installed)
         {
             OnClicked = () =>
             {
@@ -124,9 +123,8 @@ public class UI_upgradeButton : UI_HelpBubble
     public override void OnPointerClick(PointerEventData eventData)
     {
         base.OnPointerClick(eventData);
-        // Available is checked again, but OnClicked is only set if it was already true during
-        // Initialize.
-        if (Available())
+        // Available is checked again at click time; an installed upgrade does nothing.
+        if (!Installed && Available())
         {
             OnClicked();
         }
