@@ -54,7 +54,7 @@ DebugDrawer.DrawLine(transform, point, new Vector3(point.x,point.y- 100, point.z
 		float z = 0;
 		// Starting at 0 makes the first check pass, so at least one point is drawn; it redraws
 		// until a check fails.
-		while (CheckPosition(x, transform.position.x) && CheckPosition(z, transform.position.z))
+		while (CheckPosition(x, 0f) && CheckPosition(z, 0f))
 		{
 			x = Random.Range(-Zone, Zone);
 			z = Random.Range(-Zone, Zone);
