@@ -23,7 +23,7 @@ public class VisualEffectTimeScale : MonoBehaviour
 	{
 		if (Graph == null)
 			Graph = this.gameObject.GetComponent<VisualEffect>();
-		// Dividing by Time.timeScale cancels game slowdown; a timeScale of 0 divides by zero.
-		Graph.playRate = timeIndependant ? SimulationTimeScale / Time.timeScale : SimulationTimeScale;
+		// Dividing by Time.timeScale cancels game slowdown; a timeScale of 0 keeps the plain simulation rate.
+		Graph.playRate = timeIndependant && Time.timeScale > 0f ? SimulationTimeScale / Time.timeScale : SimulationTimeScale;
 	}
 }
