@@ -60,7 +60,6 @@ public class VolcanoController : SistemicElement
     public void OnEruption()
     {
         ActivateLake();
-        ActivateRiver();
         SetLavaSolid(0);
     }
 
