@@ -127,6 +127,9 @@ namespace Game.Tests
             Assert.True(First.Inventory.Slots[3].IsEmpty);
             Assert.Equal(ITEM.MEDIKIT, First.Inventory.Slots[5].CurrentItem.EnumName);
             Assert.Equal("2/3", GameObject.Find(Slots + "/IVA/Consumable3/Item/Count/Text").GetComponent<TMP_Text>().text);
+            // Dropped back on its own cell, the stack stays whole.
+            output += s.RunLogged("drag " + Slots + "/IVA/Consumable3/Item " + Slots + "/IVA/Consumable3/Item\nframes 5");
+            Assert.Equal(2, First.Inventory.NumberItem(ITEM.MEDIKIT));
             Assert.DoesNotContain("[error]", output);
         }
 
@@ -156,7 +159,7 @@ namespace Game.Tests
         {
             using Session s = Playing();
             Vector3 at = First.transform.position;
-            string output = s.RunLogged("call CharacterManager.AddEquipment Jack RADIO_BEACON 1\nkey Selectchar1\nframes 10\npoint " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 10");
+            string output = s.RunLogged("call CharacterManager.AddEquipment Jack RADIO_BEACON 1\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90\nkey Selectchar1\nframes 10\npoint " + at.x + " 0.3 " + at.z + "\nkey Rightclick\nframes 10");
             string menu = s.Run("show /Canvas/ActionMenu(Clone)");
             Assert.Contains("Label: Sleep on the floor", menu);
             Assert.Contains("Label: Eat a ration", menu);
@@ -317,6 +320,10 @@ namespace Game.Tests
             Assert.Contains(First.CharBuff, b => b.Name == BUFFNAME.BIG_BURN_STABILIZED);
             Assert.DoesNotContain(First.CharBuff, b => b.Name == BUFFNAME.BIG_BURN);
             Assert.False(First.Inventory.HaveItem(ITEM.MEDIKIT));
+            // A stabilized lightning strike, whose strike is gone, loads back too.
+            output += s.RunLogged("call CharacterManager.AddBuff Jack LIGHTNING_STRIKE\ncall CharacterManager.AddBuff Jack LIGHTNING_STRIKE_STABILIZED\nframes 2\nkey Escape\nframes 10\n" + ConstructionTests.SaveAndLoad);
+            Assert.Contains(First.CharBuff, b => b.Name == BUFFNAME.LIGHTNING_STRIKE_STABILIZED);
+            Assert.Contains(First.CharBuff, b => b.Name == BUFFNAME.BIG_BURN_STABILIZED);
             Assert.DoesNotContain("[error]", output);
         }
 

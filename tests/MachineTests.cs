@@ -151,7 +151,7 @@ namespace Game.Tests
             character.AddJaugeValue(JAUGE.TIREDNESS, -60);
             float tiredness = character.GetJaugeValue(JAUGE.TIREDNESS).Value;
 
-            output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/SlotMedical/MedicalBed(Clone)\nframes 10\nclick " + Menu + "\nkey numpad3\nframes 500");
+            output += s.RunLogged("call CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall UiManager.OpenActionMenu /World/Station/HUB/SlotMedical/MedicalBed(Clone)\nframes 10\nclick " + Menu + "\nkey numpad3\nframes 500");
 
             // ACTION_MEDICAL_BED_BOOST_LENGTH 120: the bed gives 100 points in 120 s.
             MedicalBed bed = GameObject.Find("/World/Station/HUB/SlotMedical/MedicalBed(Clone)").GetComponent<MedicalBed>();
@@ -195,6 +195,12 @@ namespace Game.Tests
             // ACTION_REFECTORY_BOOST_POWER 100 over its 30 s: some 3 points a second, one ration a meal.
             Assert.True(character.GetJaugeValue(JAUGE.HUNGER).Value > hunger + 30);
             Assert.InRange(RessourceManager.Access.RessourceValue(RESSOURCES.RATION), rations - 1, rations - 0.3f);
+
+            // With every seat taken, an order to eat queues nothing.
+            output += s.RunLogged("call UiManager.OpenActionMenu /World/Station/HUB/SlotRefectory/Refectory(Clone)\nframes 10");
+            foreach (RefectoryChair seat in Object.FindObjectsOfType<RefectoryChair>()) seat.Reserved = true;
+            output += s.RunLogged("click " + Menu + "\nframes 30");
+            Assert.All(character.States, st => Assert.NotEmpty(st.Actions));
             Assert.DoesNotContain("[error]", output);
         }
     
@@ -248,6 +254,15 @@ namespace Game.Tests
 
             Assert.False(table.IsCrafting.Value);
             Assert.Equal(before, item.Craftable.Resources.Select(r => ressources.RessourceValue(r.Resource)));
+
+            // With the station full, a medical kit double-clicked in the armory stays with the character.
+            character.Inventory.AddItem(ITEM.MEDIKIT, 1);
+            int kits = character.Inventory.NumberItem(ITEM.MEDIKIT);
+            StationManager.Access.Inventory.AddItem(ITEM.HEADLAMP, StationManager.Access.Inventory.Slots.Count);
+            output += s.RunLogged("call UiManager.OpenActionMenu " + Table + "\nframes 10\nclick " + Menu + "\nframes 10");
+            InventoryItem kit = Object.FindObjectsOfType<InventoryItem>().First(it => it.Inventory == character.Inventory && it.CurrentSlot.CurrentItem.EnumName == ITEM.MEDIKIT);
+            kit.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { clickCount = 2 });
+            Assert.Equal(kits, character.Inventory.NumberItem(ITEM.MEDIKIT));
             Assert.DoesNotContain("[error]", output);
         }
     
@@ -278,7 +293,7 @@ namespace Game.Tests
             const string Panel = "/Canvas/Pannels/EngineConstruction(Clone)";
             SpatioCulture farm = GameObject.Find("/World/Station/HUB/SlotFarm/SpatioCulture(Clone)").GetComponent<SpatioCulture>();
             Assert.False(farm.MidBlock[1].gameObject.activeSelf);
-            output += s.RunLogged("key Selectchar1\ncall RessourceManager.AddHundrerRessources\ncall PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10");
+            output += s.RunLogged("key Selectchar1\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall RessourceManager.AddHundrerRessources\ncall PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10");
             output += s.RunLogged("click " + Panel + "/InstalledMachines/Content/InstalledMachine(Clone)#9/Select\nframes 2\nclick " + Panel + "/Upgrades/Content/Upgrade(Clone)/Select\nframes 2\nclick " + Panel + "/Upgrades/InstallButton\nframes 5");
             Assert.Equal(0, farm.Upgrades[0].Progression.Value);
 
@@ -298,7 +313,7 @@ namespace Game.Tests
             using Session s = Powered(out string output);
             const string Panel = "/Canvas/Pannels/EngineConstruction(Clone)";
             ControllerProductor drill = GameObject.Find(Drill).GetComponent<ControllerProductor>();
-            output += s.RunLogged("key Selectchar1\ncall RessourceManager.AddHundrerRessources\ncall PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10");
+            output += s.RunLogged("key Selectchar1\ncall CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall RessourceManager.AddHundrerRessources\ncall PannelManager.OpenCreationEngineUI /World/Station/HUB/Terminal\nframes 10");
             output += s.RunLogged("click " + Panel + "/InstalledMachines/Content/InstalledMachine(Clone)/Select\nframes 2\nclick " + Panel + "/Upgrades/Content/Upgrade(Clone)#2/Select\nframes 2\nclick " + Panel + "/Upgrades/InstallButton\nframes 5");
             Assert.Equal(0, drill.Upgrades[1].Progression.Value);
 
