@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The crew's jobs (issue 10), each driven from a new game by the player's commands.</summary>
+    /// <summary>The crew's jobs, each driven from a new game by the player's commands.</summary>
     public class CrewTests
     {
         private const string Portrait = "/Canvas/HUD/UI_CharManager/Planchette(Clone)";
