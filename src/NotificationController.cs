@@ -176,7 +176,7 @@ public class NotificationController : UI_HelpBubble
 
         // _currentTime goes from 0 to 1 over _length seconds; with a length of 10, after 4 seconds
         // the counter reads "6" and the gauge is 0.6 full.
-        _currentTime += (float)Time.deltaTime / (float)_length;
+        _currentTime += Time.deltaTime / _length;
         Compteur.text = (_length * (1 - _currentTime)).ToString("F0");
         // The end callback runs once, right before the notification is destroyed.
         if (_currentTime >= 1)

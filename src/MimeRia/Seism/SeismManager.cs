@@ -171,7 +171,7 @@ namespace MimeRia.Seism
 
                 GameSimulation.RemoveAt(0);
 
-                SistemicManager.Access.TriggerSeism((int)Mathf.CeilToInt(magnitude));
+                SistemicManager.Access.TriggerSeism(Mathf.CeilToInt(magnitude));
 
                 // Example: shaking length 2 and magnitude 6 give 12 s of shake, with OnSeismEnd
                 // raised at 8 s.
