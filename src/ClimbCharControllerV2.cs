@@ -86,7 +86,8 @@ public class ClimbCharControllerV2 : MonoBehaviour
         }
         Singleton<InfoBulleV2>.Access.ToggleBubble(false);
         DrawingPathManager.RemovePath();
-        if (Singleton<InputManager>.Access.InputControls.Game.Rightclick.triggered)
+        // A right click or an end off the navmesh cancels, as the first point does.
+        if (Singleton<InputManager>.Access.InputControls.Game.Rightclick.triggered || !mousePosition.isOnNavMesh)
             yield break;
 
         NavMeshPath tmpPath = new();

@@ -100,12 +100,12 @@ public abstract class ControllerInteractable : MonoBehaviorGenerated
     public override void Initialization(bool newGame, DataManager dataManager)
     {
         Inventory.RefInteractable = this;
-        // Saved entries are matched to slots by position, so the slot count must not be smaller
-        // than when the game was saved. Slots with no saved data are left untouched.
+        // Saved entries are matched to slots by position; entries past the last slot have no slot
+        // to go to. Slots with no saved data are left untouched.
         if (!newGame && Inventory.Slots.Count > 0)
         {
             List<Tuple<ITEM, int>> inventoryData = LoadProperty<List<Tuple<ITEM, int>>>("inventaire");
-            for (int j = 0; j < inventoryData.Count(); j++)
+            for (int j = 0; j < Mathf.Min(inventoryData.Count(), Inventory.Slots.Count); j++)
             {
                 // ITEM.NONE entries are skipped, so those slots keep their current content.
                 if (inventoryData[j].Item1 != ITEM.NONE)

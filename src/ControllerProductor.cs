@@ -167,10 +167,9 @@ public class ControllerProductor : ControllerEngine
 	}
 	void ProductionTick() {
 		if (Kind == INTERACTABLE.FRUIT_FARM) {
-			// Fruit farms multiply by 1 plus the installed EXTRA_QUANTITY count on top of
-			// ProductionPerMinute. Example: 30 per minute with none installed adds 0.5 per tick,
-			// clamped to [0, Stock()].
-			RessourceAmount.AddWithBorn((ProductionPerMinute()) * (1 + Upgrades.Count(u => u.Type == UPGRADE.EXTRA_QUANTITY && u.Installed)) / 60, 0, Stock());
+			// ProductionPerMinute already holds the fruit farm's EXTRA_QUANTITY bonus. Example: 30
+			// per minute adds 0.5 per tick, clamped to [0, Stock()].
+			RessourceAmount.AddWithBorn((ProductionPerMinute()) / 60, 0, Stock());
 		} else {
 			RessourceAmount.AddWithBorn((ProductionPerMinute()) / 60, 0, Stock());
 		}

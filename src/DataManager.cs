@@ -352,6 +352,7 @@ public class DataManager : Singleton<DataManager>
         Dictionary<string, object> myNewDico = new Dictionary<string, object>();
 
         BinaryFormatter bf = new BinaryFormatter();
+        bf.Binder = new SaveBinder();
         FileStream file = File.Open(GetSavePath() + fileName, FileMode.Open);
 
         myNewDico.Clear();
@@ -380,5 +381,37 @@ public class DataManager : Singleton<DataManager>
     public static string GetSavePath()
     {
         return Application.persistentDataPath + "/Saves/";
+    }
+
+    /// <summary>
+    /// Only lets a save file build the kinds of values that the game saves: numbers, texts, the
+    /// game's own types and the collections that hold them.
+    /// </summary>
+    private sealed class SaveBinder : SerializationBinder
+    {
+        private static readonly HashSet<string> AllowedGenerics = new HashSet<string>
+        {
+            "System.Nullable`1", "System.Collections.Generic.List`1", "System.Collections.Generic.Dictionary`2",
+            "System.Collections.Generic.KeyValuePair`2", "System.Collections.Generic.GenericEqualityComparer`1",
+            "System.Collections.Generic.EnumEqualityComparer`1", "System.Collections.Generic.ObjectEqualityComparer`1",
+            "System.Tuple`2", "System.Tuple`3", "System.Tuple`4"
+        };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type != null && Allowed(type))
+                return type;
+            throw new SerializationException("Type not allowed in a save: " + typeName);
+        }
+
+        private static bool Allowed(Type type)
+        {
+            if (type.IsArray)
+                return Allowed(type.GetElementType());
+            if (type.IsGenericType)
+                return AllowedGenerics.Contains(type.GetGenericTypeDefinition().FullName) && type.GetGenericArguments().All(Allowed);
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(object) || type.Assembly == typeof(DataManager).Assembly;
+        }
     }
 }

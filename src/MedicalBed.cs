@@ -189,7 +189,7 @@ public class MedicalBed : ControllerEngine
 
                 // Shared setup for every in-bed step: locks the character in state, lets the step
                 // start unconditionally, drops reservation, navigation agent and selection circle,
-                // and marks the character as the bed's occupant.
+                // and marks the character as the bed's occupant once the step starts.
                 System.Action<CharAction> setupInBed = (CharAction action) =>
                 {
                     action.Do((CharAction a) =>
@@ -197,6 +197,7 @@ public class MedicalBed : ControllerEngine
                         a.EnterTrigger += delegate
                         {
                             character.LockedInState = true;
+                            CurrentPioneer = character;
                         };
                     }).Do((CharAction a) =>
                     {
@@ -205,7 +206,6 @@ public class MedicalBed : ControllerEngine
                             return true;
                         };
                     }).WithoutAnimationLayerPose().WithoutResevation().WithoutCharAgent().WithoutSelectionCircle();
-                    CurrentPioneer = character;
                 };
 
                 // The navigation agent is switched off here so it does not pull the character back

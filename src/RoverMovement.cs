@@ -232,9 +232,8 @@ public class RoverMovement : ControllerEngine
     {
         List<ActionButton> buttons = new List<ActionButton>();
         UiTransform = transform;
-        // A character not seated while a seat is free gets boarding options. Any other case goes
-        // to the else branch, including one not seated with every seat taken, where the
-        // UsedSeats[character] lookup throws.
+        // A character not seated while a seat is free gets boarding options, a seated one the
+        // seated options; one not seated with every seat taken gets none.
         if (!UsedSeats.ContainsKey(character) && NbPassager() < Seats.Count)
         {
             // Seats[0] is the driver's seat throughout.
@@ -243,9 +242,11 @@ public class RoverMovement : ControllerEngine
             else
                 buttons.Add(new(" Devenir pilote", character, actionTarget, () => true, SetActionState: SetStateByIndex(character, 1, isDelayable: true)));
 
-            buttons.Add(new("Devenir passager", character, actionTarget, () => true, SetActionState: SetStateByIndex(character, 2, isDelayable: true)));
+            // Only offered while a passenger seat is free: the driver's seat is not a passenger's.
+            if (Seats.Skip(1).Any(s => !UsedSeats.ContainsValue(s)))
+                buttons.Add(new("Devenir passager", character, actionTarget, () => true, SetActionState: SetStateByIndex(character, 2, isDelayable: true)));
         }
-        else
+        else if (UsedSeats.ContainsKey(character))
         {
             buttons.Add(new("Sortir ", character, actionTarget, () => true, SetActionState: () => LeaveRover(character)));
             if (UsedSeats[character] != Seats[0])

@@ -211,7 +211,7 @@ public class VictoryConditionsPanel : MonoBehaviour
         gameObject.SetActive(false);
         for (int i = 0; i < 2; i++)
         {
-            LayoutGroup[] layoutGroups = GetComponentsInChildren<LayoutGroup>();
+            LayoutGroup[] layoutGroups = GetComponentsInChildren<LayoutGroup>(true);
             foreach(LayoutGroup layoutG in layoutGroups)
             {
                 LayoutRebuilder.ForceRebuildLayoutImmediate(layoutG.GetComponent<RectTransform>());

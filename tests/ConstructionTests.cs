@@ -47,9 +47,17 @@ namespace Game.Tests
             Assert.Equal(0, GlobalRef.Access.Constructor.InstallProgression.Value);
             Assert.DoesNotContain(Object.FindObjectsOfType<RoomController>(), r => r.name == "Corridor(Clone)");
 
-            // The selected character walks to the terminal; the robot goes out and builds.
-            output += s.RunLogged("frames 500");
+            // The selected character walks to the terminal; the robot goes out and builds. The roof
+            // stays open while its arm turns at home, and closes behind it once it is out.
             ConstructionRobot robot = GlobalRef.Access.Calranex;
+            for (int i = 0; i < 500 && (robot.CalranexInstructions.Count == 0 || robot.CalranexInstructions[0].Instruction != ConstructionRobot.CalranexInstruction.CalranexInstruc.rotation); i++)
+            {
+                output += s.RunLogged("frames 1");
+            }
+            output += s.RunLogged("frames 2");
+            Assert.True(robot.RoofAnimator.GetCurrentAnimatorStateInfo(0).IsName("OpenRoofIdle"));
+            output += s.RunLogged("frames 500");
+            Assert.True(robot.RoofAnimator.GetCurrentAnimatorStateInfo(0).IsName("CloseRoofIdle"));
             Assert.Equal(ConstructionRobot.CalranexInstruction.CalranexInstruc.construction, robot.CalranexInstructions.Last().Instruction);
             Assert.InRange(GlobalRef.Access.Constructor.InstallProgression.Value, 0.5f, 99f);
             Assert.Single(Object.FindObjectsOfType<RoomController>(), r => r.name == "Corridor(Clone)");

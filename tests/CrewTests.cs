@@ -307,6 +307,11 @@ namespace Game.Tests
             Assert.Same(Second, CharacterManager.Access.GetSelectedCharacter());
             // The dead survivor's buffs stay still after the load: his death's penalty is not taken twice.
             Assert.True(Second.JaugeValue(JAUGE.MENTAL_HEALTH) > spirits - 10);
+            // The first living survivor's key announces him, not the dead one before him in the list.
+            ControllerChar announced = null;
+            CharacterManager.Access.OnNewCharacterSelection += (c, same) => announced = c;
+            output += s.RunLogged("key Selectchar1\nframes 2");
+            Assert.Same(Second, announced);
             Assert.DoesNotContain("[error]", output);
         }
 
@@ -347,6 +352,8 @@ namespace Game.Tests
             output += s.RunLogged("point 22 0.3 24\nkey ActiveProgrammableAction\nkey ActiveProgrammableAction Leftclick\nkey ActiveProgrammableAction");
             Assert.True(Vector3.Distance(new Vector3(16, 0, 24), First.States.Last().Actions[0].Destination) < 0.1f);
             Assert.Equal(2, First.States.Count);
+            // The cancelled walk's point goes with it.
+            Assert.DoesNotContain(First.MoveToDestination, d => Vector3.Distance(new Vector3(22, 0, 24), d) < 0.1f);
             output += s.RunLogged("point 16 0.3 24\nkey ActiveProgrammableAction\nkey ActiveProgrammableAction Rightclick");
             string menu = s.Run("show /Canvas/ActionMenu(Clone)");
             Assert.Contains("Label: Sleep on the floor", menu);

@@ -104,6 +104,9 @@ namespace Game.Tests
             survivor.GetJauge(JAUGE.HUNGER).Jauge.Value = 33;
             // The order that the second pod's "inspect" button gives (walk there, then inspect).
             GameScene.Pods.SecondSurvivalPOD.SetStateByIndex(survivor, 1).Invoke();
+            // Then a walk queued behind it, as in programming mode.
+            Vector3 target = survivor.transform.position + new Vector3(3, 0, 0);
+            survivor.SetMoveTo(survivor, target, true, true);
             output += s.RunLogged("frames 2\nkey Escape\nframes 2\nclick " + Pause + "Buttons/Save\nframes 2");
             float hour = Singleton<ClockController>.Access.Hour.Value;
             float played = Singleton<UI_PreAlphaFPSDisclamer>.Access.SecondEllapsed.Value;
@@ -130,6 +133,8 @@ namespace Game.Tests
             Assert.Equal(buffs, loaded.CharBuff.Count);
             output += s.RunLogged("frames 40");
             Assert.Equal(orders, loaded.States.Select(st => st.Actions[0].ActionTargetIndex).ToArray());
+            Assert.Equal(target, loaded.States.Last().Actions[0].Destination);
+            Assert.Equal(2, loaded.MoveToDestination.Count);
             Assert.DoesNotContain("[error]", output);
             Assert.Equal(engines, Object.FindObjectsOfType<MimeRia.Engine.ControllerEngine>().Length);
         }

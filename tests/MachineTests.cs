@@ -151,10 +151,13 @@ namespace Game.Tests
             character.AddJaugeValue(JAUGE.TIREDNESS, -60);
             float tiredness = character.GetJaugeValue(JAUGE.TIREDNESS).Value;
 
-            output += s.RunLogged("call CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall UiManager.OpenActionMenu /World/Station/HUB/SlotMedical/MedicalBed(Clone)\nframes 10\nclick " + Menu + "\nkey numpad3\nframes 500");
+            output += s.RunLogged("call CharacterManager.SetJauge Jack MENTAL_HEALTH 90\ncall UiManager.OpenActionMenu /World/Station/HUB/SlotMedical/MedicalBed(Clone)\nframes 10\nclick " + Menu + "\nframes 2");
+            // On his way the bed is still free: an order elsewhere would leave it free.
+            MedicalBed bed = GameObject.Find("/World/Station/HUB/SlotMedical/MedicalBed(Clone)").GetComponent<MedicalBed>();
+            Assert.Null(bed.CurrentPioneer);
+            output += s.RunLogged("key numpad3\nframes 500");
 
             // ACTION_MEDICAL_BED_BOOST_LENGTH 120: the bed gives 100 points in 120 s.
-            MedicalBed bed = GameObject.Find("/World/Station/HUB/SlotMedical/MedicalBed(Clone)").GetComponent<MedicalBed>();
             Assert.Same(character, bed.CurrentPioneer);
             Assert.True(character.CharHasBuff(BUFFNAME.RECOVERY));
             Assert.True(character.GetJaugeValue(JAUGE.TIREDNESS).Value > tiredness + 10);

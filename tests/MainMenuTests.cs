@@ -184,6 +184,12 @@ namespace Game.Tests
             s.Run("click " + Menu + "Continue\nclick /Canvas/Menu/ConfirmPanel(Clone)/Apply");
             Assert.Equal("LoadingScreen", s.Run("scene").Trim());
             Assert.Equal("Second", Singleton<DataManager>.Access.SaveToLoad);
+            // A save file that holds a kind of value that the game never saves is refused.
+            using (FileStream file = File.Create(DataManager.GetSavePath() + "Save9.pioneers"))
+            {
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(file, new System.Collections.Generic.Dictionary<string, object> { ["SaveName"] = new System.Text.StringBuilder("Third") });
+            }
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => Singleton<DataManager>.Access.LoadFromFile("Save9.pioneers"));
         }
 
         [Fact]

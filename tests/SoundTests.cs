@@ -82,6 +82,14 @@ namespace Game.Tests
             emitter.transform.position += new Vector3(100, 0, 0);
             s.Run("frames 2");
             Assert.DoesNotContain("event:/Test/Hum", RuntimeManager.Playing);
+            // Back in range, then destroyed: its sound stops and its source leaves the list.
+            emitter.transform.position = CameraData.Access.SphCam.Value;
+            s.Run("frames 2");
+            Assert.Contains("event:/Test/Hum", RuntimeManager.Playing);
+            Object.Destroy(emitter.gameObject);
+            s.Run("frames 2");
+            Assert.DoesNotContain("event:/Test/Hum", RuntimeManager.Playing);
+            Assert.DoesNotContain(emitter.audioSource, MELRONIA.AudioSource.audioSources);
         }
 
         [Fact]

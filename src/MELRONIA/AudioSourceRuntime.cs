@@ -33,6 +33,9 @@ namespace MELRONIA
 
         private void Update()
         {
+            // A source whose object is destroyed is stopped and dropped: the list keeps it from
+            // ever being collected, so its finalizer would not run.
+            AudioSource.audioSources.FindAll(x => x.attachedObject == null).ForEach(x => { x.Stop(); AudioSource.audioSources.Remove(x); });
             // Play is called while enumerating a filtered query. It does not change the list, so
             // enumeration stays valid.
             if (AS_StoppedInRange != null)

@@ -141,7 +141,12 @@ namespace MimeRia.Character
             if (number == 0)
                 ExitActionAsap.Value = true;
             else
+            {
+                // A queued move takes its destination with it, as SwitchNextState's pop does.
+                if (States[number].Actions[0].ActionTargetIndex == MoveToTargetIndex)
+                    MoveToDestination.Remove(States[number].Actions[0].Destination);
                 States.RemoveAt(number);
+            }
             Singleton<DrawingPathManager>.Access.ReBuildPathData();
         }
 
@@ -149,8 +154,8 @@ namespace MimeRia.Character
         public List<CharState> States = new List<CharState>();
 
         /// <summary>
-        /// Only the target ID and index of each state's first action, plus the move destinations,
-        /// are saved. Loading rebuilds the actions from these.
+        /// Only the target ID, index and destination of each state's first action are saved.
+        /// Loading rebuilds the actions from these.
         /// </summary>
         public override void Save(DataManager dataManager)
         {
@@ -158,7 +163,7 @@ namespace MimeRia.Character
             SaveProperty(ActionIndex.Value, "actionIndex");
             SaveProperty(States.Select(s => s.Actions[0].TargetPersistentID).ToList(), "actionTargetID");
             SaveProperty(States.Select(s => s.Actions[0].ActionTargetIndex).ToList(), "stateTargetIndex");
-            SaveProperty(MoveToDestination.Select(s => new List<float> { s.x, s.y, s.z }).ToList(), "listMoveTo");
+            SaveProperty(States.Select(s => new List<float> { s.Actions[0].Destination.x, s.Actions[0].Destination.y, s.Actions[0].Destination.z }).ToList(), "listMoveTo");
         }
 
         public override void Initialization(bool newGame, DataManager dataManager)
@@ -173,11 +178,11 @@ namespace MimeRia.Character
             }
 
             ActionIndex.Value = LoadProperty<int>("actionIndex");
-            MoveToDestination = LoadProperty<List<List<float>>>("listMoveTo").Select(s => new Vector3(s[0], s[1], s[2])).ToList();
+            // The rebuilt moves add their destinations to MoveToDestination again.
+            List<Vector3> destinations = LoadProperty<List<List<float>>>("listMoveTo").Select(s => new Vector3(s[0], s[1], s[2])).ToList();
 
-            // Deferred by one delay so the interactables can be found by ID. MoveToDestination[i]
-            // pairs with state i only while every saved state is a move, because non-move states
-            // add no destination.
+            // Deferred by one delay so the interactables can be found by ID. destinations[i] is
+            // state i's own.
             void loading()
             {
                 var targetIDList = LoadProperty<List<string>>("actionTargetID");
@@ -187,7 +192,7 @@ namespace MimeRia.Character
                     var actionTarget = Singleton<DataManager>.Access.FindInteractableByID(targetIDList[i]);
 
                     if (indexList[i] == MoveToTargetIndex)
-                        SetMoveTo(this as ControllerChar, MoveToDestination[i], true, true);
+                        SetMoveTo(this as ControllerChar, destinations[i], true, true);
                     else if (actionTarget != null)
                         actionTarget.SetStateByIndex(this as ControllerChar, indexList[i], false, loadingMode: true, -1, true, true).Invoke();
                 }

@@ -150,7 +150,7 @@ namespace MimeRia.Character
             int charSelect = IndexCharSelected.Value;
             IndexCharSelected.Value = 0;
             // The flag passed with the event is true when index 0 was already selected.
-            OnNewCharacterSelection?.Invoke(_character[IndexCharSelected.Value], charSelect == 0);
+            OnNewCharacterSelection?.Invoke(GetSelectedCharacter(), charSelect == 0);
         }
 
         public void SetPlayerSelected(ControllerChar character)
@@ -167,9 +167,8 @@ namespace MimeRia.Character
 
             IndexCharSelected.Value = index;
 
-            // The index is used for the full list here, while IndexCharSelected is read elsewhere
-            // against the alive list.
-            OnNewCharacterSelection?.Invoke(_character[index], charSelect == index);
+            // The index is into the alive list, as IndexCharSelected is everywhere.
+            OnNewCharacterSelection?.Invoke(GetSelectedCharacter(), charSelect == index);
         }
 
         #endregion

@@ -660,9 +660,9 @@ namespace MimeRia.Engine
         }
         public bool CheckRoofStatut()
         {
-            // Outside the range on either axis, an open roof is closed. Exactly at RangeRoofCalranex,
-            // neither branch runs.
-            if (Mathf.Abs(this.transform.localPosition.x) > RangeRoofCalranex || Mathf.Abs(this.transform.localPosition.z) > RangeRoofCalranex)
+            // The arm (Calranex) outside the range on either axis: an open roof is closed. Exactly
+            // at RangeRoofCalranex, neither branch runs.
+            if (Mathf.Abs(Calranex.transform.localPosition.x) > RangeRoofCalranex || Mathf.Abs(Calranex.transform.localPosition.z) > RangeRoofCalranex)
             {
                 if (RoofAnimator.GetCurrentAnimatorStateInfo(0).IsName("OpenRoofIdle"))
                     RoofAnimator.CrossFade("CloseRoof", 0);
@@ -670,7 +670,7 @@ namespace MimeRia.Engine
             }
             // Inside the range, a closed roof is reopened, and the caller is held until the roof
             // reports OpenRoofIdle.
-            if (Mathf.Abs(this.transform.localPosition.x) < RangeRoofCalranex && Mathf.Abs(this.transform.localPosition.z) < RangeRoofCalranex)
+            if (Mathf.Abs(Calranex.transform.localPosition.x) < RangeRoofCalranex && Mathf.Abs(Calranex.transform.localPosition.z) < RangeRoofCalranex)
             {
                 if (RoofAnimator.GetCurrentAnimatorStateInfo(0).IsName("CloseRoofIdle"))
                     RoofAnimator.CrossFade("OpenRoof", 0);

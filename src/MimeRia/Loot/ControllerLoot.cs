@@ -115,9 +115,8 @@ namespace MimeRia.Loot
 				if (Inventory.Slots.Count > 0)
 				{
 					var inventoryData = LoadProperty<List<Tuple<ITEM, int>>>("inventaire");
-					// Indexes slots by saved position. A save with more than 24 entries would go
-					// past the end of the list.
-					for (int i = 0; i < inventoryData.Count(); i++)
+					// Indexes slots by saved position; entries past the 24th have no slot to go to.
+					for (int i = 0; i < Mathf.Min(inventoryData.Count(), Inventory.Slots.Count); i++)
 					{
 						if (inventoryData[i].Item1 != ITEM.NOTHING)
 							Inventory.Slots[i].CurrentItem = new Item(inventoryData[i].Item1, inventoryData[i].Item2);

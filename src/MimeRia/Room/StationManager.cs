@@ -47,8 +47,8 @@ namespace MimeRia.Room
 
 			InstalledRooms = GetComponentsInChildren<RoomController>().ToList();
 
-			// The slot count must match the saved inventory list length, since saved entries are
-			// restored by slot index.
+			// Saved entries are restored by slot index; entries past the last slot have no slot to
+			// go to.
 			// Universal (ANY) slots: the station's storage takes any item (Inventory.AddItem and
 			// CanAddItems look for ANY slots).
 			for (int i = 0; i < 66; i++) // CAREFULLl
@@ -64,7 +64,7 @@ namespace MimeRia.Room
 
 					// Entries with ITEM.NONE are skipped, so those slots keep the empty item they
 					// were created with.
-					for (int i = 0; i < inventory.Count(); i++)
+					for (int i = 0; i < Mathf.Min(inventory.Count(), Inventory.Slots.Count); i++)
 					{
 						if (inventory[i].Item1 != ITEM.NONE)
 						{
