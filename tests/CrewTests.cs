@@ -359,6 +359,10 @@ namespace Game.Tests
             Assert.Contains("Label: Sleep on the floor", menu);
             output += s.RunLogged("frames 2");
             Assert.Empty(Object.FindObjectsOfType<PathFindingPointControll>());
+            // Madness forces the walks out: the queued one's point goes too.
+            output += s.RunLogged("call CharacterManager.SetJauge Jack MENTAL_HEALTH 0\nframes 90");
+            Assert.Contains(First.CharBuff, b => b.Name == BUFFNAME.MADNESS);
+            Assert.DoesNotContain(First.MoveToDestination, d => Vector3.Distance(new Vector3(16, 0, 24), d) < 0.1f);
             Assert.DoesNotContain("[error]", output);
         }
 

@@ -4,7 +4,7 @@ namespace MELRONIA
 {
     public class AudioSourceAnimationEventPlayOneShots : MonoBehaviour
     {
-        [Tooltip("Ce script permet de définir le nom de l'event dans chaque fonctions appelées depuis un animation event.")]
+        // Ce script permet de définir le nom de l'event dans chaque fonctions appelées depuis un animation event.
         public void PlayOneShot(string eventPath)
         {
             AudioSource.OneShot.Play(eventPath, transform.position);

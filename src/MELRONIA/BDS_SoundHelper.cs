@@ -136,7 +136,7 @@ namespace MELRONIA
         [Header("Options de debugage (dans la console)")]
         public bool _debug;
         [CenteredHeader("Explications")]
-        [Tooltip("Ce script permet de définir le nom de l'event dans chaque fonctions appelées depuis un animation event.")]
+        // Ce script permet de définir le nom de l'event dans chaque fonctions appelées depuis un animation event.
         public void PlayOneShot(string eventPath)
         {
             if (_debug)

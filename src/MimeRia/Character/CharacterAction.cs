@@ -128,7 +128,12 @@ namespace MimeRia.Character
 
         public void ForceExitAllActions()
         {
-            if (States.Count() > 1) States.RemoveRange(1, States.Count() - 1);
+            if (States.Count() > 1)
+            {
+                // Queued states are cancelled as in AddState, and a queued move takes its destination with it as in RemoveState.
+                States.GetRange(1, States.Count() - 1).ForEach(s => { s.Actions.ForEach(a => { a.OnCancelled?.Invoke(); }); if (s.Actions[0].ActionTargetIndex == MoveToTargetIndex) MoveToDestination.Remove(s.Actions[0].Destination); });
+                States.RemoveRange(1, States.Count() - 1);
+            }
             ExitActionAsap.Value = true;
         }
 
